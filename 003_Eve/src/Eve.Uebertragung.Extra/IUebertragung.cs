@@ -1,0 +1,7 @@
+namespace Eve.Uebertragung
+{
+	internal interface IUebertragung
+	{
+		UebertragungReturnInfo Send();
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Eve.Exception.Enum
+{
+[Serializable]
+public enum CertAlertDescription : byte
+{
+IsExpired = 0,
+InvalidFormat = 10
+}
+}

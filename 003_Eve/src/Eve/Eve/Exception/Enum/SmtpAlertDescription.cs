@@ -1,0 +1,14 @@
+using System;
+
+namespace Eve.Exception.Enum
+{
+[Serializable]
+public enum SmtpAlertDescription : byte
+{
+CloseNotify = 0,
+UnexpectedMessage = 10,
+LicenseError = 20,
+AttachmentError = 30,
+SendEmailError = 40
+}
+}

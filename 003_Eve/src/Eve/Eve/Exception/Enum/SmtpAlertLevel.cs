@@ -1,0 +1,11 @@
+using System;
+
+namespace Eve.Exception.Enum
+{
+[Serializable]
+public enum SmtpAlertLevel : byte
+{
+Warning = 1,
+Fatal = 2
+}
+}

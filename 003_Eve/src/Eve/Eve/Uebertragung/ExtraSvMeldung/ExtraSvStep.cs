@@ -1,0 +1,9 @@
+namespace Eve.Uebertragung.ExtraSvMeldung
+{
+public enum ExtraSvStep
+{
+SendMessage,
+QueryResponse,
+Acknowledge
+}
+}

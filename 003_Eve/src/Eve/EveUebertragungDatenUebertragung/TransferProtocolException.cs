@@ -1,0 +1,15 @@
+using System;
+using System.Runtime.Serialization;
+using System.Security;
+
+namespace Eve.Uebertragung
+{
+    public class TransferProtocolException : TransferException
+    {
+        public TransferProtocolException() { }
+        public TransferProtocolException(string message) : base(message) { }
+        [SecuritySafeCritical]
+        protected TransferProtocolException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        public TransferProtocolException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eve.Uebertragung.Dsrv.Messages
+{
+	public interface IDsrvMessage
+	{
+		DsrvTransferMethodHandler Handler { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace QUANEDEX.Olump.DataCommand
+{
+    public class EveDataCommandExportToExcel : IEveDataCommand
+    {
+        public string FileName { get; set; }
+    }
+}

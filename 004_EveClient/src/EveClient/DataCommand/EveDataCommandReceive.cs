@@ -1,0 +1,8 @@
+namespace QUANEDEX.Olump.DataCommand
+{
+    public class EveDataCommandReceive : IEveDataCommand
+    {
+        public EveDataCommandQueryReceiveInformation Info { get; set; }
+        public object DataItem { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace QUANEDEX.Olump.DataCommand
+{
+    public class EveDataCommandLoadData : IEveDataCommand
+    {
+    }
+}

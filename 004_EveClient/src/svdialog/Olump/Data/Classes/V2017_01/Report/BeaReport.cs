@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using QUANEDEX.Olump.Data.Classes.Enums;
+using QUANEDEX.Olump.Data.Classes.Record;
+using QUANEDEX.Olump.Data.Resources;
+using Eve;
+using NHibernate;
+using SocialInsurance.Germany.Messages.Pocos;
+
+namespace QUANEDEX.Olump.Data.Classes.SV.V201701
+{
+	public class BeaReport : IReport
+	{
+		private const string ErrorInvalidMessage = "Unerwarteter Meldesatz! Beitragserhebung nicht plausibel!";
+
+		private Dsbe0201 DsbeData { get; set; }
+
+		private CompanyClientNumber CompanyClientNumber { get; set; }
+
+		public BeaReport(ISession session, DSBE0201 message)
+		{
+			DsbeData = new Dsbe0201(message);
+			if (DsbeData == null)
+			{
+				throw new CreateMessageException(ErrorInvalidMessage, new List<IDatensatz> { message }, null);
+			}
+			KE = message.KE;
+			CompanyClientNumber = Utils.GetCompanyClientNumber(session, message.DSID, message.MNRBV, VerfahrensKuerzel);
+			IsClientNumber = CompanyClientNumber.IsClientNumber;
+			ClientNumber = IsClientNumber ? CompanyClientNumber.ClientNumber.Value.ToString(Utils.CultureDE) : null;
+			SetBlocks();
+		}
+		
+		public bool IsDsme => false;
+		public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.Beitragserhebung;
+		private bool IsData { get; set; }
+		private void SetBlocks()
+		{
+			IsData = DsbeData != null;
+			if (!IsData) return;
+			Abrechnungsmonat = DsbeData.Abrechnungsmonat.ToString("MM.yyyy", Utils.CultureDE);
+			Meldungsmonat = DsbeData.Verarbeitungsmonat.ToString("MM.yyyy", Utils.CultureDE);
+			IstKorrektur = (DsbeData.Meldevorgang ?? string.Empty).Trim() == "K";
+			if (DsbeData.IstBausteinMitgliedsIdentVorhanden)
+			{
+				if (DsbeData.DbmiBlock.Geburtsdatum != null)
+				{
+					var geburtsdatum = DsbeData.DbmiBlock.Geburtsdatum.Value;
+					Geburtsdatum = geburtsdatum.ToString("dd.MM.yyyy", Utils.CultureDE);
+				}
+				Geschlecht = (DsbeData.DbmiBlock.Geschlecht ?? string.Empty).Trim() == "M" ? "männlich" : "weiblich";
+			}
+
+			SvTage = (DsbeData.SvTage * (string.IsNullOrWhiteSpace(DsbeData.VorzeichenSvTage) || DsbeData.VorzeichenSvTage == "+" ? 1 : -1)).ToString(Utils.CultureDE);
+			LaufendesEntgeltImArbeitsMonat = GetFormatedCurrency(DsbeData.VorzeichenLaufendesEntgelt, DsbeData.LaufendesEntgelt);
+			EinmalzahlungImArbeitsMonat = GetFormatedCurrency(DsbeData.VorzeichenEinmalEntgelt, DsbeData.EinmalEntgelt);
+			BemessGrundlgeImArbeitsMonat = GetFormatedCurrency(DsbeData.VorzeichenBemessungEinmalEntgelt, DsbeData.BemessungEinmalEntgelt);
+			PflichtBeitrgImArbeitsMonat = GetFormatedCurrency(DsbeData.VorzeichenPflichtbeitrag, DsbeData.Pflichtbeitrag);
+			if (DsbeData.DbhbBlock == null)
+			{
+				HoeherVsBeitragImArbeitsMonat = GetFormatedCurrency("+", 0);
+				return;
+			}
+			HoeherVsBeitragImArbeitsMonat = GetFormatedCurrency(DsbeData.DbhbBlock.VorzeichenHoeherversicherung, DsbeData.DbhbBlock.Hoeherversicherung ?? default(int));
+		}
+		private string GetFormatedCurrency(string sign, int value)
+		{
+			var currency = string.IsNullOrWhiteSpace(sign) || sign == "+" ? decimal.One : decimal.MinusOne;
+			return (Convert.ToDecimal(value) / 100 * currency).ToString("N", Utils.CultureDE);
+		}
+		
+		public bool IsClientNumber { get; private set; }
+		public string ClientNumber { get; private set; }
+		public string Abrechnungsmonat { get; private set; }
+		public string Meldungsmonat { get; private set; }
+		public bool IstKorrektur { get; private set; }
+		public string BetriebsNrEmpfaenger => IsData ? DsbeData.BetriebsNrEmpfaenger : null;
+		public string BetriebsNrVerursacher => IsData ? DsbeData.BetriebsnummerVerursacher : null;
+		public string ArbeitgeberName => IsData ? DsbeData.Name1Arbeitgeber : null;
+		public string ArbeitgeberName2 => IsData ? DsbeData.Name2Arbeitgeber : null;
+		public string ArbeitgeberName3 => IsData ? DsbeData.Name3Arbeitgeber : null;
+		public string StrasseHnr => IsData ? $"{DsbeData.StrasseDesBetriebes} {DsbeData.HausnummerDesBetriebes}".Trim() : null;
+		public string PlzOrt => IsData ? $"{DsbeData.PostleitzahlDesBetriebes} {DsbeData.OrtDesBetriebes}".Trim() : null;
+		public string Personalnummer => IsData && DsbeData.IstBausteinMitgliedsIdentVorhanden ? DsbeData.DbmiBlock.KennungArbeitnehmer : null;
+		public string MitgliedsNrVersicherten => IsData ? DsbeData.MitgliedsnummerVersicherter : null;
+		public string Familienname => IsData && DsbeData.IstBausteinMitgliedsIdentVorhanden ? DsbeData.DbmiBlock.Familienname : null;
+		public string Vorname => IsData && DsbeData.IstBausteinMitgliedsIdentVorhanden ? DsbeData.DbmiBlock.Vorname : null;
+		public string Vorsatzwort => IsData && DsbeData.IstBausteinMitgliedsIdentVorhanden ? DsbeData.DbmiBlock.Vorsatzwort : null;
+		public string Namenszusatz => IsData && DsbeData.IstBausteinMitgliedsIdentVorhanden ? DsbeData.DbmiBlock.Namenszusatz : null;
+		public string Titel => IsData && DsbeData.IstBausteinMitgliedsIdentVorhanden ? DsbeData.DbmiBlock.Titel : null;
+		public string Geburtsdatum { get; private set; }
+		public string Geschlecht { get; private set; }
+		public string SvTage { get; private set; }
+		public string LaufendesEntgeltImArbeitsMonat { get; private set; }
+		public string EinmalzahlungImArbeitsMonat { get; private set; }
+		public string BemessGrundlgeImArbeitsMonat { get; private set; }
+		public int KennzeichenBeitragsZahler => DsbeData.KennzeichenBeitragzahlung;
+		public string PflichtBeitrgImArbeitsMonat { get; private set; }
+		public string HoeherVsBeitragImArbeitsMonat { get; private set; }
+
+		public string KE { get; private set; }
+
+		public string Verfahren => DsbeData.Verfahren;
+		public int? Versionsnummer => DsbeData.Version;
+		public int? Nebenversionsnummer => DsbeData.NebenVersion;
+		public int? VersionsnummerKernpruefung => DsbeData.VersionsNrKernPruefung;
+		public DateTime? DatumErstellung => DsbeData.DatumErstellung;
+	}
+}

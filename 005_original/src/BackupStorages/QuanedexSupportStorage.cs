@@ -1,0 +1,32 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Quanedex.Common.Backup;
+
+namespace Quanedex.Tools.DbBackup
+{
+	internal class QuanedexSupportStorage : QuanedexStorage
+	{
+		public string SupportId { get; }
+
+		public QuanedexSupportStorage(IBackupConfiguration configuration, string supportId)
+			: base(configuration)
+		{
+			SupportId = supportId;
+		}
+
+		protected override System.Uri BaseUrl
+		{
+			get
+			{
+				return new System.Uri("https://storage.example/support/");
+			}
+		}
+
+		protected override HttpClient CreateClient()
+		{
+			var client = base.CreateClient();
+			client.DefaultRequestHeaders.Add("X-SupportId", SupportId);
+			return client;
+		}
+	}
+}
