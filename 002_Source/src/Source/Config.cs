@@ -650,7 +650,7 @@ namespace Quanedex
 
         private bool DriveExistsMsg(string dir)
         {
-            if (Directory.Exists(dir.Substring(0, 2)))
+            if (Directory.Exists(Path.GetPathRoot(dir)))
             {
                 return true;
             }

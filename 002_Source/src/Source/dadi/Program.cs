@@ -191,8 +191,8 @@ namespace Quanedex
 
         private static void SetRegistryValue(KeyValuePair<string, string> setValue)
         {
-            var regKey = Path.GetDirectoryName(setValue.Key);
-            var regName = Path.GetFileName(setValue.Key);
+            var regKey = setValue.Key.Substring(0, Math.Max(0, setValue.Key.LastIndexOf('\\')));
+            var regName = setValue.Key.Substring(setValue.Key.LastIndexOf('\\') + 1);
 
             var regValue = DConfiguration.ConvertToTargetType(setValue.Value, typeof(string));
 

@@ -1,0 +1,13 @@
+namespace Quanedex.Common
+{
+    /// <summary>
+    /// Abstand, in dem die Lizenzen beim Lizenzserver überprüft werden.
+    /// </summary>
+    public enum DLicenseQueryInterval
+    {
+        Never,
+        Daily,
+        Weekly,
+        Monthly,
+    }
+}

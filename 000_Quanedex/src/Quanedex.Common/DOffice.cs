@@ -1,0 +1,127 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
+
+namespace Quanedex.Common
+{
+    /// <summary>
+    /// Das Hauptprogramm (QUANEDEX Lohnabzug): Installation, Start und seine Datenbanken.
+    /// </summary>
+    public static class DOffice
+    {
+        public const string Product = "QUANEDEX Lohnabzug";
+
+        public const string MainTitle = Product;
+
+        internal const string ClientMdbName = "client.mdb";
+
+        /// <summary>
+        /// Die Client-Datenbank, die die Verbindung zur Datenbank beschreibt.
+        /// </summary>
+        public static string ClientMdbFileName => Path.Combine(DConfiguration.SysConfigDir, ClientMdbName);
+
+        public static string FoundOfficeStartExe => Path.Combine(DConfiguration.SysInstallDir ?? string.Empty, "Start", "Start.exe");
+
+        /// <summary>
+        /// Beendet das Programm, wenn im Installationsverzeichnis keine Installation vorliegt.
+        /// </summary>
+        public static void IsOfficeInstalledExit(string installDir)
+        {
+            if (string.IsNullOrEmpty(installDir) || !Directory.Exists(installDir))
+            {
+                DDialog.MsgError($"{Product} ist nicht installiert: das Installationsverzeichnis ({DConfiguration.InstallKey}\\InstallPath) fehlt.");
+                Environment.Exit(1);
+            }
+        }
+
+        public static bool IsOfficeStarted()
+        {
+            return Process.GetProcessesByName(Path.GetFileNameWithoutExtension(FoundOfficeStartExe)).Length != 0;
+        }
+
+        public static bool IsOfficeStartedMsg()
+        {
+            if (!IsOfficeStarted())
+            {
+                return false;
+            }
+
+            DDialog.MsgWarning($"{Product} ist gestartet. Bitte beenden Sie das Programm und versuchen Sie es erneut.");
+            return true;
+        }
+
+        public static void RestartOfficeMsg(string message)
+        {
+            if (IsOfficeStarted())
+            {
+                DDialog.MsgInfo($"{message}\nBitte starten Sie {Product} neu.");
+            }
+        }
+
+        public static bool CanWriteElsterDirMsg()
+        {
+            var dir = Path.Combine(DConfiguration.SysDbDir, "Elster");
+            try
+            {
+                Directory.CreateDirectory(dir);
+                var probe = Path.Combine(dir, Guid.NewGuid().ToString("N"));
+                File.WriteAllText(probe, string.Empty);
+                File.Delete(probe);
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                DDialog.MsgWarning($"In das Verzeichnis {dir} kann nicht geschrieben werden.");
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Löscht die Kasten-Datenbanken (lohn*.mdb) im Datenbankverzeichnis.
+        /// </summary>
+        public static void DelDynDbs(bool allDbs)
+        {
+            var files = new DFileCollection();
+            files.AddDynDbs(allDbs);
+            foreach (var file in files)
+            {
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// Gibt den Benutzern Vollzugriff auf das Datenbank- und das Konfigurationsverzeichnis.
+        /// </summary>
+        public static bool SetOfficeAccessControl()
+        {
+            try
+            {
+                foreach (var dir in new[] { DConfiguration.SysDbDir, DConfiguration.SysConfigDir })
+                {
+                    var info = Directory.CreateDirectory(dir);
+                    var security = info.GetAccessControl();
+                    security.AddAccessRule(new FileSystemAccessRule(
+                        new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), FileSystemRights.FullControl,
+                        InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
+                    info.SetAccessControl(security);
+                }
+
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Merkt sich, ob das Hauptprogramm seine Module nach der Lizenz (true) oder als Demo (false) anbietet.
+        /// </summary>
+        public static void UpdateMenu(bool licensed)
+        {
+            DConfigurationDb.SetValue("OfficeMenuLicensed", licensed.ToString());
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quanedex.Common
+{
+    /// <summary>
+    /// Programm, über das die Meldungen versendet werden.
+    /// </summary>
+    public enum DSendProgram
+    {
+        KomEuv,
+    }
+}

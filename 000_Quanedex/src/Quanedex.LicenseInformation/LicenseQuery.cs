@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Portable.Licensing;
+using Quanedex.LicenseManager.Models;
+
+namespace Quanedex.LicenseInformation
+{
+    /// <summary>
+    /// Was die gültigen Lizenzen freischalten: Module und Arbeitsplätze.
+    /// </summary>
+    public sealed class LicenseQuery
+    {
+        private readonly List<License> _licenses;
+
+        public LicenseQuery()
+            : this(LicenseStore.Load())
+        {
+        }
+
+        public LicenseQuery(IEnumerable<License> licenses)
+        {
+            _licenses = licenses.Where(x => LicenseManagement.GetStatus(x, DateTime.Now) == ActivationStatus.Active).ToList();
+        }
+
+        public bool IsActive => _licenses.Count != 0;
+
+        /// <summary>
+        /// Die Zahl der Arbeitsplätze (mindestens einer).
+        /// </summary>
+        public int Seats => Math.Max(1, _licenses.Select(x => x.Quantity).DefaultIfEmpty(1).Max());
+
+        public bool HasModule(string moduleId) => GetModuleLicense(moduleId) != null;
+
+        public ModuleLicense GetModuleLicense(string moduleId)
+        {
+            return _licenses
+                .Where(x => x.ProductFeatures.Contains(moduleId))
+                .Select(x => new ModuleLicense(moduleId, x.ProductFeatures.Get(moduleId), x.Type == LicenseType.Trial, x.Expiration))
+                .OrderBy(x => x.IsEvaluation)
+                .FirstOrDefault();
+        }
+
+        public string GenerateModuleInfoString()
+        {
+            var text = new StringBuilder();
+            text.AppendLine($"Freigeschaltete Module ({Seats} Arbeitsplätze):");
+            foreach (var moduleId in _licenses.SelectMany(x => x.ProductFeatures.GetAll().Keys).Distinct().OrderBy(x => x))
+            {
+                var module = GetModuleLicense(moduleId);
+                text.Append($"- {moduleId}: {module.Value}");
+                text.Append(module.IsEvaluation ? " (Demoversion)" : string.Empty);
+                text.AppendLine(module.Expiration == DateTime.MaxValue ? string.Empty : $", gültig bis {module.Expiration:dd.MM.yyyy}");
+            }
+
+            return text.ToString();
+        }
+    }
+}

@@ -1,0 +1,146 @@
+// Stand-in server for the product's remote parties: one HttpListener on 127.0.0.1 dispatching by path prefix to a service.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+
+namespace StandInServer
+{
+    public static class Program
+    {
+        // Adding a service is one line here: a new Service subclass in its own file.
+        private static readonly Service[] Services =
+        {
+            new LicenseService(),
+        };
+
+        public static int Main(string[] args)
+        {
+            var port = 8734;
+            for (var i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out port) && port > 0 && port < 65536)
+                    i++;
+                else
+                {
+                    Console.Error.WriteLine("usage: StandInServer [--port N]   (N in 1..65535, default 8734)");
+                    return 2;
+                }
+            }
+
+            var prefix = $"http://127.0.0.1:{port}/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            Log($"listening on {prefix}");
+
+            Console.CancelKeyPress += (s, e) => listener.Close();
+            new Thread(() => Serve(listener)) { IsBackground = true, Name = "listener" }.Start();
+
+            if (Console.IsInputRedirected)
+                Thread.Sleep(Timeout.Infinite);          // started in the background: run until killed
+            else
+                while (Console.In.ReadLine() != null) { } // interactive: run until stdin is closed (Ctrl+D) or Ctrl+C
+            listener.Close();
+            return 0;
+        }
+
+        private static void Serve(HttpListener listener)
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException) { return; }
+                Handle(context);
+            }
+        }
+
+        private static void Handle(HttpListenerContext context)
+        {
+            var request = context.Request;
+            var path = request.Url.AbsolutePath;
+            try
+            {
+                var service = Services.FirstOrDefault(s => path.StartsWith(s.Prefix, StringComparison.Ordinal));
+                if (service == null)
+                    Service.WriteJson(context.Response, 404, new { error = $"Unbekannter Pfad {path}." });
+                else
+                    service.Handle(context, path.Substring(service.Prefix.Length), Service.ReadBody(request));
+            }
+            catch (Exception e)
+            {
+                Log($"  error: {e}");
+                try { Service.WriteJson(context.Response, 500, new { error = e.Message }); } catch (Exception) { /* response already sent */ }
+            }
+            Log($"{request.HttpMethod} {path} -> {context.Response.StatusCode}");
+            context.Response.Close();
+        }
+
+        internal static void Log(string line)
+        {
+            Console.Out.WriteLine(line);
+            Console.Out.Flush();
+        }
+    }
+
+    /// <summary>One remote party: answers the requests below its path prefix and keeps what it was sent.</summary>
+    public abstract class Service
+    {
+        private readonly List<ReceivedRequest> _received = new List<ReceivedRequest>();
+
+        /// <summary>Path prefix this service handles, with leading and trailing slash, e.g. "/license/".</summary>
+        public abstract string Prefix { get; }
+
+        /// <summary>Everything sent to this service so far, oldest first.</summary>
+        public IReadOnlyList<ReceivedRequest> Received
+        {
+            get { lock (_received) return _received.ToList(); }
+        }
+
+        internal void Handle(HttpListenerContext context, string subPath, string body)
+        {
+            lock (_received) _received.Add(new ReceivedRequest(context.Request.HttpMethod, subPath, body));
+            Respond(context.Request, context.Response, subPath, body);
+        }
+
+        /// <summary>Answer one request; <paramref name="subPath"/> is the path after <see cref="Prefix"/>.</summary>
+        protected abstract void Respond(HttpListenerRequest request, HttpListenerResponse response, string subPath, string body);
+
+        internal static string ReadBody(HttpListenerRequest request)
+        {
+            if (!request.HasEntityBody) return "";
+            using (var reader = new StreamReader(request.InputStream, request.ContentEncoding ?? Encoding.UTF8))
+                return reader.ReadToEnd();
+        }
+
+        public static void WriteJson(HttpListenerResponse response, int status, object value)
+        {
+            var bytes = new UTF8Encoding(false).GetBytes(JsonConvert.SerializeObject(value));
+            response.StatusCode = status;
+            response.ContentType = "application/json; charset=utf-8";
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
+        }
+    }
+
+    public sealed class ReceivedRequest
+    {
+        public ReceivedRequest(string method, string subPath, string body)
+        {
+            Method = method;
+            SubPath = subPath;
+            Body = body;
+            Time = DateTime.UtcNow;
+        }
+
+        public string Method { get; }
+        public string SubPath { get; }
+        public string Body { get; }
+        public DateTime Time { get; }
+    }
+}
