@@ -13,18 +13,25 @@ namespace Program.Tests
     /// </summary>
     public sealed class Installation : IDisposable
     {
+        private const string InstallKey = @"Software\Quanedex\Install";
         private static readonly string[] Names = { "InstallPath", "configpath", "dbpath" };
         private readonly object[] _saved = new object[Names.Length];
 
         public Installation()
         {
             Root = Path.Combine(Path.GetTempPath(), "quanedex-tests-" + Guid.NewGuid().ToString("N"));
-            for (var i = 0; i < Names.Length; i++)
+            using (var key = Registry.LocalMachine.CreateSubKey(InstallKey))
             {
-                _saved[i] = Registry.GetValue(DConfiguration.InstallKey, Names[i], null);
-                var dir = Path.Combine(Root, Names[i]) + Path.DirectorySeparatorChar;
-                Directory.CreateDirectory(dir);
-                Registry.SetValue(DConfiguration.InstallKey, Names[i], dir);
+                for (var i = 0; i < Names.Length; i++)
+                {
+                    _saved[i] = key.GetValue(Names[i]);
+                    var dir = Path.Combine(Root, Names[i]) + Path.DirectorySeparatorChar;
+                    Directory.CreateDirectory(dir);
+                    key.SetValue(Names[i], dir);
+                }
+
+                // Mono keeps registry keys in memory per application domain: write them out for the domains and programs the tests start.
+                key.Flush();
             }
         }
 
@@ -45,14 +52,20 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Runs an action in a new application domain: the Konfigurator registers WPF metadata once per domain.
+        /// Runs an action in a new application domain: the Konfigurator registers WPF metadata once per domain, and
+        /// a new domain reads the registry afresh.
         /// </summary>
         public static void Isolated(CrossAppDomainDelegate action)
         {
             var domain = AppDomain.CreateDomain("Konfigurator-" + Guid.NewGuid().ToString("N"), null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                domain.DoCallBack(action);
+                var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                var failure = runner.Run(action);
+                if (failure != null)
+                {
+                    Assert.Fail(failure);
+                }
             }
             finally
             {
@@ -60,12 +73,31 @@ namespace Program.Tests
             }
         }
 
+        private sealed class Runner : MarshalByRefObject
+        {
+            public string Run(CrossAppDomainDelegate action)
+            {
+                try
+                {
+                    action();
+                    return null;
+                }
+                catch (Exception e)
+                {
+                    return e.ToString();
+                }
+            }
+        }
+
         public void Dispose()
         {
-            using (var key = Registry.LocalMachine.OpenSubKey(@"Software\Quanedex\Install", true))
+            using (var key = Registry.LocalMachine.CreateSubKey(InstallKey))
             {
                 for (var i = 0; i < Names.Length; i++)
                 {
+                    key.DeleteSubKeyTree("Proxy", false);
+                    key.DeleteSubKeyTree("Ocx", false);
+                    key.DeleteValue("LicenseServerUrl", false);
                     if (_saved[i] == null)
                     {
                         key.DeleteValue(Names[i], false);
@@ -75,6 +107,8 @@ namespace Program.Tests
                         key.SetValue(Names[i], _saved[i]);
                     }
                 }
+
+                key.Flush();
             }
 
             try

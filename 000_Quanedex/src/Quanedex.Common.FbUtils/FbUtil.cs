@@ -28,6 +28,9 @@ namespace Quanedex.Common.FbUtils
                 Database = fileName,
                 UserID = "SYSDBA",
                 Charset = "UTF8",
+
+                // Firebird embedded öffnet die Datei für einen Prozess allein: ohne Pool wird sie nach jeder Verbindung freigegeben.
+                Pooling = false,
             }.ToString();
         }
 

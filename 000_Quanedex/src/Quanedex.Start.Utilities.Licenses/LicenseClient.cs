@@ -17,7 +17,7 @@ namespace Quanedex.Start.Utilities.Licenses
     /// </summary>
     public sealed class LicenseClient : IDisposable
     {
-        private readonly HttpClient _http = new HttpClient();
+        private readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(DConfiguration.SysConnectionTimeout) };
 
         public bool IsLoggedIn => _http.DefaultRequestHeaders.Authorization != null;
 
@@ -34,7 +34,6 @@ namespace Quanedex.Start.Utilities.Licenses
         {
             var uri = new Uri(new Uri(DConfiguration.SysLicenseServerUrl), path);
             var body = new StringContent(JsonConvert.SerializeObject(content), Encoding.UTF8, "application/json");
-            _http.Timeout = TimeSpan.FromSeconds(DConfiguration.SysConnectionTimeout);
             using (var response = await _http.PostAsync(uri, body, ct))
             {
                 var text = await response.Content.ReadAsStringAsync();
