@@ -1,15 +1,24 @@
 using System;
 using System.Data.Common;
 using FirebirdSql.Data.FirebirdClient;
+using NHibernate;
+using NHibernate.Cfg;
+using NHibernate.Dialect;
+using NHibernate.Driver;
 using Quanedex.Common.FbUtils;
 
 namespace Quanedex.Common.DbUtil
 {
     /// <summary>
-    /// Die Verbindung zur Programmdatenbank nach den Einstellungen (<see cref="DConfiguration.SysDbType"/>).
+    /// Die Verbindung zur Programmdatenbank nach den Einstellungen (<see cref="DConfiguration.SysDbType"/>) und ihre
+    /// NHibernate-Sitzungen.
     /// </summary>
     public static class DatabaseHelper
     {
+        private static readonly object Lock = new object();
+        private static Configuration _configuration;
+        private static ISessionFactory _sessionFactory;
+
         public static string ConnectionString
         {
             get
@@ -17,7 +26,7 @@ namespace Quanedex.Common.DbUtil
                 switch (DConfiguration.SysDbType)
                 {
                     case DDatabaseType.Embedded:
-                        return FbUtil.GetEmbeddedConnectionString(FbUtil.GetFbDbFileName(DConfiguration.SysDbDir));
+                        return FbUtil.GetEmbeddedConnectionString(DatabaseName);
                     case DDatabaseType.Firebird:
                         var server = DConfiguration.SysDbNameForServerUnexpanded;
                         var pos = server.IndexOf(':');
@@ -35,9 +44,65 @@ namespace Quanedex.Common.DbUtil
             }
         }
 
+        /// <summary>
+        /// Die Datenbank: die Datei office.fdb (embedded) oder Server und Alias.
+        /// </summary>
+        public static string DatabaseName => DConfiguration.SysDbType == DDatabaseType.Firebird
+            ? DConfiguration.SysDbNameForServerUnexpanded
+            : FbUtil.GetFbDbFileName(DConfiguration.SysDbDir);
+
+        /// <summary>
+        /// Die Sitzungen der Datenbank; nach einem Wechsel der Datenbank werden sie neu aufgebaut.
+        /// </summary>
+        public static ISessionFactory SessionFactory
+        {
+            get
+            {
+                var connectionString = ConnectionString;
+                lock (Lock)
+                {
+                    if (_configuration == null || _configuration.GetProperty(NHibernate.Cfg.Environment.ConnectionString) != connectionString)
+                    {
+                        _sessionFactory?.Dispose();
+                        _configuration = CreateConfiguration(connectionString);
+                        _sessionFactory = _configuration.BuildSessionFactory();
+                    }
+
+                    return _sessionFactory;
+                }
+            }
+        }
+
         public static DbProviderFactory GetProvider()
         {
             return FirebirdClientFactory.Instance;
+        }
+
+        /// <summary>
+        /// Bringt das Schema der Datenbank auf den Stand der Entitäten.
+        /// </summary>
+        public static DbUpdater CreateUpdater()
+        {
+            var sessionFactory = SessionFactory;
+            return new DbUpdater(_configuration, sessionFactory);
+        }
+
+        public static IdUpdater CreateIdUpdater()
+        {
+            return new IdUpdater(SessionFactory);
+        }
+
+        private static Configuration CreateConfiguration(string connectionString)
+        {
+            var configuration = new Configuration();
+            configuration.DataBaseIntegration(db =>
+            {
+                db.ConnectionString = connectionString;
+                db.Dialect<FirebirdDialect>();
+                db.Driver<FirebirdClientDriver>();
+            });
+            configuration.AddMapping(EntityMapping.Create());
+            return configuration;
         }
     }
 }
