@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NHibernate.Linq;
+using Quanedex.Common;
 using Quanedex.Common.DbUtil;
+using Quanedex.Common.Entities;
 using Quanedex.Common.FbUtils;
 using Quanedex.Entities;
 using Xunit;
@@ -96,6 +98,18 @@ namespace Program.Tests
                     && x.MeldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.DUA
                     && SqlMethods.Like(x.MeldeDaten.DateiNummer, "%042"));
                 Assert.Same(meldung.DatenSendung, gesendet);
+            }
+        }
+    
+        [Fact]
+        public void The_settings_store_keeps_its_values_as_settings_entities()
+        {
+            DConfiguration.SysProxyServer = "proxy.intern";
+            using (var session = DConfigurationDb.SessionFactory.OpenSession())
+            {
+                var entry = session.Query<Settings>().Single(x => x.Key == "SysProxyServer");
+                Assert.Equal("config/SysProxyServer", entry.FullPath);
+                Assert.Equal("proxy.intern", entry.Value);
             }
         }
     }

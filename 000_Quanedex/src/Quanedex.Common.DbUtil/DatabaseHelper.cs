@@ -92,7 +92,10 @@ namespace Quanedex.Common.DbUtil
             return new IdUpdater(SessionFactory);
         }
 
-        private static Configuration CreateConfiguration(string connectionString)
+        /// <summary>
+        /// Die NHibernate-Konfiguration einer Firebird-Datenbank für die Entitäten <paramref name="entityTypes"/> (ohne Angabe: alle).
+        /// </summary>
+        internal static Configuration CreateConfiguration(string connectionString, params Type[] entityTypes)
         {
             var configuration = new Configuration();
             configuration.DataBaseIntegration(db =>
@@ -101,7 +104,7 @@ namespace Quanedex.Common.DbUtil
                 db.Dialect<FirebirdDialect>();
                 db.Driver<FirebirdClientDriver>();
             });
-            configuration.AddMapping(EntityMapping.Create());
+            configuration.AddMapping(EntityMapping.Create(entityTypes.Length == 0 ? EntityMapping.EntityTypes : entityTypes));
             return configuration;
         }
     }

@@ -29,7 +29,7 @@ namespace Quanedex.Common.DbUtil
             .Where(x => x.IsClass && !x.IsNested && Namespaces.Contains(x.Namespace) && x.GetProperty("Id") != null)
             .ToList();
 
-        internal static HbmMapping Create()
+        internal static HbmMapping Create(IEnumerable<Type> types)
         {
             var mapper = new ConventionModelMapper();
             mapper.IsEntity((type, declared) => EntityTypes.Contains(type));
@@ -101,7 +101,7 @@ namespace Quanedex.Common.DbUtil
             mapper.BeforeMapSet += (inspector, member, map) => MapCollection(inspector, member, map);
             mapper.BeforeMapList += (inspector, member, map) => MapCollection(inspector, member, map);
 
-            return mapper.CompileMappingFor(EntityTypes);
+            return mapper.CompileMappingFor(types);
         }
 
         /// <summary>

@@ -1,17 +1,25 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using FirebirdSql.Data.FirebirdClient;
+using System.Linq;
+using NHibernate;
+using Quanedex.Common.DbUtil;
 using Quanedex.Common.FbUtils;
+using Settings = Quanedex.Common.Entities.Settings;
 
 namespace Quanedex.Common
 {
     /// <summary>
-    /// Der Einstellungsspeicher: die Tabelle SETTINGS der Firebird-Datenbank config.fdb im Konfigurationsverzeichnis.
+    /// Der Einstellungsspeicher: die Einträge (<see cref="Settings"/>) der Firebird-Datenbank config.fdb im
+    /// Konfigurationsverzeichnis; die Werte der <see cref="DConfiguration"/>-Eigenschaften stehen im Pfad "config".
     /// </summary>
     public static class DConfigurationDb
     {
+        private const string PropertyPath = "config";
+        private static readonly object Lock = new object();
         private static Dictionary<string, string> _cache;
+        private static ISessionFactory _sessionFactory;
+        private static string _sessionFactoryFileName;
 
         /// <summary>
         /// Liest die Einstellungen nur einmal und hält sie danach im Speicher.
@@ -20,6 +28,38 @@ namespace Quanedex.Common
 
         public static string DatabaseFileName => Path.Combine(DConfiguration.SysConfigDir, "config.fdb");
 
+        /// <summary>
+        /// Die Sitzungen des Einstellungsspeichers; die Datenbank wird beim ersten Zugriff angelegt bzw. ihr Schema ergänzt.
+        /// </summary>
+        public static ISessionFactory SessionFactory
+        {
+            get
+            {
+                var fileName = DatabaseFileName;
+                lock (Lock)
+                {
+                    if (_sessionFactory == null || _sessionFactoryFileName != fileName)
+                    {
+                        if (!File.Exists(fileName))
+                        {
+                            FbUtil.CreateDatabase(fileName);
+                        }
+
+                        var configuration = DatabaseHelper.CreateConfiguration(FbUtil.GetEmbeddedConnectionString(fileName), typeof(Settings));
+                        _sessionFactory?.Dispose();
+                        _sessionFactory = configuration.BuildSessionFactory();
+                        _sessionFactoryFileName = fileName;
+                        using (var updater = new DbUpdater(configuration, _sessionFactory))
+                        {
+                            updater.Execute();
+                        }
+                    }
+
+                    return _sessionFactory;
+                }
+            }
+        }
+
         public static IDictionary<string, string> GetCurrentSettings()
         {
             if (UseSettingsCache && _cache != null)
@@ -27,18 +67,13 @@ namespace Quanedex.Common
                 return _cache;
             }
 
-            var settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            using (var con = Open())
-            using (var cmd = new FbCommand("SELECT NAME, SVALUE FROM SETTINGS", con))
-            using (var reader = cmd.ExecuteReader())
+            using (var session = SessionFactory.OpenStatelessSession())
             {
-                while (reader.Read())
-                {
-                    settings[reader.GetString(0)] = reader.IsDBNull(1) ? null : reader.GetString(1);
-                }
+                return _cache = session.Query<Settings>()
+                    .Where(x => x.Path == PropertyPath)
+                    .ToList()
+                    .ToDictionary(x => x.Key, x => x.TextValue, StringComparer.OrdinalIgnoreCase);
             }
-
-            return _cache = settings;
         }
 
         public static string GetValue(string name)
@@ -49,40 +84,20 @@ namespace Quanedex.Common
 
         public static void SetValue(string name, string value)
         {
-            using (var con = Open())
-            using (var cmd = new FbCommand("UPDATE OR INSERT INTO SETTINGS (NAME, SVALUE) VALUES (@name, @value) MATCHING (NAME)", con))
+            using (var session = SessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
             {
-                cmd.Parameters.AddWithValue("@name", name);
-                cmd.Parameters.AddWithValue("@value", (object)value ?? DBNull.Value);
-                cmd.ExecuteNonQuery();
+                var entry = session.Query<Settings>().SingleOrDefault(x => x.Path == PropertyPath && x.Key == name)
+                            ?? new Settings { Path = PropertyPath, Key = name };
+                entry.TextValue = value;
+                session.SaveOrUpdate(entry);
+                transaction.Commit();
             }
 
             if (_cache != null)
             {
                 _cache[name] = value;
             }
-        }
-
-        private static FbConnection Open()
-        {
-            var fileName = DatabaseFileName;
-            var isNew = !File.Exists(fileName);
-            if (isNew)
-            {
-                FbUtil.CreateDatabase(fileName);
-            }
-
-            var con = new FbConnection(FbUtil.GetEmbeddedConnectionString(fileName));
-            con.Open();
-            if (isNew)
-            {
-                using (var cmd = new FbCommand("CREATE TABLE SETTINGS (NAME VARCHAR(100) CHARACTER SET UTF8 NOT NULL PRIMARY KEY, SVALUE BLOB SUB_TYPE TEXT CHARACTER SET UTF8)", con))
-                {
-                    cmd.ExecuteNonQuery();
-                }
-            }
-
-            return con;
         }
     }
 }
