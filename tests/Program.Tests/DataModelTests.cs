@@ -69,8 +69,17 @@ namespace Program.Tests
                 sendung.Uebertragungen.Add(new EveUebertragung { DatenSendung = sendung, Timestamp = DateTime.Now, Erfolg = true });
                 sendung.DatenFehler.Add(new EveDatenFehler { DatenSendung = sendung, FehlerCode = "DSME020", FehlerText = "Versicherungsnummer fehlt" });
                 sendung.ProtocolEntry = sendung.CreateProtocolEntry("Eve", "Versand", annahmestelle, null);
+                var quittung = new EveServerAcknowledgement { Timestamp = DateTime.Now, Success = true };
+                quittung.Feedbacks.Add(new EveServerFeedback { Mandant = mandant, TrackingId = "T1" });
+                quittung.Feedbacks.Add(new EveServerFeedback { Mandant = mandant, TrackingId = "T2" });
+                foreach (var feedback in quittung.Feedbacks)
+                {
+                    feedback.Acknowledgements.Add(quittung);
+                }
+
                 session.Save(absender);
                 session.Save(annahmestelle);
+                session.Save(quittung);
                 session.Save(sendung.ProtocolEntry);
                 session.Save(meldeDaten);
                 session.Save(sendung);
@@ -98,6 +107,10 @@ namespace Program.Tests
                     && x.MeldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.DUA
                     && SqlMethods.Like(x.MeldeDaten.DateiNummer, "%042"));
                 Assert.Same(meldung.DatenSendung, gesendet);
+
+                var feedbacks = session.Query<EveServerFeedback>().OrderBy(x => x.TrackingId).ToList();
+                Assert.Equal(new[] { "T1", "T2" }, feedbacks.Select(x => x.TrackingId));
+                Assert.Same(Assert.Single(feedbacks[0].Acknowledgements), Assert.Single(feedbacks[1].Acknowledgements));
             }
         }
     

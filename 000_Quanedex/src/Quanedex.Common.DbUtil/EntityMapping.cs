@@ -36,6 +36,8 @@ namespace Quanedex.Common.DbUtil
             mapper.IsRootEntity((type, declared) => EntityTypes.Contains(type) && !EntityTypes.Contains(type.BaseType));
             mapper.IsTablePerClassHierarchy((type, declared) => EntityTypes.Any(x => x.BaseType == type) || EntityTypes.Contains(type.BaseType));
             mapper.IsPersistentId((member, declared) => member.Name == "Id");
+            mapper.IsManyToMany((member, declared) => GetManyToManyBackReference(member) != null);
+            mapper.IsOneToMany((member, declared) => GetElementEntity(member) != null && GetManyToManyBackReference(member) == null);
             mapper.IsPersistentProperty((member, declared) => member is PropertyInfo property && property.GetGetMethod() != null && property.GetSetMethod() != null);
 
             mapper.BeforeMapClass += (inspector, type, map) =>
@@ -97,6 +99,8 @@ namespace Quanedex.Common.DbUtil
                 map.Column(Quote(member.ToColumnName("_") + "Id"));
                 map.Lazy(LazyRelation.NoLazy);
             };
+            mapper.BeforeMapManyToMany += (inspector, member, map) =>
+                map.Column(Quote(member.LocalMember.GetPropertyOrFieldType().DetermineCollectionElementType().Name + "Id"));
             mapper.BeforeMapBag += (inspector, member, map) => MapCollection(inspector, member, map);
             mapper.BeforeMapSet += (inspector, member, map) => MapCollection(inspector, member, map);
             mapper.BeforeMapList += (inspector, member, map) => MapCollection(inspector, member, map);
@@ -133,15 +137,48 @@ namespace Quanedex.Common.DbUtil
         {
             var owner = member.GetContainerEntity(inspector);
             var element = member.LocalMember.GetPropertyOrFieldType().DetermineCollectionElementType();
+            map.Cascade(Cascade.All);
+            map.Lazy(CollectionLazy.Lazy);
+            if (GetManyToManyBackReference(member.LocalMember) != null)
+            {
+                // Beide Seiten sind Listen der anderen: eine Zwischentabelle, die Seite mit dem größeren Namen liest nur.
+                map.Table(Quote(string.Concat(new[] { owner.Name, element.Name }.OrderBy(x => x, StringComparer.Ordinal))));
+                map.Key(key => key.Column(Quote(owner.Name + "Id")));
+                map.Inverse(string.CompareOrdinal(owner.Name, element.Name) > 0);
+                return;
+            }
+
             var backReference = element.GetProperties().FirstOrDefault(x => x.PropertyType.IsAssignableFrom(owner) && x.PropertyType != typeof(object));
             map.Key(key => key.Column(Quote((backReference?.Name ?? owner.Name) + "Id")));
             map.Inverse(backReference != null);
-            map.Cascade(Cascade.All);
-            map.Lazy(CollectionLazy.Lazy);
             if (!EntityTypes.Contains(element))
             {
                 map.Table(Quote(owner.Name + member.LocalMember.Name));
             }
+        }
+
+        /// <summary>
+        /// Die Entität, deren Liste <paramref name="member"/> ist, oder null.
+        /// </summary>
+        private static Type GetElementEntity(MemberInfo member)
+        {
+            var type = member.GetPropertyOrFieldType();
+            if (type == typeof(string) || type == typeof(byte[]) || !typeof(System.Collections.IEnumerable).IsAssignableFrom(type))
+            {
+                return null;
+            }
+
+            var element = type.DetermineCollectionElementType();
+            return element != null && EntityTypes.Contains(element) ? element : null;
+        }
+
+        /// <summary>
+        /// Die Liste der Elemente, die ihrerseits den Besitzer der Liste <paramref name="member"/> enthält (viele zu viele).
+        /// </summary>
+        private static PropertyInfo GetManyToManyBackReference(MemberInfo member)
+        {
+            return GetElementEntity(member)?.GetProperties()
+                .FirstOrDefault(x => GetElementEntity(x)?.IsAssignableFrom(member.DeclaringType) == true);
         }
     }
 }

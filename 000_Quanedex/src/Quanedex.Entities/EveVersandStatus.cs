@@ -4,25 +4,28 @@ namespace Quanedex.Entities
     /// Der Versandstatus einer Datensendung.
     /// </summary>
     /// <remarks>
-    /// 1 und 7 sind die ausgehenden (noch zu versendenden) Zustände, 0 ist der noch nicht versandbereite Zustand;
-    /// die Werte werden in Abfragen auch als Zahl verglichen. Gleichbedeutende Schreibweisen haben denselben Wert.
+    /// Die Werte 0 bis 9 sind fest: die A1-Ansicht vergleicht sie als Zahl (1 und 7 sind dort die ausgehenden,
+    /// noch zu versendenden Zustände, 0 der noch nicht versandbereite Zustand). Gleichbedeutende Schreibweisen haben
+    /// denselben Wert, Zustände mit eigener Bedeutung einen eigenen Wert ab 10. Zustände, die der Client beim Abholen
+    /// der Rückmeldungen gleich behandelt (er holt nur <see cref="Send"/> ab, die Ansicht prüft ihre Schreibweise
+    /// erneut), haben denselben Wert wie <see cref="Gesendet"/>.
     /// </remarks>
     public enum EveVersandStatus
     {
-        /// <summary>Noch nicht versandbereit (Status unbestimmt, in Bearbeitung).</summary>
+        /// <summary>Noch nicht versandbereit, Status unbestimmt.</summary>
         Undefiniert = 0,
 
         /// <summary>Wie <see cref="Undefiniert"/>.</summary>
         Undefined = Undefiniert,
 
-        /// <summary>In Bearbeitung (wie <see cref="Undefiniert"/>).</summary>
-        InBearbeitung = Undefiniert,
+        /// <summary>In Bearbeitung: wird noch bearbeitet, erscheint weder im Postausgang noch bei den gesendeten Daten.</summary>
+        InBearbeitung = 10,
 
-        /// <summary>Als Entwurf geschrieben (wie <see cref="Undefiniert"/>).</summary>
-        WrittenDraft = Undefiniert,
+        /// <summary>Als Entwurf geschrieben, noch nicht versandbereit.</summary>
+        WrittenDraft = 11,
 
-        /// <summary>Wartet auf Bestätigung durch den Anwender (wie <see cref="Undefiniert"/>).</summary>
-        Confirm = Undefiniert,
+        /// <summary>Wartet auf die Bestätigung durch den Anwender, noch nicht versandbereit.</summary>
+        Confirm = 12,
 
         /// <summary>Bereitgestellt, bereit zum Versand.</summary>
         Bereitgestellt = 1,
@@ -30,29 +33,32 @@ namespace Quanedex.Entities
         /// <summary>Wie <see cref="Bereitgestellt"/>.</summary>
         BereitZumVersand = Bereitgestellt,
 
-        /// <summary>Angenommen und versandbereit (wie <see cref="Bereitgestellt"/>).</summary>
-        Angenommen = Bereitgestellt,
-
-        /// <summary>Offen, noch nicht versandt (wie <see cref="Bereitgestellt"/>).</summary>
-        Offen = Bereitgestellt,
-
-        /// <summary>Angelegt und versandbereit (wie <see cref="Bereitgestellt"/>).</summary>
-        Created = Bereitgestellt,
-
-        /// <summary>Angelegt und versandbereit (wie <see cref="Bereitgestellt"/>).</summary>
-        Create = Bereitgestellt,
-
-        /// <summary>Von der Anwendung vorbereitet (wie <see cref="Bereitgestellt"/>).</summary>
-        VorbereitetAnwendung = Bereitgestellt,
-
-        /// <summary>Gültig und versandbereit (wie <see cref="Bereitgestellt"/>).</summary>
-        Valid = Bereitgestellt,
-
-        /// <summary>Im Postausgang (wie <see cref="Bereitgestellt"/>).</summary>
-        Post = Bereitgestellt,
-
-        /// <summary>In den Postausgang zurückgelegt (wie <see cref="Bereitgestellt"/>).</summary>
+        /// <summary>
+        /// Erneut in den Postausgang gelegt ("Zum Versand bereitstellen", wie <see cref="Bereitgestellt"/>; die
+        /// A1-Ansicht zeigt nur 1 und 7 im Postausgang).
+        /// </summary>
         Outgoing = Bereitgestellt,
+
+        /// <summary>Beim Import (ELSTER) angenommen, die Prüfung der Daten war fehlerfrei.</summary>
+        Angenommen = 13,
+
+        /// <summary>Offen: der Versand (ELSTER) steht an, wurde aber noch nicht begonnen.</summary>
+        Offen = 14,
+
+        /// <summary>Angelegt (rvBEA-Registrierung, SV-Meldung) und im Postausgang.</summary>
+        Created = 15,
+
+        /// <summary>Wie <see cref="Created"/>.</summary>
+        Create = Created,
+
+        /// <summary>Von der Anwendung vorbereitet und im Postausgang.</summary>
+        VorbereitetAnwendung = 16,
+
+        /// <summary>Gültig (ELSTER-Prüfung bestanden) und im Postausgang.</summary>
+        Valid = 17,
+
+        /// <summary>Im Postausgang (AAG).</summary>
+        Post = 18,
 
         /// <summary>Versandt, Rückmeldung steht noch aus.</summary>
         Gesendet = 2,
@@ -66,26 +72,38 @@ namespace Quanedex.Entities
         /// <summary>Versandt ohne Rückmeldung (wie <see cref="Gesendet"/>).</summary>
         VersendetOhneRueckmeldung = Gesendet,
 
-        /// <summary>Versand war in Ordnung, Rückmeldung abholbar (wie <see cref="Gesendet"/>).</summary>
-        VersandOkay = Gesendet,
-
         /// <summary>Eingereicht (wie <see cref="Gesendet"/>).</summary>
         Submitted = Gesendet,
 
-        /// <summary>Quittung abholbar (wie <see cref="Gesendet"/>).</summary>
+        /// <summary>
+        /// Versand in Ordnung, Rückmeldung abholbar (wie <see cref="Gesendet"/>: die Gesamtansicht gibt das Abholen
+        /// für diesen Status frei, der Client holt nur <see cref="Send"/> ab).
+        /// </summary>
+        VersandOkay = Gesendet,
+
+        /// <summary>
+        /// Quittung abholbar (wie <see cref="Gesendet"/>: die AAG-Ansicht holt nur diesen Status ab, der Client reicht
+        /// ihr nur <see cref="Send"/> weiter).
+        /// </summary>
         Quittung = Gesendet,
 
-        /// <summary>Rückmeldeliste abholbar (wie <see cref="Gesendet"/>).</summary>
+        /// <summary>
+        /// Rückmeldeliste abholbar (wie <see cref="Gesendet"/>: die A1-Ansicht holt nur diesen Status ab, der Client
+        /// reicht ihr nur <see cref="Send"/> weiter).
+        /// </summary>
         Elster_ListeVorhanden = Gesendet,
 
-        /// <summary>Signiert versandt, Rückmeldung abholbar (wie <see cref="Gesendet"/>).</summary>
+        /// <summary>
+        /// Signiert versandt, Rückmeldung abholbar (wie <see cref="Gesendet"/>: die rvBEA-Ansicht holt nur diesen
+        /// Status ab, der Client reicht ihr nur <see cref="Send"/> weiter).
+        /// </summary>
         SignedReady = Gesendet,
 
-        /// <summary>Beim Empfänger hinzugefügt, Rückmeldung abholbar (wie <see cref="Gesendet"/>).</summary>
-        Added = Gesendet,
+        /// <summary>Beim Empfänger (ELSTER) hinzugefügt, die Bestätigung ist noch abzuholen.</summary>
+        Added = 19,
 
-        /// <summary>Erste ELSTER-Antwort erhalten, Quittung steht noch aus (wie <see cref="Gesendet"/>).</summary>
-        Elster1Response = Gesendet,
+        /// <summary>Die erste ELSTER-Antwort ist eingegangen, die Quittung steht noch aus; kann nicht erneut bereitgestellt werden.</summary>
+        Elster1Response = 20,
 
         /// <summary>Der Empfang wurde bestätigt, das Verarbeitungsergebnis steht noch aus.</summary>
         Empfangsbestätigung = 3,
@@ -93,8 +111,8 @@ namespace Quanedex.Entities
         /// <summary>Versandt mit positiver Rückmeldung (wie <see cref="Empfangsbestätigung"/>).</summary>
         VersendetMitPositiverRueckmeldung = Empfangsbestätigung,
 
-        /// <summary>Übermittlung abgeschlossen (wie <see cref="Empfangsbestätigung"/>).</summary>
-        Completed = Empfangsbestätigung,
+        /// <summary>Die Übermittlung ist abgeschlossen.</summary>
+        Completed = 21,
 
         /// <summary>Daten erfolgreich verarbeitet.</summary>
         Erfolgreich = 4,
@@ -129,7 +147,7 @@ namespace Quanedex.Entities
         /// <summary>Fehlerhaft quittiert (wie <see cref="Abgewiesen"/>).</summary>
         Quittung_Fehlerhaft = Abgewiesen,
 
-        /// <summary>Versandbereit, aber fehlerhaft oder angehalten.</summary>
+        /// <summary>Die Daten sind fehlerhaft (Prüfung mit Fehlern), sie stehen im Postausgang.</summary>
         Fehlerhaft = 7,
 
         /// <summary>Mit Fehlern vorbereitet (wie <see cref="Fehlerhaft"/>).</summary>
@@ -138,20 +156,20 @@ namespace Quanedex.Entities
         /// <summary>Beim Import als fehlerhaft erkannt (wie <see cref="Fehlerhaft"/>).</summary>
         ImportierenFehler = Fehlerhaft,
 
-        /// <summary>Angehalten (wie <see cref="Fehlerhaft"/>).</summary>
-        Stopped = Fehlerhaft,
+        /// <summary>Angehalten: der Versand wurde gestoppt.</summary>
+        Stopped = 22,
 
-        /// <summary>Zur Bearbeitung zurückgestellt (wie <see cref="Fehlerhaft"/>).</summary>
-        Edit = Fehlerhaft,
+        /// <summary>Zur Bearbeitung zurückgestellt.</summary>
+        Edit = 23,
 
-        /// <summary>Mobil vorbereitet, noch zu prüfen (wie <see cref="Fehlerhaft"/>).</summary>
-        VorbereitetMobil = Fehlerhaft,
+        /// <summary>Mobil vorbereitet, noch zu prüfen.</summary>
+        VorbereitetMobil = 24,
 
-        /// <summary>Fehler bei der Annahme (wie <see cref="Fehlerhaft"/>).</summary>
-        AnnahmeError = Fehlerhaft,
+        /// <summary>Die Annahmestelle hat bei der Annahme einen Fehler gemeldet.</summary>
+        AnnahmeError = 25,
 
-        /// <summary>Qualitätsprüfung nicht bestanden, nicht versendbar (wie <see cref="Fehlerhaft"/>).</summary>
-        Quality = Fehlerhaft,
+        /// <summary>Qualitätsprüfung nicht bestanden, nicht versendbar.</summary>
+        Quality = 26,
 
         /// <summary>Die Übertragung ist fehlgeschlagen.</summary>
         Fehlgeschlagen = 8,
