@@ -118,9 +118,55 @@ namespace Quanedex.Common
 
         public static string SysProxyPwd { get => Get("SysProxyPwd", string.Empty); set => Set("SysProxyPwd", value); }
 
+        /// <summary>
+        /// Der Proxyserver (Rechnername oder Adresse), wie ihn der Konfigurator unter <see cref="SysProxyServer"/> speichert.
+        /// </summary>
+        public static string SysProxyAddress => SysProxyServer;
+
         public static bool OluempUseHttpInsteadOfHttps { get => Get("OluempUseHttpInsteadOfHttps", false); set => Set("OluempUseHttpInsteadOfHttps", value); }
 
         public static bool OluempSkipCertificateValidation { get => Get("OluempSkipCertificateValidation", false); set => Set("OluempSkipCertificateValidation", value); }
+
+        /// <summary>
+        /// Adresse des GKV-Kommunikationsservers für eXTra 1.4 (Registry-Wert GkvKomServerUrl); Anfragen und Quittungen gehen
+        /// an die Pfade <c>anfrage/extra14.anfrage</c> und <c>quittung/extra14.quittung</c> darunter.
+        /// </summary>
+        public static string OluempGkvKomServerUrl => (string)Registry.GetValue(InstallKey, "GkvKomServerUrl", null) ?? "https://verarbeitung.gkv-kommunikationsserver.de/";
+
+        /// <summary>
+        /// Alle Meldungen über den GKV-Kommunikationsserver versenden, auch die, die sonst per E-Mail gingen.
+        /// </summary>
+        public static bool OluempActivateGkvKomServer { get => Get("OluempActivateGkvKomServer", false); set => Set("OluempActivateGkvKomServer", value); }
+
+        /// <summary>
+        /// Die Anfragen und Antworten jeder eXTra-Übertragung in der Datenbank aufbewahren.
+        /// </summary>
+        public static bool OluempLogExtraTransmissions { get => Get("OluempLogExtraTransmissions", false); set => Set("OluempLogExtraTransmissions", value); }
+
+        /// <summary>
+        /// Die temporären Dateien einer Übertragung (z. B. über cURL) zur Fehlersuche nicht löschen.
+        /// </summary>
+        public static bool OluempDebugDontDeleteTempfiles { get => Get("OluempDebugDontDeleteTempfiles", false); set => Set("OluempDebugDontDeleteTempfiles", value); }
+
+        /// <summary>
+        /// Meldungen als Testdaten versenden.
+        /// </summary>
+        public static bool SysSendTestData { get => Get("SysSendTestData", false); set => Set("SysSendTestData", value); }
+
+        /// <summary>
+        /// eXTra-Nachrichten mit Testkennzeichen versenden (der Server verarbeitet sie nur zum Test).
+        /// </summary>
+        public static bool SysSendExtraTestMessage { get => Get("SysSendExtraTestMessage", false); set => Set("SysSendExtraTestMessage", value); }
+
+        /// <summary>
+        /// Betrieb im Verfahrensprüfungstest der ITSG (EVPT): Rückmeldungen werden je Annahmestelle des Tests abgeholt.
+        /// </summary>
+        public static bool SysEvptMode { get => Get("SysEvptMode", false); set => Set("SysEvptMode", value); }
+
+        /// <summary>
+        /// Zu alte Zertifikate der Annahmestellen automatisch neu laden.
+        /// </summary>
+        public static bool SysRenewEndpointCertsAutomatic { get => Get("SysRenewEndpointCertsAutomatic", true); set => Set("SysRenewEndpointCertsAutomatic", value); }
 
         public static bool SysCertAskForException { get => Get("SysCertAskForException", true); set => Set("SysCertAskForException", value); }
 
@@ -209,6 +255,15 @@ namespace Quanedex.Common
             }
 
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Liest eine Ja/Nein-Einstellung eines Programmteils (gespeichert unter Programmteil + Schlüssel, z. B.
+        /// "OluempInstallCertificates").
+        /// </summary>
+        public static bool GetAppBool(string app, string key, bool dflt = false)
+        {
+            return Get(app + key, dflt);
         }
 
         internal static T Get<T>(string name, T defaultValue)

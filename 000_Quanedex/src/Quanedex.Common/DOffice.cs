@@ -1,8 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Security.AccessControl;
 using System.Security.Principal;
+using Quanedex.Common.DbUtil;
+using Quanedex.Entities;
 
 namespace Quanedex.Common
 {
@@ -23,6 +26,63 @@ namespace Quanedex.Common
         public static string ClientMdbFileName => Path.Combine(DConfiguration.SysConfigDir, ClientMdbName);
 
         public static string FoundOfficeStartExe => Path.Combine(DConfiguration.SysInstallDir ?? string.Empty, "Start", "Start.exe");
+
+        /// <summary>
+        /// Der Mandant, mit dem das Hauptprogramm arbeitet (Einstellung OfficeMandantId); ohne Einstellung der erste Mandant
+        /// der Datenbank.
+        /// </summary>
+        public static int MandantId
+        {
+            get
+            {
+                var mandantId = DConfiguration.Get<int?>("OfficeMandantId", null);
+                if (mandantId != null)
+                {
+                    return mandantId.Value;
+                }
+
+                using (var session = DatabaseHelper.SessionFactory.OpenStatelessSession())
+                {
+                    var ids = session.Query<Mandant>().Select(x => x.Id).OrderBy(x => x).Take(1).ToList();
+                    if (ids.Count == 0)
+                    {
+                        throw new InvalidOperationException("In der Datenbank ist kein Mandant angelegt.");
+                    }
+
+                    return ids[0];
+                }
+            }
+        }
+
+        /// <summary>
+        /// Die Firma des Mandanten, mit der das Hauptprogramm arbeitet (Einstellung OfficeCompanyId); -1 steht für die
+        /// Standardfirma.
+        /// </summary>
+        public static int CompanyId => DConfiguration.Get("OfficeCompanyId", -1);
+
+        /// <summary>
+        /// Sucht eine Datei des Programms (z. B. "curl.exe" oder "Data\Reports\...") im Installationsverzeichnis und im
+        /// Verzeichnis des laufenden Programms. Liegt sie in keinem, kommt der Pfad unverändert zurück
+        /// (ein Programm wird dann im Suchpfad gesucht).
+        /// </summary>
+        public static string FindPathFor(string relativePath)
+        {
+            foreach (var dir in new[] { DConfiguration.SysInstallDir, AppDomain.CurrentDomain.BaseDirectory })
+            {
+                if (string.IsNullOrEmpty(dir))
+                {
+                    continue;
+                }
+
+                var path = Path.Combine(dir, relativePath);
+                if (File.Exists(path))
+                {
+                    return path;
+                }
+            }
+
+            return relativePath;
+        }
 
         /// <summary>
         /// Beendet das Programm, wenn im Installationsverzeichnis keine Installation vorliegt.

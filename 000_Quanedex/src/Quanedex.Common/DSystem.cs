@@ -1,12 +1,19 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Security.Principal;
 
 namespace Quanedex.Common
 {
     public static class DSystem
     {
+        /// <summary>
+        /// Die Dateiversion des laufenden Programms (ohne Programm, z. B. unter einem Testlauf: die dieser Bibliothek).
+        /// </summary>
+        public static string Fileversion =>
+            FileVersionInfo.GetVersionInfo((Assembly.GetEntryAssembly() ?? typeof(DSystem).Assembly).Location).FileVersion;
+
         public static bool IsAdmin()
         {
             return new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);

@@ -12,6 +12,14 @@ namespace Quanedex.Common
         private static int _skipping;
         private readonly bool _skipValidation;
 
+        /// <summary>
+        /// Ein Wächter nach der Einstellung <see cref="DConfiguration.OluempSkipCertificateValidation"/>.
+        /// </summary>
+        public SslCertificateGuard()
+            : this(DConfiguration.OluempSkipCertificateValidation)
+        {
+        }
+
         public SslCertificateGuard(bool skipValidation)
         {
             _skipValidation = skipValidation;

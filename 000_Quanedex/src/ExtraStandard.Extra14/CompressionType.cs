@@ -1,0 +1,21 @@
+using System.Xml.Serialization;
+
+namespace ExtraStandard.Extra14
+{
+    /// <summary>
+    /// Eine Komprimierung der Nutzdaten mit ihrer Reihenfolge und den Datengrößen davor und danach.
+    /// </summary>
+    [XmlType(Namespace = ExtraNamespaces.PlugIns)]
+    public class CompressionType
+    {
+        public CompressionAlgorithmType Algorithm { get; set; }
+
+        public DataType InputData { get; set; }
+
+        public DataType OutputData { get; set; }
+
+        /// <summary>Die Position in der Reihenfolge der Transformationen.</summary>
+        [XmlAttribute(DataType = "positiveInteger")]
+        public string order { get; set; }
+    }
+}

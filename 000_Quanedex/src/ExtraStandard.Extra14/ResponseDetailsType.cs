@@ -1,0 +1,21 @@
+using System;
+using System.Xml.Serialization;
+
+namespace ExtraStandard.Extra14
+{
+    /// <summary>
+    /// Die Angaben zur Antwort (Kennung, Zeitpunkt, Meldungen).
+    /// </summary>
+    [XmlType(Namespace = ExtraNamespaces.Components)]
+    public class ResponseDetailsType
+    {
+        public ClassifiableIDType ResponseID { get; set; }
+
+        public DateTime TimeStamp { get; set; }
+
+        [XmlIgnore]
+        public bool TimeStampSpecified { get; set; }
+
+        public ReportType Report { get; set; }
+    }
+}

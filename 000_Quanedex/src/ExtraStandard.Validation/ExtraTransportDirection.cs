@@ -1,0 +1,14 @@
+namespace ExtraStandard.Validation
+{
+    /// <summary>
+    /// Die Richtung der zu prüfenden Nachricht.
+    /// </summary>
+    public enum ExtraTransportDirection
+    {
+        /// <summary>Anfrage an den Server.</summary>
+        Request,
+
+        /// <summary>An den Server (wie <see cref="Request"/>).</summary>
+        To = Request,
+    }
+}

@@ -1,0 +1,18 @@
+namespace SocialInsurance.Germany.Messages.Pocos.AAG
+{
+    /// <summary>
+    /// Datensatz Erstattung AAG DSER (Version 03).
+    /// </summary>
+    public class DSER03 : Datensatz
+    {
+        /// <summary>
+        /// Vom Absender vergebene Datensatz-ID.
+        /// </summary>
+        public string DSID { get; set; }
+
+        /// <summary>
+        /// Fehlerkennzeichen.
+        /// </summary>
+        public FehlerKennzeichen FEKZ { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Quanedex.Elster.Eric (ErfolgTyp): the success entry of the EricBearbeiteVorgang result.
+namespace Quanedex.Elster.Eric
+{
+    /// <summary>
+    /// Erfolgreiche Bearbeitung.
+    /// </summary>
+    public class ErfolgTyp
+    {
+        /// <summary>
+        /// Die Nutzdatentickets der erfolgreich bearbeiteten Nutzdatenblöcke.
+        /// </summary>
+        public string[] Telenummer { get; set; }
+    }
+}
