@@ -103,7 +103,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbeu.Kennung] {0}", errorMessage), e);
@@ -124,7 +124,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GBLD");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsland'";
                     log.Error(string.Format("[DatenbausteinDbeu.Geburtsland] {0}", errorMessage), e);
@@ -145,7 +145,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EUVSNR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'EuropaeischeVsnr'";
                     log.Error(string.Format("[DatenbausteinDbeu.EuropaeischeVsnr] {0}", errorMessage), e);

@@ -111,7 +111,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbez.Kennung] {0}", errorMessage), e);
@@ -132,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error(string.Format("[DatenbausteinDbez.KennzeichenStorno] {0}", errorMessage), e);
@@ -153,7 +153,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("LEAT");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Leistungsart'";
                     log.Error(string.Format("[DatenbausteinDbez.Leistungsart] {0}", errorMessage), e);
@@ -174,7 +174,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GDMQ");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Abgabegrund'";
                     log.Error(string.Format("[DatenbausteinDbez.Abgabegrund] {0}", errorMessage), e);
@@ -195,7 +195,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
                     log.Error(string.Format("[DatenbausteinDbez.ZeitraumBeginn] {0}", errorMessage), e);
@@ -216,7 +216,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error(string.Format("[DatenbausteinDbez.ZeitraumEnde] {0}", errorMessage), e);
@@ -237,7 +237,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Waehrungskennzeichen'";
                     log.Error(string.Format("[DatenbausteinDbez.Waehrungskennzeichen] {0}", errorMessage), e);
@@ -258,7 +258,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error(string.Format("[DatenbausteinDbez.Entgelt] {0}", errorMessage), e);
@@ -279,7 +279,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BY");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Beitragsanteil'";
                     log.Error(string.Format("[DatenbausteinDbez.Beitragsanteil] {0}", errorMessage), e);
@@ -300,7 +300,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZRK");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'KennzeichenRechtskreis'";
                     log.Error(string.Format("[DatenbausteinDbez.KennzeichenRechtskreis] {0}", errorMessage), e);
@@ -321,7 +321,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMWE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Wiedereingliederungsfall'";
                     log.Error(string.Format("[DatenbausteinDbez.Wiedereingliederungsfall] {0}", errorMessage), e);

@@ -146,7 +146,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbfe.Kennung] {0}", errorMessage), e);
@@ -167,7 +167,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Fehler'";
                     log.Error(string.Format("[DatenbausteinDbfe.Fehler] {0}", errorMessage), e);

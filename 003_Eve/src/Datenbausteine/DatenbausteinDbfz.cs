@@ -110,7 +110,7 @@ namespace Eve.MeldeDaten.Archivdruck
                                           fieldValue);
                 }
             }
-            catch (Exception) {}
+            catch (System.Exception) {}
 
             return Eve.MeldeDaten.Archivdruck.DatenbausteinDbfzw.GetFehlerInfo(fehlerId);
         }
@@ -202,7 +202,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbfz.Kennung] {0}", errorMessage), e);
@@ -223,7 +223,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(GetFieldByKurzBezeichnung("ANFZ"));
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error(string.Format("[DatenbausteinDbfz.AnzahlAngehaengterDatenbaustein] {0}", errorMessage), e);

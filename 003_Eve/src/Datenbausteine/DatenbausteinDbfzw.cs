@@ -108,7 +108,7 @@ namespace Eve.MeldeDaten.Archivdruck
                                           null);
                 }
             }
-            catch (Exception) {}
+            catch (System.Exception) {}
             return null;
         }
 
@@ -158,7 +158,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEHLBEG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Beginn'";
                     log.Error(string.Format("[DatenbausteinDbfzw.Beginn] {0}", errorMessage), e);
@@ -179,7 +179,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEHLART");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Art'";
                     log.Error(string.Format("[DatenbausteinDbfzw.Art] {0}", errorMessage), e);
@@ -201,7 +201,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEHLEND");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Ende'";
                     log.Error(string.Format("[DatenbausteinDbfzw.Ende] {0}", errorMessage), e);

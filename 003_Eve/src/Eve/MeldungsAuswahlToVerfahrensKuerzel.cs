@@ -13,7 +13,7 @@ namespace Eve.DB
 		    List<EveMeldeDatenVerfahrensKuerzel> retval = new List<EveMeldeDatenVerfahrensKuerzel>();
 		    foreach (MeldungsAuswahl item in Enum.GetValues(typeof(MeldungsAuswahl)))
 		    {
-			    if ((item == MeldungsAuswahl.Default))
+			    if ((item != MeldungsAuswahl.None))
 			    {
 				    if (isFlagSet(auswahl, item))
 				    {

@@ -220,7 +220,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatensatzDsko.Kennung] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -232,7 +232,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("VF");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Verfahren'";
 					log.Error("[DatensatzDsko.Verfahren] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -244,7 +244,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("BBNRAB");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
 					log.Error("[DatensatzDsko.BetriebsNrAbsender] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -256,7 +256,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("BBNREP");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
 					log.Error("[DatensatzDsko.BetriebsNrEmpfaenger] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -268,7 +268,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("VERNR");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'DatensatzVersion'";
 					log.Error("[DatensatzDsko.DatensatzVersion] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -283,7 +283,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("ED");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'ErstellDatum'";
 					log.Error("[DatensatzDsko.ErstellDatum] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -295,7 +295,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("FEKZ");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
 					log.Error("[DatensatzDsko.FehlerKennzeichen] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -307,7 +307,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'FehlerAnzahl'";
 					log.Error("[DatensatzDsko.FehlerAnzahl] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -319,7 +319,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("BBNRER");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BetriebsNrErsteller'";
 					log.Error("[DatensatzDsko.BetriebsNrErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -331,7 +331,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("PROD-ID");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'SoftwareProduktId'";
 					log.Error("[DatensatzDsko.SoftwareProduktId] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -343,7 +343,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("MOD-ID");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'SoftwareModifikationsId'";
 					log.Error("[DatensatzDsko.SoftwareModifikationsId] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -355,7 +355,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME1");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'NameErsteller'";
 					log.Error("[DatensatzDsko.NameErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -367,7 +367,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME2");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Name2Ersteller'";
 					log.Error("[DatensatzDsko.Name2Ersteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -379,7 +379,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME3");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Name3Ersteller'";
 					log.Error("[DatensatzDsko.Name3Ersteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -391,7 +391,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("PLZ");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'PostleitzahlErsteller'";
 					log.Error("[DatensatzDsko.PostleitzahlErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -403,7 +403,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("ORT");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'OrtErsteller'";
 					log.Error("[DatensatzDsko.OrtErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -415,7 +415,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("STR");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'StrasseErsteller'";
 					log.Error("[DatensatzDsko.StrasseErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -427,7 +427,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NR");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'HausNrErsteller'";
 					log.Error("[DatensatzDsko.HausNrErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -439,7 +439,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("ANR-AP");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'AnredeAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.AnredeAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -451,7 +451,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME-AP");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'NameAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.NameAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -463,7 +463,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("TEL-AP");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'TelAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.TelAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -475,7 +475,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("FAX-AP");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'FaxAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.FaxAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -487,7 +487,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("EMAIL-AP");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'EmailAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.EmailAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -499,7 +499,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("VERBEST");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BestaetigungFehlerfreierVearbeitung'";
 					log.Error("[DatensatzDsko.BestaetigungFehlerfreierVearbeitung] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -511,7 +511,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("FERUECK");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'UebermittlungFehlerprotokoll'";
 					log.Error("[DatensatzDsko.UebermittlungFehlerprotokoll] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -523,7 +523,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("RES");
 				}
-				catch (Exception ex) {
+				catch (System.Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Reserve'";
 					log.Error("[DatensatzDsko.Reserve] " + meldung, ex);
 					throw new EveException(meldung, ex);

@@ -231,7 +231,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatensatzDsqu.Kennung] " + msg, e);
@@ -251,7 +251,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatensatzDsqu.Reserve] " + msg, e);
@@ -271,7 +271,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRAB");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
                     log.Error("[DatensatzDsqu.BetriebsNrAbsender] " + msg, e);
@@ -291,7 +291,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNREP");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
                     log.Error("[DatensatzDsqu.BetriebsNrEmpfaenger] " + msg, e);
@@ -311,7 +311,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERNR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versionsnummer'";
                     log.Error("[DatensatzDsqu.Versionsnummer] " + msg, e);
@@ -342,7 +342,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ED");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error("[DatensatzDsqu.DatumErstellung] " + msg, e);
@@ -362,7 +362,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEKZ");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
                     log.Error("[DatensatzDsqu.FehlerKennzeichen] " + msg, e);
@@ -382,7 +382,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
                     log.Error("[DatensatzDsqu.FehlerAnzahl] " + msg, e);
@@ -402,7 +402,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERKP");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsnummerKernpruefung'";
                     log.Error("[DatensatzDsqu.VersionsnummerKernpruefung] " + msg, e);
@@ -422,7 +422,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE2");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve2'";
                     log.Error("[DatensatzDsqu.Reserve2] " + msg, e);
@@ -442,7 +442,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMQD").ToUpper() == "J";
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbqdVorhanden'";
                     log.Error("[DatensatzDsqu.IstDatenbausteinDbqdVorhanden] " + msg, e);
@@ -462,7 +462,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMQK").ToUpper() == "J";
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbqkVorhanden'";
                     log.Error("[DatensatzDsqu.IstDatenbausteinDbqkVorhanden] " + msg, e);
@@ -482,7 +482,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMQV").ToUpper() == "J";
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbqvVorhanden'";
                     log.Error("[DatensatzDsqu.IstDatenbausteinDbqvVorhanden] " + msg, e);
@@ -502,7 +502,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE3");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve3'";
                     log.Error("[DatensatzDsqu.Reserve3] " + msg, e);

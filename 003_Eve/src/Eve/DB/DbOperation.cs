@@ -1,6 +1,6 @@
 using Quanedex.Entities;
 using Eve.Elster;
-using Eve.Exceptions;
+using Eve.Exception;
 using Eve.MeldeDaten;
 using log4net;
 using NHibernate.Linq;
@@ -185,7 +185,7 @@ namespace Eve.DB
 						throw new NotSupportedException("Es werden nur die Verfahren LStA und ElsterLohn unterstützt");
 				}
 		    }
-		    catch (Exception ex)
+		    catch (System.Exception ex)
 		    {
 				meldeDaten.DatenSendung.VersandStatus = EveVersandStatus.ImportierenFehler;
 

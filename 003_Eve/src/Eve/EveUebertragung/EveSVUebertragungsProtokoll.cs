@@ -53,7 +53,7 @@ namespace Eve.Uebertragung
                         .Select(quittungsEintrag => quittungsEintrag)
                         .ToArray();
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.Error("Fehler beim Erstellen des SV-Protokolls", ex);
                     throw;

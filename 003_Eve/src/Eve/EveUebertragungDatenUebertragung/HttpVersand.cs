@@ -69,7 +69,7 @@ namespace Eve.Uebertragung
                     Log.Error("Fehler beim Senden des Http-Requests: " + this.ErrMsg, ex);
                     return false;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     this.ErrMsg = ex.Message;
                     Log.Error("Fehler beim Senden des Http-Requests: " + this.ErrMsg, ex);
@@ -92,7 +92,7 @@ namespace Eve.Uebertragung
                     Log.Error("Fehler beim Lesen der Http-Response: " + this.ErrMsg, ex);
                     return false;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     this.ErrMsg = ex.Message;
                     Log.Error("Fehler beim Lesen der Http-Response: " + this.ErrMsg, ex);

@@ -10,6 +10,6 @@ namespace Eve.Uebertragung
         public TransferContentException(string message) : base(message) { }
         [SecuritySafeCritical]
         protected TransferContentException(SerializationInfo info, StreamingContext context) : base(info, context) { }
-        public TransferContentException(string message, Exception innerException) : base(message, innerException) { }
+        public TransferContentException(string message, System.Exception innerException) : base(message, innerException) { }
     }
 }

@@ -11,6 +11,6 @@ namespace Eve.Uebertragung
         public TransferException(string message) : base(message) { }
         [SecuritySafeCritical]
         protected TransferException(SerializationInfo info, StreamingContext context) : base(info, context) { }
-        public TransferException(string message, Exception innerException) : base(message, innerException) { }
+        public TransferException(string message, System.Exception innerException) : base(message, innerException) { }
     }
 }

@@ -10,6 +10,6 @@ namespace Eve.Uebertragung
         public TransferProtocolException(string message) : base(message) { }
         [SecuritySafeCritical]
         protected TransferProtocolException(SerializationInfo info, StreamingContext context) : base(info, context) { }
-        public TransferProtocolException(string message, Exception innerException) : base(message, innerException) { }
+        public TransferProtocolException(string message, System.Exception innerException) : base(message, innerException) { }
     }
 }

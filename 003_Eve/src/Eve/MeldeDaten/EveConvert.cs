@@ -25,7 +25,7 @@ namespace Eve.MeldeDaten
                 var reader = new StreamReader(ms, MessageEncoding);
                 return reader.ReadToEnd();
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 log.Error("[EveConvert.GetStringFromByteArray] Fehler bei Umwandlung eines Byte-Array in einen String");
                 throw new EveException("Fehler bei Umwandlung eines Byte-Array in einen String", ex);

@@ -118,7 +118,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbbm.Kennung] " + text, e);
@@ -135,7 +135,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatenbausteinDbbm.KennzeichenStorno] " + text, e);
@@ -152,7 +152,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVSNR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungVsnr'";
                     log.Error("[DatenbausteinDbbm.AenderungVsnr] " + text, e);
@@ -169,7 +169,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("APERSGR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungPersonenGruppe'";
                     log.Error("[DatenbausteinDbbm.AenderungPersonenGruppe] " + text, e);
@@ -186,7 +186,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AGD");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungAbgabegrund'";
                     log.Error("[DatenbausteinDbbm.AenderungAbgabegrund] " + text, e);
@@ -203,7 +203,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ASASC");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungStaatsangehoerigkeitsSchluessel'";
                     log.Error("[DatenbausteinDbbm.AenderungStaatsangehoerigkeitsSchluessel] " + text, e);
@@ -220,7 +220,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AKENNZGLE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Gleitzone'";
                     log.Error("[DatenbausteinDbbm.Gleitzone] " + text, e);
@@ -237,7 +237,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZRBG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'MeldungZeitraumBeginn'";
                     log.Error("[DatenbausteinDbbm.MeldungZeitraumBeginn] " + text, e);
@@ -254,7 +254,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZREN");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'MeldungZeitraumEnde'";
                     log.Error("[DatenbausteinDbbm.MeldungZeitraumEnde] " + text, e);
@@ -271,7 +271,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AEG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error("[DatenbausteinDbbm.Entgelt] " + text, e);
@@ -288,7 +288,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ABYGR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Beitragsgruppe'";
                     log.Error("[DatenbausteinDbbm.Beitragsgruppe] " + text, e);
@@ -305,7 +305,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ATTSC");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Taetigkeitsschluessel'";
                     log.Error("[DatenbausteinDbbm.Taetigkeitsschluessel] " + text, e);
@@ -322,7 +322,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AKENNZRK");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Rechtskreis'";
                     log.Error("[DatenbausteinDbbm.Rechtskreis] " + text, e);
@@ -339,7 +339,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AKENNZMF");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Mehrfachbeschaeftigung'";
                     log.Error("[DatenbausteinDbbm.Mehrfachbeschaeftigung] " + text, e);
@@ -356,7 +356,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZRBG-KV");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ZeitraumBeginnKV'";
                     log.Error("[DatenbausteinDbbm.ZeitraumBeginnKV] " + text, e);
@@ -373,7 +373,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZREN-KV");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ZeitraumEndeKV'";
                     log.Error("[DatenbausteinDbbm.ZeitraumEndeKV] " + text, e);
@@ -390,7 +390,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AEZEG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltEinmalig'";
                     log.Error("[DatenbausteinDbbm.EntgeltEinmalig] " + text, e);
@@ -408,7 +408,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ALFDKV");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltLaufend'";
                     log.Error("[DatenbausteinDbbm.EntgeltLaufend] " + text, e);
@@ -425,7 +425,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ALFDRV");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltLaufendRV'";
                     log.Error("[DatenbausteinDbbm.EntgeltLaufendRV] " + text, e);
@@ -442,7 +442,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ALFDAV");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltLaufendAV'";
                     log.Error("[DatenbausteinDbbm.EntgeltLaufendAV] " + text, e);
@@ -459,7 +459,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatenbausteinDbbm.Reserve] " + text, e);

@@ -107,7 +107,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbbt.Kennung] " + text, e);
@@ -124,7 +124,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNST");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatenbausteinDbbt.KennzeichenStorno] " + text, e);
@@ -141,7 +141,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EZEIT-VOM");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsZeitraumVon'";
                     log.Error("[DatenbausteinDbbt.ErstattungsZeitraumVon] " + text, e);
@@ -158,7 +158,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EZEIT-BIS");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsZeitraumBis'";
                     log.Error("[DatenbausteinDbbt.ErstattungsZeitraumBis] " + text, e);
@@ -175,7 +175,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ARTAB");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ArtDerAbrechnung'";
                     log.Error("[DatenbausteinDbbt.ArtDerAbrechnung] " + text, e);
@@ -199,7 +199,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return null;
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'LetzterArbeitstag'";
                     log.Error("[DatenbausteinDbbt.LetzterArbeitstag] " + text, e);
@@ -216,7 +216,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FBRUTAU");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'BruttoEntgeltFortgezahlt'";
                     log.Error("[DatenbausteinDbbt.BruttoEntgeltFortgezahlt] " + text, e);
@@ -233,7 +233,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FAGANT");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ArbeitgeberAnteilFortgezahlt'";
                     log.Error("[DatenbausteinDbbt.ArbeitgeberAnteilFortgezahlt] " + text, e);
@@ -250,7 +250,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ESATZ");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsSatz'";
                     log.Error("[DatenbausteinDbbt.ErstattungsSatz] " + text, e);
@@ -267,7 +267,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EB-U");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsBetrag'";
                     log.Error("[DatenbausteinDbbt.ErstattungsBetrag] " + text, e);
@@ -284,7 +284,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ARTBV");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ArtDesBeschaeftigungsVerbots'";
                     log.Error("[DatenbausteinDbbt.ArtDesBeschaeftigungsVerbots] " + text, e);
@@ -308,7 +308,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return DateTime.ParseExact(GetFieldByKurzBezeichnung("MUTEN"), "yyyyMMdd", CultureInfo.CurrentCulture);
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'MutmasslicherEntbindungstag'";
                     log.Error("[DatenbausteinDbbt.MutmasslicherEntbindungstag] " + text, e);

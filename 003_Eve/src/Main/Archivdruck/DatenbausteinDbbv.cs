@@ -106,7 +106,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbbv.Kennung] " + text, e);
@@ -123,7 +123,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ÜBVER");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'UberweisungOderVerrechnung'";
                     log.Error("[DatenbausteinDbbv.UberweisungOderVerrechnung] " + text, e);
@@ -140,7 +140,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERMO");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'VerreichnungMitBeitragsMonat'";
                     log.Error("[DatenbausteinDbbv.VerreichnungMitBeitragsMonat] " + text, e);
@@ -157,7 +157,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KTO");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kontonummer'";
                     log.Error("[DatenbausteinDbbv.Kontonummer] " + text, e);
@@ -174,7 +174,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BLZ");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Bankleitzahl'";
                     log.Error("[DatenbausteinDbbv.Bankleitzahl] " + text, e);
@@ -191,7 +191,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("IBAN");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'KontonummerIban'";
                     log.Error("[DatenbausteinDbbv.KontonummerIban] " + text, e);
@@ -208,7 +208,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BIC");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Bic'";
                     log.Error("[DatenbausteinDbbv.Bic] " + text, e);
@@ -225,7 +225,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KTO-INH");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AngabenKontoinhaber'";
                     log.Error("[DatenbausteinDbbv.AngabenKontoinhaber] " + text, e);
@@ -242,7 +242,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERW-ZWECK");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Verwendungszweck'";
                     log.Error("[DatenbausteinDbbv.Verwendungszweck] " + text, e);

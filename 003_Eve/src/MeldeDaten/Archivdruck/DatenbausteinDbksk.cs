@@ -88,7 +88,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KE");
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'Kennung'";
           log.Error("[DatenbausteinDbksk.Kennung] " + message, ex);
@@ -105,7 +105,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KENNZKS");
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'KennzeichenDaten'";
           log.Error("[DatenbausteinDbksk.KennzeichenDaten] " + message, ex);
@@ -122,7 +122,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("Stand");
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'der'";
           log.Error("[DatenbausteinDbksk.der] " + message, ex);

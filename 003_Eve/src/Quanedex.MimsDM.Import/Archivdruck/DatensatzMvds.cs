@@ -96,402 +96,402 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     "KE",
                     new FeldSpec(
-                        startPosition: 1,
-                        endPosition: 4,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 1,
+                        endPos: 4,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "KE",
-                        langbezeichnung: "KENNUNG"
+                        kurzBezeichnung: "KE",
+                        langBezeichnung: "KENNUNG"
                         )
                 }, {
                     "VF",
                     new FeldSpec(
-                        startPosition: 5,
-                        endPosition: 9,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 5,
+                        endPos: 9,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "VF",
-                        langbezeichnung: "VERFAHREN"
+                        kurzBezeichnung: "VF",
+                        langBezeichnung: "VERFAHREN"
                         )
                 }, {
                     "BBNRAB",
                     new FeldSpec(
-                        startPosition: 10,
-                        endPosition: 24,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 10,
+                        endPos: 24,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "BBNRAB",
-                        langbezeichnung: "BBNRABSENDER"
+                        kurzBezeichnung: "BBNRAB",
+                        langBezeichnung: "BBNRABSENDER"
                         )
                 }, {
                     "BBNREP",
                     new FeldSpec(
-                        startPosition: 25,
-                        endPosition: 39,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 25,
+                        endPos: 39,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "BBNREP",
-                        langbezeichnung: "BBNREMPFAENGER"
+                        kurzBezeichnung: "BBNREP",
+                        langBezeichnung: "BBNREMPFAENGER"
                         )
                 }, {
                     "VERNR",
                     new FeldSpec(
-                        startPosition: 40,
-                        endPosition: 41,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 40,
+                        endPos: 41,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "VERNR",
-                        langbezeichnung: "VERSIONS-NR"
+                        kurzBezeichnung: "VERNR",
+                        langBezeichnung: "VERSIONS-NR"
                         )
                 }, {
                     "ED",
                     new FeldSpec(
-                        startPosition: 42,
-                        endPosition: 61,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 42,
+                        endPos: 61,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "ED",
-                        langbezeichnung: "DATUMERSTELLUNG"
+                        kurzBezeichnung: "ED",
+                        langBezeichnung: "DATUMERSTELLUNG"
                         )
                 }, {
                     "FEKZ",
                     new FeldSpec(
-                        startPosition: 62,
-                        endPosition: 62,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 62,
+                        endPos: 62,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "FEKZ",
-                        langbezeichnung: "FEHLER-KENNZ"
+                        kurzBezeichnung: "FEKZ",
+                        langBezeichnung: "FEHLER-KENNZ"
                         )
                 }, {
                     "FEAN",
                     new FeldSpec(
-                        startPosition: 63,
-                        endPosition: 63,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 63,
+                        endPos: 63,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "FEAN",
-                        langbezeichnung: "FEHLERANZAHL"
+                        kurzBezeichnung: "FEAN",
+                        langBezeichnung: "FEHLERANZAHL"
                         )
                 }, {
                     "VSNRVFNR",
                     new FeldSpec(
-                        startPosition: 64,
-                        endPosition: 75,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 64,
+                        endPos: 75,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "VSNRVFNR",
-                        langbezeichnung: "VSNR-VFNR"
+                        kurzBezeichnung: "VSNRVFNR",
+                        langBezeichnung: "VSNR-VFNR"
                         )
                 }, {
                     "RES",
                     new FeldSpec(
-                        startPosition: 76,
-                        endPosition: 77,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 76,
+                        endPos: 77,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "RES",
-                        langbezeichnung: "RESERVE"
+                        kurzBezeichnung: "RES",
+                        langBezeichnung: "RESERVE"
                         )
                 }, {
                     "BBNRVU",
                     new FeldSpec(
-                        startPosition: 78,
-                        endPosition: 92,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 78,
+                        endPos: 92,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "BBNRVU",
-                        langbezeichnung: "BBNR-VU"
+                        kurzBezeichnung: "BBNRVU",
+                        langBezeichnung: "BBNR-VU"
                         )
                 }, {
                     "AZVU",
                     new FeldSpec(
-                        startPosition: 93,
-                        endPosition: 112,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 93,
+                        endPos: 112,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Kannangabe,
-                        kuerzel: "AZVU",
-                        langbezeichnung: "AKTENZEICHENVERURSACHER"
+                        kurzBezeichnung: "AZVU",
+                        langBezeichnung: "AKTENZEICHENVERURSACHER"
                         )
                 }, {
                     "BBNRKK",
                     new FeldSpec(
-                        startPosition: 113,
-                        endPosition: 127,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 113,
+                        endPos: 127,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.MussangabeUnterBedingungen,
-                        kuerzel: "BBNRKK",
-                        langbezeichnung: "BBNR-KK"
+                        kurzBezeichnung: "BBNRKK",
+                        langBezeichnung: "BBNR-KK"
                         )
                 }, {
                     "AZKK",
                     new FeldSpec(
-                        startPosition: 128,
-                        endPosition: 147,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 128,
+                        endPos: 147,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "AZKK",
-                        langbezeichnung: "AKTENZEICHEN-KK"
+                        kurzBezeichnung: "AZKK",
+                        langBezeichnung: "AKTENZEICHEN-KK"
                         )
                 },
                 {
                     "BBNRAS",
                     new FeldSpec(
-                        startPosition: 148,
-                        endPosition: 162,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 148,
+                        endPos: 162,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.PflichtangabeSoweitBekannt,
-                        kuerzel: "BBNRAS",
-                        langbezeichnung: "BBNR-ABRECHNUNGSSTELLE"
+                        kurzBezeichnung: "BBNRAS",
+                        langBezeichnung: "BBNR-ABRECHNUNGSSTELLE"
                         )
                 },
                 {
                     "PERSGR",
                     new FeldSpec(
-                        startPosition: 163,
-                        endPosition: 165,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 163,
+                        endPos: 165,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "PERSGR",
-                        langbezeichnung: "PERSONENGRUPPE"
+                        kurzBezeichnung: "PERSGR",
+                        langBezeichnung: "PERSONENGRUPPE"
                         )
                 },
                 {
                     "GD",
                     new FeldSpec(
-                        startPosition: 166,
-                        endPosition: 167,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 166,
+                        endPos: 167,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "GD",
-                        langbezeichnung: "ABGABEGRUND"
+                        kurzBezeichnung: "GD",
+                        langBezeichnung: "ABGABEGRUND"
                         )
                 },
                 {
                     "SASC",
                     new FeldSpec(
-                        startPosition: 168,
-                        endPosition: 170,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 168,
+                        endPos: 170,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "SASC",
-                        langbezeichnung: "STAATSANGEHOERIGKEITS-SC"
+                        kurzBezeichnung: "SASC",
+                        langBezeichnung: "STAATSANGEHOERIGKEITS-SC"
                         )
                 },
                 {
                     "BEAM",
                     new FeldSpec(
-                        startPosition: 171,
-                        endPosition: 171,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 171,
+                        endPos: 171,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "BEAM",
-                        langbezeichnung: "BEAMTENTAETIGKEIT"
+                        kurzBezeichnung: "BEAM",
+                        langBezeichnung: "BEAMTENTAETIGKEIT"
                         )
                 },
                 {
                     "MONATBEG",
                     new FeldSpec(
-                        startPosition: 172,
-                        endPosition: 179,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 172,
+                        endPos: 179,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MONATBEG",
-                        langbezeichnung: "MELDEMONATBEGINN"
+                        kurzBezeichnung: "MONATBEG",
+                        langBezeichnung: "MELDEMONATBEGINN"
                         )
                 },
                 {
                     "MONATEND",
                     new FeldSpec(
-                        startPosition: 180,
-                        endPosition: 181,
-                        fieldType: FeldSpec.Typ.Numerisch,
+                        startPos: 180,
+                        endPos: 181,
+                        typ: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MONATEND",
-                        langbezeichnung: "MELDEMONATENDE"
+                        kurzBezeichnung: "MONATEND",
+                        langBezeichnung: "MELDEMONATENDE"
                         )
                 },
                 {
                     "BBNRALT",
                     new FeldSpec(
-                        startPosition: 182,
-                        endPosition: 196,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 182,
+                        endPos: 196,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.PflichtangabeSoweitBekannt,
-                        kuerzel: "BBNRALT",
-                        langbezeichnung: "BBNR-ALT"
+                        kurzBezeichnung: "BBNRALT",
+                        langBezeichnung: "BBNR-ALT"
                         )
                 },
                 {
                     "DSID",
                     new FeldSpec(
-                        startPosition: 197,
-                        endPosition: 216,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 197,
+                        endPos: 216,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Kannangabe,
-                        kuerzel: "DSID",
-                        langbezeichnung: "DATENSATZ-ID"
+                        kurzBezeichnung: "DSID",
+                        langBezeichnung: "DATENSATZ-ID"
                         )
                 },
                 {
                     "KENNZST",
                     new FeldSpec(
-                        startPosition: 217,
-                        endPosition: 217,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 217,
+                        endPos: 217,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "KENNZST",
-                        langbezeichnung: "KENNZSTORNO"
+                        kurzBezeichnung: "KENNZST",
+                        langBezeichnung: "KENNZSTORNO"
                         )
                 }, {
                     "MMEN",
                     new FeldSpec(
-                        startPosition: 218,
-                        endPosition: 218,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 218,
+                        endPos: 218,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMEN",
-                        langbezeichnung: "MMGRUNDDATEN"
+                        kurzBezeichnung: "MMEN",
+                        langBezeichnung: "MMGRUNDDATEN"
                         )
                 }, {
                     "MMNA",
                     new FeldSpec(
-                        startPosition: 219,
-                        endPosition: 219,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 219,
+                        endPos: 219,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMNA",
-                        langbezeichnung: "MM-NAME"
+                        kurzBezeichnung: "MMNA",
+                        langBezeichnung: "MM-NAME"
                         )
                 }, {
                     "MMGB",
                     new FeldSpec(
-                        startPosition: 220,
-                        endPosition: 220,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 220,
+                        endPos: 220,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMGB",
-                        langbezeichnung: "MM-GEBNAME"
+                        kurzBezeichnung: "MMGB",
+                        langBezeichnung: "MM-GEBNAME"
                         )
                 }, {
                     "MMAN",
                     new FeldSpec(
-                        startPosition: 221,
-                        endPosition: 221,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 221,
+                        endPos: 221,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMAN",
-                        langbezeichnung: "MM-ANSCHRIFT"
+                        kurzBezeichnung: "MMAN",
+                        langBezeichnung: "MM-ANSCHRIFT"
                         )
                 }, {
                     "MMAG",
                     new FeldSpec(
-                        startPosition: 222,
-                        endPosition: 222,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 222,
+                        endPos: 222,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMAG",
-                        langbezeichnung: "MMARBEITGEBERANGABEN"
+                        kurzBezeichnung: "MMAG",
+                        langBezeichnung: "MMARBEITGEBERANGABEN"
                         )
                 }, {
                     "MMAB",
                     new FeldSpec(
-                        startPosition: 223,
-                        endPosition: 223,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 223,
+                        endPos: 223,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMAB",
-                        langbezeichnung: "MM-ABWEICHENDERBESCHAEFTIGUNGSORT"
+                        kurzBezeichnung: "MMAB",
+                        langBezeichnung: "MM-ABWEICHENDERBESCHAEFTIGUNGSORT"
                         )
                 }, {
                     "MMFZ",
                     new FeldSpec(
-                        startPosition: 224,
-                        endPosition: 224,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 224,
+                        endPos: 224,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMFZ",
-                        langbezeichnung: "MMFEHLZEITEN"
+                        kurzBezeichnung: "MMFZ",
+                        langBezeichnung: "MMFEHLZEITEN"
                         )
                 }, {
                     "MMSE",
                     new FeldSpec(
-                        startPosition: 225,
-                        endPosition: 225,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 225,
+                        endPos: 225,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMSE",
-                        langbezeichnung: "MMSTEUERPFLICHTIGERSONSTIGERBEZUG"
+                        kurzBezeichnung: "MMSE",
+                        langBezeichnung: "MMSTEUERPFLICHTIGERSONSTIGERBEZUG"
                         )
                 }, {
                     "MMSB",
                     new FeldSpec(
-                        startPosition: 226,
-                        endPosition: 226,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 226,
+                        endPos: 226,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMSB",
-                        langbezeichnung: "MMSTEUERFREIEBEZUEGE"
+                        kurzBezeichnung: "MMSB",
+                        langBezeichnung: "MMSTEUERFREIEBEZUEGE"
                         )
                 }, {
                     "MMAS",
                     new FeldSpec(
-                        startPosition: 227,
-                        endPosition: 227,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 227,
+                        endPos: 227,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMAS",
-                        langbezeichnung: "MMAUSBILDUNG"
+                        kurzBezeichnung: "MMAS",
+                        langBezeichnung: "MMAUSBILDUNG"
                         )
                 }, {
                     "MMZD",
                     new FeldSpec(
-                        startPosition: 228,
-                        endPosition: 228,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 228,
+                        endPos: 228,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMZD",
-                        langbezeichnung: "MMZUSATZDATEN"
+                        kurzBezeichnung: "MMZD",
+                        langBezeichnung: "MMZUSATZDATEN"
                         )
                 }, {
                     "MMNB",
                     new FeldSpec(
-                        startPosition: 229,
-                        endPosition: 229,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 229,
+                        endPos: 229,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMNB",
-                        langbezeichnung: "MMNEBENBESCHAEFTIGUNGARBEITSLOSE"
+                        kurzBezeichnung: "MMNB",
+                        langBezeichnung: "MMNEBENBESCHAEFTIGUNGARBEITSLOSE"
                         )
                 }, {
                     "MMHA",
                     new FeldSpec(
-                        startPosition: 230,
-                        endPosition: 230,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 230,
+                        endPos: 230,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMHA",
-                        langbezeichnung: "MMHEIMARBEITER"
+                        kurzBezeichnung: "MMHA",
+                        langBezeichnung: "MMHEIMARBEITER"
                         )
                 }, {
                     "MMKE",
                     new FeldSpec(
-                        startPosition: 231,
-                        endPosition: 231,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 231,
+                        endPos: 231,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "MMKE",
-                        langbezeichnung: "MMKUENDIGUNGENTLASSUNG"
+                        kurzBezeichnung: "MMKE",
+                        langBezeichnung: "MMKUENDIGUNGENTLASSUNG"
                         )
                 }, {
                     "RES2",
                     new FeldSpec(
-                        startPosition: 232,
-                        endPosition: 245,
-                        fieldType: FeldSpec.Typ.AlphaNumerisch,
+                        startPos: 232,
+                        endPos: 245,
+                        typ: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kuerzel: "RES2",
-                        langbezeichnung: "RESERVE"
+                        kurzBezeichnung: "RES2",
+                        langBezeichnung: "RESERVE"
                         )
                 }
             };
@@ -1867,7 +1867,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatensatzMvds.Kennung] " + msg, ex);
@@ -1886,7 +1886,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VF");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Verfahren'";
                     log.Error("[DatensatzMvds.Verfahren] " + msg, ex);
@@ -1905,7 +1905,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRAB");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
                     log.Error("[DatensatzMvds.BetriebsNrAbsender] " + msg, ex);
@@ -1924,7 +1924,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNREP");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
                     log.Error("[DatensatzMvds.BetriebsNrEmpfaenger] " + msg, ex);
@@ -1943,7 +1943,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VERNR");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsNr'";
                     log.Error("[DatensatzMvds.VersionsNr] " + msg, ex);
@@ -1969,7 +1969,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("ED");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error("[DatensatzMvds.DatumErstellung] " + msg, ex);
@@ -1988,7 +1988,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("FEKZ");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
                     log.Error("[DatensatzMvds.FehlerKennzeichen] " + msg, ex);
@@ -2007,7 +2007,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return Int32.Parse(GetFieldByKurzBezeichnung("FEAN"));
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
                     log.Error("[DatensatzMvds.FehlerAnzahl] " + msg, ex);
@@ -2026,7 +2026,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VSNRVFNR");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersicherungsNr'";
                     log.Error("[DatensatzMvds.VersicherungsNr] " + msg, ex);
@@ -2045,7 +2045,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("RES");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve1'";
                     log.Error("[DatensatzMvds.Reserve1] " + msg, ex);
@@ -2064,7 +2064,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRVU");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
                     log.Error("[DatensatzMvds.BetriebsNrVerursacher] " + msg, ex);
@@ -2083,7 +2083,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("AZVU");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
                     log.Error("[DatensatzMvds.AktenzeichenVerursacher] " + msg, ex);
@@ -2102,7 +2102,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRKK");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKkAngestellter'";
                     log.Error("[DatensatzMvds.BetriebsNrKkAngestellter] " + msg, ex);
@@ -2121,7 +2121,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("AZKK");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenKk'";
                     log.Error("[DatensatzMvds.AktenzeichenKk] " + msg, ex);
@@ -2140,7 +2140,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRAS");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrRechnungsstelle'";
                     log.Error("[DatensatzMvds.BetriebsNrRechnungsstelle] " + msg, ex);
@@ -2159,7 +2159,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("PERSGR");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Personengruppe'";
                     log.Error("[DatensatzMvds.Personengruppe] " + msg, ex);
@@ -2178,7 +2178,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("GD");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AbgabeGrund'";
                     log.Error("[DatensatzMvds.AbgabeGrund] " + msg, ex);
@@ -2197,7 +2197,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("SASC");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'StaatsangehoerigkeitSC'";
                     log.Error("[DatensatzMvds.StaatsangehoerigkeitSC] " + msg, ex);
@@ -2216,7 +2216,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BEAM");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstBeamterSoldatRichter'";
                     log.Error("[DatensatzMvds.IstBeamterSoldatRichter] " + msg, ex);
@@ -2235,7 +2235,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("MONATBEG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MeldeMonatBegin'";
                     log.Error("[DatensatzMvds.MeldeMonatBegin] " + msg, ex);
@@ -2254,7 +2254,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("MONATEND");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MeldeMonatEnde'";
                     log.Error("[DatensatzMvds.MeldeMonatEnde] " + msg, ex);
@@ -2273,7 +2273,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRALT");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AbweichendeBetriebsNrVormonat'";
                     log.Error("[DatensatzMvds.AbweichendeBetriebsNrVormonat] " + msg, ex);
@@ -2292,7 +2292,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("DSID");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatensatzId'";
                     log.Error("[DatensatzMvds.DatensatzId] " + msg, ex);
@@ -2311,7 +2311,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatensatzMvds.KennzeichenStorno] " + msg, ex);
@@ -2330,7 +2330,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMEN").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbenVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbenVorhanden] " + msg, ex);
@@ -2349,7 +2349,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMNA").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbnaVorhanden] " + msg, ex);
@@ -2368,7 +2368,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMGB").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbgbVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbgbVorhanden] " + msg, ex);
@@ -2387,7 +2387,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAN").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbanVorhanden] " + msg, ex);
@@ -2406,7 +2406,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAG").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbagVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbagVorhanden] " + msg, ex);
@@ -2425,7 +2425,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAB").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbabVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbabVorhanden] " + msg, ex);
@@ -2444,7 +2444,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMFZ").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbfzVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbfzVorhanden] " + msg, ex);
@@ -2463,7 +2463,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMSE").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbseVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbseVorhanden] " + msg, ex);
@@ -2482,7 +2482,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMSB").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbsbVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbsbVorhanden] " + msg, ex);
@@ -2501,7 +2501,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAS").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbasVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbasVorhanden] " + msg, ex);
@@ -2520,7 +2520,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMZD").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbzdVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbzdVorhanden] " + msg, ex);
@@ -2539,7 +2539,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMNB").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnbVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbnbVorhanden] " + msg, ex);
@@ -2558,7 +2558,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMHA").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbhaVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbhaVorhanden] " + msg, ex);
@@ -2577,7 +2577,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMKE").ToUpper() == "J");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbkeVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbkeVorhanden] " + msg, ex);
@@ -2596,7 +2596,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("RES2");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve2'";
                     log.Error("[DatensatzMvds.Reserve2] " + msg, ex);

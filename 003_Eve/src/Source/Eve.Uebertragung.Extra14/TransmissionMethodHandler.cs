@@ -124,7 +124,7 @@ namespace Eve.Uebertragung.Extra14
         }
 
         private byte[] WebTransferWithCurl(
-            Uri url, byte[] request, System.Security.Cryptography.X509Certificates.X509Certificate2 clientCertificate, string contentType, Exception previousException)
+            Uri url, byte[] request, System.Security.Cryptography.X509Certificates.X509Certificate2 clientCertificate, string contentType, System.Exception previousException)
         {
             var reqTmpFile = Path.GetTempFileName();
             var respTmpFile = Path.GetTempFileName();
@@ -392,7 +392,7 @@ namespace Eve.Uebertragung.Extra14
                     return WebTransferWithWebRequest(
                         url, request, clientCertificate, contentType);
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     _logger.Error(e.Message, e);
                     clientCertificate = GetClientCertificate(absender, url, false);

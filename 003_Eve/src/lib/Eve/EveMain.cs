@@ -1340,7 +1340,7 @@ namespace Eve
             var companies = session.Query<Firma>().Where(x => x.Mandant.Id == mandant.Id).ToList();
             var result = import.Import(messageInfo, companies);
             session.Flush();
-            if (result.Status != ImportStatus.Ok)
+            if (result.Status != ImportStatus.Success)
             {
                 return false;
             }
@@ -1361,7 +1361,7 @@ namespace Eve
 
             var result = import.Import(messageInfo, companies);
             session.Flush();
-            if (result.Status != ImportStatus.Ok)
+            if (result.Status != ImportStatus.Success)
             {
                 return false;
             }

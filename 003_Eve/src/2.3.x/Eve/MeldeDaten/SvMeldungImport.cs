@@ -57,7 +57,7 @@ namespace Eve.MeldeDaten
                 var decrypted = CryptSv.DecryptMessage(data, _decryptionCertificates);
                 return MessageInfo.Create(Message.Read(decrypted), _dateiname, _verfahrensKuerzel);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new EveException("Fehler beim Entschlüsseln der Datei " + _dateiname, e);
             }

@@ -224,7 +224,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -244,7 +244,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", ex);
@@ -264,7 +264,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZMOME");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.KennzMoMe] Fehler beim Zugriff auf 'KennzMoMe'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzMoMe'", ex);
@@ -284,7 +284,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -304,7 +304,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);

@@ -206,7 +206,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -226,7 +226,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", ex);
@@ -246,7 +246,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZSOZA");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.KennzSoza] Fehler beim Zugriff auf 'KennzSoza'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzSoza'", ex);
@@ -266,7 +266,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -286,7 +286,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);

@@ -327,7 +327,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbna.Kennung] " + msg, ex);
@@ -348,7 +348,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FMNA");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FamilienName'";
                     log.Error("[DatenbausteinDbna.FamilienName] " + msg, ex);
@@ -369,7 +369,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VONA");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Vorname'";
                     log.Error("[DatenbausteinDbna.Vorname] " + msg, ex);
@@ -390,7 +390,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VOSA");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorsatzWort'";
                     log.Error("[DatenbausteinDbna.VorsatzWort] " + msg, ex);
@@ -411,7 +411,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAZU");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Namenszusatz'";
                     log.Error("[DatenbausteinDbna.Namenszusatz] " + msg, ex);
@@ -432,7 +432,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TITEL");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Titel'";
                     log.Error("[DatenbausteinDbna.Titel] " + msg, ex);
@@ -453,7 +453,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RES");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatenbausteinDbna.Reserve] " + msg, ex);

@@ -186,7 +186,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KE");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDben.Kennung] " + message, ex);
                     throw new EveException(message, ex);
@@ -198,7 +198,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AVBEG");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'BeginArbeitsDienstVerhaeltnis'";
                     log.Error("[DatenbausteinDben.BeginArbeitsDienstVerhaeltnis] " + message, ex);
                     throw new EveException(message, ex);
@@ -210,7 +210,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STKL");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'Steuerklasse'";
                     log.Error("[DatenbausteinDben.Steuerklasse] " + message, ex);
                     throw new EveException(message, ex);
@@ -222,7 +222,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("FKT");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'FaktorSteuerberechnung'";
                     log.Error("[DatenbausteinDben.FaktorSteuerberechnung] " + message, ex);
                     throw new EveException(message, ex);
@@ -234,7 +234,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KINDFRB");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KinderfreiBetrag'";
                     log.Error("[DatenbausteinDben.KinderfreiBetrag] " + message, ex);
                     throw new EveException(message, ex);
@@ -246,7 +246,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("TTSC");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AngabenTaetigkeit'";
                     log.Error("[DatenbausteinDben.AngabenTaetigkeit] " + message, ex);
                     throw new EveException(message, ex);
@@ -258,7 +258,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KENNZRK");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KennzeichenBetriebRechtskreis'";
                     log.Error("[DatenbausteinDben.KennzeichenBetriebRechtskreis] " + message, ex);
                     throw new EveException(message, ex);
@@ -270,7 +270,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("BYGR");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'BeitragsGruppenSchluesselAnlage1'";
                     log.Error("[DatenbausteinDben.BeitragsGruppenSchluesselAnlage1] " + message, ex);
                     throw new EveException(message, ex);
@@ -282,7 +282,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AZWOECH");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'ArbeitszeitWoechentlich'";
                     log.Error("[DatenbausteinDben.ArbeitszeitWoechentlich] " + message, ex);
                     throw new EveException(message, ex);
@@ -294,7 +294,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSTBREGLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.VorzeichenSteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -306,7 +306,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STBREGLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.SteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -318,7 +318,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSTBREGSO");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSonstigesSteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.VorzeichenSonstigesSteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -330,7 +330,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STBREGSO");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SonstigesSteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.SonstigesSteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -342,7 +342,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SVBREGLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'lfdSvBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.lfdSvBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -354,7 +354,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SVBREGE");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'einmaligLfdSvBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.einmaligLfdSvBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -366,7 +366,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VGSBREG");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenGesamtBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.VorzeichenGesamtBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -378,7 +378,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("GSBREG");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'GesamtBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.GesamtBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -390,7 +390,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KVLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -402,7 +402,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KVE");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -414,7 +414,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("RVLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenBerufstdVersorgEinrLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenBerufstdVersorgEinrLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -426,7 +426,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("RVE");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenBerufstdVersorgEinrEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenBerufstdVersorgEinrEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -438,7 +438,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AVLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenAlvLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenAlvLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -450,7 +450,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AVE");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersicherteAlvEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersicherteAlvEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -462,7 +462,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("PVLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertePvLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertePvLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -474,7 +474,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("PVE");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertePvEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertePvEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -486,7 +486,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VLSTLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenLohnsteuerLfd'";
                     log.Error("[DatenbausteinDben.VorzeichenLohnsteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -498,7 +498,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("LSTLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'LohnsteuerLfd'";
                     log.Error("[DatenbausteinDben.LohnsteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -510,7 +510,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VLSTSOB");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenLohnsteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.VorzeichenLohnsteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -522,7 +522,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("LSTSOB");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'LohnsteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.LohnsteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -534,7 +534,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSOLILF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSoliLfd'";
                     log.Error("[DatenbausteinDben.VorzeichenSoliLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -546,7 +546,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SOLILF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SoliLfd'";
                     log.Error("[DatenbausteinDben.SoliLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -558,7 +558,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSOLISOB");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSoliSonstigerBezug'";
                     log.Error("[DatenbausteinDben.VorzeichenSoliSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -570,7 +570,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SOLISOB");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SoliSonstigerBezug'";
                     log.Error("[DatenbausteinDben.SoliSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -582,7 +582,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VKISTLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenKirchensteuerLfd'";
                     log.Error("[DatenbausteinDben.VorzeichenKirchensteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -594,7 +594,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KISTLF");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KirchensteuerLfd'";
                     log.Error("[DatenbausteinDben.KirchensteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -606,7 +606,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VKISTSOB");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenKirchensteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.VorzeichenKirchensteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -618,7 +618,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KISTSOB");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KirchensteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.KirchensteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -630,7 +630,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STAPAG");
-                } catch (Exception ex) {
+                } catch (System.Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SteuerAbzugsPfltAg'";
                     log.Error("[DatenbausteinDben.SteuerAbzugsPfltAg] " + message, ex);
                     throw new EveException(message, ex);

@@ -217,7 +217,7 @@ namespace Eve.MeldeDaten.Import
                     session.Flush();
                     count++;
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     _log.Error(e.Message, e);
                     session.Clear();

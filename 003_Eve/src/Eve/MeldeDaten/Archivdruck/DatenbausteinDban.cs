@@ -428,7 +428,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatenbausteinDban.Kennung] " + msg, e);
@@ -448,7 +448,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("LDKZ");
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'LaenderKennzeichenKfz'";
 					log.Error("[DatenbausteinDban.LaenderKennzeichenKfz] " + msg, e);
@@ -468,7 +468,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("PLZ");
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Postleitzahl'";
 					log.Error("[DatenbausteinDban.Postleitzahl] " + msg, e);
@@ -488,7 +488,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ORT");
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Wohnort'";
 					log.Error("[DatenbausteinDban.Wohnort] " + msg, e);
@@ -508,7 +508,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("STR");
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Strasse'";
 					log.Error("[DatenbausteinDban.Strasse] " + msg, e);
@@ -528,7 +528,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("NR");
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Hausnummer'";
 					log.Error("[DatenbausteinDban.Hausnummer] " + msg, e);
@@ -548,7 +548,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ADRZU");
 				}
-				catch (Exception e)
+				catch (System.Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Anschriftenzusatz'";
 					log.Error("[DatenbausteinDban.Anschriftenzusatz] " + msg, e);

@@ -214,7 +214,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (Exception e) {
+				catch (System.Exception e) {
 					var msg = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatenbausteinDbas.Kennung] " + msg, e);
 					throw new EveException(msg, e);
@@ -230,7 +230,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("MMARTAS");
 				}
-				catch (Exception e) {
+				catch (System.Exception e) {
 					var msg = "Fehler beim Zugriff auf 'Merkmal'";
 					log.Error("[DatenbausteinDbas.Merkmal] " + msg, e);
 					throw new EveException(msg, e);
@@ -246,7 +246,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("ASBEG");
 				}
-				catch (Exception e) {
+				catch (System.Exception e) {
 					var msg = "Fehler beim Zugriff auf 'Beginn'";
 					log.Error("[DatenbausteinDbas.Beginn] " + msg, e);
 					throw new EveException(msg, e);
@@ -262,7 +262,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("ASVOREND");
 				}
-				catch (Exception e) {
+				catch (System.Exception e) {
 					var msg = "Fehler beim Zugriff auf 'EndeLautAsbildungsVertrag'";
 					log.Error("[DatenbausteinDbas.EndeLautAsbildungsVertrag] " + msg, e);
 					throw new EveException(msg, e);
@@ -278,7 +278,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("TATASEND");
 				}
-				catch (Exception e) {
+				catch (System.Exception e) {
 					var msg = "Fehler beim Zugriff auf 'TatsaechlichesEnde'";
 					log.Error("[DatenbausteinDbas.TatsaechlichesEnde] " + msg, e);
 					throw new EveException(msg, e);

@@ -153,7 +153,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbrg.Kennung] {message}", e);
@@ -170,7 +170,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
                     log.Error($"[DatenbausteinDbrg.ZeitraumBeginn] {message}", e);
@@ -187,7 +187,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error($"[DatenbausteinDbrg.ZeitraumEnde] {message}", e);
@@ -204,7 +204,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Waehrungskennzeichen'";
                     log.Error($"[DatenbausteinDbrg.Waehrungskennzeichen] {message}", e);
@@ -221,7 +221,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error($"[DatenbausteinDbrg.Entgelt] {message}", e);
@@ -239,7 +239,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BYGR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BeitragsgruppeAnlage1'";
                     log.Error($"[DatenbausteinDbrg.BeitragsgruppeAnlage1] {message}", e);
@@ -256,7 +256,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRAG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrArbeitgebers'";
                     log.Error($"[DatenbausteinDbrg.BetriebsNrArbeitgebers] {message}", e);
@@ -273,7 +273,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRKK");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrKrankenkasse'";
                     log.Error($"[DatenbausteinDbrg.BetriebsNrKrankenkasse] {message}", e);
@@ -290,7 +290,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE1");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname1'";
                     log.Error($"[DatenbausteinDbrg.Betriebsname1] {message}", e);
@@ -307,7 +307,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE2");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname2'";
                     log.Error($"[DatenbausteinDbrg.Betriebsname2] {message}", e);
@@ -324,7 +324,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Strasse'";
                     log.Error($"[DatenbausteinDbrg.Strasse] {message}", e);
@@ -341,7 +341,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZ");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error($"[DatenbausteinDbrg.Postleitzahl] {message}", e);
@@ -358,7 +358,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("OT");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Ort'";
                     log.Error($"[DatenbausteinDbrg.Ort] {message}", e);
@@ -375,7 +375,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PZB");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Pzb'";
                     log.Error($"[DatenbausteinDbrg.Pzb] {message}", e);
@@ -392,7 +392,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return Int32.Parse(GetFieldByKurzBezeichnung("ANRG"));
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error($"[DatenbausteinDbrg.AnzahlAngehaengterDatenbausteine] {message}", e);

@@ -116,7 +116,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBGnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumBegin'";
                     log.Error($"[DatenbausteinDbrgw.ZeitraumBegin] {message}", e);
@@ -133,7 +133,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRENnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error($"[DatenbausteinDbrgw.ZeitraumEnde] {message}", e);
@@ -150,7 +150,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PERSGRnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Personengruppenkennzeichen'";
                     log.Error($"[DatenbausteinDbrgw.Personengruppenkennzeichen] {message}", e);
@@ -167,7 +167,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZLTG1");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'AnzahlTageDerWeiterenBeschaeftigung'";
                     log.Error($"[DatenbausteinDbrgw.AnzahlTageDerWeiterenBeschaeftigung] {message}", e);
@@ -184,7 +184,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Waehrungskennzeichen'";
                     log.Error($"[DatenbausteinDbrgw.Waehrungskennzeichen] {message}", e);
@@ -201,7 +201,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BYGR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BeitragsgruppeAnlage1'";
                     log.Error($"[DatenbausteinDbrgw.BeitragsgruppeAnlage1] {message}", e);
@@ -218,7 +218,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRAGnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrArbeitgeber'";
                     log.Error($"[DatenbausteinDbrgw.BetriebsNrArbeitgeber] {message}", e);
@@ -235,7 +235,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EPNRnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrKrankenkasseBeschäftigung'";
                     log.Error($"[DatenbausteinDbrgw.BetriebsNrKrankenkasseBeschäftigung] {message}", e);
@@ -252,7 +252,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HW");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Hinweis'";
                     log.Error($"[DatenbausteinDbrgw.Hinweis] {message}", e);
@@ -269,7 +269,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE1nn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname1'";
                     log.Error($"[DatenbausteinDbrgw.Betriebsname1] {message}", e);
@@ -286,7 +286,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE2nn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname2'";
                     log.Error($"[DatenbausteinDbrgw.Betriebsname2] {message}", e);
@@ -303,7 +303,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STRnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Strasse'";
                     log.Error($"[DatenbausteinDbrgw.Strasse] {message}", e);
@@ -320,7 +320,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error($"[DatenbausteinDbrgw.Postleitzahl] {message}", e);
@@ -337,7 +337,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("OTnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Ort'";
                     log.Error($"[DatenbausteinDbrgw.Ort] {message}", e);
@@ -354,7 +354,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PZBnn");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Pzb'";
                     log.Error($"[DatenbausteinDbrgw.Pzb] {message}", e);

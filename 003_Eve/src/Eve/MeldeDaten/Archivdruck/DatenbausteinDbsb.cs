@@ -183,7 +183,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbsb.Kennung] {message}", e);
@@ -203,7 +203,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return Int32.Parse(GetFieldByKurzBezeichnung("ANSB"));
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error($"[DatenbausteinDbsb.AnzahlAngehaengterDatenbausteine] {message}", e);

@@ -321,7 +321,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "KE" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
 
@@ -343,7 +343,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VF" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     log.Error( "[DatensatzDsbe.Verfahren] Fehler beim Zugriff auf 'Verfahren'", ex );
 
@@ -363,7 +363,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRAB" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
 
@@ -385,7 +385,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNREP" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
 
@@ -407,7 +407,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VERDS" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versionsnummer'";
 
@@ -434,7 +434,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VERKP" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsnummerKernpruefung'";
 
@@ -456,7 +456,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "ED" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
 
@@ -478,7 +478,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "FEKZ" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
 
@@ -500,7 +500,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "NA1" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'ArbeitgeberName'";
 
@@ -522,7 +522,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "NA2" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'ArbeitgeberName2'";
 
@@ -544,7 +544,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "NA3" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'ArbeitgeberName3'";
 
@@ -566,7 +566,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "STR" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Strasse'";
 
@@ -588,7 +588,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "HNR" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Hausnummer'";
 
@@ -610,7 +610,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "PLZ" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Postleitzahl'";
 
@@ -632,7 +632,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "ORT" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Ort'";
 
@@ -654,7 +654,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "AZ-VU" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
 
@@ -676,7 +676,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRVU" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
 
@@ -698,7 +698,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRAS" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbrechnungsstelle'";
 
@@ -720,7 +720,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRBV" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrBerufsstVersorgEinrichtBeschaeftigten'";
 
@@ -742,7 +742,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "MNRBV" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MitgliedsNrVersicherten'";
 
@@ -764,7 +764,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "ABMO" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MonatAbrechnungs'";
 
@@ -786,7 +786,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VEMO" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MonatMeldung'";
 
@@ -808,7 +808,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "MEVO" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Meldevorgang'";
 
@@ -830,7 +830,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZSVTG" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenSvTageImArbeitsMonat'";
 
@@ -852,7 +852,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "SVTG" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'SvTageImArbeitsMonat'";
 
@@ -874,7 +874,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZLGA" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenLaufendesEntgeltImArbeitsMonat'";
 
@@ -896,7 +896,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "LGA" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'LaufendesEntgeltImArbeitsMonat'";
 
@@ -918,7 +918,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "IK" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'InternKennung'";
 
@@ -940,7 +940,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZEGA" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenEinmalzahlungImArbeitsMonat'";
 
@@ -962,7 +962,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "EGA" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'EinmalzahlungImArbeitsMonat'";
 
@@ -984,7 +984,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZEGAB" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenBemessGrundlgeImArbeitsMonat'";
 
@@ -1006,7 +1006,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "EGAB" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BemessGrundlgeImArbeitsMonat'";
 
@@ -1028,7 +1028,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BZ" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'KennzeichenBeitragsZahler'";
 
@@ -1050,7 +1050,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZPB" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenPflichtBeitrgImArbeitsMonat'";
 
@@ -1072,7 +1072,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "PB" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'PflichtBeitrgImArbeitsMonat'";
 
@@ -1096,7 +1096,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
                     return field.ToUpper() == "J";
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbmiVorhanden'";
 
@@ -1120,7 +1120,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
                     return field.ToUpper() == "J";
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbhbVorhanden'";
 
@@ -1142,7 +1142,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "RES" );
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
 

@@ -43,7 +43,7 @@ namespace Eve.MeldeDaten.Import
             return _session.Query<FirmaRueckmeldung>()
                 .Where(x => x.Firma.Mandant.Id == _mandant.Id
                             && x.Type == FirmaRueckmeldungTyp.AAG
-                            && x.Status == (int)ImportStatus.None)
+                            && x.Status == (int)ImportStatus.Success)
                 .ToList();
         }
 
@@ -63,7 +63,7 @@ namespace Eve.MeldeDaten.Import
 
                 var rueckmeldungen = session.Query<FirmaRueckmeldung>()
                     .Where(x => x.Type == FirmaRueckmeldungTyp.AAG
-                                && x.Status == (int)ImportStatus.None)
+                                && x.Status == (int)ImportStatus.Success)
                     .Where(x => x.Firma.Mandant.Id == _mandant.Id)
                     .ToList();
 
@@ -127,7 +127,7 @@ namespace Eve.MeldeDaten.Import
                                 Firma = firma,
                                 Data = messageInfo.Message.SourceData,
                                 FileName = messageInfo.Dateiname.Name,
-                                Status = (int?)ImportStatus.None,
+                                Status = (int?)ImportStatus.Success,
                                 Type = FirmaRueckmeldungTyp.AAG,
                                 RueckmeldungFirmaMeldungenGKV = new List<FirmaMeldungGKV>(),
                                 Create = now,
@@ -246,7 +246,7 @@ namespace Eve.MeldeDaten.Import
 
                     anzahlImportiert++;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error(ex.Message, ex);
                     session.Clear();

@@ -113,7 +113,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbau.Kennung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -131,7 +131,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KENNZV");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenVerarbeitung'";
                     log.Error($"[DatenbausteinDbau.KennzeichenVerarbeitung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -149,7 +149,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EZEIT-VOM");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsZeitraumVon'";
                     log.Error($"[DatenbausteinDbau.ErstattungsZeitraumVon] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -167,7 +167,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EZEIT-BIS");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsZeitraumBis'";
                     log.Error($"[DatenbausteinDbau.ErstattungsZeitraumBis] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -185,7 +185,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ARTAB");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArtDerAbrechnung'";
                     log.Error($"[DatenbausteinDbau.ArtDerAbrechnung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -203,7 +203,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error($"[DatenbausteinDbau.Entgelt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -221,7 +221,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ARTEG");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArtDesEntgelt'";
                     log.Error($"[DatenbausteinDbau.ArtDesEntgelt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -242,7 +242,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     }
                     return null;
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'HoehereBeitragsBemessGrenzeGueltig'";
                     log.Error($"[DatenbausteinDbau.HoehereBeitragsBemessGrenzeGueltig] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -266,7 +266,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     }
                     return istAbgetreten == "J";
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Abtretung'";
                     log.Error($"[DatenbausteinDbau.Abtretung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -284,7 +284,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AUSFALLZ");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'AusfallZeit'";
                     log.Error($"[DatenbausteinDbau.AusfallZeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -302,7 +302,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ARTAUSFALLZ");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArtDerAusfallZeit'";
                     log.Error($"[DatenbausteinDbau.ArtDerAusfallZeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -320,7 +320,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AZWOECH");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArbeitszeitWoechentlich'";
                     log.Error($"[DatenbausteinDbau.ArbeitszeitWoechentlich] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -338,7 +338,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AZTGL");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArbeitszeitTaeglich'";
                     log.Error($"[DatenbausteinDbau.ArbeitszeitTaeglich] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -356,7 +356,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("FBRUTAU");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'BruttoEntgeltFortgezahlt'";
                     log.Error($"[DatenbausteinDbau.BruttoEntgeltFortgezahlt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -374,7 +374,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("FAGANT");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArbeitgeberAnteilFortgezahlt'";
                     log.Error($"[DatenbausteinDbau.ArbeitgeberAnteilFortgezahlt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -392,7 +392,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ESATZ");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsSatz'";
                     log.Error($"[DatenbausteinDbau.ErstattungsSatz] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -410,7 +410,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EB-U");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsBeitrag'";
                     log.Error($"[DatenbausteinDbau.ErstattungsBeitrag] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -428,7 +428,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("URAU");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'UrsacheArbeitsunfaehigkeit'";
                     log.Error($"[DatenbausteinDbau.UrsacheArbeitsunfaehigkeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -446,7 +446,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AUTG");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenErsterAuTagGearbeitet'";
                     log.Error($"[DatenbausteinDbau.KennzeichenErsterAuTagGearbeitet] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -467,7 +467,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     }
                     return null;
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'AnzahlStundenOhneErstattung'";
                     log.Error($"[DatenbausteinDbau.AnzahlStundenOhneErstattung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -485,7 +485,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("LAT");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'LetzterArbeitstag'";
                     log.Error($"[DatenbausteinDbau.LetzterArbeitstag] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -593,7 +593,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbaz.Kennung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -611,7 +611,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error($"[DatenbausteinDbaz.KennzeichenStorno] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -629,7 +629,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("LEAT");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'AngabenZurGemeldetenZeit'";
                     log.Error($"[DatenbausteinDbaz.AngabenZurGemeldetenZeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -647,7 +647,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
                     log.Error($"[DatenbausteinDbaz.ZeitraumBeginn] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -665,7 +665,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception ex) {
+                catch (System.Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error($"[DatenbausteinDbaz.ZeitraumEnde] {msg}", ex);
                     throw new EveException(msg, ex);

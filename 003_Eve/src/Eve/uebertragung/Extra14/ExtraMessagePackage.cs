@@ -161,7 +161,7 @@ namespace Eve.Uebertragung.Extra14
                 }
                 else
                 {
-                    throw new CertException(lastException.Message, lastException);
+                    throw new CertException(lastException.Message, lastException, 0);
                 }
             }
 

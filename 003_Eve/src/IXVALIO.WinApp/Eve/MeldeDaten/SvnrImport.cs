@@ -82,7 +82,7 @@ namespace Eve.MeldeDaten
             {
                 data = CryptSv.DecryptMessage(bytes, _decryptionCertificates);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 throw new EveException("Fehler beim Entschlüsseln der Datei " + _dateiname, ex);
             }

@@ -84,7 +84,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 } 
-                catch (Exception ex) 
+                catch (System.Exception ex) 
                 { 
                     _log.Error(
                         "[DatenbausteinDbme.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
@@ -102,7 +102,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 } 
-                catch (Exception ex) 
+                catch (System.Exception ex) 
                 { 
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenStorno] Fehler beim Zugriff auf 'KennzeichenStorno'", ex);
@@ -120,7 +120,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZGLE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenGleitzone] Fehler beim Zugriff auf 'KennzeichenGleitzone'", ex);
@@ -138,7 +138,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -155,7 +155,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
@@ -172,7 +172,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZLTG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.AnzahlTageKurzfristigBeschaeftigte] Fehler beim Zugriff auf 'AnzahlTageKurzfristigBeschaeftigte'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'AnzahlTageKurzfristigBeschaeftigte'", ex);
@@ -189,7 +189,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.WaehrungsKennzeichen] Fehler beim Zugriff auf 'WaehrungsKennzeichen'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'WaehrungsKennzeichen'", ex);
@@ -206,7 +206,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.Entgelt] Fehler beim Zugriff auf 'Entgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Entgelt'", ex);
@@ -225,7 +225,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BYGR");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.BeitragsGruppe] Fehler beim Zugriff auf 'BeitragsGruppe'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragsGruppe'", ex);
@@ -343,7 +343,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TTSC");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.TaetigkeitsSchluessel] Fehler beim Zugriff auf 'TaetigkeitsSchluessel'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'TaetigkeitsSchluessel'", ex);
@@ -657,7 +657,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZRK");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenBetriebsStaette] Fehler beim Zugriff auf 'KennzeichenBetriebsStaette'", ex);
@@ -675,7 +675,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZMF");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenMehrfachBeschaeftigter] Fehler beim Zugriff auf 'KennzeichenMehrfachBeschaeftigter'", ex);

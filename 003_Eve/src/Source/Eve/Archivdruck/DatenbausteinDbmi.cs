@@ -81,7 +81,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 } 
-                catch ( Exception ex) 
+                catch ( System.Exception ex) 
                 { 
                     const string exMsg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbmi.Kennung] " + exMsg, ex);
@@ -99,7 +99,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KEAN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'KennungArbeitnehmerBeimArbeitgeber'";
                     log.Error("[DatenbausteinDbmi.KennungArbeitnehmerBeimArbeitgeber] " + exMsg, ex);
@@ -117,7 +117,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FMNA");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Familienname'";
                     log.Error("[DatenbausteinDbmi.Familienname] " + exMsg, ex);
@@ -135,7 +135,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VONA");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Vorname'";
                     log.Error("[DatenbausteinDbmi.Vorname] " + exMsg, ex);
@@ -153,7 +153,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VOSA");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Vorsatzwort'";
                     log.Error("[DatenbausteinDbmi.Vorsatzwort] " + exMsg, ex);
@@ -171,7 +171,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAZU");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Namenszusatz'";
                     log.Error("[DatenbausteinDbmi.Namenszusatz] " + exMsg, ex);
@@ -189,7 +189,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TITEL");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Titel'";
                     log.Error("[DatenbausteinDbmi.Titel] " + exMsg, ex);
@@ -207,7 +207,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Geschlecht'";
                     log.Error("[DatenbausteinDbmi.Geschlecht] " + exMsg, ex);
@@ -225,7 +225,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GBDT");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Geburtsdatum'";
                     log.Error("[DatenbausteinDbmi.Geburtsdatum] " + exMsg, ex);

@@ -113,7 +113,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KE");
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'Kennung'";
           log.Error("[DatenbausteinDbks.Kennung] " + message, ex);
@@ -130,7 +130,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KENNZKS");
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'KennzeichenDaten'";
           log.Error("[DatenbausteinDbks.KennzeichenDaten] " + message, ex);

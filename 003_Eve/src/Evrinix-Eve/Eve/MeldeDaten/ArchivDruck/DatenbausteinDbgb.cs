@@ -142,7 +142,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("KE"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbgb.Kennung] {errorMessage}", e);
@@ -156,7 +156,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBNA"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsname'";
                     log.Error($"[DatenbausteinDbgb.Geburtsname] {errorMessage}", e);
@@ -170,7 +170,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBVOSA"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'VorsatzwortGeburtsname'";
                     log.Error($"[DatenbausteinDbgb.VorsatzwortGeburtsname] {errorMessage}", e);
@@ -184,7 +184,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBNAZU"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'NamenszusatzGeburtsname'";
                     log.Error($"[DatenbausteinDbgb.NamenszusatzGeburtsname] {errorMessage}", e);
@@ -198,7 +198,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBDT"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsdatum'";
                     log.Error($"[DatenbausteinDbgb.Geburtsdatum] {errorMessage}", e);
@@ -212,7 +212,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GE"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geschlecht'";
                     log.Error($"[DatenbausteinDbgb.Geschlecht] {errorMessage}", e);
@@ -226,7 +226,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBOT"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsort'";
                     log.Error($"[DatenbausteinDbgb.Geburtsort] {errorMessage}", e);

@@ -241,7 +241,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 _log.WarnFormat("[DatensatzBw02.GetFieldByKurzBezeichnung] Feld {0} ist in der Datei nicht vorhanden.", kurzBezeichnung);
                 return null;
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 string msg = String.Format("Fehler beim Zugriff auf '{0}'", propertyName);
                 _log.Error(String.Format("[DatenbausteiDbbg.{0}] {1}", propertyName, msg), ex);
@@ -263,7 +263,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -285,7 +285,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", ex);
@@ -310,7 +310,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KENNZBBGÜ");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.KennzBbgUeberschritten] Fehler beim Zugriff auf 'KennzBbgUeberschritten'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzBbgUeberschritten'", ex);
@@ -333,7 +333,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("VKVEG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.VermindertesKvPflichtigesArbeitsentgelt] Fehler beim Zugriff auf 'VermindertesKvPflichtigesArbeitsentgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'VermindertesKvPflichtigesArbeitsentgelt'", ex);
@@ -356,7 +356,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("VRVEG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.VermindertesRvPflichtigesArbeitsentgelt] Fehler beim Zugriff auf 'VermindertesRvPflichtigesArbeitsentgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'VermindertesRvPflichtigesArbeitsentgelt'", ex);
@@ -379,7 +379,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("VAVEG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.VermindertesAvPflichtigesArbeitsentgelt] Fehler beim Zugriff auf 'VermindertesAvPflichtigesArbeitsentgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'VermindertesAvPflichtigesArbeitsentgelt'", ex);
@@ -400,7 +400,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -420,7 +420,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
@@ -449,7 +449,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KVAG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragKvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragKvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragKvArbeitgeberAnteil'", ex);
@@ -479,7 +479,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KVAN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragKvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteil'", ex);
@@ -509,7 +509,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KVSO");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragKvArbeitnehmerAnteilMitSozialausgleich] Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteilMitSozialausgleich'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteilMitSozialausgleich'", ex);
@@ -539,7 +539,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("PVAG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragPvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragPvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragPvArbeitgeberAnteil'", ex);
@@ -568,7 +568,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("PVAN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragPvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragPvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragPvArbeitnehmerAnteil'", ex);
@@ -597,7 +597,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("RVAG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragRvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragRvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragRvArbeitgeberAnteil'", ex);
@@ -626,7 +626,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("RVAN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragRvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragRvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragRvArbeitnehmerAnteil'", ex);
@@ -655,7 +655,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("AVAG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragAvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragAvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragAvArbeitgeberAnteil'", ex);
@@ -684,7 +684,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("AVAN");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragAvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragAvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragAvArbeitnehmerAnteil'", ex);
@@ -705,7 +705,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZRK");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.KennzRechtskreis] Fehler beim Zugriff auf 'KennzRechtskreis'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzRechtskreis'", ex);
@@ -729,7 +729,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.LaufendesGesamtEntgeltKV] Fehler beim Zugriff auf 'LaufendesGesamtEntgeltKV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgeltKV'", ex);
@@ -753,7 +753,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.LaufendesGesamtEntgeltRV] Fehler beim Zugriff auf 'LaufendesGesamtEntgeltRV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgeltRV'", ex);
@@ -777,7 +777,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.LaufendesGesamtEntgeltALV] Fehler beim Zugriff auf 'LaufendesGesamtEntgeltALV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgeltALV'", ex);
@@ -802,7 +802,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.EinmaligGezahltesEntgeltKV] Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltKV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltKV'", ex);
@@ -827,7 +827,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.EinmaligGezahltesEntgeltRV] Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltRV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltRV'", ex);
@@ -852,7 +852,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.EinmaligGezahltesEntgeltALV] Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltALV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltALV'", ex);

@@ -142,7 +142,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("KE"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     Log.Error($"[DatenbausteinDbgb.Kennung] {errorMessage}", e);
@@ -156,7 +156,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBNA"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsname'";
                     Log.Error($"[DatenbausteinDbgb.Geburtsname] {errorMessage}", e);
@@ -170,7 +170,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBVOSA"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'VorsatzwortGeburtsname'";
                     Log.Error($"[DatenbausteinDbgb.VorsatzwortGeburtsname] {errorMessage}", e);
@@ -184,7 +184,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBNAZU"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'NamenszusatzGeburtsname'";
                     Log.Error($"[DatenbausteinDbgb.NamenszusatzGeburtsname] {errorMessage}", e);
@@ -198,7 +198,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBDT"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsdatum'";
                     Log.Error($"[DatenbausteinDbgb.Geburtsdatum] {errorMessage}", e);
@@ -212,7 +212,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GE"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geschlecht'";
                     Log.Error($"[DatenbausteinDbgb.Geschlecht] {errorMessage}", e);
@@ -226,7 +226,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBOT"); }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsort'";
                     Log.Error($"[DatenbausteinDbgb.Geburtsort] {errorMessage}", e);

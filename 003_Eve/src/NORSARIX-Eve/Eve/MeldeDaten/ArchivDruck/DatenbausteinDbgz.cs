@@ -152,7 +152,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.Kennung] Fehler beim Zugriff auf 'Kennung'", e);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", e);
@@ -168,7 +168,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", e);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", e);
@@ -184,7 +184,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZGLZ");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.KennzGlz] Fehler beim Zugriff auf 'KennzGlz'", e);
                     throw new EveException("Fehler beim Zugriff auf 'KennzGlz'", e);
@@ -200,7 +200,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GAEG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.LaufendesGesamtEntgelt] Fehler beim Zugriff auf 'LaufendesGesamtEntgelt'", e);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgelt'", e);
@@ -216,7 +216,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EGAEG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.EinmaligGezahltesGesamtEntgelt] Fehler beim Zugriff auf 'EinmaligGezahltesGesamtEntgelt'", e);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesGesamtEntgelt'", e);
@@ -232,7 +232,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", e);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", e);
@@ -248,7 +248,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", e);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", e);

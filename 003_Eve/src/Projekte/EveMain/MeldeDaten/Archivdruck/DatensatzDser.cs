@@ -353,7 +353,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("KE");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatensatzDser.Kennung] " + msg, exp);
@@ -375,7 +375,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("VF");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Verfahren'";
                     log.Error("[DatensatzDser.Verfahren] " + msg, exp);
@@ -397,7 +397,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRAB");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
                     log.Error("[DatensatzDser.BetriebsNrAbsender] " + msg, exp);
@@ -419,7 +419,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNREP");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
                     log.Error("[DatensatzDser.BetriebsNrEmpfaenger] " + msg, exp);
@@ -441,7 +441,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("VERNR");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsNrDatensatz'";
                     log.Error("[DatensatzDser.VersionsNrDatensatz] " + msg, exp);
@@ -473,7 +473,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("ED");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error("[DatensatzDser.DatumErstellung] " + msg, exp);
@@ -495,7 +495,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("FEKZ");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
                     log.Error("[DatensatzDser.FehlerKennzeichen] " + msg, exp);
@@ -517,7 +517,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = int.Parse(this.GetFieldByKurzBezeichnung("FEAN"));
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
                     log.Error("[DatensatzDser.FehlerAnzahl] " + msg, exp);
@@ -539,7 +539,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("VSNR");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versicherungsnummer'";
                     log.Error("[DatensatzDser.Versicherungsnummer] " + msg, exp);
@@ -561,7 +561,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("GEBDA");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Geburtsdatum'";
                     log.Error("[DatensatzDser.Geburtsdatum] " + msg, exp);
@@ -583,7 +583,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRVU");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
                     log.Error("[DatensatzDser.BetriebsNrVerursacher] " + msg, exp);
@@ -605,7 +605,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("AZ-VU");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
                     log.Error("[DatensatzDser.AktenzeichenVerursacher] " + msg, exp);
@@ -627,7 +627,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("DS-ID");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatensatzId'";
                     log.Error("[DatensatzDser.DatensatzId] " + msg, exp);
@@ -649,7 +649,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRKK");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEinzugstelleDesBeschaeftigten'";
                     log.Error("[DatensatzDser.BetriebsNrEinzugstelleDesBeschaeftigten] " + msg, exp);
@@ -671,7 +671,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("AZ-KK");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenKrankenkasse'";
                     log.Error("[DatensatzDser.AktenzeichenKrankenkasse] " + msg, exp);
@@ -693,7 +693,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRAS");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbrechnungsStelle'";
                     log.Error("[DatensatzDser.BetriebsNrAbrechnungsStelle] " + msg, exp);
@@ -715,7 +715,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("GD");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Abgabegrund'";
                     log.Error("[DatensatzDser.Abgabegrund] " + msg, exp);
@@ -737,7 +737,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BESCH-SEIT");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BeschaeftigtSeit'";
                     log.Error("[DatensatzDser.BeschaeftigtSeit] " + msg, exp);
@@ -759,7 +759,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("ART-VERS");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersicherungsArt'";
                     log.Error("[DatensatzDser.VersicherungsArt] " + msg, exp);
@@ -781,7 +781,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("GE");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Geschlecht'";
                     log.Error("[DatensatzDser.Geschlecht] " + msg, exp);
@@ -808,7 +808,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return Convert.ToInt32(this.GetFieldByKurzBezeichnung("APRO"));
                     }
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Abrechnungsprogramm'";
                     log.Error("[DatensatzDser.Abrechnungsprogramm] " + msg, exp);
@@ -829,7 +829,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("RESERVE");
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatensatzDser.Reserve] " + msg, exp);
@@ -851,7 +851,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBAU").ToUpper() == "J";
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbauVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbauVorhanden] " + msg, exp);
@@ -873,7 +873,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBBT").ToUpper() == "J";
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbbtVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbbtVorhanden] " + msg, exp);
@@ -895,7 +895,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBZU").ToUpper() == "J";
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbzuVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbzuVorhanden] " + msg, exp);
@@ -917,7 +917,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBBV").ToUpper() == "J";
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbbvVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbbvVorhanden] " + msg, exp);
@@ -939,7 +939,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBNA").ToUpper() == "J";
                     return result;
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbnaVorhanden] " + msg, exp);
@@ -967,7 +967,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return false;
                     }
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbanVorhanden] " + msg, exp);
@@ -994,7 +994,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return this.GetFieldByKurzBezeichnung("MMDBAA").ToUpper() == "J";
                     }
                 }
-                catch (Exception exp)
+                catch (System.Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbaaVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbaaVorhanden] " + msg, exp);

@@ -113,7 +113,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error(@"[DatenbausteinDbha.Kennung] " + msg, e);
@@ -131,7 +131,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("URLTAGE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Urlaubstage'";
                     log.Error(@"[DatenbausteinDbha.Urlaubstage] " + msg, e);
@@ -149,7 +149,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TATSURLTAGE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'TatsaechlicheUrlaubstage'";
                     log.Error(@"[DatenbausteinDbha.TatsaechlicheUrlaubstage] " + msg, e);
@@ -167,7 +167,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("URLEG");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Urlaubsentgelt'";
                     log.Error(@"[DatenbausteinDbha.Urlaubsentgelt] " + msg, e);
@@ -185,7 +185,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("URLEGGEZ");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'UrlaubsgeldGezahlt'";
                     log.Error(@"[DatenbausteinDbha.UrlaubsgeldGezahlt] " + msg, e);
@@ -267,7 +267,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error(@"[DatenbausteinDbhb.Kennung] " + msg, e);
@@ -285,7 +285,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VZHB");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'VorzeichenHoeherVsBeitragImArbeitsMonat'";
                     log.Error(@"[DatenbausteinDbhb.VorzeichenHoeherVsBeitragImArbeitsMonat] " + msg, e);
@@ -303,7 +303,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HB");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'HoeherVsBeitragImArbeitsMonat'";
                     log.Error(@"[DatenbausteinDbhb.HoeherVsBeitragImArbeitsMonat] " + msg, e);
@@ -392,7 +392,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Kennun'";
                     log.Error(@"[DatenbausteinDbka.Kennun] " + msg, e);
@@ -410,7 +410,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAME1");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Name1'";
                     log.Error(@"[DatenbausteinDbka.Name1] " + msg, e);
@@ -428,7 +428,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAME2");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Name2'";
                     log.Error(@"[DatenbausteinDbka.Name2] " + msg, e);
@@ -446,7 +446,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAME3");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Name3'";
                     log.Error(@"[DatenbausteinDbka.Name3] " + msg, e);
@@ -464,7 +464,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZZU");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error(@"[DatenbausteinDbka.Postleitzahl] " + msg, e);
@@ -482,7 +482,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ORT");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Ort'";
                     log.Error(@"[DatenbausteinDbka.Ort] " + msg, e);
@@ -500,7 +500,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Strasse'";
                     log.Error(@"[DatenbausteinDbka.Strasse] " + msg, e);
@@ -518,7 +518,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HNR");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Hausnummer'";
                     log.Error(@"[DatenbausteinDbka.Hausnummer] " + msg, e);
@@ -536,7 +536,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZPO");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'PostleitzahlPostfach'";
                     log.Error(@"[DatenbausteinDbka.PostleitzahlPostfach] " + msg, e);
@@ -554,7 +554,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("POSTFACH");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Postfach'";
                     log.Error(@"[DatenbausteinDbka.Postfach] " + msg, e);
@@ -572,7 +572,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Reserve'";
                     log.Error(@"[DatenbausteinDbka.Reserve] " + msg, e);

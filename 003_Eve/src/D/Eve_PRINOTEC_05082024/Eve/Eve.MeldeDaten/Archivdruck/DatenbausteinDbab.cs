@@ -144,7 +144,7 @@ namespace Eve.MeldeDaten.Archivdruck {
                 try {
                     // Wert aus dem gültigen Bereich übernehmen
                     return GetFieldByKurzBezeichnung( "KE" );
-                } catch ( Exception exc ) {
+                } catch ( System.Exception exc ) {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error( "[DatenbausteinDbab.Kennung] " + msg, exc );
                     throw new EveException( msg, exc );
@@ -160,7 +160,7 @@ namespace Eve.MeldeDaten.Archivdruck {
                 try {
                     return GetFieldByKurzBezeichnung( "BORTLDKZ" );
                 }
-                catch ( Exception exc ) {
+                catch ( System.Exception exc ) {
                     string msg = "Fehler beim Zugriff auf 'LaenderKennzeichen'";
                     log.Error( "[DatenbausteinDbab.LaenderKennzeichen] " + msg, exc );
                     throw new EveException( msg, exc );
@@ -175,7 +175,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung( "BPLZ" );
-                } catch ( Exception exc ) {
+                } catch ( System.Exception exc ) {
                     string msg = "Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error( "[DatenbausteinDbab.Postleitzahl] " + msg, exc );
                     throw new EveException( msg, exc );
@@ -191,7 +191,7 @@ namespace Eve.MeldeDaten.Archivdruck {
                 try {
                     return GetFieldByKurzBezeichnung( "BORT" );
                 }
-                catch ( Exception exc ) {
+                catch ( System.Exception exc ) {
                     log.Error( "[DatenbausteinDbab.Ort] Fehler beim Zugriff auf 'Ort'", exc );
                     throw new EveException( "Fehler beim Zugriff auf 'Ort'", exc );
                 }

@@ -178,7 +178,7 @@ namespace Eve.MeldeDaten.Import {
 
         return true;
       }
-      catch ( Exception e ) {
+      catch ( System.Exception e ) {
         _log.Error( e.Message, e );
         ErrorMessages.Add( e.Message );
 

@@ -191,7 +191,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(Kennung)}] {message}", ex);
@@ -212,7 +212,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU1KW");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat1'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat1)}] {message}", ex);
@@ -233,7 +233,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU2KW");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat2'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat2)}] {message}", ex);
@@ -254,7 +254,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU3KW");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat3'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat3)}] {message}", ex);
@@ -275,7 +275,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU4KW");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat4'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat4)}] {message}", ex);
@@ -296,7 +296,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU5KW");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat5'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat5)}] {message}", ex);
@@ -317,7 +317,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU6KW");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat6'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat6)}] {message}", ex);
@@ -340,7 +340,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HEIMARBAUSG");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'TagAusgabe'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(TagAusgabe)}] {message}", ex);
@@ -363,7 +363,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HEIMARBABL");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'TagAblieferung'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(TagAblieferung)}] {message}", ex);

@@ -129,7 +129,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(Kennung)}] {message}", ex);
@@ -150,7 +150,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VF");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'Verfahren'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(Verfahren)}] {message}", ex);
@@ -171,7 +171,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VD");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'DatumVerarbeitung'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(DatumVerarbeitung)}] {message}", ex);
@@ -192,7 +192,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ED");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(DatumErstellung)}] {message}", ex);
@@ -213,7 +213,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DTNR");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'DateinummerSendung'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(DateinummerSendung)}] {message}", ex);
@@ -234,7 +234,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZDS");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlUebermittelterKvdrDatensaetze'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(AnzahlUebermittelterKvdrDatensaetze)}] {message}", ex);
@@ -255,7 +255,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZOK");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlDatensaetzeFehlerfrei'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(AnzahlDatensaetzeFehlerfrei)}] {message}", ex);
@@ -276,7 +276,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZFE");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlDatensaetzeMitFehlern'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(AnzahlDatensaetzeMitFehlern)}] {message}", ex);
@@ -297,7 +297,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZHW");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlHinweise'";
                     log.Error($"[{nameof(DatenbausteinDbqk)}.{nameof(AnzahlHinweise)}] {message}", ex);

@@ -132,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     return new FehlerInfo("DBSB", langbezeichnung, fs.Beschreibung, fehlerId);
                 }
             }
-            catch (Exception) 
+            catch (System.Exception) 
             { 
             }
 
@@ -197,7 +197,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VSB");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Vorzeichen'";
                     log.Error("[DatenbausteinDbsbw.Vorzeichen] " + msg, ex);
@@ -218,7 +218,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("SB");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Hoehe'";
                     log.Error("[DatenbausteinDbsbw.Hoehe] " + msg, ex);
@@ -239,7 +239,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("SBART");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Art'";
                     log.Error("[DatenbausteinDbsbw.Art] " + msg, ex);
@@ -260,7 +260,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("RES");
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Res'";
                     log.Error("[DatenbausteinDbsbw.Res] " + msg, ex);

@@ -183,7 +183,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbtn.Kennung] " + msg, e);
@@ -202,7 +202,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("SOFOPFL");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'UnterliegtSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.UnterliegtSofortMeldepflicht] " + msg, e);
@@ -224,7 +224,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DATENTSO");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumEntscheidungSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.DatumEntscheidungSofortMeldepflicht] " + msg, e);
@@ -245,7 +245,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GUELTSO");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumAbWannSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.DatumAbWannSofortMeldepflicht] " + msg, e);
@@ -266,7 +266,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRENTSO");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKksEntschSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.BetriebsNrKksEntschSofortMeldepflicht] " + msg, e);
@@ -287,7 +287,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("INSOLVUPFL");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebUnterliegtInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.BetriebUnterliegtInsolvenzUmlagePflicht] " + msg, e);
@@ -308,7 +308,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DATENTIU");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumEntscheidungInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.DatumEntscheidungInsolvenzUmlagePflicht] " + msg, e);
@@ -329,7 +329,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GUELTIU");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumAbWannInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.DatumAbWannInsolvenzUmlagePflicht] " + msg, e);
@@ -350,7 +350,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRENTIU");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKksEntschInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.BetriebsNrKksEntschInsolvenzUmlagePflicht] " + msg, e);
@@ -371,7 +371,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("U1PFL");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebUnterliegtPflichtU1'";
                     log.Error("[DatenbausteinDbtn.BetriebUnterliegtPflichtU1] " + msg, e);
@@ -392,7 +392,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DATENTU1");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumEntscheidungPflichtU1'";
                     log.Error("[DatenbausteinDbtn.DatumEntscheidungPflichtU1] " + msg, e);
@@ -413,7 +413,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GUELTU1");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumGueltigkeitPflichtU1'";
                     log.Error("[DatenbausteinDbtn.DatumGueltigkeitPflichtU1] " + msg, e);
@@ -434,7 +434,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRENTU1");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKksEntscheidungPflichtU1'";
                     log.Error("[DatenbausteinDbtn.BetriebsNrKksEntscheidungPflichtU1] " + msg, e);
@@ -455,7 +455,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatenbausteinDbtn.Reserve] " + msg, e);

@@ -196,7 +196,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbuv.Kennung] " + msg, e);
@@ -216,7 +216,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRUV");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebNrUvt'";
                     log.Error("[DatenbausteinDbuv.BetriebNrUvt] " + msg, e);
@@ -237,7 +237,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MNR");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'MitgliedsNrUnternehmenBeiUvt'";
                     log.Error("[DatenbausteinDbuv.MitgliedsNrUnternehmenBeiUvt] " + msg, e);
@@ -258,7 +258,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(GetFieldByKurzBezeichnung("ANUV"));
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error("[DatenbausteinDbuv.AnzahlAngehaengterDatenbausteine] " + msg, e);

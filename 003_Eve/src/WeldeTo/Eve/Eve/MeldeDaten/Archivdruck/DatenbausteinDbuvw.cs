@@ -136,7 +136,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRGTnn");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.BetriebsNrUvtGefahrTarif] Fehler beim Zugriff auf 'BetriebsNrUvtGefahrTarif'", e);
                     throw new EveException("Fehler beim Zugriff auf 'BetriebsNrUvtGefahrTarif'", e);
@@ -155,7 +155,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GTSTnn");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.Gefahrtarifstelle] Fehler beim Zugriff auf 'Gefahrtarifstelle'", e);
                     throw new EveException("Fehler beim Zugriff auf 'Gefahrtarifstelle'", e);
@@ -174,7 +174,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("UVEGnn");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.BeitragspflichtigesArbeitsentgeltZurUv] Fehler beim Zugriff auf 'BeitragspflichtigesArbeitsentgeltZurUv'", e);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragspflichtigesArbeitsentgeltZurUv'", e);
@@ -194,7 +194,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ARBSTDnn");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.GeleisteteArbeitsstunden] Fehler beim Zugriff auf 'GeleisteteArbeitsstunden'", e);
                     throw new EveException("Fehler beim Zugriff auf 'GeleisteteArbeitsstunden'", e);

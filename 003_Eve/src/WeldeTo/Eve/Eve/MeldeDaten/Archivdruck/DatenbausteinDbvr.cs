@@ -131,7 +131,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbvr.Kennung] " + msg, e);
@@ -150,7 +150,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GDMQ");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Abgabegrund'";
                     log.Error("[DatenbausteinDbvr.Abgabegrund] " + msg, e);
@@ -171,7 +171,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BRNR");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BereichsnummerVergabeanstalt'";
                     log.Error("[DatenbausteinDbvr.BereichsnummerVergabeanstalt] " + msg, e);
@@ -192,7 +192,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VSNRZH");
                 }
-                catch(Exception e)
+                catch(System.Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versicherungsnummer'";
                     log.Error("[DatenbausteinDbvr.Versicherungsnummer] " + msg, e);

@@ -273,7 +273,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatensatzDsae.Kennung] " + message, x);
@@ -293,7 +293,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VF");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Verfahren'";
 					log.Error("[DatensatzDsae.Verfahren] " + message, x);
@@ -313,7 +313,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAB");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
 					log.Error("[DatensatzDsae.BetriebsNrAbsender] " + message, x);
@@ -333,7 +333,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNREP");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
 					log.Error("[DatensatzDsae.BetriebsNrEmpfaenger] " + message, x);
@@ -353,7 +353,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNR");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Versionsnummer'";
 					log.Error("[DatensatzDsae.Versionsnummer] " + message, x);
@@ -384,7 +384,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ED");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'DatumErstellung'";
 					log.Error("[DatensatzDsae.DatumErstellung] " + message, x);
@@ -404,7 +404,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("FEKZ");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
 					log.Error("[DatensatzDsae.FehlerKennzeichen] " + message, x);
@@ -424,7 +424,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'FehlerAnzahl'";
 					log.Error("[DatensatzDsae.FehlerAnzahl] " + message, x);
@@ -444,7 +444,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VSNR");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Versicherungsnummer'";
 					log.Error("[DatensatzDsae.Versicherungsnummer] " + message, x);
@@ -464,7 +464,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VSTR");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Versicherungstraeger'";
 					log.Error("[DatensatzDsae.Versicherungstraeger] " + message, x);
@@ -484,7 +484,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRVU");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
 					log.Error("[DatensatzDsae.BetriebsNrVerursacher] " + message, x);
@@ -504,7 +504,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZ-VU");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
 					log.Error("[DatensatzDsae.AktenzeichenVerursacher] " + message, x);
@@ -524,7 +524,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve'";
 					log.Error("[DatensatzDsae.Reserve] " + message, x);
@@ -544,7 +544,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMAZ").ToUpper() == "J";
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'IstDatenbausteinDbazVorhanden'";
 					log.Error("[DatensatzDsae.IstDatenbausteinDbazVorhanden] " + message, x);
@@ -564,7 +564,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMEZ").ToUpper() == "J";
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'IstDatenbausteinDbezVorhanden'";
 					log.Error("[DatensatzDsae.IstDatenbausteinDbezVorhanden] " + message, x);
@@ -584,7 +584,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES2");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve2'";
 					log.Error("[DatensatzDsae.Reserve2] " + message, x);
@@ -604,7 +604,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KENNZUE");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'KennzeichenArbeitsagentur'";
 					log.Error("[DatensatzDsae.KennzeichenArbeitsagentur] " + message, x);
@@ -624,7 +624,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES3");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve3'";
 					log.Error("[DatensatzDsae.Reserve3] " + message, x);
@@ -644,7 +644,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNRKP");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'VersionsNrKernpruefung'";
 					log.Error("[DatensatzDsae.VersionsNrKernpruefung] " + message, x);
@@ -664,7 +664,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES4");
 				}
-				catch (Exception x)
+				catch (System.Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve4'";
 					log.Error("[DatensatzDsae.Reserve4] " + message, x);

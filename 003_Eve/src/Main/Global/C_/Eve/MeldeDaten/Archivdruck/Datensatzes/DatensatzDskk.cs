@@ -242,7 +242,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				_log.WarnFormat("[DatensatzDskk.GetFieldByKurzBezeichnung] Feld {0} ist in der Datei nicht vorhanden.", kurzBezeichnung);
 				return null;
 			}
-			catch (Exception ex)
+			catch (System.Exception ex)
 			{
 				var message = $"Fehler beim Zugriff auf '{propertyName}'";
 				_log.Error($"[DatenbausteiDbbg.{propertyName}] {message}", ex);
@@ -262,7 +262,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -278,7 +278,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VF");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Verfahren] Fehler beim Zugriff auf 'Verfahren'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Verfahren'", ex);
@@ -294,7 +294,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAB");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BetriebsNrAbsender] Fehler beim Zugriff auf 'BetriebsNrAbsender'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BetriebsNrAbsender'", ex);
@@ -310,7 +310,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNREP");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BetriebsNrEmpfaenger] Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'", ex);
@@ -326,7 +326,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNR");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Versionsnummer] Fehler beim Zugriff auf 'Versionsnummer'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Versionsnummer'", ex);
@@ -344,7 +344,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ED");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.DatumErstellung] Fehler beim Zugriff auf 'DatumErstellung'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'DatumErstellung'", ex);
@@ -360,7 +360,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("FEKZ");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.FehlerKennzeichen] Fehler beim Zugriff auf 'FehlerKennzeichen'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'FehlerKennzeichen'", ex);
@@ -376,7 +376,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.FehlerAnzahl] Fehler beim Zugriff auf 'FehlerAnzahl'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'FehlerAnzahl'", ex);
@@ -392,7 +392,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VSNR");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Versicherungsnummer] Fehler beim Zugriff auf 'Versicherungsnummer'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Versicherungsnummer'", ex);
@@ -408,7 +408,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MG");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Meldegrund] Fehler beim Zugriff auf 'Meldegrund'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Meldegrund'", ex);
@@ -424,7 +424,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZ-KK");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.AktenzeichenKk] Fehler beim Zugriff auf 'AktenzeichenKrankenkasse'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'AktenzeichenKrankenkasse'", ex);
@@ -440,7 +440,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAG");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BetriebsnummerAg] Fehler beim Zugriff auf 'BetriebsnummerAg'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BetriebsnummerAg'", ex);
@@ -456,7 +456,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZ-AG");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.AktenzeichenAg] Fehler beim Zugriff auf 'AktenzeichenArbeitgeber'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'AktenzeichenArbeitgeber'", ex);
@@ -472,7 +472,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAS");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BbNrAbrechnungsstelle] Fehler beim Zugriff auf 'BBNR-Abrechnungsstelle'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BBNR-Abrechnungsstelle'", ex);
@@ -488,7 +488,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("GD");
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Abgabegrund] Fehler beim Zugriff auf 'Abgabegrund'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Abgabegrund'", ex);
@@ -504,7 +504,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMM"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbmmVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbmmVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbmmVorhanden'", ex);
@@ -520,7 +520,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMS"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDmsVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbmsVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbmsVorhanden'", ex);
@@ -536,7 +536,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMZ"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbgzVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbgzVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbgzVorhanden'", ex);
@@ -552,7 +552,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMG"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbbgVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbbgVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbbgVorhanden'", ex);
@@ -568,7 +568,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMNA"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbnaVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'", ex);
@@ -584,7 +584,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMGB"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbgbVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbgbVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbgbVorhanden'", ex);
@@ -600,7 +600,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMAN"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (Exception ex)
+				catch (System.Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbanVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'", ex);

@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using Quanedex.Elster.Eric;
+using Quanedex.Entities;
+
+namespace Eve
+{
+    /// <summary>
+    /// Zertifikat für die Authentifizierung und Transportverschlüsselung bei ELSTER-Verfahren.
+    /// </summary>
+    public sealed class EveCertificateInfo : IDisposable
+    {
+        private readonly EricZertifikat _zertifikat;
+        private readonly string _pin;
+        private string _tempFile;
+
+        /// <summary>
+        /// Erzeugt ein temporäres Zertifikat für den Absender (Versand ohne Signatur).
+        /// </summary>
+        /// <param name="absender">Absender für den Online-Versand.</param>
+        public EveCertificateInfo(AbsenderOnlineversand absender)
+        {
+            if (absender == null)
+                throw new ArgumentNullException(nameof(absender));
+
+            _pin = Guid.NewGuid().ToString("N");
+            using (var rsa = RSA.Create())
+            {
+                rsa.KeySize = 2048;
+                var name = $"{absender.Name1} {absender.Name2}".Trim();
+                var subject = new X500DistinguishedName($"CN={(string.IsNullOrEmpty(name) ? absender.Betriebsnummer : name.Replace(",", " "))}, C=DE");
+                var request = new CertificateRequest(subject, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                request.CertificateExtensions.Add(new X509KeyUsageExtension(
+                    X509KeyUsageFlags.KeyEncipherment | X509KeyUsageFlags.DataEncipherment | X509KeyUsageFlags.DigitalSignature, false));
+                using (var certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)))
+                {
+                    _zertifikat = Open(certificate.Export(X509ContentType.Pfx, _pin));
+                }
+            }
+
+            IsTemporary = true;
+        }
+
+        /// <summary>
+        /// Lädt das ELSTER-Zertifikat (Software-Zertifikat) aus dem Zertifikatsspeicher der Datenbank.
+        /// </summary>
+        /// <param name="certStore">Eintrag des Zertifikatsspeichers.</param>
+        public EveCertificateInfo(EveCertStore certStore)
+        {
+            if (certStore == null)
+                throw new ArgumentNullException(nameof(certStore));
+            if (certStore.CertStoreBlob == null || certStore.CertStoreBlob.Length == 0)
+                throw new InvalidOperationException("Das ELSTER-Zertifikat ist unvollständig.");
+
+            _pin = certStore.CertStorePwd;
+            _zertifikat = Open(certStore.CertStoreBlob);
+            Pruefe();
+        }
+
+        /// <summary>
+        /// Verwendet das ELSTER-Zertifikat eines Sicherheitstokens (Stick/Karte).
+        /// </summary>
+        /// <param name="zertifikat">Das geöffnete Zertifikat.</param>
+        /// <param name="credentials">Anmeldeinformationen mit der PIN.</param>
+        public EveCertificateInfo(EricZertifikat zertifikat, ICredentials credentials)
+        {
+            _zertifikat = zertifikat ?? throw new ArgumentNullException(nameof(zertifikat));
+            _pin = (credentials as NetworkCredential)?.Password;
+            Pruefe();
+        }
+
+        /// <summary>
+        /// Das Zertifikat ist ein temporäres Zertifikat (Versand ohne Signatur).
+        /// </summary>
+        public bool IsTemporary { get; }
+
+        /// <summary>
+        /// Liefert die Verschlüsselungsparameter für ERiC.
+        /// </summary>
+        public EricVerschluesselungsParameter GetCryptoParameter()
+        {
+            return new EricVerschluesselungsParameter(_zertifikat, _pin);
+        }
+
+        /// <summary>
+        /// Liefert den öffentlichen Schlüssel (Zertifikat) für den Transferheader.
+        /// </summary>
+        public byte[] GetPublicKey()
+        {
+            return GetCryptoParameter().GetPublicKey();
+        }
+
+        private void Pruefe()
+        {
+            try
+            {
+                GetPublicKey();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        private EricZertifikat Open(byte[] pfx)
+        {
+            _tempFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pfx");
+            File.WriteAllBytes(_tempFile, pfx);
+            return new EricZertifikatsspeicher(_tempFile).Open();
+        }
+
+        public void Dispose()
+        {
+            _zertifikat?.Dispose();
+            if (_tempFile != null)
+            {
+                try
+                {
+                    File.Delete(_tempFile);
+                }
+                catch (IOException)
+                {
+                }
+                _tempFile = null;
+            }
+        }
+    }
+}
