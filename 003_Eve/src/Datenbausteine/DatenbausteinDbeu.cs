@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein zum Zugriff auf Rohdaten
     /// </summary>
@@ -103,7 +104,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbeu.Kennung] {0}", errorMessage), e);
@@ -124,7 +125,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GBLD");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsland'";
                     log.Error(string.Format("[DatenbausteinDbeu.Geburtsland] {0}", errorMessage), e);
@@ -145,7 +146,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EUVSNR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'EuropaeischeVsnr'";
                     log.Error(string.Format("[DatenbausteinDbeu.EuropaeischeVsnr] {0}", errorMessage), e);

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein zum Zugriff auf Vorgangszeilendaten
     /// </summary>
@@ -111,7 +112,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbez.Kennung] {0}", errorMessage), e);
@@ -132,7 +133,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error(string.Format("[DatenbausteinDbez.KennzeichenStorno] {0}", errorMessage), e);
@@ -153,7 +154,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("LEAT");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Leistungsart'";
                     log.Error(string.Format("[DatenbausteinDbez.Leistungsart] {0}", errorMessage), e);
@@ -174,7 +175,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GDMQ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Abgabegrund'";
                     log.Error(string.Format("[DatenbausteinDbez.Abgabegrund] {0}", errorMessage), e);
@@ -195,7 +196,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
                     log.Error(string.Format("[DatenbausteinDbez.ZeitraumBeginn] {0}", errorMessage), e);
@@ -216,7 +217,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error(string.Format("[DatenbausteinDbez.ZeitraumEnde] {0}", errorMessage), e);
@@ -237,7 +238,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Waehrungskennzeichen'";
                     log.Error(string.Format("[DatenbausteinDbez.Waehrungskennzeichen] {0}", errorMessage), e);
@@ -258,7 +259,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error(string.Format("[DatenbausteinDbez.Entgelt] {0}", errorMessage), e);
@@ -279,7 +280,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BY");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Beitragsanteil'";
                     log.Error(string.Format("[DatenbausteinDbez.Beitragsanteil] {0}", errorMessage), e);
@@ -300,7 +301,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZRK");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'KennzeichenRechtskreis'";
                     log.Error(string.Format("[DatenbausteinDbez.KennzeichenRechtskreis] {0}", errorMessage), e);
@@ -321,7 +322,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMWE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Wiedereingliederungsfall'";
                     log.Error(string.Format("[DatenbausteinDbez.Wiedereingliederungsfall] {0}", errorMessage), e);

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein zum Zugriff auf Fehlermeldungsdaten
     /// </summary>
@@ -146,7 +147,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbfe.Kennung] {0}", errorMessage), e);
@@ -167,7 +168,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Fehler'";
                     log.Error(string.Format("[DatenbausteinDbfe.Fehler] {0}", errorMessage), e);

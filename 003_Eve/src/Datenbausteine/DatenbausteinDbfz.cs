@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein zum Zugriff auf Fehlzeitendaten
     /// </summary>
@@ -110,7 +111,7 @@ namespace Eve.MeldeDaten.Archivdruck
                                           fieldValue);
                 }
             }
-            catch (System.Exception) {}
+            catch (Exception) {}
 
             return Eve.MeldeDaten.Archivdruck.DatenbausteinDbfzw.GetFehlerInfo(fehlerId);
         }
@@ -202,7 +203,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error(string.Format("[DatenbausteinDbfz.Kennung] {0}", errorMessage), e);
@@ -223,7 +224,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(GetFieldByKurzBezeichnung("ANFZ"));
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error(string.Format("[DatenbausteinDbfz.AnzahlAngehaengterDatenbaustein] {0}", errorMessage), e);

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein zum Zugriff auf Fehlzeitendaten
     /// </summary>
@@ -108,7 +109,7 @@ namespace Eve.MeldeDaten.Archivdruck
                                           null);
                 }
             }
-            catch (System.Exception) {}
+            catch (Exception) {}
             return null;
         }
 
@@ -158,7 +159,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEHLBEG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Beginn'";
                     log.Error(string.Format("[DatenbausteinDbfzw.Beginn] {0}", errorMessage), e);
@@ -179,7 +180,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEHLART");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Art'";
                     log.Error(string.Format("[DatenbausteinDbfzw.Art] {0}", errorMessage), e);
@@ -201,7 +202,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEHLEND");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Ende'";
                     log.Error(string.Format("[DatenbausteinDbfzw.Ende] {0}", errorMessage), e);

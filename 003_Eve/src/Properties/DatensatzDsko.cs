@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+	using Exception = System.Exception;
 	/// <summary>
 	/// Dieses Verfahren ist nur anzuwenden, soweit der Datensatzersteller 
 	/// im Feld „Bezeichnung“ nicht die Kennung „DSKO“ hinterlegt hat. 
@@ -220,7 +221,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatensatzDsko.Kennung] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -232,7 +233,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("VF");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Verfahren'";
 					log.Error("[DatensatzDsko.Verfahren] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -244,7 +245,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("BBNRAB");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
 					log.Error("[DatensatzDsko.BetriebsNrAbsender] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -256,7 +257,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("BBNREP");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
 					log.Error("[DatensatzDsko.BetriebsNrEmpfaenger] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -268,7 +269,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("VERNR");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'DatensatzVersion'";
 					log.Error("[DatensatzDsko.DatensatzVersion] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -283,7 +284,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("ED");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'ErstellDatum'";
 					log.Error("[DatensatzDsko.ErstellDatum] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -295,7 +296,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("FEKZ");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
 					log.Error("[DatensatzDsko.FehlerKennzeichen] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -307,7 +308,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'FehlerAnzahl'";
 					log.Error("[DatensatzDsko.FehlerAnzahl] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -319,7 +320,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("BBNRER");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BetriebsNrErsteller'";
 					log.Error("[DatensatzDsko.BetriebsNrErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -331,7 +332,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("PROD-ID");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'SoftwareProduktId'";
 					log.Error("[DatensatzDsko.SoftwareProduktId] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -343,7 +344,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("MOD-ID");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'SoftwareModifikationsId'";
 					log.Error("[DatensatzDsko.SoftwareModifikationsId] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -355,7 +356,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME1");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'NameErsteller'";
 					log.Error("[DatensatzDsko.NameErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -367,7 +368,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME2");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Name2Ersteller'";
 					log.Error("[DatensatzDsko.Name2Ersteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -379,7 +380,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME3");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Name3Ersteller'";
 					log.Error("[DatensatzDsko.Name3Ersteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -391,7 +392,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("PLZ");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'PostleitzahlErsteller'";
 					log.Error("[DatensatzDsko.PostleitzahlErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -403,7 +404,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("ORT");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'OrtErsteller'";
 					log.Error("[DatensatzDsko.OrtErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -415,7 +416,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("STR");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'StrasseErsteller'";
 					log.Error("[DatensatzDsko.StrasseErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -427,7 +428,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NR");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'HausNrErsteller'";
 					log.Error("[DatensatzDsko.HausNrErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -439,7 +440,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("ANR-AP");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'AnredeAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.AnredeAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -451,7 +452,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("NAME-AP");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'NameAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.NameAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -463,7 +464,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("TEL-AP");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'TelAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.TelAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -475,7 +476,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("FAX-AP");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'FaxAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.FaxAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -487,7 +488,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("EMAIL-AP");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'EmailAnsprechpartnerErsteller'";
 					log.Error("[DatensatzDsko.EmailAnsprechpartnerErsteller] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -499,7 +500,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("VERBEST");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'BestaetigungFehlerfreierVearbeitung'";
 					log.Error("[DatensatzDsko.BestaetigungFehlerfreierVearbeitung] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -511,7 +512,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("FERUECK");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'UebermittlungFehlerprotokoll'";
 					log.Error("[DatensatzDsko.UebermittlungFehlerprotokoll] " + meldung, ex);
 					throw new EveException(meldung, ex);
@@ -523,7 +524,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				try {
 					return GetFieldByKurzBezeichnung("RES");
 				}
-				catch (System.Exception ex) {
+				catch (Exception ex) {
 					const string meldung = "Fehler beim Zugriff auf 'Reserve'";
 					log.Error("[DatensatzDsko.Reserve] " + meldung, ex);
 					throw new EveException(meldung, ex);

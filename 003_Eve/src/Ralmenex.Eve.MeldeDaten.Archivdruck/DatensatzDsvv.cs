@@ -4,6 +4,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatensatzDsvv : IDatensatz
     {
         #region private fields
@@ -547,7 +548,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatensatzDsvv.Kennung] " + msg,ex);
@@ -564,7 +565,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VF");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'Verfahren'";
                     log.Error("[DatensatzDsvv.Verfahren] " + msg,ex);
@@ -581,7 +582,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAB");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'BetriebsNrErsteller'";
                     log.Error("[DatensatzDsvv.BetriebsNrErsteller] " + msg,ex);
@@ -598,7 +599,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				 {
 					 return GetFieldByKurzBezeichnung("BBNREP");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
                     log.Error("[DatensatzDsvv.BetriebsNrEmpfaenger] " + msg,ex);
@@ -615,7 +616,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'VersionsNrDatensatz'";
                     log.Error("[DatensatzDsvv.VersionsNrDatensatz] " + msg,ex);
@@ -634,7 +635,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ED");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error("[DatensatzDsvv.DatumErstellung] " + msg,ex);
@@ -651,7 +652,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("FEKZ");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
                     log.Error("[DatensatzDsvv.FehlerKennzeichen] " + msg,ex);
@@ -668,7 +669,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
                     log.Error("[DatensatzDsvv.FehlerAnzahl] " + msg,ex);
@@ -685,7 +686,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VSNRVFNR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'VersichertenNr'";
                     log.Error("[DatensatzDsvv.VersichertenNr] " + msg,ex);
@@ -702,7 +703,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES1");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'Reserve1'";
                     log.Error("[DatensatzDsvv.Reserve1] " + msg,ex);
@@ -719,7 +720,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRVU");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
                     log.Error("[DatensatzDsvv.BetriebsNrVerursacher] " + msg,ex);
@@ -736,7 +737,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZVU");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
                     log.Error("[DatensatzDsvv.AktenzeichenVerursacher] " + msg,ex);
@@ -753,7 +754,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRKK");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'BetriebsNrKksBeschaeftigten'";
                     log.Error("[DatensatzDsvv.BetriebsNrKksBeschaeftigten] " + msg,ex);
@@ -770,7 +771,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZKK");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'AktenzeichenKks'";
                     log.Error("[DatensatzDsvv.AktenzeichenKks] " + msg,ex);
@@ -787,7 +788,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAS");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'BetriebsNrAbrechnungsstelle'";
                     log.Error("[DatensatzDsvv.BetriebsNrAbrechnungsstelle] " + msg,ex);
@@ -804,7 +805,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("PERSGR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'PersonengruppeAnlage3'";
                     log.Error("[DatensatzDsvv.PersonengruppeAnlage3] " + msg,ex);
@@ -820,7 +821,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("GD");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'Abgabegrund'";
                     log.Error("[DatensatzDsvv.Abgabegrund] " + msg,ex);
@@ -837,7 +838,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("SASC");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'Staatsangehoerigkeit'";
                     log.Error("[DatensatzDsvv.Staatsangehoerigkeit] " + msg,ex);
@@ -854,7 +855,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BEAM");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'Beamtentaetigkeit'";
                     log.Error("[DatensatzDsvv.Beamtentaetigkeit] " + msg,ex);
@@ -871,7 +872,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MONATBEG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'BeginnMeldemonat'";
                     log.Error("[DatensatzDsvv.BeginnMeldemonat] " + msg,ex);
@@ -888,7 +889,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MONATEND");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'EndeMeldemonat'";
                     log.Error("[DatensatzDsvv.EndeMeldemonat] " + msg,ex);
@@ -905,7 +906,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRALT");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'BetriebsNrAlt'";
                     log.Error("[DatensatzDsvv.BetriebsNrAlt] " + msg,ex);
@@ -922,7 +923,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("DSID");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'DatensatzId'";
                     log.Error("[DatensatzDsvv.DatensatzId] " + msg,ex);
@@ -939,7 +940,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatensatzDsvv.KennzeichenStorno] " + msg,ex);
@@ -956,7 +957,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMEN").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbenVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbenVorhanden] " + msg,ex);
@@ -973,7 +974,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMNA").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbnaVorhanden] " + msg,ex);
@@ -990,7 +991,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMGB").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbgbVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbgbVorhanden] " + msg,ex);
@@ -1007,7 +1008,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMAN").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbanVorhanden] " + msg,ex);
@@ -1024,7 +1025,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMAG").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbagVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbagVorhanden] " + msg,ex);
@@ -1041,7 +1042,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMAB").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbabVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbabVorhanden] " + msg,ex);
@@ -1058,7 +1059,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMFZ").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbfzVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbfzVorhanden] " + msg,ex);
@@ -1075,7 +1076,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMSE").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbseVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbseVorhanden] " + msg,ex);
@@ -1092,7 +1093,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMSB").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbsbVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbsbVorhanden] " + msg,ex);
@@ -1108,7 +1109,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMAS").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbasVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbasVorhanden] " + msg,ex);
@@ -1124,7 +1125,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMZD").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbzdVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbzdVorhanden] " + msg,ex);
@@ -1140,7 +1141,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMNB").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnbVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbnbVorhanden] " + msg,ex);
@@ -1156,7 +1157,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMHA").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbhaVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbhaVorhanden] " + msg,ex);
@@ -1172,7 +1173,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMKE").ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbkeVorhanden'";
                     log.Error("[DatensatzDsvv.IstDatenbausteinDbkeVorhanden] " + msg,ex);
@@ -1188,7 +1189,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES2");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string msg = "Fehler beim Zugriff auf 'Reserve2'";
                     log.Error("[DatensatzDsvv.Reserve2] " + msg,ex);

@@ -7,6 +7,7 @@ using System;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatensatzDsqu : IDatensatz
     {
         private static readonly ILog log =
@@ -231,7 +232,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatensatzDsqu.Kennung] " + msg, e);
@@ -251,7 +252,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatensatzDsqu.Reserve] " + msg, e);
@@ -271,7 +272,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRAB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
                     log.Error("[DatensatzDsqu.BetriebsNrAbsender] " + msg, e);
@@ -291,7 +292,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNREP");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
                     log.Error("[DatensatzDsqu.BetriebsNrEmpfaenger] " + msg, e);
@@ -311,7 +312,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERNR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versionsnummer'";
                     log.Error("[DatensatzDsqu.Versionsnummer] " + msg, e);
@@ -342,7 +343,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ED");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error("[DatensatzDsqu.DatumErstellung] " + msg, e);
@@ -362,7 +363,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FEKZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
                     log.Error("[DatensatzDsqu.FehlerKennzeichen] " + msg, e);
@@ -382,7 +383,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
                     log.Error("[DatensatzDsqu.FehlerAnzahl] " + msg, e);
@@ -402,7 +403,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERKP");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsnummerKernpruefung'";
                     log.Error("[DatensatzDsqu.VersionsnummerKernpruefung] " + msg, e);
@@ -422,7 +423,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE2");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve2'";
                     log.Error("[DatensatzDsqu.Reserve2] " + msg, e);
@@ -442,7 +443,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMQD").ToUpper() == "J";
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbqdVorhanden'";
                     log.Error("[DatensatzDsqu.IstDatenbausteinDbqdVorhanden] " + msg, e);
@@ -462,7 +463,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMQK").ToUpper() == "J";
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbqkVorhanden'";
                     log.Error("[DatensatzDsqu.IstDatenbausteinDbqkVorhanden] " + msg, e);
@@ -482,7 +483,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MMQV").ToUpper() == "J";
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbqvVorhanden'";
                     log.Error("[DatensatzDsqu.IstDatenbausteinDbqvVorhanden] " + msg, e);
@@ -502,7 +503,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE3");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve3'";
                     log.Error("[DatensatzDsqu.Reserve3] " + msg, e);

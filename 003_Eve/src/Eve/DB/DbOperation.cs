@@ -15,6 +15,7 @@ using System.Xml.Linq;
 
 namespace Eve.DB
 {
+	using Exception = System.Exception;
 	internal static class DbOperation
 	{
 		private static readonly ILog Log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -185,7 +186,7 @@ namespace Eve.DB
 						throw new NotSupportedException("Es werden nur die Verfahren LStA und ElsterLohn unterstützt");
 				}
 		    }
-		    catch (System.Exception ex)
+		    catch (Exception ex)
 		    {
 				meldeDaten.DatenSendung.VersandStatus = EveVersandStatus.ImportierenFehler;
 

@@ -14,6 +14,7 @@ using NHibernate.Linq;
 
 namespace Eve.Uebertragung
 {
+    using Exception = System.Exception;
     [Obsolete]
     internal class SVUebertragungsProtokoll
     {
@@ -53,7 +54,7 @@ namespace Eve.Uebertragung
                         .Select(quittungsEintrag => quittungsEintrag)
                         .ToArray();
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     Log.Error("Fehler beim Erstellen des SV-Protokolls", ex);
                     throw;

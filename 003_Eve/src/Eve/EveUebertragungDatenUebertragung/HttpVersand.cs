@@ -11,6 +11,7 @@ using log4net;
 
 namespace Eve.Uebertragung
 {
+    using Exception = System.Exception;
     internal class HttpVersand
     {
         private static readonly ILog Log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -69,7 +70,7 @@ namespace Eve.Uebertragung
                     Log.Error("Fehler beim Senden des Http-Requests: " + this.ErrMsg, ex);
                     return false;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     this.ErrMsg = ex.Message;
                     Log.Error("Fehler beim Senden des Http-Requests: " + this.ErrMsg, ex);
@@ -92,7 +93,7 @@ namespace Eve.Uebertragung
                     Log.Error("Fehler beim Lesen der Http-Response: " + this.ErrMsg, ex);
                     return false;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     this.ErrMsg = ex.Message;
                     Log.Error("Fehler beim Lesen der Http-Response: " + this.ErrMsg, ex);

@@ -4,6 +4,7 @@ using System.Security;
 
 namespace Eve.Uebertragung
 {
+    using Exception = System.Exception;
     [Serializable]
     public class TransferException : EveException
     {
@@ -11,6 +12,6 @@ namespace Eve.Uebertragung
         public TransferException(string message) : base(message) { }
         [SecuritySafeCritical]
         protected TransferException(SerializationInfo info, StreamingContext context) : base(info, context) { }
-        public TransferException(string message, System.Exception innerException) : base(message, innerException) { }
+        public TransferException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -7,6 +7,7 @@ using log4net;
 
 namespace Eve.MeldeDaten
 {
+    using Exception = System.Exception;
     internal class EveConvert
     {
         protected static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -25,7 +26,7 @@ namespace Eve.MeldeDaten
                 var reader = new StreamReader(ms, MessageEncoding);
                 return reader.ReadToEnd();
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 log.Error("[EveConvert.GetStringFromByteArray] Fehler bei Umwandlung eines Byte-Array in einen String");
                 throw new EveException("Fehler bei Umwandlung eines Byte-Array in einen String", ex);

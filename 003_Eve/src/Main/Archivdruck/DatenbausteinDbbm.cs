@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbbm : IDatenbaustein
     {
         #region Field
@@ -118,7 +119,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbbm.Kennung] " + text, e);
@@ -135,7 +136,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatenbausteinDbbm.KennzeichenStorno] " + text, e);
@@ -152,7 +153,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVSNR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungVsnr'";
                     log.Error("[DatenbausteinDbbm.AenderungVsnr] " + text, e);
@@ -169,7 +170,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("APERSGR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungPersonenGruppe'";
                     log.Error("[DatenbausteinDbbm.AenderungPersonenGruppe] " + text, e);
@@ -186,7 +187,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AGD");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungAbgabegrund'";
                     log.Error("[DatenbausteinDbbm.AenderungAbgabegrund] " + text, e);
@@ -203,7 +204,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ASASC");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AenderungStaatsangehoerigkeitsSchluessel'";
                     log.Error("[DatenbausteinDbbm.AenderungStaatsangehoerigkeitsSchluessel] " + text, e);
@@ -220,7 +221,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AKENNZGLE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Gleitzone'";
                     log.Error("[DatenbausteinDbbm.Gleitzone] " + text, e);
@@ -237,7 +238,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZRBG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'MeldungZeitraumBeginn'";
                     log.Error("[DatenbausteinDbbm.MeldungZeitraumBeginn] " + text, e);
@@ -254,7 +255,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZREN");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'MeldungZeitraumEnde'";
                     log.Error("[DatenbausteinDbbm.MeldungZeitraumEnde] " + text, e);
@@ -271,7 +272,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AEG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error("[DatenbausteinDbbm.Entgelt] " + text, e);
@@ -288,7 +289,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ABYGR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Beitragsgruppe'";
                     log.Error("[DatenbausteinDbbm.Beitragsgruppe] " + text, e);
@@ -305,7 +306,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ATTSC");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Taetigkeitsschluessel'";
                     log.Error("[DatenbausteinDbbm.Taetigkeitsschluessel] " + text, e);
@@ -322,7 +323,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AKENNZRK");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Rechtskreis'";
                     log.Error("[DatenbausteinDbbm.Rechtskreis] " + text, e);
@@ -339,7 +340,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AKENNZMF");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Mehrfachbeschaeftigung'";
                     log.Error("[DatenbausteinDbbm.Mehrfachbeschaeftigung] " + text, e);
@@ -356,7 +357,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZRBG-KV");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ZeitraumBeginnKV'";
                     log.Error("[DatenbausteinDbbm.ZeitraumBeginnKV] " + text, e);
@@ -373,7 +374,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AZREN-KV");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ZeitraumEndeKV'";
                     log.Error("[DatenbausteinDbbm.ZeitraumEndeKV] " + text, e);
@@ -390,7 +391,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AEZEG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltEinmalig'";
                     log.Error("[DatenbausteinDbbm.EntgeltEinmalig] " + text, e);
@@ -408,7 +409,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ALFDKV");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltLaufend'";
                     log.Error("[DatenbausteinDbbm.EntgeltLaufend] " + text, e);
@@ -425,7 +426,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ALFDRV");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltLaufendRV'";
                     log.Error("[DatenbausteinDbbm.EntgeltLaufendRV] " + text, e);
@@ -442,7 +443,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ALFDAV");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'EntgeltLaufendAV'";
                     log.Error("[DatenbausteinDbbm.EntgeltLaufendAV] " + text, e);
@@ -459,7 +460,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatenbausteinDbbm.Reserve] " + text, e);

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbbt : IDatenbaustein
     {
         #region Field
@@ -107,7 +108,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbbt.Kennung] " + text, e);
@@ -124,7 +125,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNST");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatenbausteinDbbt.KennzeichenStorno] " + text, e);
@@ -141,7 +142,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EZEIT-VOM");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsZeitraumVon'";
                     log.Error("[DatenbausteinDbbt.ErstattungsZeitraumVon] " + text, e);
@@ -158,7 +159,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EZEIT-BIS");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsZeitraumBis'";
                     log.Error("[DatenbausteinDbbt.ErstattungsZeitraumBis] " + text, e);
@@ -175,7 +176,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ARTAB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ArtDerAbrechnung'";
                     log.Error("[DatenbausteinDbbt.ArtDerAbrechnung] " + text, e);
@@ -199,7 +200,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return null;
                     }
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'LetzterArbeitstag'";
                     log.Error("[DatenbausteinDbbt.LetzterArbeitstag] " + text, e);
@@ -216,7 +217,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FBRUTAU");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'BruttoEntgeltFortgezahlt'";
                     log.Error("[DatenbausteinDbbt.BruttoEntgeltFortgezahlt] " + text, e);
@@ -233,7 +234,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FAGANT");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ArbeitgeberAnteilFortgezahlt'";
                     log.Error("[DatenbausteinDbbt.ArbeitgeberAnteilFortgezahlt] " + text, e);
@@ -250,7 +251,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ESATZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsSatz'";
                     log.Error("[DatenbausteinDbbt.ErstattungsSatz] " + text, e);
@@ -267,7 +268,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EB-U");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ErstattungsBetrag'";
                     log.Error("[DatenbausteinDbbt.ErstattungsBetrag] " + text, e);
@@ -284,7 +285,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ARTBV");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'ArtDesBeschaeftigungsVerbots'";
                     log.Error("[DatenbausteinDbbt.ArtDesBeschaeftigungsVerbots] " + text, e);
@@ -308,7 +309,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return DateTime.ParseExact(GetFieldByKurzBezeichnung("MUTEN"), "yyyyMMdd", CultureInfo.CurrentCulture);
                     }
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'MutmasslicherEntbindungstag'";
                     log.Error("[DatenbausteinDbbt.MutmasslicherEntbindungstag] " + text, e);

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbbv : IDatenbaustein
     {
         #region Field
@@ -106,7 +107,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbbv.Kennung] " + text, e);
@@ -123,7 +124,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ÜBVER");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'UberweisungOderVerrechnung'";
                     log.Error("[DatenbausteinDbbv.UberweisungOderVerrechnung] " + text, e);
@@ -140,7 +141,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERMO");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'VerreichnungMitBeitragsMonat'";
                     log.Error("[DatenbausteinDbbv.VerreichnungMitBeitragsMonat] " + text, e);
@@ -157,7 +158,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KTO");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Kontonummer'";
                     log.Error("[DatenbausteinDbbv.Kontonummer] " + text, e);
@@ -174,7 +175,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BLZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Bankleitzahl'";
                     log.Error("[DatenbausteinDbbv.Bankleitzahl] " + text, e);
@@ -191,7 +192,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("IBAN");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'KontonummerIban'";
                     log.Error("[DatenbausteinDbbv.KontonummerIban] " + text, e);
@@ -208,7 +209,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BIC");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Bic'";
                     log.Error("[DatenbausteinDbbv.Bic] " + text, e);
@@ -225,7 +226,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KTO-INH");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'AngabenKontoinhaber'";
                     log.Error("[DatenbausteinDbbv.AngabenKontoinhaber] " + text, e);
@@ -242,7 +243,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VERW-ZWECK");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string text = "Fehler beim Zugriff auf 'Verwendungszweck'";
                     log.Error("[DatenbausteinDbbv.Verwendungszweck] " + text, e);

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+  using Exception = System.Exception;
   public class DatenbausteinDbksk : IDatenbaustein
   {
     private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -88,7 +89,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KE");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'Kennung'";
           log.Error("[DatenbausteinDbksk.Kennung] " + message, ex);
@@ -105,7 +106,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KENNZKS");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'KennzeichenDaten'";
           log.Error("[DatenbausteinDbksk.KennzeichenDaten] " + message, ex);
@@ -122,7 +123,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("Stand");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'der'";
           log.Error("[DatenbausteinDbksk.der] " + message, ex);

@@ -7,6 +7,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datensatz des Datenaustausch Meldedaten Version DEÜV V1.0 F jjmm
     /// Außenmelder ZSS - Chipkartenstelle (MVDS-CS)
@@ -1867,7 +1868,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatensatzMvds.Kennung] " + msg, ex);
@@ -1886,7 +1887,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VF");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Verfahren'";
                     log.Error("[DatensatzMvds.Verfahren] " + msg, ex);
@@ -1905,7 +1906,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRAB");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
                     log.Error("[DatensatzMvds.BetriebsNrAbsender] " + msg, ex);
@@ -1924,7 +1925,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNREP");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
                     log.Error("[DatensatzMvds.BetriebsNrEmpfaenger] " + msg, ex);
@@ -1943,7 +1944,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VERNR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsNr'";
                     log.Error("[DatensatzMvds.VersionsNr] " + msg, ex);
@@ -1969,7 +1970,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("ED");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error("[DatensatzMvds.DatumErstellung] " + msg, ex);
@@ -1988,7 +1989,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("FEKZ");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
                     log.Error("[DatensatzMvds.FehlerKennzeichen] " + msg, ex);
@@ -2007,7 +2008,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return Int32.Parse(GetFieldByKurzBezeichnung("FEAN"));
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
                     log.Error("[DatensatzMvds.FehlerAnzahl] " + msg, ex);
@@ -2026,7 +2027,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VSNRVFNR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersicherungsNr'";
                     log.Error("[DatensatzMvds.VersicherungsNr] " + msg, ex);
@@ -2045,7 +2046,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("RES");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve1'";
                     log.Error("[DatensatzMvds.Reserve1] " + msg, ex);
@@ -2064,7 +2065,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRVU");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
                     log.Error("[DatensatzMvds.BetriebsNrVerursacher] " + msg, ex);
@@ -2083,7 +2084,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("AZVU");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
                     log.Error("[DatensatzMvds.AktenzeichenVerursacher] " + msg, ex);
@@ -2102,7 +2103,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRKK");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKkAngestellter'";
                     log.Error("[DatensatzMvds.BetriebsNrKkAngestellter] " + msg, ex);
@@ -2121,7 +2122,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("AZKK");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenKk'";
                     log.Error("[DatensatzMvds.AktenzeichenKk] " + msg, ex);
@@ -2140,7 +2141,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRAS");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrRechnungsstelle'";
                     log.Error("[DatensatzMvds.BetriebsNrRechnungsstelle] " + msg, ex);
@@ -2159,7 +2160,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("PERSGR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Personengruppe'";
                     log.Error("[DatensatzMvds.Personengruppe] " + msg, ex);
@@ -2178,7 +2179,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("GD");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AbgabeGrund'";
                     log.Error("[DatensatzMvds.AbgabeGrund] " + msg, ex);
@@ -2197,7 +2198,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("SASC");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'StaatsangehoerigkeitSC'";
                     log.Error("[DatensatzMvds.StaatsangehoerigkeitSC] " + msg, ex);
@@ -2216,7 +2217,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BEAM");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstBeamterSoldatRichter'";
                     log.Error("[DatensatzMvds.IstBeamterSoldatRichter] " + msg, ex);
@@ -2235,7 +2236,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("MONATBEG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MeldeMonatBegin'";
                     log.Error("[DatensatzMvds.MeldeMonatBegin] " + msg, ex);
@@ -2254,7 +2255,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("MONATEND");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MeldeMonatEnde'";
                     log.Error("[DatensatzMvds.MeldeMonatEnde] " + msg, ex);
@@ -2273,7 +2274,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("BBNRALT");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AbweichendeBetriebsNrVormonat'";
                     log.Error("[DatensatzMvds.AbweichendeBetriebsNrVormonat] " + msg, ex);
@@ -2292,7 +2293,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("DSID");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatensatzId'";
                     log.Error("[DatensatzMvds.DatensatzId] " + msg, ex);
@@ -2311,7 +2312,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatensatzMvds.KennzeichenStorno] " + msg, ex);
@@ -2330,7 +2331,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMEN").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbenVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbenVorhanden] " + msg, ex);
@@ -2349,7 +2350,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMNA").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbnaVorhanden] " + msg, ex);
@@ -2368,7 +2369,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMGB").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbgbVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbgbVorhanden] " + msg, ex);
@@ -2387,7 +2388,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAN").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbanVorhanden] " + msg, ex);
@@ -2406,7 +2407,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAG").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbagVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbagVorhanden] " + msg, ex);
@@ -2425,7 +2426,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAB").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbabVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbabVorhanden] " + msg, ex);
@@ -2444,7 +2445,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMFZ").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbfzVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbfzVorhanden] " + msg, ex);
@@ -2463,7 +2464,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMSE").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbseVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbseVorhanden] " + msg, ex);
@@ -2482,7 +2483,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMSB").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbsbVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbsbVorhanden] " + msg, ex);
@@ -2501,7 +2502,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMAS").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbasVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbasVorhanden] " + msg, ex);
@@ -2520,7 +2521,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMZD").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbzdVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbzdVorhanden] " + msg, ex);
@@ -2539,7 +2540,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMNB").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnbVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbnbVorhanden] " + msg, ex);
@@ -2558,7 +2559,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMHA").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbhaVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbhaVorhanden] " + msg, ex);
@@ -2577,7 +2578,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return (this.GetFieldByKurzBezeichnung("MMKE").ToUpper() == "J");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbkeVorhanden'";
                     log.Error("[DatensatzMvds.IstDatenbausteinDbkeVorhanden] " + msg, ex);
@@ -2596,7 +2597,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("RES2");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve2'";
                     log.Error("[DatensatzMvds.Reserve2] " + msg, ex);

@@ -16,6 +16,7 @@ using Org.BouncyCastle.Security;
 
 namespace Eve.Uebertragung.Extra14
 {
+    using Exception = System.Exception;
     public abstract class TransferMethodHandler : ITransferMethodHandler
     {
         protected Dictionary<EveMeldeDatenVerfahrensKuerzel, ProcessMessageTypeDelegate> MessageTypeProcessors;
@@ -124,7 +125,7 @@ namespace Eve.Uebertragung.Extra14
         }
 
         private byte[] WebTransferWithCurl(
-            Uri url, byte[] request, System.Security.Cryptography.X509Certificates.X509Certificate2 clientCertificate, string contentType, System.Exception previousException)
+            Uri url, byte[] request, System.Security.Cryptography.X509Certificates.X509Certificate2 clientCertificate, string contentType, Exception previousException)
         {
             var reqTmpFile = Path.GetTempFileName();
             var respTmpFile = Path.GetTempFileName();
@@ -392,7 +393,7 @@ namespace Eve.Uebertragung.Extra14
                     return WebTransferWithWebRequest(
                         url, request, clientCertificate, contentType);
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     _logger.Error(e.Message, e);
                     clientCertificate = GetClientCertificate(absender, url, false);

@@ -25,6 +25,7 @@ using NHibernate.Linq;
 
 namespace Eve.MeldeDaten
 {
+    using Exception = System.Exception;
     internal class SvMeldungImport
     {
         private readonly string _dateiname;
@@ -57,7 +58,7 @@ namespace Eve.MeldeDaten
                 var decrypted = CryptSv.DecryptMessage(data, _decryptionCertificates);
                 return MessageInfo.Create(Message.Read(decrypted), _dateiname, _verfahrensKuerzel);
             }
-            catch (System.Exception e)
+            catch (Exception e)
             {
                 throw new EveException("Fehler beim Entschlüsseln der Datei " + _dateiname, e);
             }

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Die Klasse beschreibt den Datenbaustein DBMM normiert
     /// gemäß der Spezifikationen "Archivdruckprozess"
@@ -224,7 +225,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -244,7 +245,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", ex);
@@ -264,7 +265,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZMOME");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.KennzMoMe] Fehler beim Zugriff auf 'KennzMoMe'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzMoMe'", ex);
@@ -284,7 +285,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -304,7 +305,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbmm.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
 
     /// <summary>
     /// Die Klasse beschreibt den Datenbaustein DBMS normiert
@@ -206,7 +207,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -226,7 +227,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", ex);
@@ -246,7 +247,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZSOZA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.KennzSoza] Fehler beim Zugriff auf 'KennzSoza'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzSoza'", ex);
@@ -266,7 +267,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -286,7 +287,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     Log.Error("[DatenbausteinDbms.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Die Klasse beschreibt den Datenbaustein DBNA normiert
     /// gemäß der Spezifikationen DEÜV 2.6
@@ -327,7 +328,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbna.Kennung] " + msg, ex);
@@ -348,7 +349,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FMNA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FamilienName'";
                     log.Error("[DatenbausteinDbna.FamilienName] " + msg, ex);
@@ -369,7 +370,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VONA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Vorname'";
                     log.Error("[DatenbausteinDbna.Vorname] " + msg, ex);
@@ -390,7 +391,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VOSA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorsatzWort'";
                     log.Error("[DatenbausteinDbna.VorsatzWort] " + msg, ex);
@@ -411,7 +412,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAZU");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Namenszusatz'";
                     log.Error("[DatenbausteinDbna.Namenszusatz] " + msg, ex);
@@ -432,7 +433,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TITEL");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Titel'";
                     log.Error("[DatenbausteinDbna.Titel] " + msg, ex);
@@ -453,7 +454,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RES");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatenbausteinDbna.Reserve] " + msg, ex);

@@ -6,6 +6,7 @@ using static Eve.MeldeDaten.Archivdruck.FeldSpec;
 using static Eve.MeldeDaten.Archivdruck.FehlerSpezifikation;
 
 namespace Eve.MeldeDaten.Archivdruck {
+    using Exception = System.Exception;
     public class DatenbausteinDben : IDatenbaustein {
         private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
         private static Dictionary<string, FeldSpec> fieldSpec = GetFieldSpecifications();
@@ -186,7 +187,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KE");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDben.Kennung] " + message, ex);
                     throw new EveException(message, ex);
@@ -198,7 +199,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AVBEG");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'BeginArbeitsDienstVerhaeltnis'";
                     log.Error("[DatenbausteinDben.BeginArbeitsDienstVerhaeltnis] " + message, ex);
                     throw new EveException(message, ex);
@@ -210,7 +211,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STKL");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'Steuerklasse'";
                     log.Error("[DatenbausteinDben.Steuerklasse] " + message, ex);
                     throw new EveException(message, ex);
@@ -222,7 +223,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("FKT");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'FaktorSteuerberechnung'";
                     log.Error("[DatenbausteinDben.FaktorSteuerberechnung] " + message, ex);
                     throw new EveException(message, ex);
@@ -234,7 +235,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KINDFRB");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KinderfreiBetrag'";
                     log.Error("[DatenbausteinDben.KinderfreiBetrag] " + message, ex);
                     throw new EveException(message, ex);
@@ -246,7 +247,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("TTSC");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AngabenTaetigkeit'";
                     log.Error("[DatenbausteinDben.AngabenTaetigkeit] " + message, ex);
                     throw new EveException(message, ex);
@@ -258,7 +259,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KENNZRK");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KennzeichenBetriebRechtskreis'";
                     log.Error("[DatenbausteinDben.KennzeichenBetriebRechtskreis] " + message, ex);
                     throw new EveException(message, ex);
@@ -270,7 +271,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("BYGR");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'BeitragsGruppenSchluesselAnlage1'";
                     log.Error("[DatenbausteinDben.BeitragsGruppenSchluesselAnlage1] " + message, ex);
                     throw new EveException(message, ex);
@@ -282,7 +283,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AZWOECH");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'ArbeitszeitWoechentlich'";
                     log.Error("[DatenbausteinDben.ArbeitszeitWoechentlich] " + message, ex);
                     throw new EveException(message, ex);
@@ -294,7 +295,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSTBREGLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.VorzeichenSteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -306,7 +307,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STBREGLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.SteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -318,7 +319,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSTBREGSO");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSonstigesSteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.VorzeichenSonstigesSteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -330,7 +331,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STBREGSO");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SonstigesSteuerpfltBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.SonstigesSteuerpfltBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -342,7 +343,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SVBREGLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'lfdSvBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.lfdSvBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -354,7 +355,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SVBREGE");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'einmaligLfdSvBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.einmaligLfdSvBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -366,7 +367,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VGSBREG");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenGesamtBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.VorzeichenGesamtBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -378,7 +379,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("GSBREG");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'GesamtBruttoEntgelt'";
                     log.Error("[DatenbausteinDben.GesamtBruttoEntgelt] " + message, ex);
                     throw new EveException(message, ex);
@@ -390,7 +391,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KVLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -402,7 +403,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KVE");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -414,7 +415,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("RVLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenBerufstdVersorgEinrLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenBerufstdVersorgEinrLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -426,7 +427,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("RVE");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenBerufstdVersorgEinrEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenBerufstdVersorgEinrEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -438,7 +439,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AVLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertenAlvLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertenAlvLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -450,7 +451,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("AVE");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersicherteAlvEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersicherteAlvEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -462,7 +463,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("PVLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertePvLfd'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertePvLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -474,7 +475,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("PVE");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'AbzuegeSvPfltVersichertePvEinmlg'";
                     log.Error("[DatenbausteinDben.AbzuegeSvPfltVersichertePvEinmlg] " + message, ex);
                     throw new EveException(message, ex);
@@ -486,7 +487,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VLSTLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenLohnsteuerLfd'";
                     log.Error("[DatenbausteinDben.VorzeichenLohnsteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -498,7 +499,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("LSTLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'LohnsteuerLfd'";
                     log.Error("[DatenbausteinDben.LohnsteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -510,7 +511,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VLSTSOB");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenLohnsteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.VorzeichenLohnsteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -522,7 +523,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("LSTSOB");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'LohnsteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.LohnsteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -534,7 +535,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSOLILF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSoliLfd'";
                     log.Error("[DatenbausteinDben.VorzeichenSoliLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -546,7 +547,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SOLILF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SoliLfd'";
                     log.Error("[DatenbausteinDben.SoliLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -558,7 +559,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VSOLISOB");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenSoliSonstigerBezug'";
                     log.Error("[DatenbausteinDben.VorzeichenSoliSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -570,7 +571,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("SOLISOB");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SoliSonstigerBezug'";
                     log.Error("[DatenbausteinDben.SoliSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -582,7 +583,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VKISTLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenKirchensteuerLfd'";
                     log.Error("[DatenbausteinDben.VorzeichenKirchensteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -594,7 +595,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KISTLF");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KirchensteuerLfd'";
                     log.Error("[DatenbausteinDben.KirchensteuerLfd] " + message, ex);
                     throw new EveException(message, ex);
@@ -606,7 +607,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("VKISTSOB");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'VorzeichenKirchensteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.VorzeichenKirchensteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -618,7 +619,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("KISTSOB");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'KirchensteuerSonstigerBezug'";
                     log.Error("[DatenbausteinDben.KirchensteuerSonstigerBezug] " + message, ex);
                     throw new EveException(message, ex);
@@ -630,7 +631,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung("STAPAG");
-                } catch (System.Exception ex) {
+                } catch (Exception ex) {
                     String message = "Fehler beim Zugriff auf 'SteuerAbzugsPfltAg'";
                     log.Error("[DatenbausteinDben.SteuerAbzugsPfltAg] " + message, ex);
                     throw new EveException(message, ex);

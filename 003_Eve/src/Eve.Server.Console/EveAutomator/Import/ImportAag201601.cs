@@ -13,6 +13,7 @@ using SocialInsurance.Germany.Messages.Pocos.AAG;
 
 namespace Eve.MeldeDaten.Import
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Import von AAG-Rückmeldungen
     /// analog zum DRV-Import V1.2
@@ -217,7 +218,7 @@ namespace Eve.MeldeDaten.Import
                     session.Flush();
                     count++;
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     _log.Error(e.Message, e);
                     session.Clear();

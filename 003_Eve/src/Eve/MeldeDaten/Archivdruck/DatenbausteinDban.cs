@@ -7,6 +7,7 @@ using System.Reflection;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+	using Exception = System.Exception;
 	/// <summary>
 	/// Datenbaustein zur Eintragung/Änderung/Abgabe persönlicher Daten.
 	/// </summary>
@@ -428,7 +429,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (System.Exception e)
+				catch (Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatenbausteinDban.Kennung] " + msg, e);
@@ -448,7 +449,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("LDKZ");
 				}
-				catch (System.Exception e)
+				catch (Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'LaenderKennzeichenKfz'";
 					log.Error("[DatenbausteinDban.LaenderKennzeichenKfz] " + msg, e);
@@ -468,7 +469,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("PLZ");
 				}
-				catch (System.Exception e)
+				catch (Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Postleitzahl'";
 					log.Error("[DatenbausteinDban.Postleitzahl] " + msg, e);
@@ -488,7 +489,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ORT");
 				}
-				catch (System.Exception e)
+				catch (Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Wohnort'";
 					log.Error("[DatenbausteinDban.Wohnort] " + msg, e);
@@ -508,7 +509,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("STR");
 				}
-				catch (System.Exception e)
+				catch (Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Strasse'";
 					log.Error("[DatenbausteinDban.Strasse] " + msg, e);
@@ -528,7 +529,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("NR");
 				}
-				catch (System.Exception e)
+				catch (Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Hausnummer'";
 					log.Error("[DatenbausteinDban.Hausnummer] " + msg, e);
@@ -548,7 +549,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ADRZU");
 				}
-				catch (System.Exception e)
+				catch (Exception e)
 				{
 					var msg = "Fehler beim Zugriff auf 'Anschriftenzusatz'";
 					log.Error("[DatenbausteinDban.Anschriftenzusatz] " + msg, e);

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 namespace Eve.MeldeDaten.Archivdruck {
+	using Exception = System.Exception;
 	/// <summary>
 	/// Datenbaustein zur Eintragung/Änderung/Abgabe der Angaben zur Ausbildung
 	/// </summary>
@@ -214,7 +215,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (System.Exception e) {
+				catch (Exception e) {
 					var msg = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatenbausteinDbas.Kennung] " + msg, e);
 					throw new EveException(msg, e);
@@ -230,7 +231,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("MMARTAS");
 				}
-				catch (System.Exception e) {
+				catch (Exception e) {
 					var msg = "Fehler beim Zugriff auf 'Merkmal'";
 					log.Error("[DatenbausteinDbas.Merkmal] " + msg, e);
 					throw new EveException(msg, e);
@@ -246,7 +247,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("ASBEG");
 				}
-				catch (System.Exception e) {
+				catch (Exception e) {
 					var msg = "Fehler beim Zugriff auf 'Beginn'";
 					log.Error("[DatenbausteinDbas.Beginn] " + msg, e);
 					throw new EveException(msg, e);
@@ -262,7 +263,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("ASVOREND");
 				}
-				catch (System.Exception e) {
+				catch (Exception e) {
 					var msg = "Fehler beim Zugriff auf 'EndeLautAsbildungsVertrag'";
 					log.Error("[DatenbausteinDbas.EndeLautAsbildungsVertrag] " + msg, e);
 					throw new EveException(msg, e);
@@ -278,7 +279,7 @@ namespace Eve.MeldeDaten.Archivdruck {
 				try {
 					return GetFieldByKurzBezeichnung("TATASEND");
 				}
-				catch (System.Exception e) {
+				catch (Exception e) {
 					var msg = "Fehler beim Zugriff auf 'TatsaechlichesEnde'";
 					log.Error("[DatenbausteinDbas.TatsaechlichesEnde] " + msg, e);
 					throw new EveException(msg, e);

@@ -223,7 +223,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbke.Kennung] " + t, e);
@@ -240,7 +240,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVEND");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'EndeArbeitsverhaeltnis'";
                     log.Error("[DatenbausteinDbke.EndeArbeitsverhaeltnis] " + t, e);
@@ -257,7 +257,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVBFR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'Befristet'";
                     log.Error("[DatenbausteinDbke.Befristet] " + t, e);
@@ -274,7 +274,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVBFSCHR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'BefrArbVtrgSchriftlichAbgeschlossen'";
                     log.Error("[DatenbausteinDbke.BefrArbVtrgSchriftlichAbgeschlossen] " + t, e);
@@ -291,7 +291,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVBFURSP");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'BefrArbVtrgUrspruenglichDatumBefristetZum'";
                     log.Error("[DatenbausteinDbke.BefrArbVtrgUrspruenglichDatumBefristetZum] " + t, e);
@@ -308,7 +308,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVBFABSCHL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'BefrArbVtrgAbschlussdatum'";
                     log.Error("[DatenbausteinDbke.BefrArbVtrgAbschlussdatum] " + t, e);
@@ -325,7 +325,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVBFABVL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'BefrArbVtrgZuletztDatumVerlaengert'";
                     log.Error("[DatenbausteinDbke.BefrArbVtrgZuletztDatumVerlaengert] " + t, e);
@@ -342,7 +342,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVBFRL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'BefrArbVtrgMin2MonateOptionVerlaengerung'";
                     log.Error("[DatenbausteinDbke.BefrArbVtrgMin2MonateOptionVerlaengerung] " + t, e);
@@ -359,7 +359,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUEAM");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'DatumKuendigung'";
                     log.Error("[DatenbausteinDbke.DatumKuendigung] " + t, e);
@@ -376,7 +376,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVUWFWZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'UnwiderruflFreistellungMitGehaltsfortzahlung'";
                     log.Error("[DatenbausteinDbke.UnwiderruflFreistellungMitGehaltsfortzahlung] " + t, e);
@@ -393,7 +393,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVUWFWZBEG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'BeginnFreistellung'";
                     log.Error("[DatenbausteinDbke.BeginnFreistellung] " + t, e);
@@ -410,7 +410,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVUWFWZEND");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'EndeFreistellng'";
                     log.Error("[DatenbausteinDbke.EndeFreistellng] " + t, e);
@@ -427,7 +427,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVLETZTRL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'MonatLetzteVollstEntgeltAbrechnung'";
                     log.Error("[DatenbausteinDbke.MonatLetzteVollstEntgeltAbrechnung] " + t, e);
@@ -444,7 +444,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUEDU");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendigungDurch'";
                     log.Error("[DatenbausteinDbke.KuendigungDurch] " + t, e);
@@ -461,7 +461,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUESCH");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendigungDurchArbeitgeberSchriftlich'";
                     log.Error("[DatenbausteinDbke.KuendigungDurchArbeitgeberSchriftlich] " + t, e);
@@ -478,7 +478,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUEBETR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendigungBetriebsbedingt'";
                     log.Error("[DatenbausteinDbke.KuendigungBetriebsbedingt] " + t, e);
@@ -495,7 +495,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUESCHUKL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendiungsSchutzKlage'";
                     log.Error("[DatenbausteinDbke.KuendiungsSchutzKlage] " + t, e);
@@ -512,7 +512,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUEZUST");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'ZustellungKuendigung'";
                     log.Error("[DatenbausteinDbke.ZustellungKuendigung] " + t, e);
@@ -529,7 +529,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUEAL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'VertragswidrigesVerhaltenArbnehmer'";
                     log.Error("[DatenbausteinDbke.VertragswidrigesVerhaltenArbnehmer] " + t, e);
@@ -546,7 +546,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUEALAM");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'AbmahnungErfolgt'";
                     log.Error("[DatenbausteinDbke.AbmahnungErfolgt] " + t, e);
@@ -563,7 +563,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVAMDAT");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'DatumAbmahnung'";
                     log.Error("[DatenbausteinDbke.DatumAbmahnung] " + t, e);
@@ -580,7 +580,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVKUEZVB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'ZusaetzlicheVereinbahrungen'";
                     log.Error("[DatenbausteinDbke.ZusaetzlicheVereinbahrungen] " + t, e);
@@ -597,7 +597,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("SAW");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'SozialauswahlVorgenommen'";
                     log.Error("[DatenbausteinDbke.SozialauswahlVorgenommen] " + t, e);
@@ -614,7 +614,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("SAWPRSC");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'SozialauswahlSchluesselAA'";
                     log.Error("[DatenbausteinDbke.SozialauswahlSchluesselAA] " + t, e);
@@ -631,7 +631,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AGKUEAM");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendigungWaereAusgesprochenAmFolgendenTag'";
                     log.Error("[DatenbausteinDbke.KuendigungWaereAusgesprochenAmFolgendenTag] " + t, e);
@@ -648,7 +648,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AGKUEZU");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendigungWaereAusgesprochenAm'";
                     log.Error("[DatenbausteinDbke.KuendigungWaereAusgesprochenAm] " + t, e);
@@ -665,7 +665,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KF");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'Kuendgungsfrist'";
                     log.Error("[DatenbausteinDbke.Kuendgungsfrist] " + t, e);
@@ -682,7 +682,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KFZE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'ZeiteinheitKuendigungsfrist'";
                     log.Error("[DatenbausteinDbke.ZeiteinheitKuendigungsfrist] " + t, e);
@@ -699,7 +699,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KFBZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'TerminierungKuendigungsfrist'";
                     log.Error("[DatenbausteinDbke.TerminierungKuendigungsfrist] " + t, e);
@@ -716,7 +716,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KA");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendigungsAusschluss'";
                     log.Error("[DatenbausteinDbke.KuendigungsAusschluss] " + t, e);
@@ -733,7 +733,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KAU");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'KuendigungsAusschlussUnbegrenzt'";
                     log.Error("[DatenbausteinDbke.KuendigungsAusschlussUnbegrenzt] " + t, e);
@@ -750,7 +750,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KAUAUG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'GrundAufhebungKuendigungsschutz'";
                     log.Error("[DatenbausteinDbke.GrundAufhebungKuendigungsschutz] " + t, e);
@@ -767,7 +767,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("OKGL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'OrdentlicheKuendigungNurMitEntschaedigung'";
                     log.Error("[DatenbausteinDbke.OrdentlicheKuendigungNurMitEntschaedigung] " + t, e);
@@ -784,7 +784,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("OKGLFG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'FirstgebOrdentlKuendigGegenLeistungMoeglich'";
                     log.Error("[DatenbausteinDbke.FirstgebOrdentlKuendigGegenLeistungMoeglich] " + t, e);
@@ -801,7 +801,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVENLZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'AbfindungOderAnspruchAufLeistung'";
                     log.Error("[DatenbausteinDbke.AbfindungOderAnspruchAufLeistung] " + t, e);
@@ -818,7 +818,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVENLZG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'GrundUngewisseLeistungszahlung'";
                     log.Error("[DatenbausteinDbke.GrundUngewisseLeistungszahlung] " + t, e);
@@ -835,7 +835,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BVEGEN");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'ArbeitsentgeltNachEndeArbeitsverhaeltnis'";
                     log.Error("[DatenbausteinDbke.ArbeitsentgeltNachEndeArbeitsverhaeltnis] " + t, e);
@@ -852,7 +852,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BVEGENB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'ArbeitsentgeltNachEndeArbeitsverhaeltnisBis'";
                     log.Error("[DatenbausteinDbke.ArbeitsentgeltNachEndeArbeitsverhaeltnisBis] " + t, e);
@@ -869,7 +869,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVENUAG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'UrlaubsabgeltungWegenEndeArbeitsverhaeltnis'";
                     log.Error("[DatenbausteinDbke.UrlaubsabgeltungWegenEndeArbeitsverhaeltnis] " + t, e);
@@ -886,7 +886,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BVENUR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'UrlaubsdauerNachArbeitsverhaeltnis'";
                     log.Error("[DatenbausteinDbke.UrlaubsdauerNachArbeitsverhaeltnis] " + t, e);
@@ -903,7 +903,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVENVL");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'VorruhestandsleistungErfolgt'";
                     log.Error("[DatenbausteinDbke.VorruhestandsleistungErfolgt] " + t, e);
@@ -920,7 +920,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVENVGB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'BeginnVorruhestandsleistung'";
                     log.Error("[DatenbausteinDbke.BeginnVorruhestandsleistung] " + t, e);
@@ -937,7 +937,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("AVENVG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'Vorruhestandsgeld'";
                     log.Error("[DatenbausteinDbke.Vorruhestandsgeld] " + t, e);
@@ -954,7 +954,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ABFMONAT");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'AbfindungKleinerAlsHalbesMonatsentgelt'";
                     log.Error("[DatenbausteinDbke.AbfindungKleinerAlsHalbesMonatsentgelt] " + t, e);
@@ -971,7 +971,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ABFGEZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     var t = "Fehler beim Zugriff auf 'AbfindungAuchBeiKuendigungDurchAg'";
                     log.Error("[DatenbausteinDbke.AbfindungAuchBeiKuendigungDurchAg] " + t, e);

@@ -7,6 +7,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+  using Exception = System.Exception;
   public class DatenbausteinDbkv : IDatenbaustein
   {
     private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -178,7 +179,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KE");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'Kennung'";
           log.Error("[DatenbausteinDbkv.Kennung] " + message, ex);
@@ -195,7 +196,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KENNZST") == "J";
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'Stornierung'";
           log.Error("[DatenbausteinDbkv.Stornierung] " + message, ex);
@@ -212,7 +213,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KVGD");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'KvGrund'";
           log.Error("[DatenbausteinDbkv.KvGrund] " + message, ex);
@@ -242,7 +243,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("SVTG");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'SvTage'";
           log.Error("[DatenbausteinDbkv.SvTage] " + message, ex);
@@ -259,7 +260,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return DateTime.ParseExact(GetFieldByKurzBezeichnung("ZRBG-KV"), "yyyyMMdd", CultureInfo.CurrentUICulture);
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
           log.Error("[DatenbausteinDbkv.ZeitraumBeginn] " + message, ex);
@@ -276,7 +277,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return DateTime.ParseExact(GetFieldByKurzBezeichnung("ZREN-KV"), "yyyyMMdd", CultureInfo.CurrentUICulture);
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'ZeitraumEnde'";
           log.Error("[DatenbausteinDbkv.ZeitraumEnde] " + message, ex);
@@ -293,7 +294,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return Convert.ToInt64(GetFieldByKurzBezeichnung("LFDEG"), 10) / 100.0;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'LaufendesEntgelt'";
           log.Error("[DatenbausteinDbkv.LaufendesEntgelt] " + message, ex);
@@ -310,7 +311,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return Convert.ToInt64(GetFieldByKurzBezeichnung("EZEG"), 10) / 100.0;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'EinmaligesEntgelt'";
           log.Error("[DatenbausteinDbkv.EinmaligesEntgelt] " + message, ex);
@@ -327,7 +328,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return Convert.ToInt64(GetFieldByKurzBezeichnung("BBGRU-KUG"), 10) / 100.0;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'BeitragsbemessungsgrundlageBeiKUG'";
           log.Error("[DatenbausteinDbkv.BeitragsbemessungsgrundlageBeiKUG] " + message, ex);
@@ -344,7 +345,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return Convert.ToInt32(GetFieldByKurzBezeichnung("KENNZGLE-SV"), 10);
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'KennzeichenGleitzone'";
           log.Error("[DatenbausteinDbkv.KennzeichenGleitzone] " + message, ex);
@@ -379,7 +380,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return GetFieldByKurzBezeichnung("EENW") == "J";
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'ElterneigenschaftNachgewiesen'";
           log.Error("[DatenbausteinDbkv.ElterneigenschaftNachgewiesen] " + message, ex);
@@ -401,7 +402,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return GetFieldByKurzBezeichnung("SOSA") == "J";
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'SonderregelungPv'";
           log.Error("[DatenbausteinDbkv.SonderregelungPv] " + message, ex);
@@ -429,7 +430,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return Decimal.Parse(value) / 100;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'RegelmaessigesJahresEntgelt'";
           log.Error("[DatenbausteinDbkv.RegelmaessigesJahresEntgelt] " + message, ex);
@@ -457,7 +458,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return Decimal.Parse(value) / 100;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'BeitragsBemessungsGrundlageEntgeltAltersteilzeit'";
           log.Error("[DatenbausteinDbkv.BeitragsBemessungsGrundlageEntgeltAltersteilzeit] " + message, ex);
@@ -485,7 +486,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return value;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'BeitragsGruppe'";
           log.Error("[DatenbausteinDbkv.BeitragsGruppe] " + message, ex);
@@ -513,7 +514,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return value;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'KennzRechtskreis'";
           log.Error("[DatenbausteinDbkv.KennzRechtskreis] " + message, ex);
@@ -541,7 +542,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return Decimal.Parse(value) / 100;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'LaufendesEntgeltKvPv'";
           log.Error("[DatenbausteinDbkv.LaufendesEntgeltKvPv] " + message, ex);
@@ -569,7 +570,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return Decimal.Parse(value) / 100;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'LaufendesEntgeltRv'";
           log.Error("[DatenbausteinDbkv.LaufendesEntgeltRv] " + message, ex);
@@ -597,7 +598,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
           return Decimal.Parse(value) / 100;
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'LaufendesEntgeltAlv'";
           log.Error("[DatenbausteinDbkv.LaufendesEntgeltAlv] " + message, ex);
@@ -614,7 +615,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("RESERVE");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'Reserve'";
           log.Error("[DatenbausteinDbkv.Reserve] " + message, ex);

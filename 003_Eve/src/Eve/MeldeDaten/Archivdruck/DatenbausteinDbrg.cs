@@ -6,6 +6,7 @@ using NHibernate.Engine;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbrg : IDatenbaustein
     {
         private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName,
@@ -153,7 +154,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbrg.Kennung] {message}", e);
@@ -170,7 +171,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
                     log.Error($"[DatenbausteinDbrg.ZeitraumBeginn] {message}", e);
@@ -187,7 +188,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error($"[DatenbausteinDbrg.ZeitraumEnde] {message}", e);
@@ -204,7 +205,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Waehrungskennzeichen'";
                     log.Error($"[DatenbausteinDbrg.Waehrungskennzeichen] {message}", e);
@@ -221,7 +222,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error($"[DatenbausteinDbrg.Entgelt] {message}", e);
@@ -239,7 +240,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BYGR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BeitragsgruppeAnlage1'";
                     log.Error($"[DatenbausteinDbrg.BeitragsgruppeAnlage1] {message}", e);
@@ -256,7 +257,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRAG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrArbeitgebers'";
                     log.Error($"[DatenbausteinDbrg.BetriebsNrArbeitgebers] {message}", e);
@@ -273,7 +274,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRKK");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrKrankenkasse'";
                     log.Error($"[DatenbausteinDbrg.BetriebsNrKrankenkasse] {message}", e);
@@ -290,7 +291,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE1");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname1'";
                     log.Error($"[DatenbausteinDbrg.Betriebsname1] {message}", e);
@@ -307,7 +308,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE2");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname2'";
                     log.Error($"[DatenbausteinDbrg.Betriebsname2] {message}", e);
@@ -324,7 +325,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Strasse'";
                     log.Error($"[DatenbausteinDbrg.Strasse] {message}", e);
@@ -341,7 +342,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error($"[DatenbausteinDbrg.Postleitzahl] {message}", e);
@@ -358,7 +359,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("OT");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Ort'";
                     log.Error($"[DatenbausteinDbrg.Ort] {message}", e);
@@ -375,7 +376,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PZB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Pzb'";
                     log.Error($"[DatenbausteinDbrg.Pzb] {message}", e);
@@ -392,7 +393,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return Int32.Parse(GetFieldByKurzBezeichnung("ANRG"));
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error($"[DatenbausteinDbrg.AnzahlAngehaengterDatenbausteine] {message}", e);

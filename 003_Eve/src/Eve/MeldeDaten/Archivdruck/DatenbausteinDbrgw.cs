@@ -6,6 +6,7 @@ using NHibernate.Engine;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbrgw : IDatenbaustein
     {
         private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName,
@@ -116,7 +117,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBGnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumBegin'";
                     log.Error($"[DatenbausteinDbrgw.ZeitraumBegin] {message}", e);
@@ -133,7 +134,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRENnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error($"[DatenbausteinDbrgw.ZeitraumEnde] {message}", e);
@@ -150,7 +151,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PERSGRnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Personengruppenkennzeichen'";
                     log.Error($"[DatenbausteinDbrgw.Personengruppenkennzeichen] {message}", e);
@@ -167,7 +168,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZLTG1");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'AnzahlTageDerWeiterenBeschaeftigung'";
                     log.Error($"[DatenbausteinDbrgw.AnzahlTageDerWeiterenBeschaeftigung] {message}", e);
@@ -184,7 +185,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Waehrungskennzeichen'";
                     log.Error($"[DatenbausteinDbrgw.Waehrungskennzeichen] {message}", e);
@@ -201,7 +202,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BYGR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BeitragsgruppeAnlage1'";
                     log.Error($"[DatenbausteinDbrgw.BeitragsgruppeAnlage1] {message}", e);
@@ -218,7 +219,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRAGnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrArbeitgeber'";
                     log.Error($"[DatenbausteinDbrgw.BetriebsNrArbeitgeber] {message}", e);
@@ -235,7 +236,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EPNRnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'BetriebsNrKrankenkasseBeschäftigung'";
                     log.Error($"[DatenbausteinDbrgw.BetriebsNrKrankenkasseBeschäftigung] {message}", e);
@@ -252,7 +253,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HW");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Hinweis'";
                     log.Error($"[DatenbausteinDbrgw.Hinweis] {message}", e);
@@ -269,7 +270,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE1nn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname1'";
                     log.Error($"[DatenbausteinDbrgw.Betriebsname1] {message}", e);
@@ -286,7 +287,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NABE2nn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Betriebsname2'";
                     log.Error($"[DatenbausteinDbrgw.Betriebsname2] {message}", e);
@@ -303,7 +304,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STRnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Strasse'";
                     log.Error($"[DatenbausteinDbrgw.Strasse] {message}", e);
@@ -320,7 +321,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error($"[DatenbausteinDbrgw.Postleitzahl] {message}", e);
@@ -337,7 +338,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("OTnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Ort'";
                     log.Error($"[DatenbausteinDbrgw.Ort] {message}", e);
@@ -354,7 +355,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PZBnn");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Pzb'";
                     log.Error($"[DatenbausteinDbrgw.Pzb] {message}", e);

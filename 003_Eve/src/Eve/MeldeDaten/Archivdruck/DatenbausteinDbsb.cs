@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbsb : IDatenbaustein
     {
         private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName,
@@ -183,7 +184,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbsb.Kennung] {message}", e);
@@ -203,7 +204,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return Int32.Parse(GetFieldByKurzBezeichnung("ANSB"));
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string message = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error($"[DatenbausteinDbsb.AnzahlAngehaengterDatenbausteine] {message}", e);

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+	using Exception = System.Exception;
 	public class DatensatzDsbd : IDatensatz
 	{
 		#region Konstruktoren/Destruktoren
@@ -294,7 +295,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Kennung) + "] " + msg, ex);
@@ -311,7 +312,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VF");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Verfahren'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Verfahren) + "] " + msg, ex);
@@ -328,7 +329,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAB");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsNrAbsender) + "] " + msg, ex);
@@ -345,7 +346,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNREP");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsNrEmpfaenger) + "] " + msg, ex);
@@ -362,7 +363,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNR");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'VersionsNummer'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(VersionsNummer) + "] " + msg, ex);
@@ -387,7 +388,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ED");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'DatumErstellung'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(DatumErstellung) + "] " + msg, ex);
@@ -404,7 +405,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("FEKZ");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(FehlerKennzeichen) + "] " + msg, ex);
@@ -421,7 +422,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(FehlerAnzahl) + "] " + msg, ex);
@@ -438,7 +439,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRBS");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsNrBetriebsstaette'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsNrBetriebsstaette) + "] " + msg, ex);
@@ -455,7 +456,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RESERVE");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Reserve'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Reserve) + "] " + msg, ex);
@@ -472,7 +473,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAS");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsNrAbrechnungsStelle'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsNrAbrechnungsStelle) + "] " + msg, ex);
@@ -489,7 +490,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("GD");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Abgabegrung'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Abgabegrung) + "] " + msg, ex);
@@ -506,7 +507,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("WUKL");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'WirtschaftsunterklasseWZ2008'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(WirtschaftsunterklasseWZ2008) + "] " + msg, ex);
@@ -523,7 +524,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("NAME1");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsName1'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsName1) + "] " + msg, ex);
@@ -540,7 +541,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("NAME2");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsName2'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsName2) + "] " + msg, ex);
@@ -557,7 +558,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("NAME3");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsName3'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsName3) + "] " + msg, ex);
@@ -574,7 +575,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("PLZZU");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Postleitzahl'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Postleitzahl) + "] " + msg, ex);
@@ -591,7 +592,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ORT");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Ort'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Ort) + "] " + msg, ex);
@@ -608,7 +609,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("STR");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Strasse'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Strasse) + "] " + msg, ex);
@@ -625,7 +626,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("HNR");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Hausnummer'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Hausnummer) + "] " + msg, ex);
@@ -642,7 +643,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("PLZPO");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'PostleitzahlPostfach'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(PostleitzahlPostfach) + "] " + msg, ex);
@@ -659,7 +660,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("POSTFACH");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Postfach'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Postfach) + "] " + msg, ex);
@@ -676,7 +677,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RUHEND");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'RuhendKennzeichen'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(RuhendKennzeichen) + "] " + msg, ex);
@@ -693,7 +694,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRME");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsNrMeldendeStelle'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsNrMeldendeStelle) + "] " + msg, ex);
@@ -710,7 +711,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ANR-AP");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'AnsprechpartnerAnrede'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(AnsprechpartnerAnrede) + "] " + msg, ex);
@@ -727,7 +728,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("NAME-AP");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'AnsprechparterName'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(AnsprechparterName) + "] " + msg, ex);
@@ -744,7 +745,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("TEL-AP");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'AnsprechpartnerTelefon'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(AnsprechpartnerTelefon) + "] " + msg, ex);
@@ -761,7 +762,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("FAX-AP");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'AnsprechpartnerFax'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(AnsprechpartnerFax) + "] " + msg, ex);
@@ -778,7 +779,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("EMAIL-AP");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'AnsprechpartnerEmail'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(AnsprechpartnerEmail) + "] " + msg, ex);
@@ -795,7 +796,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZ-VU");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(AktenzeichenVerursacher) + "] " + msg, ex);
@@ -812,7 +813,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRKK");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'BetriebsNrVersorgEinrichtBeschaeft'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(BetriebsNrVersorgEinrichtBeschaeft) + "] " + msg, ex);
@@ -829,7 +830,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RESERVE2");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Reserve2'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Reserve2) + "] " + msg, ex);
@@ -846,7 +847,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMKA");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'DbkaVorhanden'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(DbkaVorhanden) + "] " + msg, ex);
@@ -863,7 +864,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMTN");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'DbtnVorhanden'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(DbtnVorhanden) + "] " + msg, ex);
@@ -880,7 +881,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RESERVE3");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					string msg = "Fehler beim Zugriff auf 'Reserve3'";
 					log.Error("[" + nameof(DatensatzDsbd) + "." + nameof(Reserve3) + "] " + msg, ex);

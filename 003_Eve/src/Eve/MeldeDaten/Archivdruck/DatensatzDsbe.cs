@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatensatzDsbe : IDatensatz
     {
         /// <summary>
@@ -321,7 +322,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "KE" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
 
@@ -343,7 +344,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VF" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     log.Error( "[DatensatzDsbe.Verfahren] Fehler beim Zugriff auf 'Verfahren'", ex );
 
@@ -363,7 +364,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRAB" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
 
@@ -385,7 +386,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNREP" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
 
@@ -407,7 +408,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VERDS" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versionsnummer'";
 
@@ -434,7 +435,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VERKP" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsnummerKernpruefung'";
 
@@ -456,7 +457,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "ED" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
 
@@ -478,7 +479,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "FEKZ" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
 
@@ -500,7 +501,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "NA1" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'ArbeitgeberName'";
 
@@ -522,7 +523,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "NA2" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'ArbeitgeberName2'";
 
@@ -544,7 +545,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "NA3" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'ArbeitgeberName3'";
 
@@ -566,7 +567,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "STR" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Strasse'";
 
@@ -588,7 +589,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "HNR" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Hausnummer'";
 
@@ -610,7 +611,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "PLZ" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Postleitzahl'";
 
@@ -632,7 +633,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "ORT" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Ort'";
 
@@ -654,7 +655,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "AZ-VU" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
 
@@ -676,7 +677,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRVU" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
 
@@ -698,7 +699,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRAS" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbrechnungsstelle'";
 
@@ -720,7 +721,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BBNRBV" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrBerufsstVersorgEinrichtBeschaeftigten'";
 
@@ -742,7 +743,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "MNRBV" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MitgliedsNrVersicherten'";
 
@@ -764,7 +765,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "ABMO" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MonatAbrechnungs'";
 
@@ -786,7 +787,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VEMO" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'MonatMeldung'";
 
@@ -808,7 +809,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "MEVO" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Meldevorgang'";
 
@@ -830,7 +831,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZSVTG" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenSvTageImArbeitsMonat'";
 
@@ -852,7 +853,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "SVTG" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'SvTageImArbeitsMonat'";
 
@@ -874,7 +875,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZLGA" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenLaufendesEntgeltImArbeitsMonat'";
 
@@ -896,7 +897,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "LGA" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'LaufendesEntgeltImArbeitsMonat'";
 
@@ -918,7 +919,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "IK" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'InternKennung'";
 
@@ -940,7 +941,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZEGA" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenEinmalzahlungImArbeitsMonat'";
 
@@ -962,7 +963,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "EGA" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'EinmalzahlungImArbeitsMonat'";
 
@@ -984,7 +985,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZEGAB" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenBemessGrundlgeImArbeitsMonat'";
 
@@ -1006,7 +1007,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "EGAB" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'BemessGrundlgeImArbeitsMonat'";
 
@@ -1028,7 +1029,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "BZ" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'KennzeichenBeitragsZahler'";
 
@@ -1050,7 +1051,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "VZPB" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'VorzeichenPflichtBeitrgImArbeitsMonat'";
 
@@ -1072,7 +1073,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "PB" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'PflichtBeitrgImArbeitsMonat'";
 
@@ -1096,7 +1097,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
                     return field.ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbmiVorhanden'";
 
@@ -1120,7 +1121,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
                     return field.ToUpper() == "J";
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbhbVorhanden'";
 
@@ -1142,7 +1143,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung( "RES" );
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
 

@@ -16,6 +16,7 @@ using ISession = NHibernate.ISession;
 
 namespace Eve.MeldeDaten.Import
 {
+    using Exception = System.Exception;
     public class ImportAag201701
     {
         private readonly Mandant _mandant;
@@ -246,7 +247,7 @@ namespace Eve.MeldeDaten.Import
 
                     anzahlImportiert++;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error(ex.Message, ex);
                     session.Clear();

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbau : IDatenbaustein
     {
         /// <summary>
@@ -113,7 +114,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbau.Kennung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -131,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KENNZV");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenVerarbeitung'";
                     log.Error($"[DatenbausteinDbau.KennzeichenVerarbeitung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -149,7 +150,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EZEIT-VOM");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsZeitraumVon'";
                     log.Error($"[DatenbausteinDbau.ErstattungsZeitraumVon] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -167,7 +168,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EZEIT-BIS");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsZeitraumBis'";
                     log.Error($"[DatenbausteinDbau.ErstattungsZeitraumBis] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -185,7 +186,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ARTAB");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArtDerAbrechnung'";
                     log.Error($"[DatenbausteinDbau.ArtDerAbrechnung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -203,7 +204,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Entgelt'";
                     log.Error($"[DatenbausteinDbau.Entgelt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -221,7 +222,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ARTEG");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArtDesEntgelt'";
                     log.Error($"[DatenbausteinDbau.ArtDesEntgelt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -242,7 +243,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     }
                     return null;
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'HoehereBeitragsBemessGrenzeGueltig'";
                     log.Error($"[DatenbausteinDbau.HoehereBeitragsBemessGrenzeGueltig] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -266,7 +267,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     }
                     return istAbgetreten == "J";
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Abtretung'";
                     log.Error($"[DatenbausteinDbau.Abtretung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -284,7 +285,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AUSFALLZ");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'AusfallZeit'";
                     log.Error($"[DatenbausteinDbau.AusfallZeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -302,7 +303,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ARTAUSFALLZ");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArtDerAusfallZeit'";
                     log.Error($"[DatenbausteinDbau.ArtDerAusfallZeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -320,7 +321,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AZWOECH");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArbeitszeitWoechentlich'";
                     log.Error($"[DatenbausteinDbau.ArbeitszeitWoechentlich] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -338,7 +339,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AZTGL");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArbeitszeitTaeglich'";
                     log.Error($"[DatenbausteinDbau.ArbeitszeitTaeglich] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -356,7 +357,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("FBRUTAU");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'BruttoEntgeltFortgezahlt'";
                     log.Error($"[DatenbausteinDbau.BruttoEntgeltFortgezahlt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -374,7 +375,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("FAGANT");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ArbeitgeberAnteilFortgezahlt'";
                     log.Error($"[DatenbausteinDbau.ArbeitgeberAnteilFortgezahlt] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -392,7 +393,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ESATZ");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsSatz'";
                     log.Error($"[DatenbausteinDbau.ErstattungsSatz] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -410,7 +411,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("EB-U");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ErstattungsBeitrag'";
                     log.Error($"[DatenbausteinDbau.ErstattungsBeitrag] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -428,7 +429,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("URAU");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'UrsacheArbeitsunfaehigkeit'";
                     log.Error($"[DatenbausteinDbau.UrsacheArbeitsunfaehigkeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -446,7 +447,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("AUTG");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenErsterAuTagGearbeitet'";
                     log.Error($"[DatenbausteinDbau.KennzeichenErsterAuTagGearbeitet] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -467,7 +468,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     }
                     return null;
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'AnzahlStundenOhneErstattung'";
                     log.Error($"[DatenbausteinDbau.AnzahlStundenOhneErstattung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -485,7 +486,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("LAT");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'LetzterArbeitstag'";
                     log.Error($"[DatenbausteinDbau.LetzterArbeitstag] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -593,7 +594,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbaz.Kennung] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -611,7 +612,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error($"[DatenbausteinDbaz.KennzeichenStorno] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -629,7 +630,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("LEAT");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'AngabenZurGemeldetenZeit'";
                     log.Error($"[DatenbausteinDbaz.AngabenZurGemeldetenZeit] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -647,7 +648,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
                     log.Error($"[DatenbausteinDbaz.ZeitraumBeginn] {msg}", ex);
                     throw new EveException(msg, ex);
@@ -665,7 +666,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 try {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception ex) {
+                catch (Exception ex) {
                     string msg = "Fehler beim Zugriff auf 'ZeitraumEnde'";
                     log.Error($"[DatenbausteinDbaz.ZeitraumEnde] {msg}", ex);
                     throw new EveException(msg, ex);

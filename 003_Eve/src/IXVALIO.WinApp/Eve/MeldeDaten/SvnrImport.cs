@@ -10,6 +10,7 @@ using Eve.Crypt;
 
 namespace Eve.MeldeDaten
 {
+    using Exception = System.Exception;
     internal class SvnrImport
     {
         private readonly Mandant _mandant;
@@ -82,7 +83,7 @@ namespace Eve.MeldeDaten
             {
                 data = CryptSv.DecryptMessage(bytes, _decryptionCertificates);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 throw new EveException("Fehler beim Entschlüsseln der Datei " + _dateiname, ex);
             }

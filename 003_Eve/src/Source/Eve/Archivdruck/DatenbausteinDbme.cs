@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbme : IDatenbaustein
     {
         public DatenbausteinDbme(IDatensatz owner, int offset)
@@ -84,7 +85,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 } 
-                catch (System.Exception ex) 
+                catch (Exception ex) 
                 { 
                     _log.Error(
                         "[DatenbausteinDbme.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
@@ -102,7 +103,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 } 
-                catch (System.Exception ex) 
+                catch (Exception ex) 
                 { 
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenStorno] Fehler beim Zugriff auf 'KennzeichenStorno'", ex);
@@ -120,7 +121,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZGLE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenGleitzone] Fehler beim Zugriff auf 'KennzeichenGleitzone'", ex);
@@ -138,7 +139,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -155,7 +156,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
@@ -172,7 +173,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZLTG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.AnzahlTageKurzfristigBeschaeftigte] Fehler beim Zugriff auf 'AnzahlTageKurzfristigBeschaeftigte'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'AnzahlTageKurzfristigBeschaeftigte'", ex);
@@ -189,7 +190,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("WG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.WaehrungsKennzeichen] Fehler beim Zugriff auf 'WaehrungsKennzeichen'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'WaehrungsKennzeichen'", ex);
@@ -206,7 +207,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.Entgelt] Fehler beim Zugriff auf 'Entgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Entgelt'", ex);
@@ -225,7 +226,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BYGR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.BeitragsGruppe] Fehler beim Zugriff auf 'BeitragsGruppe'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragsGruppe'", ex);
@@ -343,7 +344,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TTSC");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbme.TaetigkeitsSchluessel] Fehler beim Zugriff auf 'TaetigkeitsSchluessel'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'TaetigkeitsSchluessel'", ex);
@@ -657,7 +658,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZRK");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenBetriebsStaette] Fehler beim Zugriff auf 'KennzeichenBetriebsStaette'", ex);
@@ -675,7 +676,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZMF");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error(
                         "[DatenbausteinDbme.KennzeichenMehrfachBeschaeftigter] Fehler beim Zugriff auf 'KennzeichenMehrfachBeschaeftigter'", ex);

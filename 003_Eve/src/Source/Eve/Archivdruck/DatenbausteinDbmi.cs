@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbmi : IDatenbaustein
     {
         public DatenbausteinDbmi(IDatensatz owner, int offset)
@@ -81,7 +82,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 } 
-                catch ( System.Exception ex) 
+                catch ( Exception ex) 
                 { 
                     const string exMsg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbmi.Kennung] " + exMsg, ex);
@@ -99,7 +100,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KEAN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'KennungArbeitnehmerBeimArbeitgeber'";
                     log.Error("[DatenbausteinDbmi.KennungArbeitnehmerBeimArbeitgeber] " + exMsg, ex);
@@ -117,7 +118,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("FMNA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Familienname'";
                     log.Error("[DatenbausteinDbmi.Familienname] " + exMsg, ex);
@@ -135,7 +136,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VONA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Vorname'";
                     log.Error("[DatenbausteinDbmi.Vorname] " + exMsg, ex);
@@ -153,7 +154,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VOSA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Vorsatzwort'";
                     log.Error("[DatenbausteinDbmi.Vorsatzwort] " + exMsg, ex);
@@ -171,7 +172,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAZU");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Namenszusatz'";
                     log.Error("[DatenbausteinDbmi.Namenszusatz] " + exMsg, ex);
@@ -189,7 +190,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TITEL");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Titel'";
                     log.Error("[DatenbausteinDbmi.Titel] " + exMsg, ex);
@@ -207,7 +208,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Geschlecht'";
                     log.Error("[DatenbausteinDbmi.Geschlecht] " + exMsg, ex);
@@ -225,7 +226,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GBDT");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     const string exMsg = "Fehler beim Zugriff auf 'Geburtsdatum'";
                     log.Error("[DatenbausteinDbmi.Geburtsdatum] " + exMsg, ex);

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+  using Exception = System.Exception;
   public class DatenbausteinDbks : IDatenbaustein
   {
     private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -113,7 +114,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KE");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'Kennung'";
           log.Error("[DatenbausteinDbks.Kennung] " + message, ex);
@@ -130,7 +131,7 @@ namespace Eve.MeldeDaten.Archivdruck
         {
           return GetFieldByKurzBezeichnung("KENNZKS");
         }
-        catch (System.Exception ex)
+        catch (Exception ex)
         {
           string message = "Fehler beim Zugriff auf 'KennzeichenDaten'";
           log.Error("[DatenbausteinDbks.KennzeichenDaten] " + message, ex);

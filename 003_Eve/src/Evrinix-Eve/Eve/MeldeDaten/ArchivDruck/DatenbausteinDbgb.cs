@@ -6,6 +6,7 @@ using System.Reflection;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbgb : IDatenbaustein
     {
         private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -142,7 +143,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("KE"); }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[DatenbausteinDbgb.Kennung] {errorMessage}", e);
@@ -156,7 +157,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBNA"); }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsname'";
                     log.Error($"[DatenbausteinDbgb.Geburtsname] {errorMessage}", e);
@@ -170,7 +171,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBVOSA"); }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'VorsatzwortGeburtsname'";
                     log.Error($"[DatenbausteinDbgb.VorsatzwortGeburtsname] {errorMessage}", e);
@@ -184,7 +185,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBNAZU"); }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'NamenszusatzGeburtsname'";
                     log.Error($"[DatenbausteinDbgb.NamenszusatzGeburtsname] {errorMessage}", e);
@@ -198,7 +199,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBDT"); }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsdatum'";
                     log.Error($"[DatenbausteinDbgb.Geburtsdatum] {errorMessage}", e);
@@ -212,7 +213,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GE"); }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geschlecht'";
                     log.Error($"[DatenbausteinDbgb.Geschlecht] {errorMessage}", e);
@@ -226,7 +227,7 @@ namespace Eve.MeldeDaten.Archivdruck
             get
             {
                 try { return GetFieldByKurzBezeichnung("GBOT"); }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     const string errorMessage = "Fehler beim Zugriff auf 'Geburtsort'";
                     log.Error($"[DatenbausteinDbgb.Geburtsort] {errorMessage}", e);

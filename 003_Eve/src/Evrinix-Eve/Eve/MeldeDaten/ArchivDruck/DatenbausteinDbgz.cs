@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbgz : IDatenbaustein
     {
         private static readonly ILog Log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -152,7 +153,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.Kennung] Fehler beim Zugriff auf 'Kennung'", e);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", e);
@@ -168,7 +169,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", e);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", e);
@@ -184,7 +185,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZGLZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.KennzGlz] Fehler beim Zugriff auf 'KennzGlz'", e);
                     throw new EveException("Fehler beim Zugriff auf 'KennzGlz'", e);
@@ -200,7 +201,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GAEG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.LaufendesGesamtEntgelt] Fehler beim Zugriff auf 'LaufendesGesamtEntgelt'", e);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgelt'", e);
@@ -216,7 +217,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("EGAEG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.EinmaligGezahltesGesamtEntgelt] Fehler beim Zugriff auf 'EinmaligGezahltesGesamtEntgelt'", e);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesGesamtEntgelt'", e);
@@ -232,7 +233,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", e);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", e);
@@ -248,7 +249,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     Log.Error("[DatenbausteinDbgz.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", e);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", e);

@@ -10,6 +10,7 @@ using System.Globalization;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbbg : IDatenbaustein
     {
         private static readonly ILog _log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
@@ -241,7 +242,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 _log.WarnFormat("[DatensatzBw02.GetFieldByKurzBezeichnung] Feld {0} ist in der Datei nicht vorhanden.", kurzBezeichnung);
                 return null;
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 string msg = String.Format("Fehler beim Zugriff auf '{0}'", propertyName);
                 _log.Error(String.Format("[DatenbausteiDbbg.{0}] {1}", propertyName, msg), ex);
@@ -263,7 +264,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -285,7 +286,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZST");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.KennzStorno] Fehler beim Zugriff auf 'KennzStorno'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzStorno'", ex);
@@ -310,7 +311,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KENNZBBGÜ");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.KennzBbgUeberschritten] Fehler beim Zugriff auf 'KennzBbgUeberschritten'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzBbgUeberschritten'", ex);
@@ -333,7 +334,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("VKVEG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.VermindertesKvPflichtigesArbeitsentgelt] Fehler beim Zugriff auf 'VermindertesKvPflichtigesArbeitsentgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'VermindertesKvPflichtigesArbeitsentgelt'", ex);
@@ -356,7 +357,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("VRVEG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.VermindertesRvPflichtigesArbeitsentgelt] Fehler beim Zugriff auf 'VermindertesRvPflichtigesArbeitsentgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'VermindertesRvPflichtigesArbeitsentgelt'", ex);
@@ -379,7 +380,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("VAVEG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.VermindertesAvPflichtigesArbeitsentgelt] Fehler beim Zugriff auf 'VermindertesAvPflichtigesArbeitsentgelt'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'VermindertesAvPflichtigesArbeitsentgelt'", ex);
@@ -400,7 +401,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZRBG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.ZeitraumBeginn] Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumBeginn'", ex);
@@ -420,7 +421,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ZREN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.ZeitraumEnde] Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'ZeitraumEnde'", ex);
@@ -449,7 +450,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KVAG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragKvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragKvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragKvArbeitgeberAnteil'", ex);
@@ -479,7 +480,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KVAN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragKvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteil'", ex);
@@ -509,7 +510,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("KVSO");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragKvArbeitnehmerAnteilMitSozialausgleich] Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteilMitSozialausgleich'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragKvArbeitnehmerAnteilMitSozialausgleich'", ex);
@@ -539,7 +540,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("PVAG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragPvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragPvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragPvArbeitgeberAnteil'", ex);
@@ -568,7 +569,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("PVAN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragPvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragPvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragPvArbeitnehmerAnteil'", ex);
@@ -597,7 +598,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("RVAG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragRvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragRvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragRvArbeitgeberAnteil'", ex);
@@ -626,7 +627,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("RVAN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragRvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragRvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragRvArbeitnehmerAnteil'", ex);
@@ -655,7 +656,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("AVAG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragAvArbeitgeberAnteil] Fehler beim Zugriff auf 'BeitragAvArbeitgeberAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragAvArbeitgeberAnteil'", ex);
@@ -684,7 +685,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (Version > 1) return null;
                     return GetFieldByKurzBezeichnung("AVAN");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.BeitragAvArbeitnehmerAnteil] Fehler beim Zugriff auf 'BeitragAvArbeitnehmerAnteil'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragAvArbeitnehmerAnteil'", ex);
@@ -705,7 +706,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KENNZRK");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.KennzRechtskreis] Fehler beim Zugriff auf 'KennzRechtskreis'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'KennzRechtskreis'", ex);
@@ -729,7 +730,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.LaufendesGesamtEntgeltKV] Fehler beim Zugriff auf 'LaufendesGesamtEntgeltKV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgeltKV'", ex);
@@ -753,7 +754,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.LaufendesGesamtEntgeltRV] Fehler beim Zugriff auf 'LaufendesGesamtEntgeltRV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgeltRV'", ex);
@@ -777,7 +778,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.LaufendesGesamtEntgeltALV] Fehler beim Zugriff auf 'LaufendesGesamtEntgeltALV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'LaufendesGesamtEntgeltALV'", ex);
@@ -802,7 +803,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.EinmaligGezahltesEntgeltKV] Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltKV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltKV'", ex);
@@ -827,7 +828,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.EinmaligGezahltesEntgeltRV] Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltRV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltRV'", ex);
@@ -852,7 +853,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     if (String.IsNullOrEmpty(info)) return null;
                     return Decimal.Parse(info) / 100M;
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     _log.Error("[DatenbausteinDbbg.EinmaligGezahltesEntgeltALV] Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltALV'", ex);
                     throw new EveException("Fehler beim Zugriff auf 'EinmaligGezahltesEntgeltALV'", ex);

@@ -6,6 +6,7 @@ using System.Reflection;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatensatzDser : IDatensatz
     {
         #region Feldspezifikation
@@ -353,7 +354,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("KE");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatensatzDser.Kennung] " + msg, exp);
@@ -375,7 +376,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("VF");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Verfahren'";
                     log.Error("[DatensatzDser.Verfahren] " + msg, exp);
@@ -397,7 +398,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRAB");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
                     log.Error("[DatensatzDser.BetriebsNrAbsender] " + msg, exp);
@@ -419,7 +420,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNREP");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
                     log.Error("[DatensatzDser.BetriebsNrEmpfaenger] " + msg, exp);
@@ -441,7 +442,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("VERNR");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersionsNrDatensatz'";
                     log.Error("[DatensatzDser.VersionsNrDatensatz] " + msg, exp);
@@ -473,7 +474,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("ED");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error("[DatensatzDser.DatumErstellung] " + msg, exp);
@@ -495,7 +496,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("FEKZ");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
                     log.Error("[DatensatzDser.FehlerKennzeichen] " + msg, exp);
@@ -517,7 +518,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = int.Parse(this.GetFieldByKurzBezeichnung("FEAN"));
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'FehlerAnzahl'";
                     log.Error("[DatensatzDser.FehlerAnzahl] " + msg, exp);
@@ -539,7 +540,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("VSNR");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versicherungsnummer'";
                     log.Error("[DatensatzDser.Versicherungsnummer] " + msg, exp);
@@ -561,7 +562,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("GEBDA");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Geburtsdatum'";
                     log.Error("[DatensatzDser.Geburtsdatum] " + msg, exp);
@@ -583,7 +584,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRVU");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
                     log.Error("[DatensatzDser.BetriebsNrVerursacher] " + msg, exp);
@@ -605,7 +606,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("AZ-VU");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
                     log.Error("[DatensatzDser.AktenzeichenVerursacher] " + msg, exp);
@@ -627,7 +628,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("DS-ID");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatensatzId'";
                     log.Error("[DatensatzDser.DatensatzId] " + msg, exp);
@@ -649,7 +650,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRKK");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrEinzugstelleDesBeschaeftigten'";
                     log.Error("[DatensatzDser.BetriebsNrEinzugstelleDesBeschaeftigten] " + msg, exp);
@@ -671,7 +672,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("AZ-KK");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'AktenzeichenKrankenkasse'";
                     log.Error("[DatensatzDser.AktenzeichenKrankenkasse] " + msg, exp);
@@ -693,7 +694,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BBNRAS");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrAbrechnungsStelle'";
                     log.Error("[DatensatzDser.BetriebsNrAbrechnungsStelle] " + msg, exp);
@@ -715,7 +716,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("GD");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Abgabegrund'";
                     log.Error("[DatensatzDser.Abgabegrund] " + msg, exp);
@@ -737,7 +738,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("BESCH-SEIT");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'BeschaeftigtSeit'";
                     log.Error("[DatensatzDser.BeschaeftigtSeit] " + msg, exp);
@@ -759,7 +760,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("ART-VERS");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'VersicherungsArt'";
                     log.Error("[DatensatzDser.VersicherungsArt] " + msg, exp);
@@ -781,7 +782,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("GE");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Geschlecht'";
                     log.Error("[DatensatzDser.Geschlecht] " + msg, exp);
@@ -808,7 +809,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return Convert.ToInt32(this.GetFieldByKurzBezeichnung("APRO"));
                     }
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Abrechnungsprogramm'";
                     log.Error("[DatensatzDser.Abrechnungsprogramm] " + msg, exp);
@@ -829,7 +830,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("RESERVE");
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatensatzDser.Reserve] " + msg, exp);
@@ -851,7 +852,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBAU").ToUpper() == "J";
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbauVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbauVorhanden] " + msg, exp);
@@ -873,7 +874,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBBT").ToUpper() == "J";
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbbtVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbbtVorhanden] " + msg, exp);
@@ -895,7 +896,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBZU").ToUpper() == "J";
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbzuVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbzuVorhanden] " + msg, exp);
@@ -917,7 +918,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBBV").ToUpper() == "J";
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbbvVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbbvVorhanden] " + msg, exp);
@@ -939,7 +940,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var result = this.GetFieldByKurzBezeichnung("MMDBNA").ToUpper() == "J";
                     return result;
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbnaVorhanden] " + msg, exp);
@@ -967,7 +968,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return false;
                     }
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbanVorhanden] " + msg, exp);
@@ -994,7 +995,7 @@ namespace Eve.MeldeDaten.Archivdruck
                             return this.GetFieldByKurzBezeichnung("MMDBAA").ToUpper() == "J";
                     }
                 }
-                catch (System.Exception exp)
+                catch (Exception exp)
                 {
                     var msg = "Fehler beim Zugriff auf 'IstDatenbausteinDbaaVorhanden'";
                     log.Error("[DatensatzDser.IstDatenbausteinDbaaVorhanden] " + msg, exp);

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbha : IDatenbaustein
     {
 
@@ -113,7 +114,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error(@"[DatenbausteinDbha.Kennung] " + msg, e);
@@ -131,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("URLTAGE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Urlaubstage'";
                     log.Error(@"[DatenbausteinDbha.Urlaubstage] " + msg, e);
@@ -149,7 +150,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("TATSURLTAGE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'TatsaechlicheUrlaubstage'";
                     log.Error(@"[DatenbausteinDbha.TatsaechlicheUrlaubstage] " + msg, e);
@@ -167,7 +168,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("URLEG");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Urlaubsentgelt'";
                     log.Error(@"[DatenbausteinDbha.Urlaubsentgelt] " + msg, e);
@@ -185,7 +186,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("URLEGGEZ");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'UrlaubsgeldGezahlt'";
                     log.Error(@"[DatenbausteinDbha.UrlaubsgeldGezahlt] " + msg, e);
@@ -267,7 +268,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error(@"[DatenbausteinDbhb.Kennung] " + msg, e);
@@ -285,7 +286,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VZHB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'VorzeichenHoeherVsBeitragImArbeitsMonat'";
                     log.Error(@"[DatenbausteinDbhb.VorzeichenHoeherVsBeitragImArbeitsMonat] " + msg, e);
@@ -303,7 +304,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HB");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'HoeherVsBeitragImArbeitsMonat'";
                     log.Error(@"[DatenbausteinDbhb.HoeherVsBeitragImArbeitsMonat] " + msg, e);
@@ -392,7 +393,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Kennun'";
                     log.Error(@"[DatenbausteinDbka.Kennun] " + msg, e);
@@ -410,7 +411,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAME1");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Name1'";
                     log.Error(@"[DatenbausteinDbka.Name1] " + msg, e);
@@ -428,7 +429,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAME2");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Name2'";
                     log.Error(@"[DatenbausteinDbka.Name2] " + msg, e);
@@ -446,7 +447,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("NAME3");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Name3'";
                     log.Error(@"[DatenbausteinDbka.Name3] " + msg, e);
@@ -464,7 +465,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZZU");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error(@"[DatenbausteinDbka.Postleitzahl] " + msg, e);
@@ -482,7 +483,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ORT");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Ort'";
                     log.Error(@"[DatenbausteinDbka.Ort] " + msg, e);
@@ -500,7 +501,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Strasse'";
                     log.Error(@"[DatenbausteinDbka.Strasse] " + msg, e);
@@ -518,7 +519,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HNR");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Hausnummer'";
                     log.Error(@"[DatenbausteinDbka.Hausnummer] " + msg, e);
@@ -536,7 +537,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("PLZPO");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'PostleitzahlPostfach'";
                     log.Error(@"[DatenbausteinDbka.PostleitzahlPostfach] " + msg, e);
@@ -554,7 +555,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("POSTFACH");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Postfach'";
                     log.Error(@"[DatenbausteinDbka.Postfach] " + msg, e);
@@ -572,7 +573,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch (System.Exception e)
+                catch (Exception e)
                 {
                     string msg = @"Fehler beim Zugriff auf 'Reserve'";
                     log.Error(@"[DatenbausteinDbka.Reserve] " + msg, e);

@@ -4,6 +4,7 @@ using System.Reflection;
 using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck {
+    using Exception = System.Exception;
 
     /// <summary>
     /// Pos.   Feldname         Länge     nullnotNull      Hinweis
@@ -144,7 +145,7 @@ namespace Eve.MeldeDaten.Archivdruck {
                 try {
                     // Wert aus dem gültigen Bereich übernehmen
                     return GetFieldByKurzBezeichnung( "KE" );
-                } catch ( System.Exception exc ) {
+                } catch ( Exception exc ) {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error( "[DatenbausteinDbab.Kennung] " + msg, exc );
                     throw new EveException( msg, exc );
@@ -160,7 +161,7 @@ namespace Eve.MeldeDaten.Archivdruck {
                 try {
                     return GetFieldByKurzBezeichnung( "BORTLDKZ" );
                 }
-                catch ( System.Exception exc ) {
+                catch ( Exception exc ) {
                     string msg = "Fehler beim Zugriff auf 'LaenderKennzeichen'";
                     log.Error( "[DatenbausteinDbab.LaenderKennzeichen] " + msg, exc );
                     throw new EveException( msg, exc );
@@ -175,7 +176,7 @@ namespace Eve.MeldeDaten.Archivdruck {
             get {
                 try {
                     return GetFieldByKurzBezeichnung( "BPLZ" );
-                } catch ( System.Exception exc ) {
+                } catch ( Exception exc ) {
                     string msg = "Fehler beim Zugriff auf 'Postleitzahl'";
                     log.Error( "[DatenbausteinDbab.Postleitzahl] " + msg, exc );
                     throw new EveException( msg, exc );
@@ -191,7 +192,7 @@ namespace Eve.MeldeDaten.Archivdruck {
                 try {
                     return GetFieldByKurzBezeichnung( "BORT" );
                 }
-                catch ( System.Exception exc ) {
+                catch ( Exception exc ) {
                     log.Error( "[DatenbausteinDbab.Ort] Fehler beim Zugriff auf 'Ort'", exc );
                     throw new EveException( "Fehler beim Zugriff auf 'Ort'", exc );
                 }

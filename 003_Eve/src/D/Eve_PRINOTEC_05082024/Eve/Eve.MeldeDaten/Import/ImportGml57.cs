@@ -12,6 +12,7 @@ using NLog;
 using SocialInsurance.Germany.Messages.Pocos;
 
 namespace Eve.MeldeDaten.Import {
+  using Exception = System.Exception;
   public class ImportGml57 {
     private readonly Mandant _mandant;
     private readonly ISession _session;
@@ -178,7 +179,7 @@ namespace Eve.MeldeDaten.Import {
 
         return true;
       }
-      catch ( System.Exception e ) {
+      catch ( Exception e ) {
         _log.Error( e.Message, e );
         ErrorMessages.Add( e.Message );
 

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     ///     <para>Implementierung des DEÜV Datenbausteins DBNB</para>
     /// </summary>
@@ -191,7 +192,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(Kennung)}] {message}", ex);
@@ -212,7 +213,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU1KW");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat1'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat1)}] {message}", ex);
@@ -233,7 +234,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU2KW");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat2'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat2)}] {message}", ex);
@@ -254,7 +255,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU3KW");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat3'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat3)}] {message}", ex);
@@ -275,7 +276,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU4KW");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat4'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat4)}] {message}", ex);
@@ -296,7 +297,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU5KW");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat5'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat5)}] {message}", ex);
@@ -317,7 +318,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("STU6KW");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'ArbStdKalenderWocheImMonat6'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(ArbStdKalenderWocheImMonat6)}] {message}", ex);
@@ -340,7 +341,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HEIMARBAUSG");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'TagAusgabe'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(TagAusgabe)}] {message}", ex);
@@ -363,7 +364,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("HEIMARBABL");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'TagAblieferung'";
                     log.Error($"[{nameof(DatenbausteinDbnb)}.{nameof(TagAblieferung)}] {message}", ex);

@@ -5,6 +5,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     public class DatenbausteinDbqv : IDatenbaustein
     {
         private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodInfo.GetCurrentMethod().DeclaringType);
@@ -129,7 +130,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'Kennung'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(Kennung)}] {message}", ex);
@@ -150,7 +151,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VF");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'Verfahren'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(Verfahren)}] {message}", ex);
@@ -171,7 +172,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VD");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'DatumVerarbeitung'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(DatumVerarbeitung)}] {message}", ex);
@@ -192,7 +193,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ED");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'DatumErstellung'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(DatumErstellung)}] {message}", ex);
@@ -213,7 +214,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DTNR");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'DateinummerSendung'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(DateinummerSendung)}] {message}", ex);
@@ -234,7 +235,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZDS");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlUebermittelterKvnrDatensaetze'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(AnzahlUebermittelterKvnrDatensaetze)}] {message}", ex);
@@ -255,7 +256,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZOK");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlDatensaetzeFehlerfrei'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(AnzahlDatensaetzeFehlerfrei)}] {message}", ex);
@@ -276,7 +277,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZFE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlDatensaetzeMitFehlern'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(AnzahlDatensaetzeMitFehlern)}] {message}", ex);
@@ -297,7 +298,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ANZHW");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = @"Fehler beim Zugriff auf 'AnzahlHinweise'";
                     log.Error($"[{nameof(DatenbausteinDbqv)}.{nameof(AnzahlHinweise)}] {message}", ex);

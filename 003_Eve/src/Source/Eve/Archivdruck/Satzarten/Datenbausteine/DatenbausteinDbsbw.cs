@@ -132,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     return new FehlerInfo("DBSB", langbezeichnung, fs.Beschreibung, fehlerId);
                 }
             }
-            catch (System.Exception) 
+            catch (Exception) 
             { 
             }
 
@@ -197,7 +197,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VSB");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Vorzeichen'";
                     log.Error("[DatenbausteinDbsbw.Vorzeichen] " + msg, ex);
@@ -218,7 +218,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("SB");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Hoehe'";
                     log.Error("[DatenbausteinDbsbw.Hoehe] " + msg, ex);
@@ -239,7 +239,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("SBART");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Art'";
                     log.Error("[DatenbausteinDbsbw.Art] " + msg, ex);
@@ -260,7 +260,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("RES");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Res'";
                     log.Error("[DatenbausteinDbsbw.Res] " + msg, ex);

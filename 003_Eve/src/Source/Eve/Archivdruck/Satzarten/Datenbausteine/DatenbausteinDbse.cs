@@ -128,7 +128,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     return new FehlerInfo("DBSE", langbezeichnung, fs.Beschreibung, fehlerId, opt);
                 }
             }
-            catch (System.Exception)
+            catch (Exception)
             {
             }
 
@@ -192,7 +192,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbse.Kennung] " + msg, ex);
@@ -213,7 +213,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(this.GetFieldByKurzBezeichnung("ANSTSOB"));
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error("[DatenbausteinDbse.AnzahlAngehaengterDatenbausteine] " + msg, ex);

@@ -132,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     return new FehlerInfo("DBSE", langbezeichnung, fs.Beschreibung, fehlerId);
                 }
             }
-            catch (System.Exception) 
+            catch (Exception) 
             { 
             }
 
@@ -196,7 +196,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("VSTSOB");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Vorzeichen'";
                     log.Error("[DatenbausteinDbsew.Vorzeichen] " + msg, ex);
@@ -217,7 +217,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("STSOB");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Hoehe'";
                     log.Error("[DatenbausteinDbsew.Hoehe] " + msg, ex);
@@ -238,7 +238,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("STSOBART");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Art'";
                     log.Error("[DatenbausteinDbsew.Art] " + msg, ex);
@@ -259,7 +259,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("RES");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatenbausteinDbsew.Reserve] " + msg, ex);

@@ -132,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbso.Kennung] " + msg, ex);
@@ -153,7 +153,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KENNZSTSO");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenStorno'";
                     log.Error("[DatenbausteinDbso.KennzeichenStorno] " + msg, ex);
@@ -174,7 +174,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("ZRBGSO");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'ZeitraumBeginn'";
                     log.Error("[DatenbausteinDbso.ZeitraumBeginn] " + msg, ex);

@@ -133,7 +133,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KE");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbsv.Kennung] " + msg, ex);
@@ -154,7 +154,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return this.GetFieldByKurzBezeichnung("KENNZSVA");
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     string msg = "Fehler beim Zugriff auf 'KennzeichenSvAusweis'";
                     log.Error("[DatenbausteinDbsv.KennzeichenSvAusweis] " + msg, ex);

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein &quot;DBTN&quot;
     /// </summary>
@@ -183,7 +184,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbtn.Kennung] " + msg, e);
@@ -202,7 +203,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("SOFOPFL");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'UnterliegtSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.UnterliegtSofortMeldepflicht] " + msg, e);
@@ -224,7 +225,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DATENTSO");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumEntscheidungSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.DatumEntscheidungSofortMeldepflicht] " + msg, e);
@@ -245,7 +246,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GUELTSO");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumAbWannSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.DatumAbWannSofortMeldepflicht] " + msg, e);
@@ -266,7 +267,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRENTSO");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKksEntschSofortMeldepflicht'";
                     log.Error("[DatenbausteinDbtn.BetriebsNrKksEntschSofortMeldepflicht] " + msg, e);
@@ -287,7 +288,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("INSOLVUPFL");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebUnterliegtInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.BetriebUnterliegtInsolvenzUmlagePflicht] " + msg, e);
@@ -308,7 +309,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DATENTIU");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumEntscheidungInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.DatumEntscheidungInsolvenzUmlagePflicht] " + msg, e);
@@ -329,7 +330,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GUELTIU");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumAbWannInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.DatumAbWannInsolvenzUmlagePflicht] " + msg, e);
@@ -350,7 +351,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRENTIU");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKksEntschInsolvenzUmlagePflicht'";
                     log.Error("[DatenbausteinDbtn.BetriebsNrKksEntschInsolvenzUmlagePflicht] " + msg, e);
@@ -371,7 +372,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("U1PFL");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebUnterliegtPflichtU1'";
                     log.Error("[DatenbausteinDbtn.BetriebUnterliegtPflichtU1] " + msg, e);
@@ -392,7 +393,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("DATENTU1");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumEntscheidungPflichtU1'";
                     log.Error("[DatenbausteinDbtn.DatumEntscheidungPflichtU1] " + msg, e);
@@ -413,7 +414,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GUELTU1");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'DatumGueltigkeitPflichtU1'";
                     log.Error("[DatenbausteinDbtn.DatumGueltigkeitPflichtU1] " + msg, e);
@@ -434,7 +435,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRENTU1");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebsNrKksEntscheidungPflichtU1'";
                     log.Error("[DatenbausteinDbtn.BetriebsNrKksEntscheidungPflichtU1] " + msg, e);
@@ -455,7 +456,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("RESERVE");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Reserve'";
                     log.Error("[DatenbausteinDbtn.Reserve] " + msg, e);

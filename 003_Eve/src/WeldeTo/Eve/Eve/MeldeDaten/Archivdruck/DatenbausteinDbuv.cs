@@ -7,6 +7,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein "DBUV"
     /// </summary>
@@ -196,7 +197,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbuv.Kennung] " + msg, e);
@@ -216,7 +217,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRUV");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BetriebNrUvt'";
                     log.Error("[DatenbausteinDbuv.BetriebNrUvt] " + msg, e);
@@ -237,7 +238,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("MNR");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'MitgliedsNrUnternehmenBeiUvt'";
                     log.Error("[DatenbausteinDbuv.MitgliedsNrUnternehmenBeiUvt] " + msg, e);
@@ -258,7 +259,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return int.Parse(GetFieldByKurzBezeichnung("ANUV"));
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'AnzahlAngehaengterDatenbausteine'";
                     log.Error("[DatenbausteinDbuv.AnzahlAngehaengterDatenbausteine] " + msg, e);

@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein "DBUVW"
     /// </summary>
@@ -136,7 +137,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BBNRGTnn");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.BetriebsNrUvtGefahrTarif] Fehler beim Zugriff auf 'BetriebsNrUvtGefahrTarif'", e);
                     throw new EveException("Fehler beim Zugriff auf 'BetriebsNrUvtGefahrTarif'", e);
@@ -155,7 +156,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GTSTnn");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.Gefahrtarifstelle] Fehler beim Zugriff auf 'Gefahrtarifstelle'", e);
                     throw new EveException("Fehler beim Zugriff auf 'Gefahrtarifstelle'", e);
@@ -174,7 +175,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("UVEGnn");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.BeitragspflichtigesArbeitsentgeltZurUv] Fehler beim Zugriff auf 'BeitragspflichtigesArbeitsentgeltZurUv'", e);
                     throw new EveException("Fehler beim Zugriff auf 'BeitragspflichtigesArbeitsentgeltZurUv'", e);
@@ -194,7 +195,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("ARBSTDnn");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     Log.Error("[DatenbausteinDbuvw.GeleisteteArbeitsstunden] Fehler beim Zugriff auf 'GeleisteteArbeitsstunden'", e);
                     throw new EveException("Fehler beim Zugriff auf 'GeleisteteArbeitsstunden'", e);

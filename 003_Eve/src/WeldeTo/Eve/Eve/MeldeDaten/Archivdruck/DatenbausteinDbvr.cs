@@ -6,6 +6,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+    using Exception = System.Exception;
     /// <summary>
     /// Datenbaustein &quot;DBVR&quot;
     /// </summary>
@@ -131,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("KE");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Kennung'";
                     log.Error("[DatenbausteinDbvr.Kennung] " + msg, e);
@@ -150,7 +151,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("GDMQ");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Abgabegrund'";
                     log.Error("[DatenbausteinDbvr.Abgabegrund] " + msg, e);
@@ -171,7 +172,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("BRNR");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'BereichsnummerVergabeanstalt'";
                     log.Error("[DatenbausteinDbvr.BereichsnummerVergabeanstalt] " + msg, e);
@@ -192,7 +193,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     return GetFieldByKurzBezeichnung("VSNRZH");
                 }
-                catch(System.Exception e)
+                catch(Exception e)
                 {
                     var msg = "Fehler beim Zugriff auf 'Versicherungsnummer'";
                     log.Error("[DatenbausteinDbvr.Versicherungsnummer] " + msg, e);

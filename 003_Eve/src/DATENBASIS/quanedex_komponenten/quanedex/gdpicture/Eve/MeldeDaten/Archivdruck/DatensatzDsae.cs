@@ -7,6 +7,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+	using Exception = System.Exception;
 	///<summary>
 	///<para>Struktur des Datensatzes DSAE IM Satzstandard Arbeitsunfall (DUA)</para>
 	///</summary>
@@ -273,7 +274,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Kennung'";
 					log.Error("[DatensatzDsae.Kennung] " + message, x);
@@ -293,7 +294,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VF");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Verfahren'";
 					log.Error("[DatensatzDsae.Verfahren] " + message, x);
@@ -313,7 +314,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAB");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'BetriebsNrAbsender'";
 					log.Error("[DatensatzDsae.BetriebsNrAbsender] " + message, x);
@@ -333,7 +334,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNREP");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'";
 					log.Error("[DatensatzDsae.BetriebsNrEmpfaenger] " + message, x);
@@ -353,7 +354,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNR");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Versionsnummer'";
 					log.Error("[DatensatzDsae.Versionsnummer] " + message, x);
@@ -384,7 +385,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ED");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'DatumErstellung'";
 					log.Error("[DatensatzDsae.DatumErstellung] " + message, x);
@@ -404,7 +405,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("FEKZ");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'FehlerKennzeichen'";
 					log.Error("[DatensatzDsae.FehlerKennzeichen] " + message, x);
@@ -424,7 +425,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'FehlerAnzahl'";
 					log.Error("[DatensatzDsae.FehlerAnzahl] " + message, x);
@@ -444,7 +445,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VSNR");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Versicherungsnummer'";
 					log.Error("[DatensatzDsae.Versicherungsnummer] " + message, x);
@@ -464,7 +465,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VSTR");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Versicherungstraeger'";
 					log.Error("[DatensatzDsae.Versicherungstraeger] " + message, x);
@@ -484,7 +485,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRVU");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'BetriebsNrVerursacher'";
 					log.Error("[DatensatzDsae.BetriebsNrVerursacher] " + message, x);
@@ -504,7 +505,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZ-VU");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'AktenzeichenVerursacher'";
 					log.Error("[DatensatzDsae.AktenzeichenVerursacher] " + message, x);
@@ -524,7 +525,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve'";
 					log.Error("[DatensatzDsae.Reserve] " + message, x);
@@ -544,7 +545,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMAZ").ToUpper() == "J";
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'IstDatenbausteinDbazVorhanden'";
 					log.Error("[DatensatzDsae.IstDatenbausteinDbazVorhanden] " + message, x);
@@ -564,7 +565,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MMEZ").ToUpper() == "J";
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'IstDatenbausteinDbezVorhanden'";
 					log.Error("[DatensatzDsae.IstDatenbausteinDbezVorhanden] " + message, x);
@@ -584,7 +585,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES2");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve2'";
 					log.Error("[DatensatzDsae.Reserve2] " + message, x);
@@ -604,7 +605,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KENNZUE");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'KennzeichenArbeitsagentur'";
 					log.Error("[DatensatzDsae.KennzeichenArbeitsagentur] " + message, x);
@@ -624,7 +625,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES3");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve3'";
 					log.Error("[DatensatzDsae.Reserve3] " + message, x);
@@ -644,7 +645,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNRKP");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'VersionsNrKernpruefung'";
 					log.Error("[DatensatzDsae.VersionsNrKernpruefung] " + message, x);
@@ -664,7 +665,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("RES4");
 				}
-				catch (System.Exception x)
+				catch (Exception x)
 				{
 					string message = "Fehler beim Zugriff auf 'Reserve4'";
 					log.Error("[DatensatzDsae.Reserve4] " + message, x);

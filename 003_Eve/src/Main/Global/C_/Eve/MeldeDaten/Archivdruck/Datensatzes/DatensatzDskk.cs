@@ -7,6 +7,7 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
+	using Exception = System.Exception;
 	public class DatensatzDskk : IDatensatz
 	{
 		#region Felder
@@ -242,7 +243,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				_log.WarnFormat("[DatensatzDskk.GetFieldByKurzBezeichnung] Feld {0} ist in der Datei nicht vorhanden.", kurzBezeichnung);
 				return null;
 			}
-			catch (System.Exception ex)
+			catch (Exception ex)
 			{
 				var message = $"Fehler beim Zugriff auf '{propertyName}'";
 				_log.Error($"[DatenbausteiDbbg.{propertyName}] {message}", ex);
@@ -262,7 +263,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("KE");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Kennung] Fehler beim Zugriff auf 'Kennung'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Kennung'", ex);
@@ -278,7 +279,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VF");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Verfahren] Fehler beim Zugriff auf 'Verfahren'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Verfahren'", ex);
@@ -294,7 +295,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAB");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BetriebsNrAbsender] Fehler beim Zugriff auf 'BetriebsNrAbsender'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BetriebsNrAbsender'", ex);
@@ -310,7 +311,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNREP");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BetriebsNrEmpfaenger] Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BetriebsNrEmpfaenger'", ex);
@@ -326,7 +327,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VERNR");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Versionsnummer] Fehler beim Zugriff auf 'Versionsnummer'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Versionsnummer'", ex);
@@ -344,7 +345,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("ED");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.DatumErstellung] Fehler beim Zugriff auf 'DatumErstellung'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'DatumErstellung'", ex);
@@ -360,7 +361,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("FEKZ");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.FehlerKennzeichen] Fehler beim Zugriff auf 'FehlerKennzeichen'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'FehlerKennzeichen'", ex);
@@ -376,7 +377,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return int.Parse(GetFieldByKurzBezeichnung("FEAN"));
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.FehlerAnzahl] Fehler beim Zugriff auf 'FehlerAnzahl'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'FehlerAnzahl'", ex);
@@ -392,7 +393,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("VSNR");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Versicherungsnummer] Fehler beim Zugriff auf 'Versicherungsnummer'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Versicherungsnummer'", ex);
@@ -408,7 +409,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("MG");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Meldegrund] Fehler beim Zugriff auf 'Meldegrund'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Meldegrund'", ex);
@@ -424,7 +425,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZ-KK");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.AktenzeichenKk] Fehler beim Zugriff auf 'AktenzeichenKrankenkasse'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'AktenzeichenKrankenkasse'", ex);
@@ -440,7 +441,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAG");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BetriebsnummerAg] Fehler beim Zugriff auf 'BetriebsnummerAg'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BetriebsnummerAg'", ex);
@@ -456,7 +457,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("AZ-AG");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.AktenzeichenAg] Fehler beim Zugriff auf 'AktenzeichenArbeitgeber'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'AktenzeichenArbeitgeber'", ex);
@@ -472,7 +473,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("BBNRAS");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.BbNrAbrechnungsstelle] Fehler beim Zugriff auf 'BBNR-Abrechnungsstelle'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'BBNR-Abrechnungsstelle'", ex);
@@ -488,7 +489,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return GetFieldByKurzBezeichnung("GD");
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.Abgabegrund] Fehler beim Zugriff auf 'Abgabegrund'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'Abgabegrund'", ex);
@@ -504,7 +505,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMM"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbmmVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbmmVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbmmVorhanden'", ex);
@@ -520,7 +521,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMS"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDmsVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbmsVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbmsVorhanden'", ex);
@@ -536,7 +537,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMZ"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbgzVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbgzVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbgzVorhanden'", ex);
@@ -552,7 +553,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMMG"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbbgVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbbgVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbbgVorhanden'", ex);
@@ -568,7 +569,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMNA"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbnaVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbnaVorhanden'", ex);
@@ -584,7 +585,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMGB"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbgbVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbgbVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbgbVorhanden'", ex);
@@ -600,7 +601,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				{
 					return string.Equals(GetFieldByKurzBezeichnung("MMAN"), "J", StringComparison.OrdinalIgnoreCase);
 				}
-				catch (System.Exception ex)
+				catch (Exception ex)
 				{
 					_log.Error("[DatensatzDskk.IstDatenbausteinDbanVorhanden] Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'", ex);
 					throw new EveException("Fehler beim Zugriff auf 'IstDatenbausteinDbanVorhanden'", ex);
