@@ -36,6 +36,15 @@ namespace Program.Tests
             {
                 command.CommandText = "SELECT COUNT(*) FROM RDB$RELATIONS WHERE RDB$SYSTEM_FLAG = 0";
                 Assert.True(System.Convert.ToInt32(command.ExecuteScalar()) > 40);
+                command.CommandText = "INSERT INTO \"Mandant\" (\"Id\", \"Name\") VALUES (5000000, 'Import')";
+                command.ExecuteNonQuery();
+            }
+
+            using (var updater = DatabaseHelper.CreateIdUpdater())
+            {
+                Assert.True(updater.IsUpdateRequired);
+                updater.Update(null);
+                Assert.False(updater.IsUpdateRequired);
             }
         }
     
