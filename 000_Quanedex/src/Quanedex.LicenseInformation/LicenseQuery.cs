@@ -42,6 +42,18 @@ namespace Quanedex.LicenseInformation
                 .FirstOrDefault();
         }
 
+        /// <summary>
+        /// Die Art der Lizenz, die das Modul freischaltet (eine Vollversion vor einer Demoversion), oder null.
+        /// </summary>
+        public LicenseType? GetModuleLicenseType(string moduleId)
+        {
+            return _licenses
+                .Where(x => x.ProductFeatures.Contains(moduleId))
+                .Select(x => (LicenseType?)x.Type)
+                .OrderByDescending(x => x == LicenseType.Standard)
+                .FirstOrDefault();
+        }
+
         public string GenerateModuleInfoString()
         {
             var text = new StringBuilder();

@@ -26,6 +26,14 @@ namespace Quanedex.RvBea
         }
 
         /// <summary>
+        /// Ermittelt das Verfahren der rvBEA-Datei im XML-Text <paramref name="payload"/>.
+        /// </summary>
+        public static PayloadInfo GetInfo(string payload)
+        {
+            return GetInfo(System.Text.Encoding.UTF8.GetBytes(payload ?? string.Empty));
+        }
+
+        /// <summary>
         /// Ermittelt das Verfahren der rvBEA-Datei <paramref name="payload"/>.
         /// </summary>
         /// <returns>true, wenn die Daten eine rvBEA-Datei sind, sonst false (<paramref name="info"/> ist dann <see cref="PayloadInfo.Invalid"/>).</returns>

@@ -18,5 +18,13 @@ namespace Quanedex.RvBea
                 return factory.FromXml(input);
             }
         }
+
+        /// <summary>
+        /// Liest eine rvBEA-Datei aus dem XML-Text <paramref name="xml"/>.
+        /// </summary>
+        public static IRvBea FromXml(this IRvBeaFactory factory, string xml)
+        {
+            return factory.FromXml(System.Text.Encoding.UTF8.GetBytes(xml));
+        }
     }
 }

@@ -62,7 +62,7 @@ namespace Eve.MeldeDaten.Archivdruck
             }
 
             var ist_bekannt = Array.Find(BekannteVerfahren, x => x == ursprung);
-            if (ist_bekannt == VerfahrensKuerzel.Undefined)
+            if (ist_bekannt == VerfahrensKuerzel.None)
             {
                 var msg = "das anhand des Verfahrenskürzel angegebene Verfahren wird nicht unterstützt";
                 log.Error("[DatensatzDsvv] " + msg);

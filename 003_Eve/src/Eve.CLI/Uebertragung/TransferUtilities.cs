@@ -364,7 +364,7 @@ namespace Eve.Uebertragung
             var responseFileName = $"{step}/{transmission.EveDatenSendungId}/{requestId}/response.xml";
             if (writeBlob ?? DConfiguration.OluempLogExtraTransmissions)
             {
-                using (var blobClient = new BlobClient(DbUtil.DatabaseHelper.SessionFactory))
+                using (var blobClient = new BlobClient(DatabaseHelper.SessionFactory))
                 {
                     var container = blobClient.GetContainerReference("ExtraTransmissions");
                     container.CreateIfNotExists();

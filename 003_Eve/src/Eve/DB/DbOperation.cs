@@ -76,7 +76,7 @@ namespace Eve.DB
 
 		    var datenSendung = new EveDatenSendung
 		    {
-			    Verfahren = verfahren,
+			    Verfahren = (EveUebertragungsVerfahren)verfahren,
 			    VersandStatus = status,
 			    MeldeDaten = meldeDaten,
 			    OperationId = operationId,

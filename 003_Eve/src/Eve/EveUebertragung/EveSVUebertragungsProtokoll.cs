@@ -233,22 +233,22 @@ namespace Eve.Uebertragung
                     {
                         try
                         {
-                            byte[] buffer = ExtraUtilities.DefaultExtraEncoding.GetBytes(_uebertragung.Daten2);
+                            byte[] buffer = ExtraStandard.ExtraUtilities.DefaultExtraEncoding.GetBytes(_uebertragung.Daten2);
                             try
                             {
-                                var fehlerLst = ExtraUtilities.Deserialize<ExtraStandard.Extra11.ExtraErrorType>(buffer);
+                                var fehlerLst = ExtraStandard.ExtraUtilities.Deserialize<ExtraStandard.Extra11.ExtraErrorType>(buffer);
                                 fehler = string.Join("\r\n", fehlerLst.ResponseDetails.Report.Flag.Select(x => x.Text.Value));
                             }
                             catch
                             {
                                 try
                                 {
-                                    var fehlerLst = ExtraUtilities.Deserialize<ExtraStandard.Extra14.ExtraErrorType>(buffer);
+                                    var fehlerLst = ExtraStandard.ExtraUtilities.Deserialize<ExtraStandard.Extra14.ExtraErrorType>(buffer);
                                     fehler = string.Join("\r\n", fehlerLst.Report.Flag.Select(x => x.Text.Value));
                                 }
                                 catch
                                 {
-                                    var fehlerLst = ExtraUtilities.Deserialize<ExtraStandard.Extra14.ExtraErrorType>(buffer);
+                                    var fehlerLst = ExtraStandard.ExtraUtilities.Deserialize<ExtraStandard.Extra14.ExtraErrorType>(buffer);
                                     fehler = string.Join("\r\n", fehlerLst.Report.Flag.Select(x => x.Text.Value));
                                 }
                             }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quanedex.Common.Utilities;
 using Quanedex.Entities;
 using Quanedex.Entities.Enums;
 using SocialInsurance.Germany.Messages.Pocos;

@@ -358,7 +358,7 @@ namespace Eve.Uebertragung.Extra14
             if (!string.Equals(url.Scheme, "https", StringComparison.OrdinalIgnoreCase))
                 return null;
 
-            var storeReader = new OstcCertStore(Session, absender);
+            var storeReader = new Crypt.OstcCertStore(Session, absender);
 
             var clientCertificate = storeReader.GetCertificate(Quanedex.Common.OSTC.SenderId.FromBnr(absender.Betriebsnummer));
 
@@ -523,7 +523,7 @@ namespace Eve.Uebertragung.Extra14
                 });
                 
                 var importer = new Eve.MeldeDaten.SvnrImport(
-                    mandant, package.File, DatenHerkunft.SvNummernVerzeichnis,
+                    mandant, (MessageInfo)package.File, DatenHerkunft.SvNummernVerzeichnis,
                     package.File.Dateiname.Name, package.File.Verfahren, package.DecryptionCertificates);
 
                 foreach (var entity in importer.Svnr)

@@ -1038,7 +1038,7 @@ namespace Eve
                                         {
                                             _log.Warn($"Verfahren {mdd.Verfahren} stimmt nicht mit EVEIMPORT-Verfahren {importInfo.Method} überein, verwende {mdd.Verfahren}");
                                         }
-                                        DB.DbOperation.WriteDatenSendung(GetUebertragungsVerfahren(mdd, null), EveVersandStatus.Bereitgestellt, mdd, importInfo.Mandant, GetOperationId());
+                                        DB.DbOperation.WriteDatenSendung(GetUebertragungsVerfahren(mdd, null), EveVersandStatus.Bereitgestellt, mdd, importInfo.Mandant, GetOperationId(), 0);
                                         break;
                                 }
 

@@ -93,11 +93,11 @@ namespace Eve.Uebertragung.Dsrv.Messages
 
             //Create Query
             var ackRequestsQuery = CreateQuery(ackRequests);
-            byte[] ackRequestsQueryData = ExtraUtilities.Serialize(ackRequestsQuery);
+            byte[] ackRequestsQueryData = ExtraStandard.ExtraUtilities.Serialize(ackRequestsQuery);
             (new DrvExtraValidator(ExtraMessageType.AcknowledgeProcessingResultQuery, ExtraTransportDirection.Request, false)).Validate(ackRequestsQueryData);
             //Create Transport
             var ackRequestFile = CreateFile(mandant.Absender, ackRequestsQuery, ackRequestsQueryData);
-            byte[] requestData = ExtraUtilities.Serialize(ackRequestFile);
+            byte[] requestData = ExtraStandard.ExtraUtilities.Serialize(ackRequestFile);
             (new DrvExtraValidator(ExtraMessageType.AcknowledgeProcessingResult, ExtraTransportDirection.Request, false)).Validate(requestData);
 
             return new Extra14.DataRequestInfo(mandant, ackRequestFile, requestData, ackRequestsQueryData);

@@ -136,7 +136,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
 
         public Extra14.DataRequestInfo Create(Mandant mandant, DataRequestType request)
         {
-            byte[] queryData = ExtraUtilities.Serialize(request);
+            byte[] queryData = ExtraStandard.ExtraUtilities.Serialize(request);
             return Create(mandant, queryData, request);
         }
 
@@ -147,7 +147,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
 
             //Create Transport
             var dataRequest = CreateFile(mandant.Absender, query);
-            byte[] openRequestData = ExtraUtilities.Serialize(dataRequest);
+            byte[] openRequestData = ExtraStandard.ExtraUtilities.Serialize(dataRequest);
 
             (new DrvExtraValidator(ExtraMessageType.GetProcessingResult, ExtraTransportDirection.Request, false)).Validate(openRequestData);
             return new Extra14.DataRequestInfo(mandant, dataRequest, openRequestData, queryData);
@@ -160,7 +160,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
 
             var query = CreateQuery(transmissionInfosList, filterByResponseId);
 
-            byte[] queryData = ExtraUtilities.Serialize(query);
+            byte[] queryData = ExtraStandard.ExtraUtilities.Serialize(query);
             var file = this.Create(mandant, queryData, query);
 
             var transportRequest = file.Request;

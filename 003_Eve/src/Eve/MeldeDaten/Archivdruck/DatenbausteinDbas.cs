@@ -1,4 +1,3 @@
-using Eve.MeldeDaten.Doc;
 using log4net;
 using System;
 using System.Collections.Generic;

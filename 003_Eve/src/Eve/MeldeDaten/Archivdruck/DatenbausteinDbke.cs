@@ -2,7 +2,6 @@ namespace Eve.MeldeDaten.Archivdruck
 {
     using System;
     using System.Collections.Generic;
-    using helper;
     using log4net;
 
     public class DatenbausteinDbke : IDatenbaustein

@@ -22,7 +22,7 @@ namespace Eve.MeldeDaten.Archivdruck
 				throw new ArgumentException(msg, nameof(satz));
 			}
 
-			if (Array.Find(BekannteVerfahren, x => x == ursprung) == VerfahrensKuerzel.Unbekannt)
+			if (Array.Find(BekannteVerfahren, x => x == ursprung) == VerfahrensKuerzel.None)
 			{
 				string msg = "das anhand des Verfahrenskürzel angegebene Verfahren wird nicht unterstützt";
 				log.Error("[" + nameof(DatensatzDsbd) + "] " + msg);

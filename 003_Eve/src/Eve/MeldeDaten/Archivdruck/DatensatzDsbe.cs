@@ -22,7 +22,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 throw new ArgumentException( msg, nameof( satz ) );
             }
 
-            if (Array.Find( BekannteVerfahren, x => x == ursprung ) == VerfahrensKuerzel.NULL )
+            if (Array.Find( BekannteVerfahren, x => x == ursprung ) == VerfahrensKuerzel.None )
             {
                 var msg = "das anhand des Verfahrenskürzel angegebene Verfahren wird nicht unterstützt";
                 log.Error( "[DatensatzDsbe] " + msg );
@@ -1093,9 +1093,9 @@ namespace Eve.MeldeDaten.Archivdruck
             {
                 try
                 {
-                    var field = GetFieldByKurzBezeichnung( "DBMIV" );
+                    var @field = GetFieldByKurzBezeichnung( "DBMIV" );
 
-                    return field.ToUpper() == "J";
+                    return @field.ToUpper() == "J";
                 }
                 catch (Exception ex)
                 {
@@ -1117,9 +1117,9 @@ namespace Eve.MeldeDaten.Archivdruck
             {
                 try
                 {
-                    var field = GetFieldByKurzBezeichnung( "DBHBV" );
+                    var @field = GetFieldByKurzBezeichnung( "DBHBV" );
 
-                    return field.ToUpper() == "J";
+                    return @field.ToUpper() == "J";
                 }
                 catch (Exception ex)
                 {

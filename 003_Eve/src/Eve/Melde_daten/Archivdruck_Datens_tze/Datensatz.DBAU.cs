@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Quanedex.Common.MainUtils;
 using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck

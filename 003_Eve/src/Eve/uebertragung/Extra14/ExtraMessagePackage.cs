@@ -8,6 +8,7 @@ using System.Text;
 
 using Eve.Exception;
 using Eve.MeldeDaten;
+using Quanedex.Entities;
 
 using ExtraStandard;
 using ExtraStandard.Extra14;

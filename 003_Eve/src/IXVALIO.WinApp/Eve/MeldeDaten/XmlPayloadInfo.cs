@@ -1,7 +1,6 @@
 using System;
 using Quanedex.Entities;
 using Quanedex.RvBea;
-using Eve.Connect.Mapi;
 
 namespace Eve.MeldeDaten
 {

@@ -132,7 +132,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 throw new ArgumentException(msg, nameof(satz));
             }
 
-            if (Array.Find(BekannteVerfahren, x => x == ursprung) == VerfahrensKuerzel.Unbekannt)
+            if (Array.Find(BekannteVerfahren, x => x == ursprung) == VerfahrensKuerzel.None)
             {
                 var msg = "das anhand des Verfahrenskürzel angegebene Verfahren wird nicht unterstützt";
                 log.Error("[DatensatzDser] " + msg);

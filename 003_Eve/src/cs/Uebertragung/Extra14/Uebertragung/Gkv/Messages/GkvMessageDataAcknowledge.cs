@@ -45,8 +45,8 @@ namespace Eve.Uebertragung.Gkv.Messages
             {
                 order = "2",
                 Algorithm = new EncryptionAlgorithmType { id = ExtraEncryption.None },
-                InputData = new DataType { bytes = query.Length.ToString() },
-                OutputData = new DataType { bytes = query.Length.ToString() }
+                InputData = new ExtraStandard.Extra14.DataType { bytes = query.Length.ToString() },
+                OutputData = new ExtraStandard.Extra14.DataType { bytes = query.Length.ToString() }
             };
 
             var request = new TransportRequestType
@@ -77,7 +77,7 @@ namespace Eve.Uebertragung.Gkv.Messages
                         TimeStamp = DateTime.Now,
                         TimeStampSpecified = true,
                         Procedure = ExtraTransportProcedure.DeliveryServer,
-                        DataType = ExtraDataType.Quittung,
+                        DataType = ExtraStandard.GkvKomServer.ExtraDataType.Quittung,
                         Scenario = ExtraScenario.RequestWithAcknowledgement
                     }
                 },
