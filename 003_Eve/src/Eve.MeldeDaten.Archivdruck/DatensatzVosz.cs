@@ -1,46 +1,24 @@
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
     /// <summary>
     /// Vorlaufsatz VOSZ einer Meldedatei: leitet die Datei ein und nennt Absender, Empfänger und Dateinummer.
     /// </summary>
-    public class DatensatzVosz : IDatensatz
+    public class DatensatzVosz : DatensatzMitKopf
     {
-        private static readonly ILog log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
-
-        /// <summary>
-        /// Feldspezifikationen; Schlüssel ist die Kurzbezeichnung des Feldes.
-        /// </summary>
-        private static readonly Dictionary<string, FeldSpec> fieldSpec = GetFieldSpecifications();
-
-        private List<DatenbausteinDbfe> datenbausteineDbfe_;
+        private static readonly IReadOnlyDictionary<string, FeldSpec> fieldSpec = KopfFelder
+            .Concat(new Dictionary<string, FeldSpec>
+            {
+                { "DTNR",   new FeldSpec( 64,  69, FeldSpec.Typ.Numerisch,      FeldSpec.Art.Mussangabe,                 "DTNR",   "DATEI-NUMMER") },
+                { "NAAB",   new FeldSpec( 70,  99, FeldSpec.Typ.AlphaNumerisch, FeldSpec.Art.Mussangabe,                 "NAAB",   "NAME-ABSENDER") }
+            })
+            .ToDictionary(x => x.Key, x => x.Value);
 
         public DatensatzVosz(MeldeDatensatzDatei owner, string satz, VerfahrensKuerzel ursprung)
+            : base(owner, satz, ursprung, Kennzeichen, null, fieldSpec, 99)
         {
-            Owner = owner;
-
-            if (string.IsNullOrWhiteSpace(satz))
-            {
-                const string msg = "übergebener Datensatz null oder ohne Inhalt";
-                log.Error("[DatensatzVosz] " + msg);
-                throw new ArgumentException(msg, nameof(satz));
-            }
-
-            if (!satz.StartsWith(Kennzeichen, StringComparison.Ordinal))
-            {
-                var msg = string.Format("falsche Datensatzkennung ({0} anstatt {1})", satz.Substring(0, Math.Min(4, satz.Length)), Kennzeichen);
-                log.Error("[DatensatzVosz] " + msg);
-                throw new ArgumentException(msg, nameof(satz));
-            }
-
-            Satz = satz;
-            Ursprung = ursprung;
         }
 
         /// <summary>
@@ -48,154 +26,10 @@ namespace Eve.MeldeDaten.Archivdruck
         /// </summary>
         public const string Kennzeichen = "VOSZ";
 
-        private static Dictionary<string, FeldSpec> GetFieldSpecifications()
-        {
-            return new Dictionary<string, FeldSpec>
-            {
-                { "KE",     new FeldSpec(  1,   4, FeldSpec.Typ.AlphaNumerisch, FeldSpec.Art.Mussangabe,                 "KE",     "KENNUNG") },
-                { "VFMM",   new FeldSpec(  5,   9, FeldSpec.Typ.AlphaNumerisch, FeldSpec.Art.Mussangabe,                 "VFMM",   "VERFAHRENSMERKMAL") },
-                { "BBNRAB", new FeldSpec( 10,  24, FeldSpec.Typ.AlphaNumerisch, FeldSpec.Art.Mussangabe,                 "BBNRAB", "BBNR-ABSENDER") },
-                { "BBNREP", new FeldSpec( 25,  39, FeldSpec.Typ.AlphaNumerisch, FeldSpec.Art.Mussangabe,                 "BBNREP", "BBNR-EMPFAENGER") },
-                { "VERNR",  new FeldSpec( 40,  41, FeldSpec.Typ.Numerisch,      FeldSpec.Art.Mussangabe,                 "VERNR",  "VERSIONS-NR") },
-                { "ED",     new FeldSpec( 42,  61, FeldSpec.Typ.Numerisch,      FeldSpec.Art.Mussangabe,                 "ED",     "DATUM-ERSTELLUNG") },
-                { "FEKZ",   new FeldSpec( 62,  62, FeldSpec.Typ.Numerisch,      FeldSpec.Art.Mussangabe,                 "FEKZ",   "FEHLER-KENNZ") },
-                { "FEAN",   new FeldSpec( 63,  63, FeldSpec.Typ.Numerisch,      FeldSpec.Art.Mussangabe,                 "FEAN",   "FEHLER-ANZAHL") },
-                { "DTNR",   new FeldSpec( 64,  69, FeldSpec.Typ.Numerisch,      FeldSpec.Art.Mussangabe,                 "DTNR",   "DATEI-NUMMER") },
-                { "NAAB",   new FeldSpec( 70,  99, FeldSpec.Typ.AlphaNumerisch, FeldSpec.Art.Mussangabe,                 "NAAB",   "NAME-ABSENDER") }
-            };
-        }
-
-        /// <summary>
-        /// Länge der Felder vor den Datenbausteinen; dahinter folgen die Fehlerbausteine DBFE.
-        /// </summary>
-        private static int BaseLength => 99;
-
-        #region Feldzugriff
-
-        private string GetField(int startPos, int endPos)
-        {
-            if (startPos < 1) throw new EveException("Fehler beim Feldzugriff: Anfangsposition kleiner Eins");
-            if (startPos > endPos) throw new EveException("Fehler beim Feldzugriff: Anfangsposition größer als Endposition");
-            if (endPos > Satz.Length) throw new EveException("Fehler beim Feldzugriff: Endposition hinter Feldende");
-
-            return Satz.Substring(startPos - 1, endPos - startPos + 1).Trim();
-        }
-
-        private string GetFieldByKurzBezeichnung(string kurzBezeichnung)
-        {
-            var spec = fieldSpec[kurzBezeichnung];
-            return GetField(spec.StartPos, spec.EndPos);
-        }
-
-        private string GetFeld(string kurzBezeichnung, string eigenschaft)
-        {
-            try
-            {
-                return GetFieldByKurzBezeichnung(kurzBezeichnung);
-            }
-            catch (System.Exception ex)
-            {
-                var msg = "Fehler beim Zugriff auf '" + eigenschaft + "'";
-                log.Error("[DatensatzVosz." + eigenschaft + "] " + msg, ex);
-                throw new EveException(msg, ex);
-            }
-        }
-
-        #endregion
-
-        #region Felder
-
-        public string Satz { get; private set; }
-
-        public VerfahrensKuerzel Ursprung { get; private set; }
-
-        public MeldeDatensatzDatei Owner { get; private set; }
-
-        /// <summary>Kennung der Satzart.</summary>
-        public string Kennung => GetFeld("KE", nameof(Kennung));
-
-        /// <summary>Verfahrensmerkmal (z. B. AGDEU).</summary>
-        public string VerfahrensMerkmal => GetFeld("VFMM", nameof(VerfahrensMerkmal));
-
-        /// <summary>Betriebsnummer des Absenders.</summary>
-        public string BetriebsNrAbsender => GetFeld("BBNRAB", nameof(BetriebsNrAbsender));
-
-        /// <summary>Betriebsnummer des Empfängers.</summary>
-        public string BetriebsNrEmpfaenger => GetFeld("BBNREP", nameof(BetriebsNrEmpfaenger));
-
-        /// <summary>Versionsnummer des Datensatzes.</summary>
-        public string VersionsNummer => GetFeld("VERNR", nameof(VersionsNummer));
-
-        /// <summary>Zeitpunkt der Erstellung (JJJJMMTThhmmss und Sekundenbruchteile).</summary>
-        public string DatumErstellung => GetFeld("ED", nameof(DatumErstellung));
-
-        /// <summary>Fehlerkennzeichen: 0 = fehlerfrei, 1 = fehlerhaft.</summary>
-        public string FehlerKennzeichen => GetFeld("FEKZ", nameof(FehlerKennzeichen));
-
-        /// <summary>Anzahl der Fehler im Datensatz.</summary>
-        public int FehlerAnzahl
-        {
-            get
-            {
-                var wert = GetFeld("FEAN", nameof(FehlerAnzahl));
-                try
-                {
-                    return int.Parse(wert, NumberStyles.None, CultureInfo.InvariantCulture);
-                }
-                catch (System.Exception ex)
-                {
-                    var msg = "Fehler beim Zugriff auf 'FehlerAnzahl': kein numerischer Wert (" + wert + ")";
-                    log.Error("[DatensatzVosz.FehlerAnzahl] " + msg, ex);
-                    throw new EveException(msg, ex);
-                }
-            }
-        }
-
         /// <summary>Laufende Nummer der Datei.</summary>
         public string LaufendeDateiNr => GetFeld("DTNR", nameof(LaufendeDateiNr));
 
         /// <summary>Kurzbezeichnung des Absenders.</summary>
         public string KurzbezeichnungAbsender => GetFeld("NAAB", nameof(KurzbezeichnungAbsender));
-
-        public int Version => Convert.ToInt32(VersionsNummer, 10);
-
-        public bool HasErrors => FehlerKennzeichen == "1";
-
-        #endregion
-
-        #region Datenbausteine
-
-        /// <summary>
-        /// Die Fehlerbausteine DBFE, die die Annahmestelle dem Datensatz angefügt hat.
-        /// </summary>
-        public IEnumerable<DatenbausteinDbfe> DatenbausteineDbfe
-        {
-            get
-            {
-                if (datenbausteineDbfe_ == null)
-                {
-                    var result = new List<DatenbausteinDbfe>();
-                    if (Satz.Length > BaseLength)
-                    {
-                        for (var pos = Satz.IndexOf(DatenbausteinDbfe.VorgebeneKennung, BaseLength, StringComparison.Ordinal);
-                             pos >= BaseLength;
-                             pos = Satz.IndexOf(DatenbausteinDbfe.VorgebeneKennung, pos + DatenbausteinDbfe.VorgebeneKennung.Length, StringComparison.Ordinal))
-                        {
-                            result.Add(new DatenbausteinDbfe(this, pos));
-                        }
-                    }
-
-                    datenbausteineDbfe_ = result;
-                }
-
-                return datenbausteineDbfe_;
-            }
-        }
-
-        public IEnumerable<DatenbausteinDbfe> Fehler => DatenbausteineDbfe;
-
-        public IEnumerable<IDatenbaustein> Datenbausteine => DatenbausteineDbfe.Cast<IDatenbaustein>();
-
-        #endregion
     }
 }
