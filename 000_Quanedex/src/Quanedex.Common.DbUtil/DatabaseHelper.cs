@@ -104,6 +104,8 @@ namespace Quanedex.Common.DbUtil
                 db.Dialect<FirebirdDialect>();
                 db.Driver<FirebirdClientDriver>();
             });
+            // Eve bindet seine Sitzungen je Thread (DbAction, GetCurrentSession).
+            configuration.CurrentSessionContext<NHibernate.Context.ThreadStaticSessionContext>();
             configuration.AddMapping(EntityMapping.Create(entityTypes.Length == 0 ? EntityMapping.EntityTypes : entityTypes));
             return configuration;
         }
