@@ -129,7 +129,8 @@ namespace Program.Tests
                 Satz("DSKO", 415, "04", new[] { "DSKO540" }, 64, "98765432", 94, "Lohnbüro Muster", 184, "12345"),
                 Satz("DSME", 63, "04", new[] { "DSME020", "DSME130" }),
                 Satz("DSBD", 541, "01", new string[0], 112, "Bäckerei Muster", 212, "Musterstadt"),
-                Satz("DSKK", 190, "01", new string[0], 64, "12345678A123", 76, "01", 113, "11112222", 171, "NNNNNNN"));
+                Satz("DSKK", 190, "01", new string[0], 64, "12345678A123", 76, "01", 113, "11112222", 171, "NNNJNNN")
+                    + Satz(95, 1, "DBBG", 5, "N", 48, "20260101", 56, "20261130"));
 
             Assert.Equal(VerfahrensKuerzel.DUA, deuev.VerfahrensKuerzel);
             Assert.Equal(6, deuev.Records.Count());
@@ -142,6 +143,7 @@ namespace Program.Tests
             Assert.Equal(new[] { "Bäckerei Muster", "Musterstadt" }, new[] { deuev.DatensaetzeDsbd.Single().BetriebsName1, deuev.DatensaetzeDsbd.Single().Ort });
             var dskk = deuev.DatensaetzeDskk.Single();
             Assert.Equal(new[] { "12345678A123", "01", "11112222" }, new[] { dskk.Versicherungsnummer, dskk.Meldegrund, dskk.BetriebsnummerAg });
+            Assert.Equal("20261130", dskk.DatenbausteinDbbg.ZeitraumEnde);
             Assert.True(deuev.IsAllSuccessful);
             Assert.Equal(4, deuev.DatenbausteineDbfe.Count());
 

@@ -138,7 +138,7 @@ namespace Eve.MeldeDaten.Archivdruck
 
         private static int GetVersion(IDatensatz record)
         {
-            DateTime dsErstellung = DateTime.ParseExact(record.Owner.DatensaetzeVosz.Last().DatumErstellung, "yyyyMMdd", CultureInfo.CurrentCulture);
+            DateTime dsErstellung = DateTime.ParseExact(record.Owner.DatensaetzeVosz.Last().DatumErstellung.Substring(0, 8), "yyyyMMdd", CultureInfo.CurrentCulture);
             if (dsErstellung < new DateTime(2013, 01, 01))
             {
                 return 0; // Versionsnummern werden im Datensatz vor 2013 nicht benutzt
