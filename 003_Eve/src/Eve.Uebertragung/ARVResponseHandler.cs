@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.Linq;
 using Quanedex.Entities;
-using Quanedex.RvBea;
 using Quanedex.RvBea.Abstractions;
 using Eve.MeldeDaten;
 using ISession = NHibernate.ISession;
@@ -11,16 +8,10 @@ namespace Eve.Uebertragung
     /// <summary>
     /// Verarbeitet die Rückmeldungen zu rvBEA-Meldungen (Registrierung, Bescheinigungen).
     /// </summary>
-    public class ARVResponseHandler : RvBeaResponseHandler
+    public class ARVResponseHandler : RvBeaRueckmeldungHandler
     {
-        private static readonly EveMeldeDatenVerfahrensKuerzel[] _verfahren =
-        {
-            EveMeldeDatenVerfahrensKuerzel.meVRVA,
-            EveMeldeDatenVerfahrensKuerzel.meVARV,
-        };
-
         public ARVResponseHandler(ISession session)
-            : base(session)
+            : base(session, "rvBEA", EveMeldeDatenVerfahrensKuerzel.meVRVA, EveMeldeDatenVerfahrensKuerzel.meVARV)
         {
         }
 
@@ -29,81 +20,14 @@ namespace Eve.Uebertragung
         /// </summary>
         /// <param name="file">Die Rückmeldung.</param>
         /// <param name="mandant">Der Mandant.</param>
-        public Result ProcessARV(EveFileInfo file, Mandant mandant)
-        {
-            IRvBea payload;
-            try
-            {
-                payload = Payload.GetFactory(Payload.GetInfo(file.Data)).FromXml(file.Data);
-            }
-            catch (System.Exception ex)
-            {
-                return Result.Error($"Die rvBEA-Rückmeldung {file.Dateiname.Name} konnte nicht gelesen werden: {ex.Message}");
-            }
-
-            var versandmeldungen = new List<EveDatenSendung>();
-            foreach (var verfahren in _verfahren)
-            {
-                versandmeldungen.AddRange(FindeVersandmeldungen(verfahren, payload, mandant, out _));
-            }
-            versandmeldungen = versandmeldungen.Distinct().ToList();
-
-            var errors = new List<string>();
-            var messages = new List<string>();
-            var erfolg = true;
-            foreach (var fachdaten in payload.Fachdaten)
-            {
-                switch (fachdaten)
-                {
-                    case IVerarbeitungsergebnis verarbeitungsergebnis:
-                        string successText = null;
-                        if (ParseVerarbeitungsergebnis(verarbeitungsergebnis, errors, ref successText))
-                            messages.Add(successText);
-                        else
-                            erfolg = false;
-                        break;
-                    default:
-                        messages.Add($"Die Rückmeldung {fachdaten.GetType().Name} wurde empfangen.");
-                        break;
-                }
-            }
-
-            if (versandmeldungen.Count == 0)
-            {
-                errors.Add($"Die rvBEA-Rückmeldung {file.Dateiname.Name} konnte keiner Versandmeldung zugeordnet werden.");
-                return new Result(versandmeldungen, false, errors.ToArray());
-            }
-
-            var response = string.Join("\n", erfolg ? messages : errors);
-            foreach (var versand in versandmeldungen)
-            {
-                versand.VersandStatus = erfolg ? EveVersandStatus.Erfolgreich : EveVersandStatus.Abgewiesen;
-                versand.ProtocolEntry = versand.CreateProtocolEntry("rvBEA", "Rückmeldung", versand.Annahmestelle, mandant);
-                versand.ProtocolEntry.Response = response;
-                versand.ProtocolEntry.IsError = !erfolg;
-                Session.Save(versand.ProtocolEntry);
-                Session.Update(versand);
-            }
-
-            SaveResponseBlob(file, "rvBEA", "Responses", "response.xml");
-
-            return new Result(versandmeldungen, erfolg, errors.Count == 0 ? null : errors.ToArray());
-        }
+        public Result ProcessARV(EveFileInfo file, Mandant mandant) => ProcessResponse(file, mandant);
 
         /// <summary>
-        /// Ordnet einen vom Kommunikationsserver gemeldeten Dateifehler dem versandten rvBEA-Meldung zu.
+        /// Ordnet einen vom Kommunikationsserver gemeldeten Dateifehler der versandten rvBEA-Meldung zu.
         /// </summary>
         public Result ProcessARVFileError(string fileName, string absenderBn, string empfaengerBn, string error, Mandant mandant)
-        {
-            var result = default(Result);
-            foreach (var verfahren in _verfahren)
-            {
-                result = ProcessFileError("rvBEA", verfahren, fileName, absenderBn, empfaengerBn, error, mandant);
-                if (result.Versandmeldungen.Any())
-                    break;
-            }
+            => ProcessResponseFileError(fileName, absenderBn, empfaengerBn, error, mandant);
 
-            return result;
-        }
+        protected override string Beschreibe(IRvBeaFachdaten fachdaten) => $"Die Rückmeldung {fachdaten.GetType().Name} wurde empfangen.";
     }
 }
