@@ -58,7 +58,7 @@ namespace Program.Tests
             Assert.Equal(payload, CryptSv.DecryptMessage(message, new[] { receiver, sender }));
             Assert.ThrowsAny<Exception>(() => CryptSv.DecryptMessage(message, new[] { sender }));
         }
-    
+
         [Fact]
         public void A_pkcs12_certificate_is_stored_with_its_password_encrypted_and_loaded_back_with_its_private_key()
         {
@@ -87,7 +87,7 @@ namespace Program.Tests
             Assert.True(back.HasPrivateKey);
             Assert.Null(CertStoreDatabase.LoadCert(absender, CertStoreEntryType.Elster, EveCertStoreStatus.Valid));
         }
-    
+
         private const string Erstellt = "20261210120000000000";
 
         /// <summary>
