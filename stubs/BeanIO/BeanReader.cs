@@ -40,6 +40,8 @@ namespace BeanIO
 
             var record = _records.FirstOrDefault(x => x.Matches(line, 0))
                 ?? throw new InvalidDataException("Line " + _lineNumber + " matches no record of the stream.");
+            if (line.Length < record.FixedLength)
+                throw new InvalidDataException("Line " + _lineNumber + " is shorter than the " + record.FixedLength + " characters of the record " + record.Name + ".");
             RecordName = record.Name;
             var cursor = 0;
             return record.ReadObject(line, ref cursor);

@@ -25,7 +25,8 @@ namespace BeanIO
                 ?? throw new ArgumentException("The stream has no record of the class " + bean.GetType().FullName + ".", nameof(bean));
             var line = new StringBuilder();
             record.WriteObject(line, bean);
-            _writer.WriteLine(line.ToString());
+            // Message files end their records with CR/LF on every system.
+            _writer.Write(line.Append("\r\n").ToString());
         }
 
         public void Close()

@@ -7,7 +7,7 @@ namespace Eve.MeldeDaten
     public class MessageFileName
     {
 
-        static readonly Regex _meldedateiname = new Regex(@"^(?<test>[ET])(?<method>[A-Z0-9]{3})(?<number>[0-9]{4,})(?<extension>\.[0-9a-zA-Z]*)?$", RegexOptions.IgnoreCase);
+        static readonly Regex _meldedateiname = new Regex(@"^(?<test>[ET])(?<method>[A-Z0-9]{3,4}?)(?<number>[0-9]{7})(?<extension>\.[0-9a-zA-Z]*)?$", RegexOptions.IgnoreCase);
 
 
         public MessageFileName(bool istTest, EveMeldeDatenVerfahrensKuerzel method, int dateinummer)
@@ -31,8 +31,7 @@ namespace Eve.MeldeDaten
             Extension = extension;
             Name = name;
 
-            var verfahren = EveConvert.GetVerfahrensKuerzelFromFileName(name);
-            if (verfahren == EveMeldeDatenVerfahrensKuerzel.Error)
+            if (!Enum.TryParse(method, true, out EveMeldeDatenVerfahrensKuerzel verfahren) || verfahren == EveMeldeDatenVerfahrensKuerzel.Error)
                 verfahren = EveMeldeDatenVerfahrensKuerzel.B10;
 
             MethodEnum = verfahren;
