@@ -102,13 +102,14 @@ namespace Program.Tests
             Assert.Equal(("815", 12345, "+", 54321, "Bäckerei Muster"), (bna.DSID, bna.KVBEITR1, bna.VZKV1, bna.SUM, bna.NAME1));
             Assert.Equal(new LocalDate(2026, 11, 30), bna.ZREND);
 
-            var dsbe = Zeile(377, (1, "DSBE"), (5, "BVBEI"), (10, "98765432"), (25, "66667777"), (40, "0401"), (44, Erstellt), (64, "00"),
-                             (66, "Bäckerei Muster"), (198, "12345"), (319, "202611202612"), (374, "JN")) + Zeile(43, (16, "816"))
-                + Zeile(153, (1, "DBMI"), (25, "Mustermann"), (145, "M19800101"));
-            var beitragserhebung = Read(Datei("01", "BVBEI", dsbe)).DSBEV04.Single();
+            var dsbe = Zeile(377, (1, "DSBE"), (5, "BVBEI"), (10, "98765432"), (25, "66667777"), (40, "0301"), (44, Erstellt), (64, "00"),
+                             (66, "Bäckerei Muster"), (198, "12345"), (319, "202611202612"), (374, "JNJ")) + Zeile(43, (16, "816"))
+                + Zeile(153, (1, "DBMI"), (25, "Mustermann"), (145, "M19800101")) + Zeile(28, (1, "DBBF02DBNA"), (18, "DBGB"));
+            var beitragserhebung = Read(Datei("01", "BVBEI", dsbe)).DSBEV03.Single();
             Assert.Equal(("816", 12345, new DateTime(2026, 11, 1)), (beitragserhebung.DSID, beitragserhebung.PLZ, beitragserhebung.ABMO));
             Assert.Equal(new LocalDate(1980, 1, 1), beitragserhebung.DBMI.GBDT);
             Assert.Null(beitragserhebung.DBHB);
+            Assert.Equal(new[] { "DBNA", "DBGB" }, beitragserhebung.DBBF.BF);
 
             var dsra = Satz("DSRA", "AAGER", "02", 223, (62, "1"), (64, "12345678A123"), (99, "P-0815"), (119, "817"), (189, "01NNNJ"))
                 + Zeile(57, (1, "DBRA2026110120261130000012345000010000"), (41, "J"))
