@@ -384,18 +384,18 @@ namespace QUANEDEX.Olump
         {
             switch (v)
             {
-                case EveMeldeDatenVerfahrensKuerzel.EvFu: return "Erstattungen U1/U2";
-                case EveMeldeDatenVerfahrensKuerzel.EvBee: return "Beitragserhebung";
-                case EveMeldeDatenVerfahrensKuerzel.EvBN: return "Beitragsnachweis";
-                case EveMeldeDatenVerfahrensKuerzel.EvdeV: return "DEÜV";
-                case EveMeldeDatenVerfahrensKuerzel.EvEel: return "EEL";
-                case EveMeldeDatenVerfahrensKuerzel.EvElena: return "ELENA";
-                case EveMeldeDatenVerfahrensKuerzel.EvAVN: return "Anfrage Vers.-Nr.";
-                case EveMeldeDatenVerfahrensKuerzel.EvLSA: return "Lohnsteueranmeldung";
-                case EveMeldeDatenVerfahrensKuerzel.EvLSB: return "Lohnsteuerbescheinigung";
-                case EveMeldeDatenVerfahrensKuerzel.EvUVLN: return "UV-Lohnnachweis";
-                case EveMeldeDatenVerfahrensKuerzel.EvRvbea: return "rvBEA";
-                case EveMeldeDatenVerfahrensKuerzel.EvA1: return "A1-Antrag";
+                case EveMeldeDatenVerfahrensKuerzel.AAG: return "Erstattungen U1/U2";
+                case EveMeldeDatenVerfahrensKuerzel.BEA: return "Beitragserhebung";
+                case EveMeldeDatenVerfahrensKuerzel.BNA: return "Beitragsnachweis";
+                case EveMeldeDatenVerfahrensKuerzel.DUA: return "DEÜV";
+                case EveMeldeDatenVerfahrensKuerzel.EEL: return "EEL";
+                case EveMeldeDatenVerfahrensKuerzel.ENA: return "ELENA";
+                case EveMeldeDatenVerfahrensKuerzel.VSA: return "Anfrage Vers.-Nr.";
+                case EveMeldeDatenVerfahrensKuerzel.LSA: return "Lohnsteueranmeldung";
+                case EveMeldeDatenVerfahrensKuerzel.LSB: return "Lohnsteuerbescheinigung";
+                case EveMeldeDatenVerfahrensKuerzel.UV: return "UV-Lohnnachweis";
+                case EveMeldeDatenVerfahrensKuerzel.RvBEA: return "rvBEA";
+                case EveMeldeDatenVerfahrensKuerzel.A1: return "A1-Antrag";
                 default: return "Unbekannt";
             }
         }

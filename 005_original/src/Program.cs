@@ -155,7 +155,7 @@ namespace Quanedex.Tools.DbBackup
 			{
 				if (safeBackup || DConfiguration.SysDbType == DDatabaseType.Firebird)
 				{
-					if (safeBackup && DConfiguration.SysDbType == DDatabaseType.DirectFB)
+					if (safeBackup && DConfiguration.SysDbType == DDatabaseType.Embedded)
 					{
 						if (DOffice.CanWriteDynDbs())
 						{
@@ -261,7 +261,7 @@ namespace Quanedex.Tools.DbBackup
 			string compressLocation;
 			if (DConfiguration.SysDbType == DDatabaseType.Firebird || (fileCollection.DataDirVersion >= 3 && safeBackup))
 			{
-				if (safeBackup && DConfiguration.SysDbType == DDatabaseType.DirectFB)
+				if (safeBackup && DConfiguration.SysDbType == DDatabaseType.Embedded)
 				{
 					if (DOffice.CanWriteDynDbs())
 					{

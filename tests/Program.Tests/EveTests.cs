@@ -77,10 +77,10 @@ namespace Program.Tests
             }
 
             var certificate = Certificate("Lohnbüro");
-            var entry = CertStoreDatabase.CreateCert(absender, CertStoreEntryType.Itsg, EveCertStoreStatus.Valid);
+            var entry = CertStoreDatabase.CreateCert(absender, CertStoreEntryType.P12, EveCertStoreStatus.Valid);
             CertStoreDatabase.SaveP12(entry, certificate.Export(X509ContentType.Pkcs12, "neues Kennwort"), null, CertStoreDatabase.FromString("neues Kennwort"));
 
-            var loaded = CertStoreDatabase.LoadCert(absender, CertStoreEntryType.Itsg, EveCertStoreStatus.Valid);
+            var loaded = CertStoreDatabase.LoadCert(absender, CertStoreEntryType.P12, EveCertStoreStatus.Valid);
             Assert.NotEqual("neues Kennwort", loaded.CertStorePwd);
             var back = CertStoreDatabase.GetCertificate(loaded);
             Assert.Equal(certificate.Thumbprint, back.Thumbprint);

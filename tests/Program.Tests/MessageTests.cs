@@ -142,7 +142,7 @@ namespace Program.Tests
         public void Message_info_names_procedure_sender_receiver_and_file_number_and_file_names_are_parsed()
         {
             var deuev = MessageInfo.Create(Message.Read(Latin1.GetBytes(Deuev())), "EDUA0000042");
-            Assert.Equal(EveMeldeDatenVerfahrensKuerzel.B10, deuev.Verfahren);
+            Assert.Equal(EveMeldeDatenVerfahrensKuerzel.DEUEV, deuev.Verfahren);
             Assert.Equal(("98765432", "66667777", "Lohnbüro Muster", 42), (deuev.AbsenderBetriebsnummer, deuev.EmpfaengerBetriebsnummer, deuev.AbsenderName, deuev.Dateinummer));
             Assert.Equal((42, "Lohnbüro"), (deuev.Vorlaufsaetze.Single().Dateinummer, deuev.Vorlaufsaetze.Single().NameAbsender));
             Assert.True(deuev.ContainsAnyErrors);

@@ -9,8 +9,5 @@ namespace ExtraStandard.Extra14
     {
         [XmlEnum("SMTP")]
         Email,
-
-        [XmlEnum("SMTP")]
-        email = Email,
     }
 }

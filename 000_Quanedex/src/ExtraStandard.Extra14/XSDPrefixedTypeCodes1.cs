@@ -10,9 +10,6 @@ namespace ExtraStandard.Extra14
         [XmlEnum("xs:string")]
         @string,
 
-        [XmlEnum("xs:string")]
-        st = @string,
-
         /// <summary>Antwortkennungen (fortlaufende Zahlen).</summary>
         [XmlEnum("xs:long")]
         ResponseId,

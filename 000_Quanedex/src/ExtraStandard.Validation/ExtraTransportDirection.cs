@@ -7,8 +7,5 @@ namespace ExtraStandard.Validation
     {
         /// <summary>Anfrage an den Server.</summary>
         Request,
-
-        /// <summary>An den Server (wie <see cref="Request"/>).</summary>
-        To = Request,
     }
 }

@@ -11,11 +11,6 @@ namespace Quanedex.Entities.Enums
         Ok = 1,
 
         /// <summary>
-        /// Andere Schreibweise von <see cref="Ok"/>.
-        /// </summary>
-        Durchgefuehrt = Ok,
-
-        /// <summary>
         /// Der Vorgang wurde fehlerhaft abgeschlossen.
         /// </summary>
         Fehler = 2,

@@ -26,11 +26,6 @@ namespace Quanedex.Entities.Enums
         Sent = 3,
 
         /// <summary>
-        /// Andere Schreibweise von <see cref="Sent"/>: es wird auf die Stammdaten (Satzart 14) gewartet.
-        /// </summary>
-        WarteAufSatzart14 = Sent,
-
-        /// <summary>
         /// Die Stammdaten sind zurückgemeldet.
         /// </summary>
         RückmeldungVorhanden = 4,

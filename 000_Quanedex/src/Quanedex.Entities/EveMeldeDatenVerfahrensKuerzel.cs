@@ -7,250 +7,65 @@ namespace Quanedex.Entities
     /// Die Werte 0 bis 11 stimmen mit <c>Eve.MeldeDaten.Archivdruck.VerfahrensKuerzel</c> überein (die beiden Aufzählungen
     /// werden ineinander umgewandelt); die dreistelligen Kürzel werden außerdem aus den Dateinamen gelesen
     /// (<c>Enum.Parse</c>). Die Werte von <see cref="DUA"/> bis <see cref="ENR"/> sind die SV-Verfahren, für die ein
-    /// ITSG-Zertifikat nötig ist (Bereich <see cref="SvAEaoe"/> bis <see cref="NotificationResponse"/>).
-    /// Gleichbedeutende Schreibweisen haben denselben Wert.
+    /// ITSG-Zertifikat nötig ist. Jeder Wert hat einen Namen: aus ihm entstehen die eXTra-Verfahrensnamen, Dateinamen
+    /// und Anzeigetexte. Einzig die ELSTER-Verfahren <see cref="LSA"/> und <see cref="LSB"/> tragen noch die Namen, nach
+    /// denen ihre Übertragung unterschieden wird.
     /// </remarks>
     public enum EveMeldeDatenVerfahrensKuerzel
     {
         /// <summary>Unbekanntes Verfahren.</summary>
         Unknown = 0,
 
-        /// <summary>Verfahren nicht erkannt (wie <see cref="Unknown"/>).</summary>
-        Error = Unknown,
-
         /// <summary>DEÜV-Meldungen (DSME).</summary>
         DUA = 1,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        de = DUA,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        DEU = DUA,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        Deuev = DUA,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        DeuEv = DUA,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        SvDeuev = DUA,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        EvdeV = DUA,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        Dee = DUA,
-
-        /// <summary>DEÜV-Meldungen (wie <see cref="DUA"/>).</summary>
-        Dmeld = DUA,
-
-        /// <summary>DEÜV-Meldungen, Datensatz DSME (wie <see cref="DUA"/>).</summary>
-        DSME = DUA,
-
-        /// <summary>DEÜV-Meldungen mit Datensätzen DSBD/DSME (wie <see cref="DUA"/>).</summary>
-        DSMEBDME = DUA,
-
-        /// <summary>Erstes SV-Verfahren (wie <see cref="DUA"/>); Beginn des Bereichs der SV-Verfahren.</summary>
-        SvAEaoe = DUA,
 
         /// <summary>Beitragsnachweise.</summary>
         BNA = 2,
 
-        /// <summary>Beitragsnachweise (wie <see cref="BNA"/>).</summary>
-        bn = BNA,
-
-        /// <summary>Beitragsnachweise (wie <see cref="BNA"/>).</summary>
-        Beitragsnachweis = BNA,
-
-        /// <summary>Beitragsnachweise (wie <see cref="BNA"/>).</summary>
-        SvBna = BNA,
-
-        /// <summary>Beitragsnachweise (wie <see cref="BNA"/>).</summary>
-        EvBN = BNA,
-
-        /// <summary>Beitragsnachweise (wie <see cref="BNA"/>).</summary>
-        Dbn = BNA,
-
-        /// <summary>Beitragsnachweise (wie <see cref="BNA"/>).</summary>
-        BEN = BNA,
-
-        /// <summary>Beitragsnachweise, DSKO-Verfahren BWNAC (wie <see cref="BNA"/>).</summary>
-        BwNa = BNA,
-
         /// <summary>Entgeltersatzleistungen (EEL).</summary>
         EEL = 3,
-
-        /// <summary>Entgeltersatzleistungen (wie <see cref="EEL"/>).</summary>
-        EvEel = EEL,
-
-        /// <summary>Entgeltersatzleistungen (wie <see cref="EEL"/>).</summary>
-        ERS = EEL,
-
-        /// <summary>Entgeltersatzleistungen (wie <see cref="EEL"/>).</summary>
-        EErstattung = EEL,
 
         /// <summary>Erstattungsanträge nach dem AAG (U1/U2).</summary>
         AAG = 4,
 
-        /// <summary>Erstattungsanträge AAG (wie <see cref="AAG"/>).</summary>
-        Aag = AAG,
-
-        /// <summary>Erstattungsanträge AAG (wie <see cref="AAG"/>).</summary>
-        Aag4 = AAG,
-
-        /// <summary>Erstattungen U1/U2 (wie <see cref="AAG"/>).</summary>
-        EvFu = AAG,
-
-        /// <summary>Erstattungsanträge AAG (wie <see cref="AAG"/>).</summary>
-        Dea = AAG,
-
         /// <summary>Beitragserhebung (BEA).</summary>
         BEA = 5,
-
-        /// <summary>Beitragserhebung (wie <see cref="BEA"/>).</summary>
-        ib = BEA,
-
-        /// <summary>Beitragserhebung (wie <see cref="BEA"/>).</summary>
-        Beitragserhebung = BEA,
-
-        /// <summary>Beitragserhebung (wie <see cref="BEA"/>).</summary>
-        Beitragsabruf = BEA,
-
-        /// <summary>Beitragserhebung (wie <see cref="BEA"/>).</summary>
-        EvBee = BEA,
-
-        /// <summary>Beitragserhebung (wie <see cref="BEA"/>).</summary>
-        DauaB = BEA,
-
-        /// <summary>Beitragserhebung, DSKO-Verfahren BVBEI (wie <see cref="BEA"/>).</summary>
-        BvBE = BEA,
-
-        /// <summary>Beitragserhebung, Bericht DSBE (wie <see cref="BEA"/>).</summary>
-        Uv = BEA,
 
         /// <summary>ELENA-Entgeltnachweise (Verfahrensmerkmal AGELE).</summary>
         ENA = 6,
 
-        /// <summary>ELENA-Entgeltnachweise (wie <see cref="ENA"/>).</summary>
-        EleA = ENA,
-
-        /// <summary>ELENA-Entgeltnachweise (wie <see cref="ENA"/>).</summary>
-        ElenaEntgeltnachweis = ENA,
-
-        /// <summary>ELENA-Entgeltnachweise (wie <see cref="ENA"/>).</summary>
-        EgN = ENA,
-
-        /// <summary>ELENA (wie <see cref="ENA"/>).</summary>
-        EvElena = ENA,
-
-        /// <summary>ELENA-Meldungen (wie <see cref="ENA"/>); erscheinen nicht in den Listen ausgehender und versandter Meldungen.</summary>
-        ANotification = ENA,
-
         /// <summary>ELENA-Anfragen einer Versicherungsnummer (Verfahrensmerkmal AGENR).</summary>
         ENR = 7,
-
-        /// <summary>ELENA-Anfragen einer Versicherungsnummer (wie <see cref="ENR"/>).</summary>
-        EnRn = ENR,
-
-        /// <summary>ELENA-Anfragen einer Versicherungsnummer (wie <see cref="ENR"/>).</summary>
-        ElenaVersicherungsnummer = ENR,
-
-        /// <summary>ELENA-Anfragen einer Versicherungsnummer (wie <see cref="ENR"/>).</summary>
-        Anfrage_Vers_Nr = ENR,
-
-        /// <summary>ELENA-Rückmeldungen (wie <see cref="ENR"/>); Ende des Bereichs der SV-Verfahren.</summary>
-        NotificationResponse = ENR,
 
         /// <summary>Lohnsteuer-Anmeldungen (ELSTER).</summary>
         LSA = 8,
 
         /// <summary>Lohnsteuer-Anmeldungen (wie <see cref="LSA"/>).</summary>
-        LSTA = LSA,
-
-        /// <summary>Lohnsteuer-Anmeldungen (wie <see cref="LSA"/>).</summary>
         LStA = LSA,
-
-        /// <summary>Lohnsteuer-Anmeldungen (wie <see cref="LSA"/>).</summary>
-        EvLSA = LSA,
-
-        /// <summary>Lohnsteuer-Anmeldungen, Dateien "LA..." (wie <see cref="LSA"/>).</summary>
-        DELAT = LSA,
 
         /// <summary>Lohnsteuer-Anmeldungen aus der Importtabelle (wie <see cref="LSA"/>).</summary>
         Saeg = LSA,
-
-        /// <summary>Anmeldungssteuern, Hauptdatensatz (wie <see cref="LSA"/>).</summary>
-        AStA_Hauptdatensatz = LSA,
 
         /// <summary>Lohnsteuerbescheinigungen (ELSTER, Datenart ElsterLohn).</summary>
         LSB = 9,
 
         /// <summary>Lohnsteuerbescheinigungen (wie <see cref="LSB"/>).</summary>
-        LOHN = LSB,
-
-        /// <summary>Lohnsteuerbescheinigungen (wie <see cref="LSB"/>).</summary>
         ElsterLohn = LSB,
-
-        /// <summary>Lohnsteuerbescheinigungen (wie <see cref="LSB"/>).</summary>
-        EvLSB = LSB,
-
-        /// <summary>Lohnsteuerbescheinigungen, Dateien "LB..." (wie <see cref="LSB"/>).</summary>
-        DELBT = LSB,
 
         /// <summary>Lohnsteuerbescheinigungen aus der Importtabelle (wie <see cref="LSB"/>).</summary>
         Saeg2017 = LSB,
 
-        /// <summary>Lohnsteuerbescheinigungen, Jahresmeldung (wie <see cref="LSB"/>).</summary>
-        LStA_Jahresmeldung = LSB,
-
-        /// <summary>Lohnsteuerbescheinigungen, die nur mit ELSTER-Zertifikat übermittelt werden (wie <see cref="LSB"/>).</summary>
-        SvElsterOnly = LSB,
-
         /// <summary>Meldungen der Krankenkassen (DSKK, Verfahren SAG).</summary>
         SAG = 10,
-
-        /// <summary>Meldungen der Krankenkassen über die DSRV (wie <see cref="SAG"/>).</summary>
-        DSRV = SAG,
 
         /// <summary>Anfragen einer Versicherungsnummer (DSVV).</summary>
         VSA = 11,
 
-        /// <summary>Anfragen einer Versicherungsnummer (wie <see cref="VSA"/>).</summary>
-        ExtraEntgelt_VSA = VSA,
-
-        /// <summary>Anfragen einer Versicherungsnummer (wie <see cref="VSA"/>).</summary>
-        EvAVN = VSA,
-
-        /// <summary>Rückmeldungen aus dem Versicherungsnummernverzeichnis (wie <see cref="VSA"/>).</summary>
-        Svnr = VSA,
-
         /// <summary>UV-Lohnnachweise.</summary>
         UV = 12,
 
-        /// <summary>UV-Lohnnachweise (wie <see cref="UV"/>).</summary>
-        uvl = UV,
-
-        /// <summary>UV-Lohnnachweise (wie <see cref="UV"/>).</summary>
-        UVUV00 = UV,
-
-        /// <summary>UV-Lohnnachweise (wie <see cref="UV"/>).</summary>
-        EvUVLN = UV,
-
-        /// <summary>UV-Lohnnachweise, DSKO-Verfahren UVELN (wie <see cref="UV"/>).</summary>
-        UVEV = UV,
-
         /// <summary>rvBEA (Bescheinigungen elektronisch annehmen, Rentenversicherung).</summary>
         RvBEA = 13,
-
-        /// <summary>rvBEA (wie <see cref="RvBEA"/>).</summary>
-        RvBea = RvBEA,
-
-        /// <summary>rvBEA (wie <see cref="RvBEA"/>).</summary>
-        EvRvbea = RvBEA,
-
-        /// <summary>rvBEA-Meldungen (wie <see cref="RvBEA"/>).</summary>
-        RvbeaMeldung = RvBEA,
 
         /// <summary>rvBEA-Verfahren A101.</summary>
         A101 = 14,
@@ -266,18 +81,6 @@ namespace Quanedex.Entities
 
         /// <summary>A1-Anträge (Entsendung).</summary>
         A1 = 18,
-
-        /// <summary>A1-Anträge (wie <see cref="A1"/>).</summary>
-        RvBEA_A1 = A1,
-
-        /// <summary>A1-Anträge (wie <see cref="A1"/>).</summary>
-        EvA1 = A1,
-
-        /// <summary>A1-Anträge (wie <see cref="A1"/>).</summary>
-        KAntrag = A1,
-
-        /// <summary>A1-Anträge (wie <see cref="A1"/>); außerhalb des SV-Bereichs, braucht aber ein ITSG-Zertifikat.</summary>
-        AAnmeldung = A1,
 
         /// <summary>A1-Bescheinigungen.</summary>
         KBescheinigung = 19,
@@ -305,9 +108,6 @@ namespace Quanedex.Entities
 
         /// <summary>Fehlermeldungen der AOK.</summary>
         AOK = 27,
-
-        /// <summary>Fehlermeldungen der AOK (wie <see cref="AOK"/>).</summary>
-        Aok = AOK,
 
         /// <summary>Fehlermeldungen der BKK.</summary>
         BKK = 28,
@@ -348,17 +148,8 @@ namespace Quanedex.Entities
         /// <summary>Fehlermeldungen PMD.</summary>
         PMD = 40,
 
-        /// <summary>AAG-Rückmeldungen der Krankenkassen (Datensätze DSRA).</summary>
-        DsRA = 41,
-
-        /// <summary>AAG-Rückmeldungen (wie <see cref="DsRA"/>).</summary>
-        DSRAV = DsRA,
-
-        /// <summary>AAG-Rückmeldungen (wie <see cref="DsRA"/>).</summary>
-        Ixvalio = DsRA,
-
-        /// <summary>AAG-Rückmeldungen (wie <see cref="DsRA"/>).</summary>
-        SvSofortmeldungRueckmeldung = DsRA,
+        /// <summary>AAG-Rückmeldungen der Krankenkassen (Datensätze DSRA, IXVALIO).</summary>
+        SvSofortmeldungRueckmeldung = 41,
 
         /// <summary>AAG-Erstattungen über eXTra.</summary>
         Aaeg = 42,
@@ -387,9 +178,6 @@ namespace Quanedex.Entities
         /// <summary>UV-Unternehmensstammdaten (UVU) vom GKV-Kommunikationsserver.</summary>
         GkvKomServerUvuStammdaten = 50,
 
-        /// <summary>UV-Unternehmensstammdaten (wie <see cref="GkvKomServerUvuStammdaten"/>).</summary>
-        Uvx = GkvKomServerUvuStammdaten,
-
         /// <summary>Meldungen, die nach der Dateinummer geordnet zuletzt versandt werden (Art 1).</summary>
         Av1 = 51,
 
@@ -397,10 +185,7 @@ namespace Quanedex.Entities
         Av2 = 52,
 
         /// <summary>DEÜV-Meldungen der Krankenkassen (DSKO-Verfahren DEUEV).</summary>
-        B10 = 53,
-
-        /// <summary>DEÜV-Meldungen der Krankenkassen (wie <see cref="B10"/>).</summary>
-        DEUEV = B10,
+        DEUEV = 53,
 
         /// <summary>Statusfeststellung.</summary>
         STATUSV = 54,

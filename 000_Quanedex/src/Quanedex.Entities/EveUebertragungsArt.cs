@@ -8,9 +8,6 @@ namespace Quanedex.Entities
         /// <summary>Lieferung (Versand) der Daten.</summary>
         Versenden = 1,
 
-        /// <summary>Datenlieferung (wie <see cref="Versenden"/>).</summary>
-        Lieferung = Versenden,
-
         /// <summary>Empfang (Abholung) einer Rückmeldung.</summary>
         Empfangen = 2,
 

@@ -27,20 +27,11 @@ namespace Quanedex.Entities
         /// <summary>ELSTER.</summary>
         Elster = 5,
 
-        /// <summary>ELSTER (wie <see cref="Elster"/>).</summary>
-        ElsterElster = Elster,
-
         /// <summary>rvBEA über eXTra.</summary>
         ExtraRvBea = 6,
 
-        /// <summary>rvBEA (wie <see cref="ExtraRvBea"/>).</summary>
-        rvBEA = ExtraRvBea,
-
         /// <summary>GKV-Kommunikationsserver (eXTra 1.4).</summary>
         ExtraGkv = 7,
-
-        /// <summary>GKV-Kommunikationsserver über HTTP (wie <see cref="ExtraGkv"/>).</summary>
-        KOMHttp = ExtraGkv,
 
         /// <summary>Versand über HTTP an die Annahmestelle.</summary>
         Http = 8,
@@ -50,9 +41,6 @@ namespace Quanedex.Entities
 
         /// <summary>eXTra-Standard; das genaue Verfahren ergibt sich aus der Meldedatei.</summary>
         ExtraStandard = 10,
-
-        /// <summary>Wie <see cref="ExtraStandard"/>.</summary>
-        Extra_Standard = ExtraStandard,
 
         /// <summary>Fehlermeldungen DEH/ENS der DSRV.</summary>
         DsrvDehEnsFehlermeldungen = 11,

@@ -26,11 +26,6 @@ namespace Quanedex.Entities
         AAG = 4,
 
         /// <summary>
-        /// Andere Schreibweise von <see cref="AAG"/>.
-        /// </summary>
-        IXVALIO = AAG,
-
-        /// <summary>
         /// Anforderung einer gesonderten Meldung (Abgabegrund 57).
         /// </summary>
         GM_57 = 5,

@@ -396,7 +396,7 @@ namespace Settings
 				using (var session = NHibernateHelper.SessionFactory.OpenStatelessSession())
 				{
 					var qCerts = session.Query<EveCertStore>()
-						.Where(x => x.CertStoreType == CertStoreDatabase.AsString(CertStoreEntryType.PX509))
+						.Where(x => x.CertStoreType == CertStoreDatabase.AsString(CertStoreEntryType.P12))
 						.Where(x => x.Status == EveCertStoreStatus.Valid);
 					var currentCerts = qCerts.ToList();
 					certs.AddRange(currentCerts);
@@ -599,7 +599,7 @@ namespace Settings
 			{
 				var mandant = session.Load<Mandant>(DOffice.MandantId);
 				var qCertStoreEntries = session.Query<EveCertStore>()
-					.Where(x => x.CertStoreBlob == null && x.CertStoreType == CertStoreEntryType.PX509.ToString())
+					.Where(x => x.CertStoreBlob == null && x.CertStoreType == CertStoreEntryType.P12.ToString())
 					.Where(x => x.Absender == mandant.Absender);
 				var particularStoreEntries = qCertStoreEntries.ToList();
 				ApplyItsgCertificateResponse(session, particularStoreEntries, p7cFileName);

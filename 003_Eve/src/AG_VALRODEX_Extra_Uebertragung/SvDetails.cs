@@ -120,7 +120,7 @@ namespace Eve.Uebertragung.ExtraSvMeldung
 				writer.Write("Status: ");
 			switch (sendung.VersandStatus)
 			{
-				case EveVersandStatus.VersendetRueckmeldungVorhanden:
+				case EveVersandStatus.Erfolgreich:
 				writer.WriteLine("Daten erfolgreich verarbeitet");
 				break;
 
@@ -128,19 +128,19 @@ namespace Eve.Uebertragung.ExtraSvMeldung
 						writer.WriteLine("Daten teilweise verarbeitet");
 						break;
 
-				case EveVersandStatus.VersendetRueckmeldungAbgewiesen:
+				case EveVersandStatus.Abgewiesen:
 						writer.WriteLine("Daten wurden nicht verarbeitet");
 						break;
 
-				case EveVersandStatus.BereitZumVersand:
+				case EveVersandStatus.Bereitgestellt:
 						writer.WriteLine("Bereit zum Versand");
 						break;
 
-				case EveVersandStatus.VersendetOhneRueckmeldung:
+				case EveVersandStatus.Gesendet:
 						writer.WriteLine("Versandt (noch keine Rückmeldung)");
 						break;
 
-				case EveVersandStatus.VersendetMitPositiverRueckmeldung:
+				case EveVersandStatus.Empfangsbestätigung:
 						writer.WriteLine("Versandt (bestätigt)");
 						break;
 
@@ -158,7 +158,7 @@ namespace Eve.Uebertragung.ExtraSvMeldung
 		{
 			return sendung.Uebertragungen
 				.Where(x => x.UebertragungsSchrittAbgeschlossen)
-				.Where(x => x.Art == EveUebertragungsArt.Lieferung).OrderByDescending(x => x.Timestamp).FirstOrDefault();
+				.Where(x => x.Art == EveUebertragungsArt.Versenden).OrderByDescending(x => x.Timestamp).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -208,34 +208,34 @@ namespace Eve.Uebertragung.ExtraSvMeldung
 		{
 			switch (vk)
 			{
-				case EveMeldeDatenVerfahrensKuerzel.Dea:
+				case EveMeldeDatenVerfahrensKuerzel.AAG:
 					return "Erstattungsantrag AAG";
 
-				case EveMeldeDatenVerfahrensKuerzel.DauaB:
+				case EveMeldeDatenVerfahrensKuerzel.BEA:
 					return "Beitragserhebung";
 
-				case EveMeldeDatenVerfahrensKuerzel.Dbn:
+				case EveMeldeDatenVerfahrensKuerzel.BNA:
 					return "Beitragsnachweis";
 
-				case EveMeldeDatenVerfahrensKuerzel.Dee:
+				case EveMeldeDatenVerfahrensKuerzel.DUA:
 					return "DEÜV-Meldung";
 
-				case EveMeldeDatenVerfahrensKuerzel.EErstattung:
+				case EveMeldeDatenVerfahrensKuerzel.EEL:
 					return "Entgeltersatzleistung";
 
-				case EveMeldeDatenVerfahrensKuerzel.ElenaEntgeltnachweis:
+				case EveMeldeDatenVerfahrensKuerzel.ENA:
 					return "Versand Entgeltnachweis (Elena)";
 
-				case EveMeldeDatenVerfahrensKuerzel.ElenaVersicherungsnummer:
+				case EveMeldeDatenVerfahrensKuerzel.ENR:
 					return "Abfrage Versicherungsnummer (Elena)";
 
-				case EveMeldeDatenVerfahrensKuerzel.KAntrag:
+				case EveMeldeDatenVerfahrensKuerzel.A1:
 					return "A1-Antrag";
 
 				case EveMeldeDatenVerfahrensKuerzel.KBescheinigung:
 					return "A1-Bescheinigung";
 
-				case EveMeldeDatenVerfahrensKuerzel.RvbeaMeldung:
+				case EveMeldeDatenVerfahrensKuerzel.RvBEA:
 					return "rvBEA-Meldung";
 
 				case EveMeldeDatenVerfahrensKuerzel.RvbeaRueckmeldung:

@@ -29,7 +29,7 @@ namespace Eve.Crypt
             {
                 case CertStoreEntryType.Elster:
                     return "Elster";
-                case CertStoreEntryType.Itsg:
+                case CertStoreEntryType.P12:
                     return "P12";
                 case CertStoreEntryType.SelfCert:
                     return "SelfCert";

@@ -111,7 +111,7 @@ namespace Eve.Crypt
         private List<EveCertStore> GetSenderEntries(SenderId senderId)
         {
             var betriebsnummer = ToBetriebsnummer(senderId.ToString());
-            var type = CertStoreDatabase.ToString(CertStoreEntryType.Itsg);
+            var type = CertStoreDatabase.ToString(CertStoreEntryType.P12);
             return _session.Query<EveCertStore>()
                 .Where(x => x.Absender == _absender && x.CertStoreType == type)
                 .Where(x => x.CertStoreBn == betriebsnummer && x.Status == EveCertStoreStatus.Valid)

@@ -75,7 +75,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
 
             var request = new TransportRequestType
             {
-                version = SupportedVersionsType.Item34,
+                version = SupportedVersionsType.Item14,
                 profile = _profile,
                 TransportHeader = new TransportRequestHeaderType
                 {

@@ -104,7 +104,7 @@ namespace Eve.Uebertragung.Dsrv
                 }
                 catch (System.Exception)
                 {
-                    transmission.VersandStatus = EveVersandStatus.FehlerBeiÜbertragung;
+                    transmission.VersandStatus = EveVersandStatus.Fehlgeschlagen;
                     AddTransfer(ExtraSvStep.SendMessage, requestId, transmission, requestData, null, false, EveUebertragungsArt.Versenden, true);
                     Session.Update(transmission);
                     throw;
@@ -115,12 +115,12 @@ namespace Eve.Uebertragung.Dsrv
                 var isSuccess = errors.Count == 0;
 
                 var helper = new ExtraInformationHelper(Session, transmission);
-                if (helper.SetStatus(EveExtraInformationStep.ExtraSend, response))
+                if (helper.SetStatus(EveExtraInformationStep.DataSupliyingSucceeded, response))
                 {
                     helper.FillValuesForDataSupply(response);
                 }
 
-                transmission.VersandStatus = isSuccess ? EveVersandStatus.Warte_auf_Quittung : EveVersandStatus.FehlerBeiÜbertragung;
+                transmission.VersandStatus = isSuccess ? EveVersandStatus.Gesendet : EveVersandStatus.Fehlgeschlagen;
                 AddTransfer(ExtraSvStep.SendMessage, requestId, transmission, requestData, responseData, isSuccess, EveUebertragungsArt.Versenden, !isSuccess);
                 Session.Update(transmission);
 

@@ -98,7 +98,7 @@ namespace Eve.Uebertragung.Gkv
                 {
                     foreach (var transmissionInfo in transmissionInfos)
                     {
-                        transmissionInfo.Transmission.VersandStatus = EveVersandStatus.FehlerBeiÜbertragung;
+                        transmissionInfo.Transmission.VersandStatus = EveVersandStatus.Fehlgeschlagen;
                         AddTransfer(ExtraSvStep.SendMessage, requestId, transmissionInfo.Transmission, requestData, null, false, EveUebertragungsArt.Versenden, true);
                         Session.Update(transmissionInfo.Transmission);
                     }
@@ -119,7 +119,7 @@ namespace Eve.Uebertragung.Gkv
                     bool isSuccess;
                     if (package == null)
                     {
-                        isSuccess = helper.SetStatus(EveExtraInformationStep.ExtraSend, response) && transportErrors.Count == 0;
+                        isSuccess = helper.SetStatus(EveExtraInformationStep.DataSupliyingSucceeded, response) && transportErrors.Count == 0;
                         if (isSuccess)
                             helper.FillValuesForDataSupply(response);
                     }
@@ -127,12 +127,12 @@ namespace Eve.Uebertragung.Gkv
                     {
                         var packageErrors = package.PackageHeader.GetErrors().Select(x => x.AsExtraFlag()).ToList();
                         errors.AddRange(packageErrors);
-                        isSuccess = helper.SetStatus(EveExtraInformationStep.ExtraSend, response, package) && transportErrors.Count == 0 && packageErrors.Count == 0;
+                        isSuccess = helper.SetStatus(EveExtraInformationStep.DataSupliyingSucceeded, response, package) && transportErrors.Count == 0 && packageErrors.Count == 0;
                         if (isSuccess)
                             helper.FillValuesForDataSupply(response, package);
                     }
 
-                    transmission.VersandStatus = isSuccess ? EveVersandStatus.Warte_auf_Quittung : EveVersandStatus.FehlerBeiÜbertragung;
+                    transmission.VersandStatus = isSuccess ? EveVersandStatus.Gesendet : EveVersandStatus.Fehlgeschlagen;
                     AddTransfer(ExtraSvStep.SendMessage, requestId, transmission, requestData, responseData, isSuccess, EveUebertragungsArt.Versenden, !isSuccess);
                     Session.Update(transmission);
                 }

@@ -16,7 +16,7 @@ namespace Eve.Uebertragung.Gkv
     public class GkvTransferMethodHandlerA1 : GkvTransferMethodHandler
     {
         public GkvTransferMethodHandlerA1(EveMain app, ISession session)
-            : base(app, session, EveUebertragungsVerfahren.KOMHttp)
+            : base(app, session, EveUebertragungsVerfahren.ExtraGkv)
         {
             MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.A1, ProcessA1S);
             MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.ErweiterungA1, ProcessA1A);

@@ -12,7 +12,7 @@ namespace Eve.Uebertragung.Gkv
         /// <inheritdoc/>
         public bool CanHandle(EveUebertragungsVerfahren method)
         {
-            return method == EveUebertragungsVerfahren.KOMHttp;
+            return method == EveUebertragungsVerfahren.ExtraGkv;
         }
 
         /// <inheritdoc/>

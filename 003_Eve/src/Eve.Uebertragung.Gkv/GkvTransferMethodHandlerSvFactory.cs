@@ -12,7 +12,7 @@ namespace Eve.Uebertragung.Gkv
         /// <inheritdoc/>
         public bool CanHandle(EveUebertragungsVerfahren method)
         {
-            return method == EveUebertragungsVerfahren.KOMHttp;
+            return method == EveUebertragungsVerfahren.ExtraGkv;
         }
 
         /// <inheritdoc/>
@@ -31,9 +31,9 @@ namespace Eve.Uebertragung.Gkv
                 case EveMeldeDatenVerfahrensKuerzel.DBMeldung:
                 case EveMeldeDatenVerfahrensKuerzel.ALMeldung:
                 case EveMeldeDatenVerfahrensKuerzel.GL4Meldung:
-                case EveMeldeDatenVerfahrensKuerzel.ExtraEntgelt_VSA:
-                case EveMeldeDatenVerfahrensKuerzel.DSRV:
-                case EveMeldeDatenVerfahrensKuerzel.DSRAV:
+                case EveMeldeDatenVerfahrensKuerzel.VSA:
+                case EveMeldeDatenVerfahrensKuerzel.SAG:
+                case EveMeldeDatenVerfahrensKuerzel.SvSofortmeldungRueckmeldung:
                 case EveMeldeDatenVerfahrensKuerzel.DBBM:
                     return true;
                 default:

@@ -38,7 +38,7 @@ namespace Eve
                     return false;
                 }
 
-                var itsgCertificate = CertStoreDatabase.LoadCert(_absender, CertStoreEntryType.Itsg, EveCertStoreStatus.Valid);
+                var itsgCertificate = CertStoreDatabase.LoadCert(_absender, CertStoreEntryType.P12, EveCertStoreStatus.Valid);
                 if (itsgCertificate == null || itsgCertificate.Status != EveCertStoreStatus.Valid)
                 {
                     return false;

@@ -290,7 +290,7 @@ namespace QUANEDEX.Olump
 				{
 				}, DispatcherPriority.ApplicationIdle);
 				IEnumerable<EveMeldeDaten> sentItems = from x in dataViewFor.GetSelectedItems().OfType<EveMeldeDaten>()
-					where x.DatenSendung.VersandStatus == EveVersandStatus.Send
+					where x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet
 					select x;
 				List<object> list2 = new List<object>();
 				foreach (EveMeldeDaten item in sentItems.OrderBy((EveMeldeDaten x) => x.DateiNummer))
@@ -430,7 +430,7 @@ namespace QUANEDEX.Olump
 			{
 				Mandant mandant = dbAction.Session.Load<Mandant>(DOffice.MandantId);
 				foreach (EveCertStore item in (from x in dbAction.Session.Query<EveCertStore>()
-					where x.Status == EveCertStoreStatus.Read
+					where x.Status == EveCertStoreStatus.Valid
 					where x.Absender == mandant.Absender
 					select x).ToList())
 				{
@@ -460,20 +460,20 @@ namespace QUANEDEX.Olump
 				{
 					string betriebsnummer = sender.Betriebsnummer;
 					foreach (IGrouping<string, EveCertStore> item2 in from x in (from x in dbAction.Session.Query<EveCertStore>()
-						where x.Status == EveCertStoreStatus.Read || x.Status == EveCertStoreStatus.Added
+						where x.Status == EveCertStoreStatus.Valid || x.Status == EveCertStoreStatus.Requested
 						where x.Absender == sender
-						where x.CertStoreType == CertStoreDatabase.ToString(CertStoreEntryType.Itsg) || x.CertStoreType == CertStoreDatabase.ToString(CertStoreEntryType.Elster)
+						where x.CertStoreType == CertStoreDatabase.ToString(CertStoreEntryType.P12) || x.CertStoreType == CertStoreDatabase.ToString(CertStoreEntryType.Elster)
 						select x).ToList()
 						group x by x.CertStoreType)
 					{
 						bool flag = item2.Key == CertStoreDatabase.ToString(CertStoreEntryType.Elster);
 						string text = (flag ? "ELSTER-Zertifikat" : "ITSG-Zertifikat");
-						if (flag && item.Elster.Mode != ElsterAuthenticationMode.Username)
+						if (flag && item.Elster.Mode != ElsterAuthenticationMode.Basic)
 						{
 							continue;
 						}
 						EveCertStore eveCertStore = (from x in item2
-							where x.Status == EveCertStoreStatus.Read
+							where x.Status == EveCertStoreStatus.Valid
 							where CanDecodeCert(x)
 							orderby x.CertStoreId descending
 							select x).FirstOrDefault();
@@ -482,7 +482,7 @@ namespace QUANEDEX.Olump
 							continue;
 						}
 						X509Certificate2 certificate = CertStoreDatabase.GetCertificate(eveCertStore);
-						bool hasOpenRequest = item2.Count((EveCertStore x) => x.Status == EveCertStoreStatus.Added) != 0;
+						bool hasOpenRequest = item2.Count((EveCertStore x) => x.Status == EveCertStoreStatus.Requested) != 0;
 						TimeSpan timeSpan = certificate.NotAfter - now;
 						RemainingCertTimeMessage messageType = GetCertRemainingMessageType(certificate, timeSpan.TotalDays, hasOpenRequest);
 						Action action = null;
@@ -818,9 +818,9 @@ namespace QUANEDEX.Olump
 				{
 					foreach (EveMeldeDaten item in list)
 					{
-						item.DatenSendung.VersandStatus = EveVersandStatus.Outgoing;
+						item.DatenSendung.VersandStatus = EveVersandStatus.Bereitgestellt;
 					}
-					dbAction.Session.CreateQuery("update EveDatenSendung ds set ds.VersandStatus=:status where ds.EveDatenSendungId in (:ids)").SetEnum("status", EveVersandStatus.Outgoing).SetParameterList("ids", list.Select((EveMeldeDaten x) => x.DatenSendung.EveDatenSendungId)
+					dbAction.Session.CreateQuery("update EveDatenSendung ds set ds.VersandStatus=:status where ds.EveDatenSendungId in (:ids)").SetEnum("status", EveVersandStatus.Bereitgestellt).SetParameterList("ids", list.Select((EveMeldeDaten x) => x.DatenSendung.EveDatenSendungId)
 						.Cast<object>()
 						.ToArray())
 						.ExecuteUpdate();
@@ -981,7 +981,7 @@ namespace QUANEDEX.Olump
 		private List<RecordInfo> ReceiveItems(IEveDataView eveDataView, EveDataCommandQueryReceiveInformation info)
 		{
 			List<EveMeldeDaten> records;
-			records = info.DataItems.Cast<EveMeldeDaten>().Where((EveMeldeDaten x) => x.DatenSendung.VersandStatus == EveVersandStatus.Send).ToList();
+			records = info.DataItems.Cast<EveMeldeDaten>().Where((EveMeldeDaten x) => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).ToList();
 			List<RecordInfo> recordInfoItems = new List<RecordInfo>();
 			UseElsterFromOluempLevel++;
 			try
@@ -1015,7 +1015,7 @@ namespace QUANEDEX.Olump
 								dbAction.Session.Refresh(record.DatenSendung);
 								dbAction.Transaction.Commit();
 							}
-							bool flag = record.DatenSendung.VersandStatus == EveVersandStatus.Send;
+							bool flag = record.DatenSendung.VersandStatus == EveVersandStatus.Gesendet;
 							string message = (flag ? "Antwort konnte nicht gelesen werden. Wartezeit noch nicht abgelaufen?" : null);
 							recordInfoItems.Add(new RecordInfo(record, RecordSource.Sent, flag)
 							{
@@ -1249,7 +1249,7 @@ namespace QUANEDEX.Olump
 					break;
 				}
 			}
-			bool arg = item.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.Av1 && item.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.Av2 && (item.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.Aok || !(item.DatenSendung.VersandStatus == EveVersandStatus.Elster1Response));
+			bool arg = item.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.Av1 && item.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.Av2 && (item.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.AOK || !(item.DatenSendung.VersandStatus == EveVersandStatus.Elster1Response));
 			return arg && moeglich;
 		}
 

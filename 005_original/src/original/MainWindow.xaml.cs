@@ -204,7 +204,7 @@ namespace Quanedex.Tools.DbBackup {
             string fileName = NormalizeFileNameExtensions(dlg.FileName);
             DConfiguration.SysBackupDir = Path.GetDirectoryName(fileName);
             bool safeBackup = DConfiguration.SysDbAllowLockedDbBackup || App.AllowBackupOfLockedDatabases;
-            if (!safeBackup && DConfiguration.SysDbType == DDatabaseType.Fdb) {
+            if (!safeBackup && DConfiguration.SysDbType == DDatabaseType.Embedded) {
                 if (!DOffice.CanWriteDynDbsMsg()) {
                     DOffice.CloseOffice();
                 }
@@ -320,7 +320,7 @@ namespace Quanedex.Tools.DbBackup {
                 return;
             }
             bool safeBackup = DConfiguration.SysDbAllowLockedDbBackup || App.AllowBackupOfLockedDatabases;
-            if (!safeBackup && DConfiguration.SysDbType == DDatabaseType.Fdb) {
+            if (!safeBackup && DConfiguration.SysDbType == DDatabaseType.Embedded) {
                 if (!DOffice.CanWriteDynDbsMsg()) {
                     DOffice.CloseOffice();
                 }

@@ -188,7 +188,7 @@ namespace Eve.DB
 		    }
 		    catch (Exception ex)
 		    {
-				meldeDaten.DatenSendung.VersandStatus = EveVersandStatus.ImportierenFehler;
+				meldeDaten.DatenSendung.VersandStatus = EveVersandStatus.Fehlerhaft;
 
 			    var fehler = new EveDatenFehler()
 				{

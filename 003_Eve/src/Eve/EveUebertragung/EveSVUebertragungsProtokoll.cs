@@ -176,19 +176,19 @@ namespace Eve.Uebertragung
                         case EveMeldeDatenVerfahrensKuerzel.BEA:
                             return "Versand einer Beitragserhebung";
 
-                        case EveMeldeDatenVerfahrensKuerzel.BEN:
+                        case EveMeldeDatenVerfahrensKuerzel.BNA:
                             return "Versand eines Beitragsnachweis";
 
-                        case EveMeldeDatenVerfahrensKuerzel.DEU:
+                        case EveMeldeDatenVerfahrensKuerzel.DUA:
                             return "Versand einer DEÜV-Meldung";
 
-                        case EveMeldeDatenVerfahrensKuerzel.ERS:
+                        case EveMeldeDatenVerfahrensKuerzel.EEL:
                             return "Versand eines Antrags auf Entgeltersatzleistung";
 
-                        case EveMeldeDatenVerfahrensKuerzel.EgN:
+                        case EveMeldeDatenVerfahrensKuerzel.ENA:
                             return "Versand eines Entgeltnachweises";
 
-                        case EveMeldeDatenVerfahrensKuerzel.Anfrage_Vers_Nr:
+                        case EveMeldeDatenVerfahrensKuerzel.ENR:
                             return "Versand einer Anfrage einer Versicherungsnummer";
                     }
 
@@ -198,18 +198,18 @@ namespace Eve.Uebertragung
                     switch (_uebertragung.Art)
                     {
                         case EveUebertragungsArt.EntgeltnachweisHttpVersand:
-                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.EgN)
+                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.ENA)
                                 return "Versand eines Entgeltnachweises";
 
-                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.Anfrage_Vers_Nr)
+                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.ENR)
                                 return "Versand einer Anfrage einer Versicherungsnummer";
                             break;
 
                         case EveUebertragungsArt.EntgeltnachweisHttpGenehmigung:
-                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.EgN)
+                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.ENA)
                                 return "Abruf Verarbeitungsbestätigung für Entgeltnachweise";
 
-                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.Anfrage_Vers_Nr)
+                            if (kürzel == EveMeldeDatenVerfahrensKuerzel.ENR)
                                 return "Abruf Verarbeitungsbestätigung für Anfrage einer Versicherungsnummer";
                             break;
                     }

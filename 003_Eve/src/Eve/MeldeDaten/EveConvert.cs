@@ -94,8 +94,8 @@ namespace Eve.MeldeDaten
             var fileName = Path.GetFileName(fileNameArg);
             var idStartsWith = fileName.Substring(0, 2).ToUpper();
 
-            if (idStartsWith == "LA") return EveMeldeDatenVerfahrensKuerzel.DELAT;
-            if (idStartsWith == "LB") return EveMeldeDatenVerfahrensKuerzel.DELBT;
+            if (idStartsWith == "LA") return EveMeldeDatenVerfahrensKuerzel.LSA;
+            if (idStartsWith == "LB") return EveMeldeDatenVerfahrensKuerzel.LSB;
 
             string verfahren = fileName.Substring(1, 3).ToUpper();
 

@@ -31,8 +31,8 @@ namespace Eve.MeldeDaten
             Extension = extension;
             Name = name;
 
-            if (!Enum.TryParse(method, true, out EveMeldeDatenVerfahrensKuerzel verfahren) || verfahren == EveMeldeDatenVerfahrensKuerzel.Error)
-                verfahren = EveMeldeDatenVerfahrensKuerzel.B10;
+            if (!Enum.TryParse(method, true, out EveMeldeDatenVerfahrensKuerzel verfahren) || verfahren == EveMeldeDatenVerfahrensKuerzel.Unknown)
+                verfahren = EveMeldeDatenVerfahrensKuerzel.DEUEV;
 
             MethodEnum = verfahren;
         }

@@ -176,22 +176,22 @@ namespace Eve.MeldeDaten
             switch (dskoInfo.Verfahren)
             {
                 case "BWNAC":
-                    return EveMeldeDatenVerfahrensKuerzel.BwNa;
+                    return EveMeldeDatenVerfahrensKuerzel.BNA;
                 case "AAGER":
                     return message.DSRAV01.Any()
-                        ? EveMeldeDatenVerfahrensKuerzel.DsRA
+                        ? EveMeldeDatenVerfahrensKuerzel.SvSofortmeldungRueckmeldung
                         : EveMeldeDatenVerfahrensKuerzel.AAG;
                 case "BVBEI":
-                    return EveMeldeDatenVerfahrensKuerzel.BvBE;
+                    return EveMeldeDatenVerfahrensKuerzel.BEA;
                 case "DEUEV":
-                    return EveMeldeDatenVerfahrensKuerzel.B10;
+                    return EveMeldeDatenVerfahrensKuerzel.DEUEV;
                 case "ELENA":
                     switch (voszInfo.Verfahrensmerkmal)
                     {
                         case "AGELE":
-                            return EveMeldeDatenVerfahrensKuerzel.EleA;
+                            return EveMeldeDatenVerfahrensKuerzel.ENA;
                         case "AGENR":
-                            return EveMeldeDatenVerfahrensKuerzel.EnRn;
+                            return EveMeldeDatenVerfahrensKuerzel.ENR;
                         default:
                             throw new NotSupportedException($"Das Verfahrensmerkmal {voszInfo.Verfahrensmerkmal} ist unbekannt.");
                     }
@@ -206,7 +206,7 @@ namespace Eve.MeldeDaten
                             throw new NotSupportedException($"Das Verfahrensmerkmal {voszInfo.Verfahrensmerkmal} ist unbekannt.");
                     }
                 case "UVELN":
-                    return EveMeldeDatenVerfahrensKuerzel.UVEV;
+                    return EveMeldeDatenVerfahrensKuerzel.UV;
                 default:
                     throw new NotSupportedException($"Das Verfahren {dskoInfo.Verfahren} ist unbekannt.");
             }

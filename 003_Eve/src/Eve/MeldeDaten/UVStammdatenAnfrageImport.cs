@@ -167,7 +167,7 @@ namespace Eve.MeldeDaten
             var protokoll = new ProtokollUVMeldung
             {
                 Beschreibung = $"Die {(isRetraction ? "Stornierung der Stammdaten-Anfrage" : "Stammdaten-Anfrage")} wurde {(hasAnfuError || hasFeanError ? "fehlerhaft" : "erfolgreich")} abgeschlossen.",
-                Status = hasAnfuError || hasFeanError ? ProtokollUVMeldungStatus.Fehler : ProtokollUVMeldungStatus.Durchgefuehrt,
+                Status = hasAnfuError || hasFeanError ? ProtokollUVMeldungStatus.Fehler : ProtokollUVMeldungStatus.Ok,
                 Blobpfad = mitgliedsdaten.Blobpfad,
                 DateiNummer = _package.DataName,
                 ErstelltAm = DateTime.Now,

@@ -204,7 +204,7 @@ namespace Eve.Uebertragung
 
         private void UpdateStatusOfOriginMessages(EveExtraInformation info, ExtraMessageId messageId, bool isAlreadyFailed = false)
         {
-            if (messageId.Method == EveMeldeDatenVerfahrensKuerzel.DeuEv)
+            if (messageId.Method == EveMeldeDatenVerfahrensKuerzel.DUA)
             {
                 List<ErrorSet> generalErrorsFull = new List<ErrorSet>();
                 var meldung1 = MeldeDaten.Message.Read(info.DatenSendung.MeldeDaten.Daten);

@@ -56,7 +56,7 @@ namespace Eve.Uebertragung
             {
                 _versenden = true;
                 _haveToWaitForQuittung = true;
-                sendung.VersandStatus = EveVersandStatus.Versendet;
+                sendung.VersandStatus = EveVersandStatus.Erfolgreich;
             }
             else if (sendung.VersandStatus == EveVersandStatus.Gesendet)
             {
@@ -295,7 +295,7 @@ namespace Eve.Uebertragung
             var eveSettings = session.Query<EveSettings>().OrderBy(x => x.EveSettingsId).FirstOrDefault();
 
             var onlineVersandAbsender = sendung.MeldeDaten.Mandant.Absender;
-            if (eveSettings == null || eveSettings.Elster.Mode == ElsterAuthenticationMode.SecureElster)
+            if (eveSettings == null || eveSettings.Elster.Mode == ElsterAuthenticationMode.None)
                 throw new ElsterException("Für die Übertragung von Lohnsteuerbescheinigungen muss ein ELSTER-Zertifikat hinterlegt sein.");
             using (var certInfo = EveApp.CreateElsterTransferCertificate(eveSettings, onlineVersandAbsender))
             {
@@ -337,7 +337,7 @@ namespace Eve.Uebertragung
             var eveSettings = session.Query<EveSettings>().OrderBy(x => x.EveSettingsId).First();
             var onlineVersandAbsender = session.Query<AbsenderOnlineversand>().OrderBy(x => x.Betriebsnummer).FirstOrDefault();
 
-            if (eveSettings.Elster.Mode == ElsterAuthenticationMode.SecureElster)
+            if (eveSettings.Elster.Mode == ElsterAuthenticationMode.None)
                 throw new ElsterException("Für die Übertragung von Lohnsteueranmeldungen muss ein ELSTER-Zertifikat hinterlegt sein.");
             using (var certInfo = EveApp.CreateElsterTransferCertificate(eveSettings, onlineVersandAbsender))
             {
@@ -377,7 +377,7 @@ namespace Eve.Uebertragung
                 });
 
                 Sendung.TransferTicket = ergebnis.TransferTicket;
-                Sendung.VersandStatus = EveVersandStatus.Versendet;
+                Sendung.VersandStatus = EveVersandStatus.Erfolgreich;
             }
         }
 
@@ -388,7 +388,7 @@ namespace Eve.Uebertragung
             var eveSettings = session.Query<EveSettings>().OrderBy(x => x.EveSettingsId).FirstOrDefault();
             var onlineVersandAbsender = Sendung.MeldeDaten.Mandant.Absender;
 
-            if (eveSettings == null || eveSettings.Elster.Mode == ElsterAuthenticationMode.SecureElster)
+            if (eveSettings == null || eveSettings.Elster.Mode == ElsterAuthenticationMode.None)
                 throw new ElsterException("Für die Übertragung von Lohnsteuerbescheinigungen muss ein ELSTER-Zertifikat hinterlegt sein.");
 
             int ok = 0, nok = 0;
@@ -437,12 +437,12 @@ namespace Eve.Uebertragung
             UebertragungReturnInfo returnInfo;
             if (nok == 0)
             {
-                Sendung.VersandStatus = EveVersandStatus.Versendet;
+                Sendung.VersandStatus = EveVersandStatus.Erfolgreich;
                 returnInfo = new UebertragungReturnInfo(UebertragungReturnCode.Ok, $"{ok} Daten wurden erfolgreich versendet", "Versandt und Annahme der Daten erfolgten fehlerfrei.");
             }
             else
             {
-                Sendung.VersandStatus = EveVersandStatus.FehlerBeiÜbertragung;
+                Sendung.VersandStatus = EveVersandStatus.Fehlgeschlagen;
                 returnInfo = new UebertragungReturnInfo(UebertragungReturnCode.UebertragungsFehler, $"{nok} Daten konnten nicht erfolgreich abgeholt werden.", "Für weitere Informationen lassen Sie sich bitte die Details anzeigen.");
             }
 
@@ -453,7 +453,7 @@ namespace Eve.Uebertragung
             }
             Sendung.ProtocolEntry.IsAcknowledged = true;
             Sendung.ProtocolEntry.AcknowledgeTimestamp = timestamp;
-            Sendung.ProtocolEntry.IsError = Sendung.VersandStatus == EveVersandStatus.FehlerBeiÜbertragung;
+            Sendung.ProtocolEntry.IsError = Sendung.VersandStatus == EveVersandStatus.Fehlgeschlagen;
             Sendung.ProtocolEntry.Response = UebertragungReturnInfo.GetFormatted(returnInfo, false);
             session.SaveOrUpdate(Sendung.ProtocolEntry);
 

@@ -78,7 +78,7 @@ namespace Eve.Uebertragung.Extra14
 
         private ExtraMessageResponseResult Process(Mandant mandant, IReadOnlyCollection<ExtraMessageTransmissions> messagesToTransmissions)
         {
-            var queriedTransmissionLookup = Session.Query<EveDatenSendung>().Fetch(x => x.MeldeDaten).Where(x => x.VersandStatus == EveVersandStatus.Warte_auf_Quittung && x.MeldeDaten.Mandant == mandant).ToList().Select(x => new ExtraMessageId(x)).ToLookup(x => x, x => x.TransmissionSourceDb);
+            var queriedTransmissionLookup = Session.Query<EveDatenSendung>().Fetch(x => x.MeldeDaten).Where(x => x.VersandStatus == EveVersandStatus.Gesendet && x.MeldeDaten.Mandant == mandant).ToList().Select(x => new ExtraMessageId(x)).ToLookup(x => x, x => x.TransmissionSourceDb);
             bool saveToBlob = false;
 
             var notMatchedPackages = new Dictionary<ExtraMessageId, ExtraMessageTransmissions>();
@@ -93,7 +93,7 @@ namespace Eve.Uebertragung.Extra14
                     matches = Session.Query<EveDatenSendung>().Fetch(x => x.MeldeDaten).Where(
                         x => (x.MeldeDaten.VerfahrensKuerzel == method && x.MeldeDaten.AbsenderBN == messageId.SenderId && x.MeldeDaten.EmpfaengerBN == messageId.ReceiverId &&
                               x.MeldeDaten.DateiNummer == messageId.FileNumber && x.MeldeDaten.TestMerker == messageId.IsTest && x.MeldeDaten.Mandant == mandant) &&
-                             (x.VersandStatus == EveVersandStatus.Quittung_Komplett || x.VersandStatus == EveVersandStatus.Quittung_Fehlerhaft || x.VersandStatus == EveVersandStatus.Quittung_Teilweise)).ToList();
+                             (x.VersandStatus == EveVersandStatus.Erfolgreich || x.VersandStatus == EveVersandStatus.Abgewiesen || x.VersandStatus == EveVersandStatus.VersendetRueckmeldungTeilweiseAbgewiesen)).ToList();
                 }
 
                 ExtraMessageTransmissions existingTransmissions;
@@ -211,7 +211,7 @@ namespace Eve.Uebertragung.Extra14
 
                 transfers.Add(transmission);
                 transmission.ReceiverMessageId = string.Join(";",entry.ResponseIds.Take(4));
-                transmission.VersandStatus = entry.IsSuccessful ? EveVersandStatus.Quittung_Komplett : EveVersandStatus.Quittung_Fehlerhaft;
+                transmission.VersandStatus = entry.IsSuccessful ? EveVersandStatus.Erfolgreich : EveVersandStatus.Abgewiesen;
 
                 var errantificationsupplement = transmission.ErgaenzungSv.LastOrDefault();
                 if (errantificationsupplement != null)
@@ -299,7 +299,7 @@ namespace Eve.Uebertragung.Extra14
                         Mandant = mandant,
                         MessageType = noPackageFile.ResponseFile.Verfahren,
                         Timestamp = DateTime.Now,
-                        TransferMethod = EveUebertragungsVerfahren.Extra_Standard,
+                        TransferMethod = EveUebertragungsVerfahren.ExtraStandard,
                         TrackingId = packageTrackingID
                     };
 

@@ -6,27 +6,11 @@ namespace Eve.Crypt
 public enum CertStoreEntryType
 {
 Elster = 0,
-Itsg = 1,
 
 /// <summary>
-/// ELSTER-Zertifikat (wie <see cref="Elster"/>).
+/// ITSG-Zertifikat als PKCS#12; der Name ist zugleich der Eintragstyp in der Datenbank.
 /// </summary>
-ElsterCert = Elster,
-
-/// <summary>
-/// ITSG-Zertifikat (wie <see cref="Itsg"/>).
-/// </summary>
-ItsgCert = Itsg,
-
-/// <summary>
-/// ITSG-Zertifikat als PKCS#12 (wie <see cref="Itsg"/>).
-/// </summary>
-P12 = Itsg,
-
-/// <summary>
-/// ITSG-Zertifikat als X.509 mit privatem Schlüssel (wie <see cref="Itsg"/>).
-/// </summary>
-PX509 = Itsg,
+P12 = 1,
 
 /// <summary>
 /// Vorübergehender Eintrag für ein vom Anwender ausgewähltes Zertifikat (wird nicht gespeichert).

@@ -35,7 +35,7 @@ namespace Eve.Uebertragung.Extra14
                 { EveMeldeDatenVerfahrensKuerzel.DBMeldung, ProcessDefault },
                 { EveMeldeDatenVerfahrensKuerzel.ALMeldung, ProcessDefault },
                 { EveMeldeDatenVerfahrensKuerzel.GL4Meldung, ProcessDefault },
-                { EveMeldeDatenVerfahrensKuerzel.ExtraEntgelt_VSA, ProcessVSA },
+                { EveMeldeDatenVerfahrensKuerzel.VSA, ProcessVSA },
             };
 
             TransferMethod = transferMethod;
@@ -471,7 +471,7 @@ namespace Eve.Uebertragung.Extra14
                 
                 foreach (var subPackage in transmitPackages)
                 {
-                    if (extraInfo.SetStatus(EveExtraInformationStep.Query, response, subPackage, keyToUse))
+                    if (extraInfo.SetStatus(EveExtraInformationStep.DataSupliyingSucceeded, response, subPackage, keyToUse))
                         extraInfo.FillValuesForDataRequest(response, subPackage);
                 }
             }
@@ -511,7 +511,7 @@ namespace Eve.Uebertragung.Extra14
                             Acknowledgements = new HashSet<EveServerAcknowledgement>(
                                 EveServerCommunicationComparer<EveServerAcknowledgement>.Default),
                             Timestamp = requestTimestamp,
-                            MessageType = EveMeldeDatenVerfahrensKuerzel.ExtraEntgelt_VSA,
+                            MessageType = EveMeldeDatenVerfahrensKuerzel.VSA,
                             TrackingId = trackingId,
                             IsAckRequired = true,
                             Success = flags.Count == 0,
@@ -701,7 +701,7 @@ namespace Eve.Uebertragung.Extra14
 
                     extraInfo.FillValuesForAcknowledge(requestResult.RequestInfo.Request);
 
-                    if (extraInfo.SetStatus(EveExtraInformationStep.Acknowledge, requestResult.Response))
+                    if (extraInfo.SetStatus(EveExtraInformationStep.ProcessingResultReceived, requestResult.Response))
                     {
                         extraInfo.FillValuesForAcknowledge(requestResult.Response);
                     }

@@ -80,7 +80,7 @@ namespace Eve
             switch (DConfiguration.SysDbType)
             {
                 case DDatabaseType.Access:
-                case DDatabaseType.SqlServer:
+                case DDatabaseType.SqlServerNetwork:
                     GlobalContext.Properties["--quanedex-eve-hibernate-session-factory"] =
                         SessionFactory;
                     _log.Debug("DB and connection initialized");
@@ -402,7 +402,7 @@ namespace Eve
         /// <returns>Liefert alle zurückgemeldeten Bescheinigungen.</returns>
         public IEnumerable<ExtraQueryProcessingResult> EveSvReceiveKomServerSvNumbers(Mandant mandant, string empfaengerBn)
         {
-            return EveSvReceiveKomServerResponses(mandant, EveUebertragungsVerfahren.ExtraSofortMeldung, EveMeldeDatenVerfahrensKuerzel.Svnr, empfaengerBn);
+            return EveSvReceiveKomServerResponses(mandant, EveUebertragungsVerfahren.ExtraSofortMeldung, EveMeldeDatenVerfahrensKuerzel.VSA, empfaengerBn);
         }
 
         /// <summary>
@@ -448,8 +448,8 @@ namespace Eve
                     query.Add(new DataRequestArgumentType
                     {
                         property = ExtraPropertyName.ReceiverID,
-                        type = XSDPrefixedTypeCodes1.st,
-                        ItemsElementName = new[] { ItemsChoiceType4.operand },
+                        type = XSDPrefixedTypeCodes1.@string,
+                        ItemsElementName = new[] { ItemsChoiceType4.eq },
                         Items = new object[]
                         {
                                     new OperandType
@@ -746,13 +746,13 @@ namespace Eve
                     var md = datenSendung.MeldeDaten;
                     switch (md.VerfahrensKuerzel)
                     {
-                        case EveMeldeDatenVerfahrensKuerzel.Dmeld:
+                        case EveMeldeDatenVerfahrensKuerzel.DUA:
                         case EveMeldeDatenVerfahrensKuerzel.Storno:
                         case EveMeldeDatenVerfahrensKuerzel.Aaeg:
                         case EveMeldeDatenVerfahrensKuerzel.Uub:
                         case EveMeldeDatenVerfahrensKuerzel.Insolv:
-                        case EveMeldeDatenVerfahrensKuerzel.Uv:
-                        case EveMeldeDatenVerfahrensKuerzel.Aag:
+                        case EveMeldeDatenVerfahrensKuerzel.BEA:
+                        case EveMeldeDatenVerfahrensKuerzel.AAG:
                             mi = MessageInfo.Create(Message.Read(md.Daten), md.DateiName, md.VerfahrensKuerzel);
                             break;
                     }
@@ -914,10 +914,10 @@ namespace Eve
                             bool ok;
                             switch (messageFileName.MethodEnum)
                             {
-                                case EveMeldeDatenVerfahrensKuerzel.Uvx: // Uvu/Eltam
+                                case EveMeldeDatenVerfahrensKuerzel.GkvKomServerUvuStammdaten: // Uvu/Eltam
                                     ok = ImportUvu(dbAction.Session, messageFileName, data);
                                     break;
-                                case EveMeldeDatenVerfahrensKuerzel.Ixvalio: // AAG
+                                case EveMeldeDatenVerfahrensKuerzel.SvSofortmeldungRueckmeldung: // AAG
                                     ok = ImportIxvalio(dbAction.Session, messageFileName, data);
                                     break;
                                 case EveMeldeDatenVerfahrensKuerzel.A1: // V04 A1
@@ -1100,7 +1100,7 @@ namespace Eve
             {
                 case ElsterAuthenticationMode.Absender:
                     return new EveCertificateInfo(absender);
-                case ElsterAuthenticationMode.CertFile:
+                case ElsterAuthenticationMode.Basic:
                     var certs = CertStoreDatabase.LoadCerts(absender, CertStoreEntryType.Elster)
                         .Select(x => x.CertStoreEntry)
                         .Where(x => x != null && x.Status == EveCertStoreStatus.Valid)
@@ -1126,7 +1126,7 @@ namespace Eve
                         }
                     }
                     throw new CryptException(lastException.Message, lastException, 0);
-                case ElsterAuthenticationMode.Smartcard:
+                case ElsterAuthenticationMode.Plus:
                     System.Exception exception = null;
                     var path = FindDriverPath(settings.Elster.SignatureCertificate?.Driver);
 
@@ -1179,9 +1179,9 @@ namespace Eve
         {
             switch (mdd.Verfahren)
             {
-                case EveMeldeDatenVerfahrensKuerzel.Aag:
+                case EveMeldeDatenVerfahrensKuerzel.AAG:
                     return UebertragungsVerfahren.ExtraSvMeldung;
-                case EveMeldeDatenVerfahrensKuerzel.Dmeld:
+                case EveMeldeDatenVerfahrensKuerzel.DUA:
                 case EveMeldeDatenVerfahrensKuerzel.Storno:
                 case EveMeldeDatenVerfahrensKuerzel.Korr:
                 case EveMeldeDatenVerfahrensKuerzel.Uub:
@@ -1198,10 +1198,10 @@ namespace Eve
                             return UebertragungsVerfahren.Kks;
                     }
                 case EveMeldeDatenVerfahrensKuerzel.Aaeg:
-                case EveMeldeDatenVerfahrensKuerzel.Ixvalio:
+                case EveMeldeDatenVerfahrensKuerzel.SvSofortmeldungRueckmeldung:
                     return UebertragungsVerfahren.ExtraSvMeldung;
                 case EveMeldeDatenVerfahrensKuerzel.Insolv:
-                case EveMeldeDatenVerfahrensKuerzel.Uv:
+                case EveMeldeDatenVerfahrensKuerzel.BEA:
                     return UebertragungsVerfahren.ExtraElenaMeldung;
                 case EveMeldeDatenVerfahrensKuerzel.Saeg:
                 case EveMeldeDatenVerfahrensKuerzel.Saeg2017:
@@ -1210,7 +1210,7 @@ namespace Eve
                     if (mdd.EmpfaengerBetriebsnummer == "66667777")
                         return UebertragungsVerfahren.ExtraRvBea;
                     return UebertragungsVerfahren.ExtraGkv;
-                case EveMeldeDatenVerfahrensKuerzel.RvBea:
+                case EveMeldeDatenVerfahrensKuerzel.RvBEA:
                     return UebertragungsVerfahren.ExtraRvBea;
                 default:
                     return UebertragungsVerfahren.None;
@@ -1377,7 +1377,7 @@ namespace Eve
                 return false;
             }
 
-            var entry = CertStoreDatabase.LoadCert(absender, CertStoreEntryType.Itsg, EveCertStoreStatus.Valid);
+            var entry = CertStoreDatabase.LoadCert(absender, CertStoreEntryType.P12, EveCertStoreStatus.Valid);
 
             return entry != null && entry.Status == EveCertStoreStatus.Valid;
         }

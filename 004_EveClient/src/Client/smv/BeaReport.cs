@@ -39,7 +39,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201801
 
 		public bool IsDsme => false;
 
-		public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.Uv;
+		public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.BEA;
 
 		private Dsbe03 DsbeData { get; set; }
 

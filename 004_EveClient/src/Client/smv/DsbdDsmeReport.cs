@@ -56,7 +56,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201907
 
 		public bool IsDsme => DsmeData != null;
 
-		public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.Deuev;
+		public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.DUA;
 
 		private Dsme05 DsmeData { get; set; }
 		private Dsbd03 DsbdData { get; set; }

@@ -76,7 +76,7 @@ namespace QUANEDEX.Olump.ConfigPage
                 return db.Session.Query<EveCertStore>()
                     .Where(x => x.CertStoreBn == absender.Betriebsnummer)
                     .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertStoreType))
-                    .Where(x => x.Status == EveCertStoreStatus.Relevant || x.Status == EveCertStoreStatus.Pending)
+                    .Where(x => x.Status == EveCertStoreStatus.Valid || x.Status == EveCertStoreStatus.Requested)
                     .Where(x => x.Absender == absender)
                     .OrderByDescending(x => x.Status).ThenByDescending(x => x.CertStoreId)
                     .FirstOrDefault();
@@ -87,7 +87,7 @@ namespace QUANEDEX.Olump.ConfigPage
         {
             using (new DbAction())
             {
-                var entry = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Relevant);
+                var entry = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Valid);
                 return entry != null && entry.CertStoreBlob != null;
             }
         }
@@ -145,7 +145,7 @@ namespace QUANEDEX.Olump.ConfigPage
         {
             using (new DbAction())
             {
-                var certEntry = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Relevant, true);
+                var certEntry = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Valid, true);
                 return certEntry.CertStoreEntry;
             }
         }
@@ -169,13 +169,13 @@ namespace QUANEDEX.Olump.ConfigPage
                     certEntry = null;
                 }
                 btnImportCertOrChangePassword.Content = "Zertifikatspasswort ändern";
-                btnImportCertOrChangePassword.IsEnabled = certEntry?.Status == EveCertStoreStatus.Relevant;
+                btnImportCertOrChangePassword.IsEnabled = certEntry?.Status == EveCertStoreStatus.Valid;
             }
 
             var entryPending = absender != null ? LoadLastCertStoreEntry(absender) : null;
             btnReadCertResponse.IsEnabled =
                 entryPending != null
-                && (entryPending.Status == EveCertStoreStatus.Pending || entryPending.CertStoreBlob == null);
+                && (entryPending.Status == EveCertStoreStatus.Requested || entryPending.CertStoreBlob == null);
         }
 
 
@@ -217,16 +217,16 @@ namespace QUANEDEX.Olump.ConfigPage
                     bool hasPending;
                     using (var dbAction = new DbAction())
                     {
-                        var certEntryResult = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Relevant, true);
+                        var certEntryResult = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Valid, true);
                         var wasFixed = certEntryResult.WasFixed;
                         entry = certEntryResult.CertStoreEntry;
-                        entryPending = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Pending, false).CertStoreEntry ?? entry;
+                        entryPending = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Requested, false).CertStoreEntry ?? entry;
                         if (wasFixed)
                             dbAction.Transaction.Commit();
                     }
 
                     hasPending = entryPending != null
-                        && (entryPending.Status == EveCertStoreStatus.Pending || entryPending.CertStoreBlob == null);
+                        && (entryPending.Status == EveCertStoreStatus.Requested || entryPending.CertStoreBlob == null);
                     btnReadCertResponse.IsEnabled = hasPending;
 
                     if (hasPending && entry == entryPending)
@@ -270,7 +270,7 @@ namespace QUANEDEX.Olump.ConfigPage
                 var absender = GetSender();
                 using (new DbAction())
                 {
-                    entry = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Relevant);
+                    entry = CertStoreDatabase.LoadCert(absender, CertStoreType, EveCertStoreStatus.Valid);
                 }
                 var info = App.GetCertInfo(entry);
                 if (info == null)
@@ -351,7 +351,7 @@ namespace QUANEDEX.Olump.ConfigPage
                     var storesToChange =
                         dbAction.Session.Query<EveCertStore>()
                             .Where(x => x.CertStoreBn == betrNr)
-                            .Where(x => x.Status == EveCertStoreStatus.Relevant || x.Status == EveCertStoreStatus.Pending)
+                            .Where(x => x.Status == EveCertStoreStatus.Valid || x.Status == EveCertStoreStatus.Requested)
                             .Where(x => x.CertStorePwd == encryptedPwdOld)
                             .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertStoreType))
                             .Where(x => x.Absender == absender)
@@ -395,7 +395,7 @@ namespace QUANEDEX.Olump.ConfigPage
                 dbAction.Session.Query<EveCertStore>()
                     .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertStoreType))
                     .Where(x => x.CertStoreBn == absender.Betriebsnummer)
-                    .Where(x => x.Status == EveCertStoreStatus.Relevant)
+                    .Where(x => x.Status == EveCertStoreStatus.Valid)
                     .Where(x => x.Absender == absender)
                     .ToList();
 
@@ -403,7 +403,7 @@ namespace QUANEDEX.Olump.ConfigPage
                 dbAction.Session.Query<EveCertStore>()
                     .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertStoreType))
                     .Where(x => x.CertStoreBn == absender.Betriebsnummer)
-                    .Where(x => x.Status == EveCertStoreStatus.Pending)
+                    .Where(x => x.Status == EveCertStoreStatus.Requested)
                     .Where(x => x.Absender == absender)
                     .ToList();
 
@@ -464,7 +464,7 @@ namespace QUANEDEX.Olump.ConfigPage
             {
                 if (!InvalidateOldCerts(sender, dbAction))
                     return;
-                CertStoreDatabase.SaveP12(CertStoreDatabase.CreateCert(sender, CertStoreType, EveCertStoreStatus.Relevant), certBlob, null, pwd);
+                CertStoreDatabase.SaveP12(CertStoreDatabase.CreateCert(sender, CertStoreType, EveCertStoreStatus.Valid), certBlob, null, pwd);
                 dbAction.Transaction.Commit();
             }
 
@@ -514,8 +514,8 @@ namespace QUANEDEX.Olump.ConfigPage
             var databaseWindow = Window.GetWindow(this);
             using (new DbAction())
             {
-                var pendingEntry = CertStoreDatabase.LoadCert(configData.Absender, CertStoreType, EveCertStoreStatus.Pending);
-                if (pendingEntry != null && pendingEntry.Status == EveCertStoreStatus.Pending
+                var pendingEntry = CertStoreDatabase.LoadCert(configData.Absender, CertStoreType, EveCertStoreStatus.Requested);
+                if (pendingEntry != null && pendingEntry.Status == EveCertStoreStatus.Requested
                     && MessageBox.Show(databaseWindow, "Es wurde bereits ein Zertifikat angefordert.\nWollen Sie wirklich ein zweites Zertifikat anfordern?",
                         Properties.Resources.AppTitle, MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
                 {
@@ -548,7 +548,7 @@ namespace QUANEDEX.Olump.ConfigPage
                     session.Query<EveCertStore>()
                         .Where(x => x.CertStoreBn == betrNr
                                     && x.CertStoreType == CertStoreDatabase.ToString(CertStoreType)
-                                    && x.Status == EveCertStoreStatus.Relevant
+                                    && x.Status == EveCertStoreStatus.Valid
                                     && x.CertStoreBlob != null
                                     && x.Absender == sender)
                         .ToList();
@@ -557,7 +557,7 @@ namespace QUANEDEX.Olump.ConfigPage
                         .Where(x => x.CertStoreBn == betrNr
                                     && x.Absender == sender
                                     && x.CertStoreType == CertStoreDatabase.ToString(CertStoreType)
-                                    && (x.Status == EveCertStoreStatus.Relevant && x.CertStoreCert != null && x.CertStoreBlob == null || x.Status == EveCertStoreStatus.Pending))
+                                    && (x.Status == EveCertStoreStatus.Valid && x.CertStoreCert != null && x.CertStoreBlob == null || x.Status == EveCertStoreStatus.Requested))
                         .ToList();
 
                 EveCertStore entryToKeep = null;
@@ -574,7 +574,7 @@ namespace QUANEDEX.Olump.ConfigPage
                         certEntry.CertStoreBlob = cert.Export(X509ContentType.Pfx, pwd);
                         certEntry.CertStoreCert = responseBlob;
                         certEntry.CertStoreChain = blobChain;
-                        certEntry.Status = EveCertStoreStatus.Relevant;
+                        certEntry.Status = EveCertStoreStatus.Valid;
                         dbAction.Session.Update(certEntry);
                         entryToKeep = certEntry;
                         foundEntry = true;
@@ -619,7 +619,7 @@ namespace QUANEDEX.Olump.ConfigPage
                     using (var session = DatabaseHelper.SessionFactory.OpenSession())
                     {
                         var entry = session.Query<EveCertStore>()
-                            .FirstOrDefault(x => x.Absender == sender && x.CertStoreType == "P12" && x.Status == EveCertStoreStatus.Relevant);
+                            .FirstOrDefault(x => x.Absender == sender && x.CertStoreType == "P12" && x.Status == EveCertStoreStatus.Valid);
                         if (entry != null)
                         {
                             try
@@ -673,7 +673,7 @@ namespace QUANEDEX.Olump.ConfigPage
                     {
                         var absender = GetSender();
                         var certReqs = dbAction.Session.Query<EveCertStore>()
-                            .Where(x => x.Status == EveCertStoreStatus.Pending
+                            .Where(x => x.Status == EveCertStoreStatus.Requested
                                         && x.CertStoreType == CertStoreDatabase.ToString(CertStoreType)
                                         && x.CertStoreRequestId != null
                                         && x.Absender == absender

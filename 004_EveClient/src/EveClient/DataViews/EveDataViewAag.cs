@@ -215,14 +215,14 @@ namespace QUANEDEX.Olump.DataViews
 		private IQueryable<EveMeldeDaten> LoadDataOutgoingAag(IQueryable<EveMeldeDaten> query, bool rowCount)
 		{
 			return query
-				.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.Aag4)
+				.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.AAG)
 				.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Post || x.DatenSendung.VersandStatus == EveVersandStatus.AnnahmeError);
 		}
 
 		private IQueryable<EveMeldeDaten> LoadDataSentAag(IQueryable<EveMeldeDaten> query, bool rowCount)
 		{
 			return query
-				.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.Aag4)
+				.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.AAG)
 				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.Post)
 				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.AnnahmeError)
 				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
@@ -331,7 +331,7 @@ namespace QUANEDEX.Olump.DataViews
 		{
 			var item = (EveMeldeDaten)cmd.DataItem;
 
-			if (item.DatenSendung.VersandStatus != EveVersandStatus.Quittung)
+			if (item.DatenSendung.VersandStatus != EveVersandStatus.Gesendet)
 				return;
 
 			EveDataViewAll.ValidateItsgCert(item);
@@ -344,7 +344,7 @@ namespace QUANEDEX.Olump.DataViews
 				return;
 
 			var item = (EveMeldeDaten)cmd.DataItem;
-			if (item.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.Aag4)
+			if (item.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.AAG)
 			{
 				PrintAag(cmd.Report, item, cmd);
 			}
@@ -498,7 +498,7 @@ namespace QUANEDEX.Olump.DataViews
 
 			var items = cmd.DataItems.OfType<EveMeldeDaten>().ToList();
 			var allUsable = items
-				.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Quittung)
+				.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet)
 				.Count() == 0;
 
 			cmd.QueryMessage = queryText1;
@@ -560,7 +560,7 @@ namespace QUANEDEX.Olump.DataViews
 				{
 					if (!IsOutgoing(dataViewFilter))
 					{
-						query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Quittung);
+						query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet);
 					}
 					query = dataViewFilter.FilterData(dataViewFilter, query, updateCaptionOnly);
 					recordCount = query.Count();
@@ -574,7 +574,7 @@ namespace QUANEDEX.Olump.DataViews
 					recordCount = daten.Count;
 					if (!IsOutgoing(dataViewFilter))
 					{
-						recordCount = daten.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Quittung).Count();
+						recordCount = daten.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count();
 					}
 				}
 
@@ -766,7 +766,7 @@ namespace QUANEDEX.Olump.DataViews
 
 		public bool CanHandle(EveMeldeDatenVerfahrensKuerzel verfahren, bool deepSearch)
 		{
-			if (verfahren == EveMeldeDatenVerfahrensKuerzel.Aag4)
+			if (verfahren == EveMeldeDatenVerfahrensKuerzel.AAG)
 				return true;
 
 			return false;

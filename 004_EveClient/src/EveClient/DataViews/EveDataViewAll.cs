@@ -67,19 +67,19 @@ namespace QUANEDEX.Olump.DataViews
             using (DbAction dbAction = new DbAction())
             {
                 EveMeldeDatenVerfahrensKuerzel verfahrensKuerzel = item.VerfahrensKuerzel;
-                if (verfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.SvElsterOnly)
+                if (verfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.LSB)
                 {
                     return;
                 }
                 ElsterAuthenticationMode mode = dbAction.Session.Query<EveSettings>().OrderBy((EveSettings x) => x.EveSettingsId).FirstOrDefault().Elster.Mode;
                 if (mode != ElsterAuthenticationMode.None)
                 {
-                    if (mode != ElsterAuthenticationMode.UseCert)
+                    if (mode != ElsterAuthenticationMode.Basic)
                     {
                         return;
                     }
 
-                    EveCertStore eveCertStore = CertStoreDatabase.LoadCert(dbAction.Session.Load<Mandant>(DOffice.MandantId).Absender, CertStoreEntryType.ElsterCert, EveCertStoreStatus.Valid);
+                    EveCertStore eveCertStore = CertStoreDatabase.LoadCert(dbAction.Session.Load<Mandant>(DOffice.MandantId).Absender, CertStoreEntryType.Elster, EveCertStoreStatus.Valid);
                     if (eveCertStore != null && eveCertStore.Status == EveCertStoreStatus.Valid)
                     {
                         return;
@@ -95,11 +95,11 @@ namespace QUANEDEX.Olump.DataViews
             using (DbAction dbAction = new DbAction())
             {
                 EveMeldeDatenVerfahrensKuerzel verfahrensKuerzel = item.VerfahrensKuerzel;
-                if ((verfahrensKuerzel < EveMeldeDatenVerfahrensKuerzel.SvAEaoe || verfahrensKuerzel > EveMeldeDatenVerfahrensKuerzel.NotificationResponse) && verfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.AAnmeldung)
+                if ((verfahrensKuerzel < EveMeldeDatenVerfahrensKuerzel.DUA || verfahrensKuerzel > EveMeldeDatenVerfahrensKuerzel.ENR) && verfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.A1)
                 {
                     return;
                 }
-                EveCertStore eveCertStore = CertStoreDatabase.LoadCert(dbAction.Session.Load<Mandant>(DOffice.MandantId).Absender, CertStoreEntryType.ItsgCert, EveCertStoreStatus.Valid);
+                EveCertStore eveCertStore = CertStoreDatabase.LoadCert(dbAction.Session.Load<Mandant>(DOffice.MandantId).Absender, CertStoreEntryType.P12, EveCertStoreStatus.Valid);
                 if (eveCertStore != null && eveCertStore.Status == EveCertStoreStatus.Valid)
                 {
                     return;
@@ -228,14 +228,14 @@ namespace QUANEDEX.Olump.DataViews
         private IQueryable<EveMeldeDaten> LoadDataOutgoing(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return (from x in query
-                    where (x.DatenSendung.VersandStatus == EveVersandStatus.VorbereitetAnwendung || x.DatenSendung.VersandStatus == EveVersandStatus.VorbereitetMobil) && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ANotification && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.NotificationResponse
+                    where (x.DatenSendung.VersandStatus == EveVersandStatus.VorbereitetAnwendung || x.DatenSendung.VersandStatus == EveVersandStatus.VorbereitetMobil) && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENA && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENR
                     select x);
         }
 
         private IQueryable<EveMeldeDaten> LoadDataSent(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return (from x in query
-                    where x.DatenSendung.VersandStatus != EveVersandStatus.VorbereitetAnwendung && x.DatenSendung.VersandStatus != EveVersandStatus.VorbereitetMobil && x.DatenSendung.VersandStatus != EveVersandStatus.InBearbeitung && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ANotification && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.NotificationResponse
+                    where x.DatenSendung.VersandStatus != EveVersandStatus.VorbereitetAnwendung && x.DatenSendung.VersandStatus != EveVersandStatus.VorbereitetMobil && x.DatenSendung.VersandStatus != EveVersandStatus.InBearbeitung && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENA && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENR
                     select x);
         }
 
@@ -352,7 +352,7 @@ namespace QUANEDEX.Olump.DataViews
             flowDocument.Blocks.Add(new Paragraph(new Run(s)));
             List<EveMeldeDaten> source = GetSelectedItems(true).Cast<EveMeldeDaten>().ToList();
             bool noneSent = (from x in source
-                             where x.DatenSendung.VersandStatus == EveVersandStatus.VersandOkay
+                             where x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet
                              select x).Count() == 0;
             cmd.QueryMessage = text2;
             cmd.CanReceive = (Capabilities.CanReceive && !IsOutgoing(ActiveFilter) && !noneSent && source.Count != 0);
@@ -501,7 +501,7 @@ namespace QUANEDEX.Olump.DataViews
                     if (!IsOutgoing(dataViewFilter))
                     {
                         count = (from x in list
-                                 where x.DatenSendung.VersandStatus == EveVersandStatus.VersandOkay
+                                 where x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet
                                  select x).Count();
                     }
                 }
@@ -510,7 +510,7 @@ namespace QUANEDEX.Olump.DataViews
                     if (!IsOutgoing(dataViewFilter))
                     {
                         query = (from x in query
-                                 where x.DatenSendung.VersandStatus == EveVersandStatus.VersandOkay
+                                 where x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet
                                  select x);
                     }
                     query = dataViewFilter.FilterData(dataViewFilter, query, updateCaptionOnly);

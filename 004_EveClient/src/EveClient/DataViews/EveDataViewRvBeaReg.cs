@@ -189,12 +189,12 @@ namespace QUANEDEX.Olump.DataViews
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingRvBea(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.PreparedWithErrors));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentRvBea(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.PreparedWithErrors && x.DatenSendung.VersandStatus != EveVersandStatus.WrittenDraft);
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.WrittenDraft);
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsHealthInsuranceAag(IQueryable<EveMessageProtocol> query, bool rowCount)
@@ -285,7 +285,7 @@ namespace QUANEDEX.Olump.DataViews
         void Receive(EveDataCommandReceive cmd)
         {
             var meldeDaten = (EveMeldeDaten)cmd.DataItem;
-            if (meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.SignedReady)
+            if (meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.Gesendet)
             {
                 return;
             }
@@ -366,7 +366,7 @@ namespace QUANEDEX.Olump.DataViews
             infoText.Blocks.Add(new Paragraph(new Run(caption)));
 
             var listItems = cmd.DataItems.OfType<EveMeldeDaten>().ToList();
-            var alle = listItems.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.SignedReady).Count() == 0;
+            var alle = listItems.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count() == 0;
 
             cmd.QueryMessage = msg;
             cmd.CanReceive = Capabilities.CanReceive && !alle && listItems.Count != 0;
@@ -419,7 +419,7 @@ namespace QUANEDEX.Olump.DataViews
                 {
                     if (!IsOutgoing(dataViewFilter))
                     {
-                        query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.SignedReady);
+                        query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet);
                     }
                     query = dataViewFilter.FilterData(dataViewFilter, query, updateCaptionOnly);
                     count = query.Count();
@@ -433,7 +433,7 @@ namespace QUANEDEX.Olump.DataViews
                     count = resultAsList.Count;
                     if (!IsOutgoing(dataViewFilter))
                     {
-                        count = resultAsList.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.SignedReady).Count();
+                        count = resultAsList.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count();
                     }
                 }
                 UpdateButtonDescriptions(count, dataViewFilter.MenuButton, _MenuOutgoingRvBeaCaption);

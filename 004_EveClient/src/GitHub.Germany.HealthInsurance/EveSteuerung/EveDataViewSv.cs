@@ -369,77 +369,77 @@ namespace QUANEDEX.Olump.DataViews
         IQueryable<EveMeldeDaten> LoadDataOutgoingDeuv(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.de) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Create || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.DUA) &&
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
         }
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingBna(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.bn) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Create || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BNA) &&
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
         }
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingBea(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.ib) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Create || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BEA) &&
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
         }
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingUvl(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.uvl) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Create || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.UV) &&
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentDeuv(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.de) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Create && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.DUA) &&
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentBna(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.bn) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Create && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BNA) &&
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentBea(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.ib) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Create && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BEA) &&
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentUvl(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
-                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.uvl) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Create && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.UV) &&
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsHealthInsuranceDuev(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMessageProtocol> query, bool rowCount)
         {
-            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.de));
+            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.DUA));
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsHealthInsuranceBna(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMessageProtocol> query, bool rowCount)
         {
-            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.bn));
+            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.BNA));
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsHealthInsuranceBea(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMessageProtocol> query, bool rowCount)
         {
-            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.ib));
+            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.BEA));
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsHealthInsuranceUvl(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMessageProtocol> query, bool rowCount)
         {
-            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.uvl));
+            return query.Where(x => (x.Method == EveMeldeDatenVerfahrensKuerzel.UV));
         }
 
         void CreateRibbonTab()
@@ -522,7 +522,7 @@ namespace QUANEDEX.Olump.DataViews
         {
             var meldeDaten = (EveMeldeDaten) cmd.DataItem;
             var state = meldeDaten.DatenSendung.VersandStatus;
-            if(state != EveVersandStatus.Send)
+            if(state != EveVersandStatus.Gesendet)
                 return;
             
             EveDataViewAll.ValidateItsgCert(meldeDaten);
@@ -537,13 +537,13 @@ namespace QUANEDEX.Olump.DataViews
 
             var meldeDaten = (EveMeldeDaten)cmd.DataItem;
 
-            if(meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.de)
+            if(meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.DUA)
                 PrintDeuev(cmd.Report, meldeDaten, cmd);
-            else if(meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.bn)
+            else if(meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BNA)
                 PrintBna(cmd.Report, meldeDaten, cmd);
-            else if (meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.ib)
+            else if (meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BEA)
                 PrintBea(cmd.Report, meldeDaten, cmd);
-            else if (meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.uvl)
+            else if (meldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.UV)
                 PrintUvl(cmd.Report, meldeDaten, cmd);
             else
                 throw new NotSupportedException();
@@ -891,7 +891,7 @@ namespace QUANEDEX.Olump.DataViews
             infoText.Blocks.Add(new Paragraph(new Run(infoCaption)));
 
             var records = cmd.DataItems.OfType<EveMeldeDaten>().ToList();
-            var notReady = records.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Send).Count() == 0;
+            var notReady = records.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count() == 0;
 
             cmd.QueryMessage = queryMsg;
             cmd.CanReceive = Capabilities.CanReceive && !notReady && records.Count != 0;
@@ -955,7 +955,7 @@ namespace QUANEDEX.Olump.DataViews
                     if (!IsOutgoing(dataViewFilter))
                     {
                         // Not outgoing data. The view would filter these items out.
-                        query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Send);
+                        query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet);
                     }
                 }
                 query = dataViewFilter.FilterData(dataViewFilter, query, updateCaptionOnly);
@@ -972,7 +972,7 @@ namespace QUANEDEX.Olump.DataViews
                     if (!IsOutgoing(dataViewFilter))
                     {
                         // Not outgoing data. The view would filter these items out.
-                        num = list.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Send).Count();
+                        num = list.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count();
                     }
                 }
                 else
@@ -1168,10 +1168,10 @@ namespace QUANEDEX.Olump.DataViews
 
         public bool CanHandle(EveMeldeDatenVerfahrensKuerzel verfahren, bool deepSearch)
         {
-            return verfahren == EveMeldeDatenVerfahrensKuerzel.ib ||
-                   verfahren == EveMeldeDatenVerfahrensKuerzel.bn ||
-                   verfahren == EveMeldeDatenVerfahrensKuerzel.uvl ||
-                   verfahren == EveMeldeDatenVerfahrensKuerzel.de;
+            return verfahren == EveMeldeDatenVerfahrensKuerzel.BEA ||
+                   verfahren == EveMeldeDatenVerfahrensKuerzel.BNA ||
+                   verfahren == EveMeldeDatenVerfahrensKuerzel.UV ||
+                   verfahren == EveMeldeDatenVerfahrensKuerzel.DUA;
         }
 
         public EveDataViewOutlookGroupBehaviour GetOutlookGroupBehaviour(bool inFirstTab, EveDataViewGroupFilter filter)

@@ -597,8 +597,8 @@ namespace QUANEDEX.Olump.ConfigPage.HealthInsuranceFundCert
                 // Zeitraum nicht prüfen, da der Schlüssel weiterhin genutzt wird
                 var results = action.Session.QueryOver<EveCertStore>()
                     .Where(x => x.CertStoreBn == bn)
-                    .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertStoreEntryType.Sv))
-                    .Where(x => x.Status == EveCertStoreStatus.Active)
+                    .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertStoreEntryType.P12))
+                    .Where(x => x.Status == EveCertStoreStatus.Valid)
                     .List();
                 return results.FirstOrDefault();
             }
@@ -700,7 +700,7 @@ namespace QUANEDEX.Olump.ConfigPage.HealthInsuranceFundCert
                     using (DbAction action = new DbAction())
                     {
                         var cert = CertStoreDatabase.SaveRequest(
-                            CertStoreDatabase.CreateCert(this._CreationInfo.Sender, CertStoreEntryType.Sv, EveCertStoreStatus.Requested),
+                            CertStoreDatabase.CreateCert(this._CreationInfo.Sender, CertStoreEntryType.P12, EveCertStoreStatus.Requested),
                             p10Data.CertRequestDer,
                             Encoding.ASCII.GetBytes(p10Data.PrivateKeyPem),
                             CertStoreDatabase.FromString(this._CreationInfo.CertPassword));

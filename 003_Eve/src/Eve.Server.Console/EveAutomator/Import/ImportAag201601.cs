@@ -133,7 +133,7 @@ namespace Eve.MeldeDaten.Import
                                 Data = messageInfo.Message.SourceData,
                                 FileName = messageInfo.Dateiname.Name,
                                 Status = 0,
-                                Type = FirmaRueckmeldungTyp.IXVALIO,
+                                Type = FirmaRueckmeldungTyp.AAG,
                                 RueckmeldungFirmaMeldungenGKV = new List<FirmaMeldungGKV>(),
                                 Create = now,
                                 Change = now

@@ -28,7 +28,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
             string testIndicator = DConfiguration.SysSendExtraTestMessage ? ExtraTestIndicator.Accept : ExtraTestIndicator.NoTest;
             var request = new TransportRequestType
             {
-                version = SupportedVersionsType.Item34,
+                version = SupportedVersionsType.Item14,
                 profile = _profile,
                 TransportHeader = new TransportRequestHeaderType
                 {

@@ -29,7 +29,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
             string testIndicator = DConfiguration.SysSendExtraTestMessage ? ExtraTestIndicator.Receive : ExtraTestIndicator.NoTest;
             var req = new TransportRequestType
             {
-                version = SupportedVersionsType.Item34,
+                version = SupportedVersionsType.Item14,
                 profile = _profile,
                 TransportHeader = new TransportRequestHeaderType
                 {
@@ -73,7 +73,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
             var infosByProcedure = transmissionInfos.Select(x =>
             {
                 var helper = new ExtraInformationHelper(Handler.Session, x.Transmission);
-                var sendInfos = helper.GetInformationsForStep(EveExtraInformationStep.ExtraSend).OrderByDescending(y => y.SendTimestamp).ToList();
+                var sendInfos = helper.GetInformationsForStep(EveExtraInformationStep.DataSupliyingSucceeded).OrderByDescending(y => y.SendTimestamp).ToList();
                 return new { x.Transmission.GetFile().Verfahren, ResponseIds = sendInfos.Select(y => long.Parse(y.SendMessageTransferResponseId)).ToList() };
             }).GroupBy(x => x.Verfahren).ToList();
 

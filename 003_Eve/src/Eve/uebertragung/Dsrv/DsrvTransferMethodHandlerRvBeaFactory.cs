@@ -12,7 +12,7 @@ namespace Eve.Uebertragung.Dsrv
         /// <inheritdoc/>
         public bool CanHandle(EveUebertragungsVerfahren method)
         {
-            return method == EveUebertragungsVerfahren.rvBEA;
+            return method == EveUebertragungsVerfahren.ExtraRvBea;
         }
 
         /// <inheritdoc/>

@@ -16,7 +16,7 @@ namespace Eve.Uebertragung.Dsrv
         {
             var transportPlugins = new List<object>();
 
-            transportPlugins.Add(new ContactsType() {version = ContactsTypeVersion.Item1, versionSpecified = true, SenderContact = new[] { new ContactType() {Endpoint = new[] { new EndpointType() { type = EndpointTypeType.email, Value = absender.Email } } } } });
+            transportPlugins.Add(new ContactsType() {version = ContactsTypeVersion.Item1, versionSpecified = true, SenderContact = new[] { new ContactType() {Endpoint = new[] { new EndpointType() { type = EndpointTypeType.Email, Value = absender.Email } } } } });
 
             return transportPlugins;
         }

@@ -99,7 +99,7 @@ namespace Eve.MeldeDaten
 					mitglied.GueltigAb = meldung.MNRGVON.ToDateTimeUnspecified();
 					mitglied.GueltigBis = meldung.MNRGBIS.ToDateTimeUnspecified();
 
-					if (mitglied.Status == UVMessageStatus.WarteAufSatzart14)
+					if (mitglied.Status == UVMessageStatus.Sent)
 					{
 						mitglied.Status = UVMessageStatus.RückmeldungVorhanden;
 						mitglied.VorgangsId = vorgangsId;

@@ -39,7 +39,7 @@ namespace QUANEDEX.Olump.ConfigPage
         /// <summary>
         /// Zertifikate im Windows-Zertifikatsspeicher.
         /// </summary>
-        private const CertStoreEntryType CertTypeStore = CertStoreEntryType.WindowsZertifikatsspeicher;
+        private const CertStoreEntryType CertTypeStore = CertStoreEntryType.Elster;
 
         private EricZertifikatsspeicher _smartCard;
         private MainWindow _mainWindow;
@@ -164,7 +164,7 @@ namespace QUANEDEX.Olump.ConfigPage
         {
             authMode = authMode ?? (ElsterAuthBasic.IsChecked == true ? ElsterAuthenticationMode.Basic :
                 (ElsterAuthPlus.IsChecked == true ? ElsterAuthenticationMode.Plus :
-                ElsterAuthenticationMode.Off));
+                ElsterAuthenticationMode.None));
 
             // die Variante ohne Stick
             if (authMode == ElsterAuthenticationMode.Basic)
@@ -174,7 +174,7 @@ namespace QUANEDEX.Olump.ConfigPage
                     if (string.IsNullOrEmpty(absender?.Betriebsnummer))
                         throw new CertStoreException("Betriebsnummer ist nicht gesetzt.");
 
-                    var cert = CertStoreDatabase.LoadCert(absender, CertStoreEntryType.WindowsZertifikatsspeicher, EveCertStoreStatus.Gueltig);
+                    var cert = CertStoreDatabase.LoadCert(absender, CertStoreEntryType.Elster, EveCertStoreStatus.Valid);
                     if (cert != null)
                     {
                         try
@@ -480,15 +480,15 @@ namespace QUANEDEX.Olump.ConfigPage
                 // Alte Einträge für diesen Mandanten auf "Ungültig" setzen.
                 dba.Session.Query<EveCertStore>()
                     .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertTypeStore))
-                    .Where(x => x.Status == EveCertStoreStatus.Gueltig)
+                    .Where(x => x.Status == EveCertStoreStatus.Valid)
                     .Where(x => x.Absender == mandant.Absender)
                     .ToList().ForEach(x =>
                     {
-                        x.Status = EveCertStoreStatus.Ungueltig;
+                        x.Status = EveCertStoreStatus.Cancelled;
                         dba.Session.Update(x);
                     });
 
-                var cert = CertStoreDatabase.CreateCert(sender, CertTypeStore, EveCertStoreStatus.Gueltig);
+                var cert = CertStoreDatabase.CreateCert(sender, CertTypeStore, EveCertStoreStatus.Valid);
                 CertStoreDatabase.SaveP12(cert, blob, null, pdlg.DecryptedPassword);
 
                 dba.Transaction.Commit();

@@ -70,7 +70,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201701
         /// <summary>
         /// The Verfahrenskürzel used to look up the client number
         /// </summary>
-        public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.DSME;
+        public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.DUA;
 
         private Record.Dsme0301 DsmeData { get; set; }
 

@@ -39,7 +39,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201801
 
 		public bool IsDsme => false;
 
-		public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.SvBna;
+		public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.BNA;
 
 		private void SetBlocks()
 		{

@@ -48,7 +48,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201801
 		public bool IsDsme => this.DsmeData != null;
 
 		public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel =>
-			Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.SvDeuev;
+			Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.DUA;
 
 		private Dsme04 DsmeData { get; set; }
 

@@ -80,7 +80,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201601
         IsDsme ? DsmeData.BetriebsNrKrankenkasseBeschaeftigter : DsbdData.BetriebsNrVersorgEinrichtBeschaeft;
 
     public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel =>
-      EveMeldeDatenVerfahrensKuerzel.DSMEBDME;
+      EveMeldeDatenVerfahrensKuerzel.DUA;
 
     public int Abgabegrund => IsDsme ? DsmeData.Abgabegrund : DsbdData.Abgabegrund;
 

@@ -96,7 +96,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201701
 
     public bool IsDsme => false;
 
-    public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.UVUV00;
+    public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => EveMeldeDatenVerfahrensKuerzel.UV;
 
     private bool IsData { get; set; }
 

@@ -309,7 +309,7 @@ namespace QUANEDEX.Olump.DataViews
         private void Receive(EveDataCommandReceive cmd)
         {
             EveMeldeDaten snt = (EveMeldeDaten)cmd.DataItem;
-            if (snt.DatenSendung.VersandStatus != EveVersandStatus.Elster_ListeVorhanden) { return; }
+            if (snt.DatenSendung.VersandStatus != EveVersandStatus.Gesendet) { return; }
 
             EveDataViewAll.ValidateItsgCert(snt);
             App.Eve.EveSvSend(snt.DatenSendung.EveDatenSendungId);
@@ -321,7 +321,7 @@ namespace QUANEDEX.Olump.DataViews
             {
                 EveMeldeDaten snt = (EveMeldeDaten)cmd.DataItem;
 
-                if (snt.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA_A1)
+                if (snt.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.A1)
                 {
                     PrintA1a(cmd.Report, snt, cmd);
                 }
@@ -418,7 +418,7 @@ namespace QUANEDEX.Olump.DataViews
             info.Blocks.Add(new Paragraph(new Run(cnfTitle)));
 
             var sel = cmd.DataItems.OfType<EveMeldeDaten>().ToList();
-            var onlyReceivedSelected = sel.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Elster_ListeVorhanden).Count() == 0;
+            var onlyReceivedSelected = sel.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count() == 0;
             cmd.QueryMessage = qry;
             cmd.CanReceive = Capabilities.CanReceive && !onlyReceivedSelected && sel.Count != 0;
             cmd.InfoText = info;
@@ -479,7 +479,7 @@ namespace QUANEDEX.Olump.DataViews
                 {
                     if (!IsOutgoing(dataViewFilter))
                     {
-                        qry = qry.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Elster_ListeVorhanden);
+                        qry = qry.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet);
                     }
                     qry = dataViewFilter.FilterData(dataViewFilter, qry, updateCaptionOnly);
                     count = qry.Count();
@@ -495,7 +495,7 @@ namespace QUANEDEX.Olump.DataViews
 
                     if (!IsOutgoing(dataViewFilter))
                     {
-                        count = data.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Elster_ListeVorhanden).Count();
+                        count = data.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count();
                     }
 
                 }
@@ -682,7 +682,7 @@ namespace QUANEDEX.Olump.DataViews
 
         public bool CanHandle(EveMeldeDatenVerfahrensKuerzel verfahren, bool deepSearch)
         {
-            return verfahren == EveMeldeDatenVerfahrensKuerzel.RvBEA_A1;
+            return verfahren == EveMeldeDatenVerfahrensKuerzel.A1;
         }
 
         public EveDataViewOutlookGroupBehaviour GetOutlookGroupBehaviour(bool inFirstTab, EveDataViewGroupFilter filter)

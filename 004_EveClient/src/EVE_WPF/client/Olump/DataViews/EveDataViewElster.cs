@@ -309,22 +309,22 @@ namespace QUANEDEX.Olump.DataViews
 
         static IQueryable<EveMeldeDaten> LoadDataOutgoingLsta(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSTA && (x.DatenSendung.VersandStatus == EveVersandStatus.Valid || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && (x.DatenSendung.VersandStatus == EveVersandStatus.Valid || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
         }
 
         static IQueryable<EveMeldeDaten> LoadDataOutgoingLstb(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LOHN && (x.DatenSendung.VersandStatus == EveVersandStatus.Valid || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && (x.DatenSendung.VersandStatus == EveVersandStatus.Valid || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
         }
 
         static IQueryable<EveMeldeDaten> LoadDataSentLsta(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSTA && x.DatenSendung.VersandStatus != EveVersandStatus.Valid && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefined);
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && x.DatenSendung.VersandStatus != EveVersandStatus.Valid && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
         }
 
         static IQueryable<EveMeldeDaten> LoadDataSentLstb(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            query = query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LOHN && x.DatenSendung.VersandStatus != EveVersandStatus.Valid && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefined);
+            query = query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && x.DatenSendung.VersandStatus != EveVersandStatus.Valid && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
 
             if (!rowCount)
                 query = query.Fetch(x => x.DatenSendung)
@@ -335,12 +335,12 @@ namespace QUANEDEX.Olump.DataViews
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsLsta(IQueryable<EveMessageProtocol> query, Boolean rowCount)
         {
-            return query.Where(x => x.Method == EveMeldeDatenVerfahrensKuerzel.LSTA);
+            return query.Where(x => x.Method == EveMeldeDatenVerfahrensKuerzel.LSA);
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsLstb(IQueryable<EveMessageProtocol> query, Boolean rowCount)
         {
-            return query.Where(x => x.Method == EveMeldeDatenVerfahrensKuerzel.LOHN);
+            return query.Where(x => x.Method == EveMeldeDatenVerfahrensKuerzel.LSB);
 
         }
 
@@ -464,7 +464,7 @@ namespace QUANEDEX.Olump.DataViews
             if (!IsProtocol(ActiveFilter))
             {
                 var data = (EveMeldeDaten)cmd.DataItem;
-                if (data.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSTA)
+                if (data.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA)
                 {
                     PrintLsta(cmd.Report, data, cmd);
                 }
@@ -491,7 +491,7 @@ namespace QUANEDEX.Olump.DataViews
             var transferData = session.Query<EveUebertragungElster>().Where(x => x.DatenSendung.EveDatenSendungId == meldeDaten.DatenSendung.EveDatenSendungId).OrderByDescending(x => x.Timestamp).FirstOrDefault();
             session.Refresh(meldeDaten);
             transferProperties.GenericElsterInfo = new GenericElsterInfo { Dateinummer = meldeDaten.DateiNummer, Sendedatum = (transferData == null) ? null : (DateTime?)transferData.Timestamp };
-            transferProperties.IsPreview = (meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.Submitted && meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.AcknowledgedPositiveNoError && meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.AcknowledgedPositiveWithError);
+            transferProperties.IsPreview = (meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.Gesendet && meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.Erfolgreich && meldeDaten.DatenSendung.VersandStatus != EveVersandStatus.VersendetRueckmeldungTeilweiseAbgewiesen);
             transferProperties.TransferTicket = meldeDaten.DatenSendung.UebertragungenElster.OrderByDescending(x => x.Timestamp).FirstOrDefault(x => x.RecordIndex == 0)?.TransferTicket;
             transferProperties.SendDate = meldeDaten.DatenSendung.UebertragungenElster.OrderByDescending(x => x.Timestamp).FirstOrDefault(x => x.RecordIndex == 0)?.Timestamp;
             transferProperties.FileData = meldeDaten.Daten;
@@ -1069,8 +1069,8 @@ namespace QUANEDEX.Olump.DataViews
                 cmd.InfoText = flowDocument;
             }
 
-            var hasOtherMethods = cmd.DataItems.OfType<EveMeldeDaten>().Where(x => x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.LOHN).Count() > 0;
-            var hasUnconfirmedLstb = cmd.DataItems.OfType<EveMeldeDaten>().Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LOHN && x.DatenSendung.VersandStatus != EveVersandStatus.AcknowledgedPositiveNoError).Count() > 0;
+            var hasOtherMethods = cmd.DataItems.OfType<EveMeldeDaten>().Where(x => x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.LSB).Count() > 0;
+            var hasUnconfirmedLstb = cmd.DataItems.OfType<EveMeldeDaten>().Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && x.DatenSendung.VersandStatus != EveVersandStatus.Erfolgreich).Count() > 0;
 
             cmd.CanDelete = (Capabilities.CanDelete && cmd.IsOutgoing) || (!hasOtherMethods && !hasUnconfirmedLstb);
         }
@@ -1523,8 +1523,8 @@ namespace QUANEDEX.Olump.DataViews
 
         public Boolean CanHandle(EveMeldeDatenVerfahrensKuerzel verfahren, Boolean deepSearch)
         {
-            return verfahren == EveMeldeDatenVerfahrensKuerzel.LSTA ||
-                   verfahren == EveMeldeDatenVerfahrensKuerzel.LOHN;
+            return verfahren == EveMeldeDatenVerfahrensKuerzel.LSA ||
+                   verfahren == EveMeldeDatenVerfahrensKuerzel.LSB;
         }
 
         public EveDataViewOutlookGroupBehaviour GetOutlookGroupBehaviour(Boolean inFirstTab, EveDataViewGroupFilter filter)

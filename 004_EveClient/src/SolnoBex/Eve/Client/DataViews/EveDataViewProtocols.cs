@@ -278,7 +278,7 @@ namespace QUANEDEX.Olump.DataViews
             IQueryable<EveMessageProtocol> query,
             bool rowCount)
         {
-            return query.Where(x => x.Method == EveMeldeDatenVerfahrensKuerzel.LStA_Jahresmeldung || x.Method == EveMeldeDatenVerfahrensKuerzel.AStA_Hauptdatensatz);
+            return query.Where(x => x.Method == EveMeldeDatenVerfahrensKuerzel.LSB || x.Method == EveMeldeDatenVerfahrensKuerzel.LSA);
         }
 
         private IQueryable<EveSvnr> LoadDataProtocolsSocialSecurityNumber(

@@ -73,7 +73,7 @@ namespace Eve.Uebertragung.Gkv.Messages
 
             var transportFile = new E.TransportRequestType
             {
-                version = E.SupportedVersionsType.Item4_1,
+                version = E.SupportedVersionsType.Item14,
                 profile = ExtraStandard.GkvKomServer.ExtraProfile.DeuevGkv14,
 
                 TransportHeader = new E.TransportRequestHeaderType()
@@ -191,7 +191,7 @@ namespace Eve.Uebertragung.Gkv.Messages
                         {
                             property = ExtraPropertyName.ReceiverID,
                             type = E.XSDPrefixedTypeCodes1.@string,
-                            ItemsElementName = new E.ItemsChoiceType4[] { E.ItemsChoiceType4.Operand },
+                            ItemsElementName = new E.ItemsChoiceType4[] { E.ItemsChoiceType4.eq },
                             Items = new object[] { new E.OperandType() { Value = rpInfo.ReceiverId } }
                         },
 
@@ -199,7 +199,7 @@ namespace Eve.Uebertragung.Gkv.Messages
                         {
                             property = ExtraPropertyName.Procedure,
                             type = E.XSDPrefixedTypeCodes1.@string,
-                            ItemsElementName = new E.ItemsChoiceType4[] { E.ItemsChoiceType4.Operand },
+                            ItemsElementName = new E.ItemsChoiceType4[] { E.ItemsChoiceType4.eq },
                             Items = new object[] { new E.OperandType() { Value = rpInfo.Procedure } }
                         }
                     }

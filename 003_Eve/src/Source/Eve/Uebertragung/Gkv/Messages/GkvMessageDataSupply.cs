@@ -196,7 +196,7 @@ namespace Eve.Uebertragung.Gkv.Messages
         {
             var transportFile = new E.TransportRequestType
             {
-                version = E.SupportedVersionsType.Item4_1,
+                version = E.SupportedVersionsType.Item14,
                 profile = ExtraStandard.GkvKomServer.ExtraProfile.DeuevGkv14,
 
                 TransportHeader = new E.TransportRequestHeaderType()

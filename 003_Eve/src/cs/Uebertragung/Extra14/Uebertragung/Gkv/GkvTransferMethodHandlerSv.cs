@@ -23,10 +23,10 @@ namespace Eve.Uebertragung.Gkv
     public class GkvTransferMethodHandlerSv : GkvTransferMethodHandler
     {
         public GkvTransferMethodHandlerSv(EveMain app, ISession session)
-            : base(app, session, EveUebertragungsVerfahren.KOMHttp)
+            : base(app, session, EveUebertragungsVerfahren.ExtraGkv)
         {
-            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.DSRV, ProcessSAG);
-            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.DSRAV, ProcessIXVALIO);
+            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.SAG, ProcessSAG);
+            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.SvSofortmeldungRueckmeldung, ProcessIXVALIO);
             MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.DBBM, ProcessDefault);
         }
 

@@ -29,7 +29,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201601
 
         public bool IsDsme { get { return false; } }
 
-        public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel { get { return EveMeldeDatenVerfahrensKuerzel.Beitragsnachweis; } }
+        public EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel { get { return EveMeldeDatenVerfahrensKuerzel.BNA; } }
 
         public string Kennung { get { return this.BwData.Kennung; } }
 

@@ -160,14 +160,14 @@ namespace Eve.Uebertragung.Gkv.Messages
 
             var serializedQuery = ExtraStandard.ExtraUtilities.Serialize(req);
 
-            GkvExtraValidator validator = new GkvExtraValidator(ExtraMessageType.Quittung, ExtraTransportDirection.To);
+            GkvExtraValidator validator = new GkvExtraValidator(ExtraMessageType.Quittung, ExtraTransportDirection.Request);
             validator.Validate(serializedQuery);
 
             var request = CreateFile(mandant.Absender, serializedQuery);
 
             var serialized = ExtraStandard.ExtraUtilities.Serialize(request);
 
-            var secondaryValidator = new GkvExtraValidator(ExtraMessageType.DeliveryContainer, ExtraTransportDirection.To);
+            var secondaryValidator = new GkvExtraValidator(ExtraMessageType.DeliveryContainer, ExtraTransportDirection.Request);
             secondaryValidator.Validate(serialized);
 
             return new DataRequestInfo(mandant, request, serialized, serializedQuery);

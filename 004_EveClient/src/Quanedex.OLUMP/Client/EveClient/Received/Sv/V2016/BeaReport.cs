@@ -35,7 +35,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201601
 
         public bool IsDsme { get { return false; } }
 
-        public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel { get { return Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.Beitragsabruf; } }
+        public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel { get { return Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.BEA; } }
 
         /// <summary>
         /// Sind Daten vorhanden?

@@ -32,7 +32,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201701
 		}
 		
 		public bool IsDsme => false;
-		public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.Beitragserhebung;
+		public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.BEA;
 		private bool IsData { get; set; }
 		private void SetBlocks()
 		{

@@ -34,7 +34,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201701
 
 		public bool IsDsme => false;
 
-		public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.Beitragsnachweis;
+		public Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel VerfahrensKuerzel => Quanedex.Entities.EveMeldeDatenVerfahrensKuerzel.BNA;
 
 		private void SetBlocks()
 		{
