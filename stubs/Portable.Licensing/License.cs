@@ -23,8 +23,6 @@ namespace Portable.Licensing
             Type = ParseOr(Text("Type"), LicenseType.Trial, s => (LicenseType)Enum.Parse(typeof(LicenseType), s, true), "Type");
             Quantity = ParseOr(Text("Quantity"), 0, s => int.Parse(s, NumberStyles.Integer, CultureInfo.InvariantCulture), "Quantity");
             Expiration = ParseOr(Text("Expiration"), DateTime.MaxValue, ParseDate, "Expiration");
-            var customer = Child("Customer");
-            Customer = new Customer((string)customer?.Element("Name"), (string)customer?.Element("Email"));
             ProductFeatures = new LicenseAttributes(Child("ProductFeatures"), "Feature");
             AdditionalAttributes = new LicenseAttributes(Child("LicenseAttributes"), "Attribute");
         }
@@ -33,7 +31,6 @@ namespace Portable.Licensing
         public LicenseType Type { get; }
         public int Quantity { get; }
         public DateTime Expiration { get; }
-        public Customer Customer { get; }
         public LicenseAttributes ProductFeatures { get; }
         public LicenseAttributes AdditionalAttributes { get; }
         public string Signature => Text("Signature");

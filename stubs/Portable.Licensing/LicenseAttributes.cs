@@ -1,4 +1,4 @@
-// Stand-in for Portable.Licensing's LicenseType, Customer and LicenseAttributes (the name/value lists of a licence).
+// Stand-in for Portable.Licensing's LicenseType and LicenseAttributes (the name/value lists of a licence).
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -9,18 +9,6 @@ namespace Portable.Licensing
     {
         Trial,
         Standard,
-    }
-
-    public sealed class Customer
-    {
-        internal Customer(string name, string email)
-        {
-            Name = name;
-            Email = email;
-        }
-
-        public string Name { get; }
-        public string Email { get; }
     }
 
     /// <summary>Read-only view of a licence element's children of the form &lt;Item name="key"&gt;value&lt;/Item&gt;.</summary>

@@ -6,9 +6,5 @@ namespace Quanedex.Elster.Eric
     /// </summary>
     public class ErfolgTyp
     {
-        /// <summary>
-        /// Die Nutzdatentickets der erfolgreich bearbeiteten Nutzdatenblöcke.
-        /// </summary>
-        public string[] Telenummer { get; set; }
     }
 }

@@ -150,20 +150,12 @@ namespace Quanedex.Elster.Eric
         /// <summary>
         /// Erstellt das Ergebnis der Bearbeitung: bei fehlerfreier Prüfung mit dem Erfolg vor den Hinweisen.
         /// </summary>
-        public static EricBearbeiteVorgang Ergebnis(XDocument xml, List<object> eintraege)
+        public static EricBearbeiteVorgang Ergebnis(List<object> eintraege)
         {
             if (eintraege.OfType<FehlerRegelpruefungTyp>().Any())
                 return new EricBearbeiteVorgang(eintraege.ToArray());
 
-            var ns = Eric.ElsterNamespace;
-            var erfolg = new ErfolgTyp
-            {
-                Telenummer = xml.Root.Elements(ns + "DatenTeil").Elements(ns + "Nutzdatenblock")
-                    .Elements(ns + "NutzdatenHeader").Elements(ns + "NutzdatenTicket")
-                    .Select(x => x.Value)
-                    .ToArray()
-            };
-            return new EricBearbeiteVorgang(new object[] { erfolg }.Concat(eintraege).ToArray());
+            return new EricBearbeiteVorgang(new object[] { new ErfolgTyp() }.Concat(eintraege).ToArray());
         }
 
         /// <summary>

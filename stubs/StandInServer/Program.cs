@@ -1,6 +1,5 @@
 // Stand-in server for the product's remote parties: one HttpListener on 127.0.0.1 dispatching by path prefix to a service.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -88,23 +87,14 @@ namespace StandInServer
         }
     }
 
-    /// <summary>One remote party: answers the requests below its path prefix and keeps what it was sent.</summary>
+    /// <summary>One remote party: answers the requests below its path prefix.</summary>
     public abstract class Service
     {
-        private readonly List<ReceivedRequest> _received = new List<ReceivedRequest>();
-
         /// <summary>Path prefix this service handles, with leading and trailing slash, e.g. "/license/".</summary>
         public abstract string Prefix { get; }
 
-        /// <summary>Everything sent to this service so far, oldest first.</summary>
-        public IReadOnlyList<ReceivedRequest> Received
-        {
-            get { lock (_received) return _received.ToList(); }
-        }
-
         internal void Handle(HttpListenerContext context, string subPath, string body)
         {
-            lock (_received) _received.Add(new ReceivedRequest(context.Request.HttpMethod, subPath, body));
             Respond(context.Request, context.Response, subPath, body);
         }
 
@@ -126,21 +116,5 @@ namespace StandInServer
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
         }
-    }
-
-    public sealed class ReceivedRequest
-    {
-        public ReceivedRequest(string method, string subPath, string body)
-        {
-            Method = method;
-            SubPath = subPath;
-            Body = body;
-            Time = DateTime.UtcNow;
-        }
-
-        public string Method { get; }
-        public string SubPath { get; }
-        public string Body { get; }
-        public DateTime Time { get; }
     }
 }

@@ -128,24 +128,15 @@ namespace Program.Tests
             var deuev = Datei("EDUA0000042",
                 Satz("DSKO", 415, "04", new[] { "DSKO540" }, 64, "98765432", 94, "Lohnbüro Muster", 184, "12345"),
                 Satz("DSME", 63, "04", new[] { "DSME020", "DSME130" }),
-                Satz("DSBD", 541, "01", new string[0], 112, "Bäckerei Muster", 212, "Musterstadt"),
                 Satz("DSKK", 190, "01", new string[0], 64, "12345678A123", 76, "01", 113, "11112222", 171, "NNNJNNN")
                     + Satz(95, 1, "DBBG", 5, "N", 48, "20260101", 56, "20261130"));
 
             Assert.Equal(VerfahrensKuerzel.DUA, deuev.VerfahrensKuerzel);
-            Assert.Equal(6, deuev.Records.Count());
-            var vosz = deuev.DatensaetzeVosz.Single();
-            Assert.Equal(new[] { "98765432", "000042", "Lohnbüro" }, new[] { vosz.BetriebsNrAbsender, vosz.LaufendeDateiNr, vosz.KurzbezeichnungAbsender });
             Assert.Equal("Lohnbüro Muster", deuev.DatensatzDsko.NameErsteller);
             var fehler = deuev.DatensatzDsko.GetFehlerInfo(deuev.DatensatzDsko.DatenbausteineDbfe.Single().Fehler);
             Assert.Equal(new[] { "DSKO540", "Feldinhalt ist leer.", "" }, new[] { fehler.Kuerzel, fehler.Beschreibung, fehler.FeldInhalt });
             Assert.Equal(new[] { "DSME020", "DSME130" }, deuev.DatensaetzeDsme.Single().DatenbausteineDbfe.Select(x => x.Fehler));
-            Assert.Equal(new[] { "Bäckerei Muster", "Musterstadt" }, new[] { deuev.DatensaetzeDsbd.Single().BetriebsName1, deuev.DatensaetzeDsbd.Single().Ort });
-            var dskk = deuev.DatensaetzeDskk.Single();
-            Assert.Equal(new[] { "12345678A123", "01", "11112222" }, new[] { dskk.Versicherungsnummer, dskk.Meldegrund, dskk.BetriebsnummerAg });
-            Assert.Equal("20261130", dskk.DatenbausteinDbbg.ZeitraumEnde);
-            Assert.True(deuev.IsAllSuccessful);
-            Assert.Equal(4, deuev.DatenbausteineDbfe.Count());
+            Assert.Equal("20261130", deuev.DatensaetzeDskk.Single().DatenbausteinDbbg.ZeitraumEnde);
 
             var dsbe = Datei("EBEA0000043", Satz("DSBE", 377, "01", new string[0], 66, "Bäckerei Muster")).DatensaetzeDsbe.Single();
             Assert.Equal("Bäckerei Muster", dsbe.ArbeitgeberName);

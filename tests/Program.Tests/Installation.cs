@@ -93,11 +93,11 @@ namespace Program.Tests
         {
             using (var key = Registry.LocalMachine.CreateSubKey(InstallKey))
             {
+                key.DeleteSubKeyTree("Proxy", false);
+                key.DeleteSubKeyTree("Ocx", false);
+                key.DeleteValue("LicenseServerUrl", false);
                 for (var i = 0; i < Names.Length; i++)
                 {
-                    key.DeleteSubKeyTree("Proxy", false);
-                    key.DeleteSubKeyTree("Ocx", false);
-                    key.DeleteValue("LicenseServerUrl", false);
                     if (_saved[i] == null)
                     {
                         key.DeleteValue(Names[i], false);

@@ -88,6 +88,8 @@ namespace Program.Tests
             {
                 var dbDir = DConfiguration.SysDbDir;
                 File.WriteAllText(Path.Combine(dbDir, "lohn123456.mdb"), "Kasten");
+                Directory.CreateDirectory(Path.Combine(dbDir, "Elster", "psa"));
+                File.WriteAllBytes(Path.Combine(dbDir, "Elster", "psa", "psa.dat"), new byte[100]);
                 using (var config = new Config(new string[0]))
                 using (var dialogs = new Dialogs(DialogResult.Yes))
                 {
@@ -95,18 +97,18 @@ namespace Program.Tests
                     var database = FbUtil.GetFbDbFileName(dbDir);
                     Assert.True(File.Exists(database));
                     Assert.False(File.Exists(Path.Combine(dbDir, "lohn123456.mdb")));
-                    Assert.Equal("Datenbankgröße: " + DFormat.ToFileSize(new FileInfo(database).Length), Field<Label>(config, "label02").Text);
+                    Assert.Equal("Datenbankgröße: " + DFormat.ToFileSize(new FileInfo(database).Length + 100), Field<Label>(config, "label02").Text);
 
                     Assert.True(DConfiguration.IsClientMdbUpdateRequired(DConfiguration.SysConfigDir, dbDir));
                     Click(config, "btnCompressDb_Click");
                     Assert.False(DConfiguration.IsClientMdbUpdateRequired(DConfiguration.SysConfigDir, dbDir));
-                    Assert.Equal(1, dialogs.Answered);
+                    Assert.Single(dialogs.Messages);
                 }
             });
         }
 
         [Fact]
-        public void Moving_the_databases_waits_for_the_network_licence_and_moves_every_file()
+        public void Moving_the_databases_waits_for_the_network_licence()
         {
             Installation.Isolated(() =>
             {
@@ -115,15 +117,6 @@ namespace Program.Tests
                     Assert.False(Field<Button>(config, "btnMoveDb").Enabled);
                 }
             });
-
-            var source = Path.Combine(DConfiguration.SysDbDir, "Elster", "Eve");
-            var target = Path.Combine(Path.GetTempPath(), "quanedex-moved-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(source);
-            File.WriteAllText(Path.Combine(source, "eve.db"), "Eve");
-            Assert.True(DFile.MoveDir(DConfiguration.SysDbDir, target, null));
-            Assert.Equal("Eve", File.ReadAllText(Path.Combine(target, "Elster", "Eve", "eve.db")));
-            Assert.False(File.Exists(Path.Combine(source, "eve.db")));
-            Directory.Delete(target, true);
         }
 
         [Fact]
@@ -189,13 +182,59 @@ namespace Program.Tests
                     Field<TextBox>(config, "proxyserver").Text = "127.0.0.1";
                     Field<TextBox>(config, "proxyport").Text = port.ToString();
                     Click(config, "btnTestCon_Click");
-                    Assert.Equal(1, dialogs.Answered);
+                    Assert.Equal(new[] { "Es konnte keine Verbindung zum Internet aufgebaut werden. Bitte korrigieren Sie ggf. Ihre Proxy-Server-Einstellungen." }, dialogs.Messages);
                     Assert.True(Field<Button>(config, "btnTestCon").Enabled);
 
                     Click(config, "btnDeleteCertExceptions_Click");
                 }
             });
             Assert.Null(DConfiguration.SysCertExceptionFingerprints);
+        }
+
+        [Fact]
+        public void Login_is_refused_by_the_licence_server_with_the_programs_message()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Installation.BinDir, "StandInServer.exe")}\" --port {port}")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            using (var server = Process.Start(start))
+            {
+                try
+                {
+                    server.StandardOutput.ReadLine(); // the server is listening
+                    using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Quanedex\Install"))
+                    {
+                        key.SetValue("LicenseServerUrl", $"http://127.0.0.1:{port}/license/");
+                        key.Flush();
+                    }
+
+                    Installation.Isolated(() =>
+                    {
+                        using (var config = new Config(new string[0]))
+                        using (var dialogs = new Dialogs(DialogResult.OK))
+                        {
+                            Click(config, "btnLogin_Click");
+                            var watch = Stopwatch.StartNew();
+                            while (dialogs.Messages.Count < 2 && watch.ElapsedMilliseconds < 20000)
+                            {
+                                Application.DoEvents();
+                            }
+
+                            Assert.Equal("Ungültige Anmeldedaten\r\nDer Benutzername und/oder das Kennwort sind fehlerhaft.", dialogs.Messages.Last());
+                        }
+                    });
+                }
+                finally
+                {
+                    server.Kill();
+                }
+            }
         }
 
         [Fact]

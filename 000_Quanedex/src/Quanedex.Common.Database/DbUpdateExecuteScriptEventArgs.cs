@@ -3,18 +3,15 @@ using System;
 namespace Quanedex.Common.Database
 {
     /// <summary>
-    /// Ein Schritt der Datenbank-Aktualisierung: seine Nummer und sein SQL-Skript.
+    /// Ein Schritt der Datenbank-Aktualisierung: seine Nummer.
     /// </summary>
     public class DbUpdateExecuteScriptEventArgs : EventArgs
     {
-        public DbUpdateExecuteScriptEventArgs(int version, string script)
+        public DbUpdateExecuteScriptEventArgs(int version)
         {
             Version = version;
-            Script = script;
         }
 
         public int Version { get; }
-
-        public string Script { get; }
     }
 }

@@ -29,7 +29,7 @@ namespace Quanedex.Common.DbUtil
         /// <summary>
         /// Die Skripte, die die Datenbank noch braucht; leer, wenn sie auf dem Stand ist.
         /// </summary>
-        public IReadOnlyList<string> GetScripts()
+        private IReadOnlyList<string> GetScripts()
         {
             var scripts = new List<string>();
             var update = new SchemaUpdate(_configuration);
@@ -47,7 +47,7 @@ namespace Quanedex.Common.DbUtil
             var scripts = GetScripts();
             for (var i = 0; i < scripts.Count; i++)
             {
-                var args = new DbUpdateExecuteScriptEventArgs(i + 1, scripts[i]);
+                var args = new DbUpdateExecuteScriptEventArgs(i + 1);
                 UpdateScriptProcessing?.Invoke(this, args);
                 using (var command = _session.Connection.CreateCommand())
                 {

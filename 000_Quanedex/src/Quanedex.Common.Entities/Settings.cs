@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 
 namespace Quanedex.Common.Entities
 {
@@ -62,28 +61,6 @@ namespace Quanedex.Common.Entities
 
                 return DConfiguration.ConvertToTargetType(TextValue, type);
             }
-        }
-
-        /// <summary>
-        /// Setzt den Wert und merkt sich seinen Typ.
-        /// </summary>
-        public virtual void SetValue(object value)
-        {
-            BinaryValue = value as byte[];
-            if (value == null)
-            {
-                ValueType = null;
-                TextValue = null;
-                return;
-            }
-
-            var type = value.GetType();
-            ValueType = type.Assembly == typeof(object).Assembly ? type.FullName : type.AssemblyQualifiedName;
-            TextValue = BinaryValue != null
-                ? null
-                : value is DateTime date
-                    ? date.ToString("o", CultureInfo.InvariantCulture)
-                    : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

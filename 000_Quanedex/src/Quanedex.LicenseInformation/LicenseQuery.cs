@@ -37,7 +37,7 @@ namespace Quanedex.LicenseInformation
         {
             return _licenses
                 .Where(x => x.ProductFeatures.Contains(moduleId))
-                .Select(x => new ModuleLicense(moduleId, x.ProductFeatures.Get(moduleId), x.Type == LicenseType.Trial, x.Expiration))
+                .Select(x => new ModuleLicense(x.ProductFeatures.Get(moduleId), x.Type == LicenseType.Trial, x.Expiration))
                 .OrderBy(x => x.IsEvaluation)
                 .FirstOrDefault();
         }

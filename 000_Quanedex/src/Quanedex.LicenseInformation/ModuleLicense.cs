@@ -7,15 +7,12 @@ namespace Quanedex.LicenseInformation
     /// </summary>
     public sealed class ModuleLicense
     {
-        public ModuleLicense(string moduleId, string value, bool isEvaluation, DateTime expiration)
+        public ModuleLicense(string value, bool isEvaluation, DateTime expiration)
         {
-            ModuleId = moduleId;
             Value = value;
             IsEvaluation = isEvaluation;
             Expiration = expiration;
         }
-
-        public string ModuleId { get; }
 
         public string Value { get; }
 

@@ -1,17 +1,9 @@
-using System;
-using System.Collections.Generic;
-
 namespace Quanedex.LicenseManager.Models
 {
     /// <summary>
-    /// Die Angaben einer Lizenz: Kennung, Ablauf und die freigeschalteten Module mit ihren Werten.
+    /// Die Angaben einer Lizenz.
     /// </summary>
     public class LicenseInfo
     {
-        public Guid Id { get; set; }
-
-        public DateTime Expiration { get; set; }
-
-        public IDictionary<string, string> Modules { get; set; } = new Dictionary<string, string>();
     }
 }

@@ -15,7 +15,6 @@ namespace Quanedex.Elster.Eric.Bearbeitung
 
         internal EricBearbeitung(string datenartVersion)
         {
-            DatenartVersion = datenartVersion;
             switch (datenartVersion)
             {
                 case "ElsterLohn":
@@ -40,11 +39,6 @@ namespace Quanedex.Elster.Eric.Bearbeitung
                     break;
             }
         }
-
-        /// <summary>
-        /// Datenart und Version der Bearbeitung.
-        /// </summary>
-        public string DatenartVersion { get; }
 
         /// <summary>
         /// Verfahren im TransferHeader.

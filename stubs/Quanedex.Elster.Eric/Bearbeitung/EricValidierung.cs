@@ -26,7 +26,7 @@ namespace Quanedex.Elster.Eric.Bearbeitung
         {
             _bearbeitung.PruefeAktiv();
             var eintraege = Regelpruefung.Pruefe(_xml, _bearbeitung);
-            return Regelpruefung.Ergebnis(_xml, eintraege);
+            return Regelpruefung.Ergebnis(eintraege);
         }
     }
 }

@@ -44,10 +44,10 @@ namespace Quanedex.Elster.Eric.Bearbeitung
             }
 
             if (eintraege.OfType<FehlerRegelpruefungTyp>().Any())
-                return new ErgebnisVersand(Regelpruefung.Ergebnis(_xml, eintraege), null);
+                return new ErgebnisVersand(Regelpruefung.Ergebnis(eintraege), null);
 
             var antwort = new Annahmestelle().Empfange(_xml, _bearbeitung);
-            return new ErgebnisVersand(Regelpruefung.Ergebnis(_xml, eintraege), antwort);
+            return new ErgebnisVersand(Regelpruefung.Ergebnis(eintraege), antwort);
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Reflection;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
-    using Exception = System.Exception;
     public class DatenbausteinDbgb : IDatenbaustein
     {
         private static readonly ILog Log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);

@@ -6,7 +6,6 @@ using log4net;
 
 namespace Eve.MeldeDaten.Archivdruck
 {
-    using Exception = System.Exception;
     public class DatenbausteinDbgz : IDatenbaustein
     {
         private static readonly ILog Log = LogManager.GetLogger(EveMain.LogRepositoryName, MethodBase.GetCurrentMethod().DeclaringType);
