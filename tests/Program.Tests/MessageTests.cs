@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Eve;
 using Eve.MeldeDaten;
+using Eve.Uebertragung;
 using NodaTime;
 using Quanedex.Entities;
 using SocialInsurance.Germany.Messages.Pocos;
@@ -164,6 +165,29 @@ namespace Program.Tests
                 + "<Empfaengernummer>66667777</Empfaengernummer><Datum_Erstellung>2026-12-10</Datum_Erstellung></Vorlaufsatz></A101>";
             var xmlInfo = Assert.IsType<XmlPayloadInfo>(EveFileInfo.FromBytes(Encoding.UTF8.GetBytes(xml), xmlName));
             Assert.Equal((EveMeldeDatenVerfahrensKuerzel.A101, "98765432"), (xmlInfo.Verfahren, xmlInfo.AbsenderBetriebsnummer));
+        }
+
+        [Fact]
+        public void The_eXTra_procedure_of_each_file_and_the_status_text_are_the_one_name_of_their_value()
+        {
+            var a1 = "<A101><Vorlaufsatz><Absendernummer>98765432</Absendernummer><Empfaengernummer>66667777</Empfaengernummer>"
+                + "<Datum_Erstellung>2026-12-10</Datum_Erstellung></Vorlaufsatz></A101>";
+            var files = new (EveFileInfo File, string Procedure)[]
+            {
+                (MessageInfo.Create(Read(Deuev()), "EDUA0000042"), "DEUEV"),
+                (MessageInfo.Create(Read(Datei("06", "BWNAC")), "EBNA0000042"), "BNA"),
+                (MessageInfo.Create(Read(Datei("01", "AAGER")), "EAAG0000042"), "AAG"),
+                (MessageInfo.Create(Read(Datei("01", "UVELN")), "EUVL0000042"), "UV"),
+                (new XmlPayloadInfo("EA1A0000042", Encoding.UTF8.GetBytes(a1), EveMeldeDatenVerfahrensKuerzel.A1), "A1"),
+            };
+            foreach (var (file, procedure) in files)
+            {
+                Assert.Equal(procedure, file.GetPackageProcedure());
+                Assert.Equal(new[] { procedure }, file.GetResponsePackageProcedures());
+            }
+
+            var created = new EveDatenSendung { VersandStatus = EveVersandStatus.Created };
+            Assert.Equal("Im Status Created ist keine erneute Bereitstellung möglich.", VersandSteuerung.UeberpruefeErneuteBereitstellung(created).Grund);
         }
 
         [Fact]
