@@ -15,6 +15,8 @@ namespace StandInServer
         private static readonly Service[] Services =
         {
             new LicenseService(),
+            new BackupStoreService(false),
+            new BackupStoreService(true),
         };
 
         public static int Main(string[] args)
@@ -104,7 +106,9 @@ namespace StandInServer
         internal static string ReadBody(HttpListenerRequest request)
         {
             if (!request.HasEntityBody) return "";
-            using (var reader = new StreamReader(request.InputStream, request.ContentEncoding ?? Encoding.UTF8))
+            // A body without a content type (a binary upload) is read as ISO-8859-1, which keeps each byte as one char.
+            var encoding = request.ContentType == null ? Encoding.GetEncoding(28591) : request.ContentEncoding ?? Encoding.UTF8;
+            using (var reader = new StreamReader(request.InputStream, encoding))
                 return reader.ReadToEnd();
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Microsoft.Win32;
 using Quanedex.Common;
 using Xunit;
@@ -52,6 +54,25 @@ namespace Program.Tests
         }
 
         /// <summary>
+        /// Starts the stand-in server on a free port of 127.0.0.1 and returns its process once it listens.
+        /// </summary>
+        public static Process StartStandInServer(out int port)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(BinDir, "StandInServer.exe")}\" --port {port}")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            });
+            Assert.StartsWith("listening", server.StandardOutput.ReadLine());
+            return server;
+        }
+
+        /// <summary>
         /// Runs an action in a new application domain: the Konfigurator registers WPF metadata once per domain, and
         /// a new domain reads the registry afresh.
         /// </summary>
@@ -96,6 +117,7 @@ namespace Program.Tests
                 key.DeleteSubKeyTree("Proxy", false);
                 key.DeleteSubKeyTree("Ocx", false);
                 key.DeleteValue("LicenseServerUrl", false);
+                key.DeleteValue("BackupServerUrl", false);
                 for (var i = 0; i < Names.Length; i++)
                 {
                     if (_saved[i] == null)

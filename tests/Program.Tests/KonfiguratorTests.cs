@@ -194,20 +194,10 @@ namespace Program.Tests
         [Fact]
         public void Login_is_refused_by_the_licence_server_with_the_programs_message()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            var port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Installation.BinDir, "StandInServer.exe")}\" --port {port}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            };
-            using (var server = Process.Start(start))
+            using (var server = Installation.StartStandInServer(out var port))
             {
                 try
                 {
-                    server.StandardOutput.ReadLine(); // the server is listening
                     using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Quanedex\Install"))
                     {
                         key.SetValue("LicenseServerUrl", $"http://127.0.0.1:{port}/license/");

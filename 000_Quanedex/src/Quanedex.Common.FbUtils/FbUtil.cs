@@ -14,6 +14,11 @@ namespace Quanedex.Common.FbUtils
         /// </summary>
         public static string ClientLibrary => Environment.OSVersion.Platform == PlatformID.Unix ? "libfbclient.so.2" : "fbclient.dll";
 
+        /// <summary>
+        /// Das Verzeichnis der Client-Bibliothek: neben dem Programm (unter Linux findet das System libfbclient.so.2 selbst).
+        /// </summary>
+        public static string FbClientDllDirectory => AppDomain.CurrentDomain.BaseDirectory;
+
         public static string GetFbDbFileName(string dbDir)
         {
             return Path.Combine(Environment.ExpandEnvironmentVariables(dbDir), "office.fdb");

@@ -48,6 +48,16 @@ namespace Quanedex.Common
 
         public static string SysDbUserPassword { get => Get("SysDbUserPassword", "masterkey"); set => Set("SysDbUserPassword", value); }
 
+        /// <summary>
+        /// Das Passwort, mit dem die Datensicherungen verschlüsselt werden (leer: unverschlüsselt).
+        /// </summary>
+        public static string SysDbPwd { get => Get("SysDbPwd", string.Empty); set => Set("SysDbPwd", value); }
+
+        /// <summary>
+        /// Das zuletzt für eine Datensicherung gewählte Verzeichnis.
+        /// </summary>
+        public static string SysBackupDir { get => Get("SysBackupDir", string.Empty); set => Set("SysBackupDir", value); }
+
         public static bool SysDbAllowLockedDbBackup { get => Get("SysDbAllowLockedDbBackup", false); set => Set("SysDbAllowLockedDbBackup", value); }
 
         public static bool SysDbOptimized { get => Get("SysDbOptimized", false); set => Set("SysDbOptimized", value); }
@@ -181,6 +191,12 @@ namespace Quanedex.Common
         /// Adresse des Lizenzservers (Registry-Wert LicenseServerUrl).
         /// </summary>
         public static string SysLicenseServerUrl => (string)Registry.GetValue(InstallKey, "LicenseServerUrl", null) ?? "https://license.example/api/license/";
+
+        /// <summary>
+        /// Adresse des Online-Datensicherungsdienstes (Registry-Wert BackupServerUrl); die Sicherungen liegen unter
+        /// <c>backup/</c>, die Uploads für den Support unter <c>support/</c>.
+        /// </summary>
+        public static string SysBackupServerUrl => (string)Registry.GetValue(InstallKey, "BackupServerUrl", null) ?? "https://storage.example/";
 
         public static DateTime? LicenseLastQuery { get => Get<DateTime?>("LicenseLastQuery", null); set => Set("LicenseLastQuery", value); }
 

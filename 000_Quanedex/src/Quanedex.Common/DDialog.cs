@@ -34,6 +34,24 @@ namespace Quanedex.Common
 
         public static bool MsgYesNo(string text) => Show(text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
 
+        /// <summary>
+        /// Fragt einen Text von höchstens <paramref name="maxLength"/> Zeichen ab; Abbrechen ergibt null.
+        /// </summary>
+        public static string InputBox(string text, int maxLength)
+        {
+            using (var form = new Form { Text = DOffice.Product, ClientSize = new Size(400, 120) })
+            {
+                SetLayout(form, true, false);
+                var input = new TextBox { MaxLength = maxLength, Bounds = new Rectangle(12, 50, 376, 22) };
+                var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(212, 84, 85, 26) };
+                var cancel = new Button { Text = "Abbrechen", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(303, 84, 85, 26) };
+                form.Controls.AddRange(new Control[] { new Label { Text = text, Bounds = new Rectangle(12, 8, 376, 38) }, input, ok, cancel });
+                form.AcceptButton = ok;
+                form.CancelButton = cancel;
+                return form.ShowDialog() == DialogResult.OK ? input.Text : null;
+            }
+        }
+
         private static DialogResult Show(string text, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
             return MessageBox.Show(text, DOffice.Product, buttons, icon, MessageBoxDefaultButton.Button1, DefaultMessageBoxOptions);

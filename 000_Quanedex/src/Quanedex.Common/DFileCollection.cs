@@ -25,17 +25,35 @@ namespace Quanedex.Common
         }
 
         /// <summary>
-        /// Fügt die Kasten-Datenbanken (lohn*.mdb) des Datenbankverzeichnisses hinzu, mit <paramref name="allDbs"/> auch die Leerdatenbank lohn000000.mdb.
+        /// Die Version des zuletzt mit <see cref="AddDynDbs(string, bool)"/> gelesenen Datenverzeichnisses: 3, wenn es die
+        /// Firebird-Datenbank office.fdb enthält, sonst 2 (nur Kasten-Datenbanken).
+        /// </summary>
+        public int DataDirVersion { get; private set; }
+
+        /// <summary>
+        /// Fügt die Datenbanken des Datenbankverzeichnisses hinzu, siehe <see cref="AddDynDbs(string, bool)"/>.
         /// </summary>
         public void AddDynDbs(bool allDbs)
         {
-            var dir = DConfiguration.SysDbDir;
+            AddDynDbs(DConfiguration.SysDbDir, allDbs);
+        }
+
+        /// <summary>
+        /// Fügt die Datenbanken des Datenverzeichnisses <paramref name="dir"/> hinzu: office.fdb und die Kasten-Datenbanken
+        /// (lohn*.mdb), mit <paramref name="allDbs"/> auch die Leerdatenbank lohn000000.mdb.
+        /// </summary>
+        public void AddDynDbs(string dir, bool allDbs)
+        {
+            AddFiles(dir, "office.fdb");
+            DataDirVersion = _files.Contains(Path.Combine(dir, "office.fdb")) ? 3 : 2;
             AddFiles(dir, "lohn*.mdb");
             if (!allDbs)
             {
                 _files.Remove(Path.Combine(dir, "lohn000000.mdb"));
             }
         }
+
+        public string[] GetFiles() => _files.ToArray();
 
         private void AddFiles(string dir, string pattern, SearchOption option)
         {

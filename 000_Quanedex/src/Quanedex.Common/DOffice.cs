@@ -18,6 +18,8 @@ namespace Quanedex.Common
 
         public const string MainTitle = Product;
 
+        public const string OnlineBackupWebsite = "https://www.example/quanedex/online-datensicherung";
+
         internal const string ClientMdbName = "client.mdb";
 
         /// <summary>
@@ -112,6 +114,74 @@ namespace Quanedex.Common
             return true;
         }
 
+        public static void StartOffice()
+        {
+            Process.Start(FoundOfficeStartExe);
+        }
+
+        /// <summary>
+        /// Beendet das Hauptprogramm: erst wie der Benutzer (Hauptfenster schließen), nach einer Minute hart.
+        /// </summary>
+        public static void CloseOffice()
+        {
+            foreach (var process in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(FoundOfficeStartExe)))
+            {
+                using (process)
+                {
+                    if (!process.CloseMainWindow() || !process.WaitForExit(60000))
+                    {
+                        process.Kill();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Die Datenbanken können geschrieben werden, solange das Hauptprogramm sie nicht geöffnet hat.
+        /// </summary>
+        public static bool CanWriteDynDbs()
+        {
+            return !IsOfficeStarted();
+        }
+
+        /// <summary>
+        /// Wie <see cref="CanWriteDynDbs"/>; sind die Datenbanken geöffnet, wird gemeldet, dass das Hauptprogramm beendet wird.
+        /// </summary>
+        public static bool CanWriteDynDbsMsg()
+        {
+            if (CanWriteDynDbs())
+            {
+                return true;
+            }
+
+            DDialog.MsgWarning($"{Product} verwendet die Datenbanken und wird jetzt beendet.");
+            return false;
+        }
+
+        /// <summary>
+        /// Meldet, wenn das Datenbankverzeichnis keine Datenbanken enthält.
+        /// </summary>
+        public static bool DynDbsExistMsg()
+        {
+            var files = new DFileCollection();
+            files.AddDynDbs(true);
+            if (files.Any())
+            {
+                return true;
+            }
+
+            DDialog.MsgWarning($"Im Datenbankverzeichnis {DConfiguration.SysDbDir} liegen keine Datenbanken.");
+            return false;
+        }
+
+        /// <summary>
+        /// Öffnet die Bestellseite der Online-Datensicherung im Browser.
+        /// </summary>
+        public static void OpenOnlineBackupWebsite()
+        {
+            Process.Start(OnlineBackupWebsite);
+        }
+
         public static void RestartOfficeMsg(string message)
         {
             if (IsOfficeStarted())
@@ -139,7 +209,7 @@ namespace Quanedex.Common
         }
 
         /// <summary>
-        /// Löscht die Kasten-Datenbanken (lohn*.mdb) im Datenbankverzeichnis.
+        /// Löscht die Datenbanken (office.fdb, lohn*.mdb) im Datenbankverzeichnis.
         /// </summary>
         public static void DelDynDbs(bool allDbs)
         {

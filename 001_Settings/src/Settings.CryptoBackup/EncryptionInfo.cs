@@ -49,5 +49,23 @@ namespace Settings.CryptoBackup
 				return info;
 			}
 		}
+
+		/// <summary>
+		/// Schreibt den Kopf ab der aktuellen Position; danach folgen die verschlüsselten Daten.
+		/// </summary>
+		public void Save(Stream stream)
+		{
+			using (var writer = new BinaryWriter(stream, Encoding.UTF8, true))
+			{
+				writer.Write(Signature);
+				writer.Write(Keys.Count);
+				foreach (var key in Keys)
+				{
+					writer.Write(key.Key);
+					writer.Write(key.Value.Length);
+					writer.Write(key.Value);
+				}
+			}
+		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Quanedex.Tools.DbBackup
 		{
 		}
 
-		protected override System.Uri BaseUrl => new System.Uri("https://storage.example/backup/");
+		protected override System.Uri BaseUrl => new System.Uri(new System.Uri(DConfiguration.SysBackupServerUrl), "backup/");
 
 		protected override HttpClient CreateClient()
 		{

@@ -18,7 +18,7 @@ namespace Quanedex.Tools.DbBackup
 		{
 			get
 			{
-				return new System.Uri("https://storage.example/support/");
+				return new System.Uri(new System.Uri(Quanedex.Common.DConfiguration.SysBackupServerUrl), "support/");
 			}
 		}
 

@@ -17,6 +17,7 @@ using System.Windows.Input;
 using Quanedex.Common;
 using Ookii.Dialogs.Wpf;
 using Quanedex.LicenseInformation;
+using Quanedex.Start.Utilities.Licenses;
 using Newtonsoft.Json;
 using Quanedex.Common.Backup;
 using Quanedex.Tools.DbBackup.BackupSteps;

@@ -1,0 +1,51 @@
+// Stand-in for Ookii.Dialogs.Wpf (compile-time only here): TaskDialogButton, one standard button of a TaskDialog.
+using System;
+
+namespace Ookii.Dialogs.Wpf
+{
+    public class TaskDialogButton
+    {
+        public TaskDialogButton(ButtonType type)
+        {
+            ButtonType = type;
+        }
+
+        public ButtonType ButtonType { get; }
+
+        public string Text
+        {
+            get
+            {
+                switch (ButtonType)
+                {
+                    case ButtonType.Ok: return "OK";
+                    case ButtonType.Yes: return "Ja";
+                    case ButtonType.No: return "Nein";
+                    case ButtonType.Cancel: return "Abbrechen";
+                    default: throw new ArgumentOutOfRangeException(nameof(ButtonType));
+                }
+            }
+        }
+
+        internal TaskDialog Owner { get; set; }
+
+        /// <summary>
+        /// Clicks the button as the user would: the dialog raises <see cref="TaskDialog.ButtonClicked"/> and closes unless a
+        /// handler cancels.
+        /// </summary>
+        public void Click()
+        {
+            Owner?.OnButtonClicked(this);
+        }
+    }
+
+    public class TaskDialogItemClickedEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public TaskDialogItemClickedEventArgs(TaskDialogButton item)
+        {
+            Item = item;
+        }
+
+        public TaskDialogButton Item { get; }
+    }
+}
