@@ -40,7 +40,7 @@ namespace Quanedex.Common.Backup
         }
 
         /// <summary>
-        /// Wohin die angemeldete Kundin Sicherungen hochlädt.
+        /// Wohin der angemeldete Kunde Sicherungen hochlädt.
         /// </summary>
         public Task<UploadInfo> GetUploadInfoAsync(CancellationToken ct)
         {
