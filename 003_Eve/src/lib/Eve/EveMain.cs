@@ -753,6 +753,8 @@ namespace Eve
                         case EveMeldeDatenVerfahrensKuerzel.Insolv:
                         case EveMeldeDatenVerfahrensKuerzel.BEA:
                         case EveMeldeDatenVerfahrensKuerzel.AAG:
+                        case EveMeldeDatenVerfahrensKuerzel.BNA:
+                        case EveMeldeDatenVerfahrensKuerzel.UV:
                             mi = MessageInfo.Create(Message.Read(md.Daten), md.DateiName, md.VerfahrensKuerzel);
                             break;
                     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
 using QUANEDEX.Olump.Data.Classes.Block;
-using QUANEDEX.Olump.Data.Classes.Exceptions;
 
 using SocialInsurance.Germany.Messages.Pocos;
 using SocialInsurance.Germany.Messages.Pocos.BNA;

@@ -23,7 +23,7 @@ namespace QUANEDEX.Olump.Data.Classes.AAG
 
       public static ReportObjectBase Create(NHibernate.ISession session, EveMeldeDaten meldeDaten, int version)
       {
-         var m = App.Eve.GetMessageInfo(meldeDaten.DatenSendung.EveDatenSendungId);
+         var m = Eve.EveMain.Instance.GetMessageInfo(meldeDaten.DatenSendung.EveDatenSendungId);
          var createdOn = m.Vorlaufsaetze.First().Erstellungsdatum.Date;
          var applicableType = Targets
                .Where(x => x.Key <= version)

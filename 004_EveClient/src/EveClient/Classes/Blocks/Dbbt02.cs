@@ -1,5 +1,4 @@
 using System;
-using Quanedex.Common.OSTC.V1.ExceptionHandling;
 using Quanedex.SocialInsurance.Germany.Messages;
 using NodaTime;
 

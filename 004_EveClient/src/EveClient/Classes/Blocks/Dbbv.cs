@@ -1,4 +1,3 @@
-using Quanedex.Common.OSTC.V1.ExceptionHandling;
 using Quanedex.SocialInsurance.Germany.Messages;
 
 namespace QUANEDEX.Olump.Data.Classes.Block

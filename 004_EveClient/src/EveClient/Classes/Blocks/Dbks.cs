@@ -1,6 +1,5 @@
 using System;
 using Quanedex.SocialInsurance.Germany.Messages;
-using Quanedex.Common.OSTC.V1.ExceptionHandling;
 
 namespace QUANEDEX.Olump.Data.Classes.Block
 {

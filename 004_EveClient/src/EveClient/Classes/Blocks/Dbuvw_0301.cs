@@ -1,5 +1,4 @@
-using Quanedex.Common.OSTC.V1.ExceptionHandling;
-using SocialInsurance.Germany.Messages.Pocos.DBUV0301;
+using static SocialInsurance.Germany.Messages.Pocos.DBUV0301;
 
 namespace QUANEDEX.Olump.Data.Classes.Block
 {

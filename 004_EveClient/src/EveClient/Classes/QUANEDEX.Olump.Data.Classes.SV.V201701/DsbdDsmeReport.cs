@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
-using QUANEDEX.Olump.Data.Classes.Base;
 using QUANEDEX.Olump.Data.Classes.Block;
-using QUANEDEX.Olump.Data.Classes.Enum;
-using QUANEDEX.Olump.Data.Classes.Exceptions;
 using QUANEDEX.Olump.Data.Classes.Record;
 
 using Quanedex.Entities;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using NHibernate;
 using NHibernate.Linq;
-using QUANEDEX.ExtraStandard.Utilities;
 
 namespace QUANEDEX.Olump.Data.Classes.Block
 {

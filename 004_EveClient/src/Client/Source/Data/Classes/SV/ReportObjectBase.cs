@@ -75,7 +75,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV
 
         public static ReportObjectBase Create(ISession session, EveMeldeDaten meldeDaten, int version)
         {
-            var info = App.Eve.GetMessageInfo(meldeDaten.DatenSendung.EveDatenSendungId);
+            var info = Eve.EveMain.Instance.GetMessageInfo(meldeDaten.DatenSendung.EveDatenSendungId);
             var erstelldatum = info.Vorlaufsaetze.First().Erstellungsdatum.Date;
             var key = GetReportType(meldeDaten.VerfahrensKuerzel, version);
             object[] args = new object[] { session, meldeDaten, info };

@@ -1,4 +1,4 @@
-using SocialInsurance.Germany.Messages.Pocos.UV.DBFU;
+using static SocialInsurance.Germany.Messages.Pocos.UV.DBFU;
 
 namespace QUANEDEX.Olump.Data.Classes.Block
 {

@@ -1,4 +1,4 @@
-using SocialInsurance.Germany.Messages.Pocos.UV.DSLN0101;
+using static SocialInsurance.Germany.Messages.Pocos.UV.DSLN0101;
 
 namespace QUANEDEX.Olump.Data.Classes.Block
 {

@@ -1,4 +1,3 @@
-using Common.Utilities;
 using QUANEDEX.Olump.Data.Classes.Record;
 using Quanedex.Entities;
 using Eve.MeldeDaten;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using QUANEDEX.Olump.Data.Classes.Enums;
 using QUANEDEX.Olump.Data.Classes.Record;
-using QUANEDEX.Olump.Data.Resources;
 using Eve;
 using NHibernate;
 using SocialInsurance.Germany.Messages.Pocos;

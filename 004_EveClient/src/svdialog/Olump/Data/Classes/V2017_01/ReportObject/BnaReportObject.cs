@@ -1,15 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quanedex.Entities;
-using Quanedex.Global.Information;
-using QUANEDEX.Olump.Data.Cache;
-using QUANEDEX.Olump.Data.Classes.Log;
 using QUANEDEX.Olump.Data.Classes.Record;
-using QUANEDEX.Olump.Data.Logic.Auswertung;
 using Eve;
 using Eve.MeldeDaten;
 using NHibernate;
-using FPDF = QUANEDEX.Olump.Data.Fastreport.Resource.FPDF;
 
 namespace QUANEDEX.Olump.Data.Classes.SV.V201701
 {

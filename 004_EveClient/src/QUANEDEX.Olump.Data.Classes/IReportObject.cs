@@ -1,0 +1,9 @@
+namespace QUANEDEX.Olump.Data.Classes
+{
+    /// <summary>
+    /// Die Druckdaten einer gespeicherten Meldedatei.
+    /// </summary>
+    public interface IReportObject
+    {
+    }
+}
