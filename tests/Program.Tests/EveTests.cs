@@ -20,7 +20,7 @@ namespace Program.Tests
         /// <summary>
         /// A throwaway certificate with its private key, made by openssl as PKCS#12 that Mono reads.
         /// </summary>
-        private static X509Certificate2 Certificate(string name)
+        internal static X509Certificate2 Certificate(string name)
         {
             var dir = Path.Combine(Path.GetTempPath(), "quanedex-cert-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);

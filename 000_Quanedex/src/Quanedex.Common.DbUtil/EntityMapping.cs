@@ -22,7 +22,7 @@ namespace Quanedex.Common.DbUtil
 
         private static readonly string[] Namespaces = { "Quanedex.Entities", "Quanedex.Entities.Settings", "Quanedex.Common.Entities" };
 
-        // Texte, die ganze Meldungen, Dateien oder Protokolle aufnehmen.
+        // Texte, die ganze Meldungen, Dateien, Protokolle oder Serverantworten (Response) aufnehmen.
         private static readonly string[] LongTextParts = { "Xml", "Text", "Daten", "Data", "Nachricht", "Message", "Inhalt", "Content", "Protokoll", "Log", "Fehler", "Beschreibung" };
 
         internal static IReadOnlyList<Type> EntityTypes { get; } = typeof(EntityMapping).Assembly.GetTypes()
@@ -80,7 +80,7 @@ namespace Quanedex.Common.DbUtil
                 }
                 if (type == typeof(string))
                 {
-                    if (LongTextParts.Any(x => member.LocalMember.Name.IndexOf(x, StringComparison.OrdinalIgnoreCase) >= 0))
+                    if (LongTextParts.Any(x => member.LocalMember.Name.IndexOf(x, StringComparison.OrdinalIgnoreCase) >= 0) || member.LocalMember.Name.EndsWith("Response", StringComparison.Ordinal))
                     {
                         map.Type(NHibernateUtil.StringClob);
                     }

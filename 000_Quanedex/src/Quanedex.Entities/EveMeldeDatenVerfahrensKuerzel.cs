@@ -8,8 +8,7 @@ namespace Quanedex.Entities
     /// werden ineinander umgewandelt); die dreistelligen Kürzel werden außerdem aus den Dateinamen gelesen
     /// (<c>Enum.Parse</c>). Die Werte von <see cref="DUA"/> bis <see cref="ENR"/> sind die SV-Verfahren, für die ein
     /// ITSG-Zertifikat nötig ist. Jeder Wert hat einen Namen: aus ihm entstehen die eXTra-Verfahrensnamen, Dateinamen
-    /// und Anzeigetexte. Einzig die ELSTER-Verfahren <see cref="LSA"/> und <see cref="LSB"/> tragen noch die Namen, nach
-    /// denen ihre Übertragung unterschieden wird.
+    /// und Anzeigetexte.
     /// </remarks>
     public enum EveMeldeDatenVerfahrensKuerzel
     {
@@ -40,20 +39,8 @@ namespace Quanedex.Entities
         /// <summary>Lohnsteuer-Anmeldungen (ELSTER).</summary>
         LSA = 8,
 
-        /// <summary>Lohnsteuer-Anmeldungen (wie <see cref="LSA"/>).</summary>
-        LStA = LSA,
-
-        /// <summary>Lohnsteuer-Anmeldungen aus der Importtabelle (wie <see cref="LSA"/>).</summary>
-        Saeg = LSA,
-
         /// <summary>Lohnsteuerbescheinigungen (ELSTER, Datenart ElsterLohn).</summary>
         LSB = 9,
-
-        /// <summary>Lohnsteuerbescheinigungen (wie <see cref="LSB"/>).</summary>
-        ElsterLohn = LSB,
-
-        /// <summary>Lohnsteuerbescheinigungen aus der Importtabelle (wie <see cref="LSB"/>).</summary>
-        Saeg2017 = LSB,
 
         /// <summary>Meldungen der Krankenkassen (DSKK, Verfahren SAG).</summary>
         SAG = 10,
@@ -261,11 +248,5 @@ namespace Quanedex.Entities
 
         /// <summary>Abholung: Rückmeldungen der KSV/KV an die KBS.</summary>
         KsvKvNachKbs = 78,
-
-        /// <summary>
-        /// Lohnsteuerbescheinigungen, die <c>UebertragungElster</c> neben <see cref="ElsterLohn"/> als eigenes Verfahren
-        /// behandelt (eigener Wert, weil beide im selben <c>switch</c> stehen).
-        /// </summary>
-        ElsterLohnsteuerbescheinigung = 79,
     }
 }

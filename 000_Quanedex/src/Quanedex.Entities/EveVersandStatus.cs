@@ -25,11 +25,8 @@ namespace Quanedex.Entities
         /// <summary>Bereitgestellt, bereit zum Versand.</summary>
         Bereitgestellt = 1,
 
-        /// <summary>Beim Import (ELSTER) angenommen, die Prüfung der Daten war fehlerfrei.</summary>
+        /// <summary>Beim Import (ELSTER) angenommen, die Prüfung der Daten war fehlerfrei: bereit zum Versand.</summary>
         Angenommen = 13,
-
-        /// <summary>Offen: der Versand (ELSTER) steht an, wurde aber noch nicht begonnen.</summary>
-        Offen = 14,
 
         /// <summary>Angelegt (rvBEA-Registrierung, SV-Meldung) und im Postausgang.</summary>
         Created = 15,
@@ -37,17 +34,11 @@ namespace Quanedex.Entities
         /// <summary>Von der Anwendung vorbereitet und im Postausgang.</summary>
         VorbereitetAnwendung = 16,
 
-        /// <summary>Gültig (ELSTER-Prüfung bestanden) und im Postausgang.</summary>
-        Valid = 17,
-
         /// <summary>Im Postausgang (AAG).</summary>
         Post = 18,
 
         /// <summary>Versandt, Rückmeldung steht noch aus.</summary>
         Gesendet = 2,
-
-        /// <summary>Beim Empfänger (ELSTER) hinzugefügt, die Bestätigung ist noch abzuholen.</summary>
-        Added = 19,
 
         /// <summary>Die erste ELSTER-Antwort ist eingegangen, die Quittung steht noch aus; kann nicht erneut bereitgestellt werden.</summary>
         Elster1Response = 20,

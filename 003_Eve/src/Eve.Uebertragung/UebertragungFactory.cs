@@ -26,6 +26,11 @@ namespace Eve.Uebertragung
                 throw new EveException("Für den Mandanten ist kein Absender für den Onlineversand hinterlegt.");
             }
 
+            if (datenSendung.Verfahren == EveUebertragungsVerfahren.Elster)
+            {
+                return new UebertragungElster(app, datenSendung);
+            }
+
             var factory = TransferHandlerFactories.GetFactory(datenSendung.Verfahren, datenSendung.MeldeDaten.VerfahrensKuerzel);
             if (factory == null)
             {

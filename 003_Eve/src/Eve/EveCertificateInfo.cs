@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using Eve.Crypt;
 using Quanedex.Elster.Eric;
 using Quanedex.Entities;
 
@@ -27,19 +27,10 @@ namespace Eve
                 throw new ArgumentNullException(nameof(absender));
 
             _pin = Guid.NewGuid().ToString("N");
-            using (var rsa = RSA.Create())
-            {
-                rsa.KeySize = 2048;
-                var name = $"{absender.Name1} {absender.Name2}".Trim();
-                var subject = new X500DistinguishedName($"CN={(string.IsNullOrEmpty(name) ? absender.Betriebsnummer : name.Replace(",", " "))}, C=DE");
-                var request = new CertificateRequest(subject, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                request.CertificateExtensions.Add(new X509KeyUsageExtension(
-                    X509KeyUsageFlags.KeyEncipherment | X509KeyUsageFlags.DataEncipherment | X509KeyUsageFlags.DigitalSignature, false));
-                using (var certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)))
-                {
-                    _zertifikat = Open(certificate.Export(X509ContentType.Pfx, _pin));
-                }
-            }
+            var name = $"{absender.Name1} {absender.Name2}".Trim();
+            var certificate = EveMain.CreateTemporaryCertificate((string.IsNullOrEmpty(name) ? absender.Betriebsnummer : name).Replace(",", " "),
+                absender.Email, EveMain.ElsterHerstellerId, typeof(EveMain).Assembly.GetName().Version.ToString(), absender.Ort, "DE");
+            _zertifikat = Open(certificate.Export(X509ContentType.Pfx, _pin));
 
             IsTemporary = true;
         }
@@ -55,7 +46,7 @@ namespace Eve
             if (certStore.CertStoreBlob == null || certStore.CertStoreBlob.Length == 0)
                 throw new InvalidOperationException("Das ELSTER-Zertifikat ist unvollständig.");
 
-            _pin = certStore.CertStorePwd;
+            _pin = certStore.CertStorePwd == null ? null : CertStoreDatabase.ToString(CertStoreDatabase.DecryptPassword(certStore.CertStorePwd));
             _zertifikat = Open(certStore.CertStoreBlob);
             Pruefe();
         }

@@ -176,10 +176,10 @@ namespace Eve.DB
 		    {
 				switch (verfahrensKuerzel)
 				{
-					case EveMeldeDatenVerfahrensKuerzel.LStA:
+					case EveMeldeDatenVerfahrensKuerzel.LSA:
 						new ElsterAnmeldungValidation().Validate(XDocument.Load(new MemoryStream(daten)));
 						break;
-					case EveMeldeDatenVerfahrensKuerzel.ElsterLohn:
+					case EveMeldeDatenVerfahrensKuerzel.LSB:
 						new ElsterLohnValidation().Validate(XDocument.Load(new MemoryStream(daten)));
 						break;
 					default:

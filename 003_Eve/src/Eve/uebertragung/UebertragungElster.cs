@@ -52,7 +52,7 @@ namespace Eve.Uebertragung
         {
             Sendung = sendung;
             EveApp = eveMain;
-            if (sendung.VersandStatus == EveVersandStatus.Offen)
+            if (sendung.VersandStatus == EveVersandStatus.Angenommen)
             {
                 _versenden = true;
                 _haveToWaitForQuittung = true;
@@ -79,7 +79,7 @@ namespace Eve.Uebertragung
 
         public UebertragungReturnInfo Send()
         {
-            var herstellerId = Sendung.MeldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.ElsterLohn
+            var herstellerId = Sendung.MeldeDaten.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA
                 ? "700000001"
                 : "220002000";
             var testMerker = Sendung.MeldeDaten.TestMerker
@@ -96,7 +96,7 @@ namespace Eve.Uebertragung
             {
                 switch (Sendung.MeldeDaten.VerfahrensKuerzel)
                 {
-                    case EveMeldeDatenVerfahrensKuerzel.ElsterLohn:
+                    case EveMeldeDatenVerfahrensKuerzel.LSA:
                         if (Sendung == null)
                             throw new ElsterException("Fehler: Übertragungsfunktion wurde beendet.");
                         if (Sendung.MeldeDaten.Mandant.Absender == null || string.IsNullOrWhiteSpace(Sendung.MeldeDaten.Mandant.Absender.Betriebsnummer))
@@ -105,7 +105,7 @@ namespace Eve.Uebertragung
                         TransferAnmeldung(doc, Sendung.MeldeDaten.Mandant.Absender.Betriebsnummer, testMerker, Sendung);
                         break;
 
-                    case EveMeldeDatenVerfahrensKuerzel.ElsterLohnsteuerbescheinigung:
+                    case EveMeldeDatenVerfahrensKuerzel.LSB:
                         if (Sendung == null)
                             throw new ElsterException("Fehler: Übertragungsfunktion wurde beendet.");
                         if (Sendung.MeldeDaten.Mandant.Absender == null || string.IsNullOrWhiteSpace(Sendung.MeldeDaten.Mandant.Absender.Betriebsnummer))

@@ -1026,8 +1026,8 @@ namespace Eve
                             {
                                 switch (importInfo.Method)
                                 {
-                                    case EveMeldeDatenVerfahrensKuerzel.Saeg: // 2016
-                                    case EveMeldeDatenVerfahrensKuerzel.Saeg2017: // Ab 2017
+                                    case EveMeldeDatenVerfahrensKuerzel.LSA: // 2016
+                                    case EveMeldeDatenVerfahrensKuerzel.LSB: // Ab 2017
                                         if (DB.DbOperation.WriteElsterDatenSendung(importInfo.Data, importInfo.FileName, importInfo.Created, importInfo.Method, importInfo.Mandant, GetOperationId()) == null)
                                         {
                                             _log.Error("Elstermeldung konnte nicht übernommen werden");
@@ -1205,8 +1205,8 @@ namespace Eve
                 case EveMeldeDatenVerfahrensKuerzel.Insolv:
                 case EveMeldeDatenVerfahrensKuerzel.BEA:
                     return UebertragungsVerfahren.ExtraElenaMeldung;
-                case EveMeldeDatenVerfahrensKuerzel.Saeg:
-                case EveMeldeDatenVerfahrensKuerzel.Saeg2017:
+                case EveMeldeDatenVerfahrensKuerzel.LSA:
+                case EveMeldeDatenVerfahrensKuerzel.LSB:
                     return UebertragungsVerfahren.ElsterMeldung;
                 case EveMeldeDatenVerfahrensKuerzel.Rvi2019:
                     if (mdd.EmpfaengerBetriebsnummer == "66667777")
@@ -1261,7 +1261,7 @@ namespace Eve
                 X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
         }
 
-        private static X509Certificate2 CreateTemporaryCertificate(string name, string email, string producerId, string producerVersion, string locality, string country)
+        internal static X509Certificate2 CreateTemporaryCertificate(string name, string email, string producerId, string producerVersion, string locality, string country)
         {
             var rsa = new RSACryptoServiceProvider(2048);
 

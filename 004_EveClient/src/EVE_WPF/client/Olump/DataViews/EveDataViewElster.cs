@@ -309,22 +309,22 @@ namespace QUANEDEX.Olump.DataViews
 
         static IQueryable<EveMeldeDaten> LoadDataOutgoingLsta(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && (x.DatenSendung.VersandStatus == EveVersandStatus.Valid || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && (x.DatenSendung.VersandStatus == EveVersandStatus.Angenommen || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
         }
 
         static IQueryable<EveMeldeDaten> LoadDataOutgoingLstb(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && (x.DatenSendung.VersandStatus == EveVersandStatus.Valid || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && (x.DatenSendung.VersandStatus == EveVersandStatus.Angenommen || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
         }
 
         static IQueryable<EveMeldeDaten> LoadDataSentLsta(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && x.DatenSendung.VersandStatus != EveVersandStatus.Valid && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && x.DatenSendung.VersandStatus != EveVersandStatus.Angenommen && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
         }
 
         static IQueryable<EveMeldeDaten> LoadDataSentLstb(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            query = query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && x.DatenSendung.VersandStatus != EveVersandStatus.Valid && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
+            query = query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && x.DatenSendung.VersandStatus != EveVersandStatus.Angenommen && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
 
             if (!rowCount)
                 query = query.Fetch(x => x.DatenSendung)
@@ -427,7 +427,7 @@ namespace QUANEDEX.Olump.DataViews
                 var sb = new StringBuilder();
                 sb.Append(elster.DateiName);
                 sb.Append(": ");
-                if (elster.DatenSendung.VersandStatus == EveVersandStatus.Valid)
+                if (elster.DatenSendung.VersandStatus == EveVersandStatus.Angenommen)
                     sb.Append("Die Meldung ist gültig und bereit zum Versand.");
                 else
                     sb.Append("Die Meldung wurde erfolgreich versendet.");
@@ -1162,7 +1162,7 @@ namespace QUANEDEX.Olump.DataViews
                 if (updateCaptionOnly)
                 {
                     if (!IsOutgoing(dataViewFilter))
-                        query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Added);
+                        query = query.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet);
 
                     query = dataViewFilter.FilterData(dataViewFilter, query, updateCaptionOnly);
                     rows = query.ToList().Count;
@@ -1176,7 +1176,7 @@ namespace QUANEDEX.Olump.DataViews
                     rows = items.Count;
 
                     if (!IsOutgoing(dataViewFilter))
-                        rows = items.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Added).Count();
+                        rows = items.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Gesendet).Count();
                 }
 
                 UpdateButtonDescriptions(rows, dataViewFilter.MenuButton, IsLsta(dataViewFilter) ? _MenuOutgoingLstaCaption : _MenuOutgoingLstbCaption);
