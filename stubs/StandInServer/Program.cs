@@ -17,6 +17,7 @@ namespace StandInServer
             new LicenseService(),
             new BackupStoreService(false),
             new BackupStoreService(true),
+            new InformationService(),
         };
 
         public static int Main(string[] args)

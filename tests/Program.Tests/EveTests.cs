@@ -36,7 +36,7 @@ namespace Program.Tests
             }
         }
 
-        private static void OpenSsl(string dir, string args)
+        internal static void OpenSsl(string dir, string args)
         {
             using (var process = Process.Start(new ProcessStartInfo("openssl", args) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardError = true }))
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Data.Common;
+using System.IO;
 using FirebirdSql.Data.FirebirdClient;
 using NHibernate;
 using NHibernate.Cfg;
@@ -79,10 +80,15 @@ namespace Quanedex.Common.DbUtil
         }
 
         /// <summary>
-        /// Bringt das Schema der Datenbank auf den Stand der Entitäten.
+        /// Bringt das Schema der Datenbank auf den Stand der Entitäten; eine fehlende Datei office.fdb wird angelegt.
         /// </summary>
         public static DbUpdater CreateUpdater()
         {
+            if (DConfiguration.SysDbType == DDatabaseType.Embedded && !File.Exists(DatabaseName))
+            {
+                FbUtil.CreateDatabase();
+            }
+
             var sessionFactory = SessionFactory;
             return new DbUpdater(_configuration, sessionFactory);
         }

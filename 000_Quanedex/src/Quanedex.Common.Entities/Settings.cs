@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Quanedex.Common.Entities
 {
@@ -61,6 +62,18 @@ namespace Quanedex.Common.Entities
 
                 return DConfiguration.ConvertToTargetType(TextValue, type);
             }
+        }
+
+        /// <summary>
+        /// Setzt den Wert als Text und merkt sich seinen Typ.
+        /// </summary>
+        public virtual void SetValue(object value)
+        {
+            var type = value?.GetType();
+            ValueType = type == null ? null : type.Assembly == typeof(object).Assembly ? type.FullName : type.AssemblyQualifiedName;
+            TextValue = value == null ? null
+                : value is DateTime date ? date.ToString("o", CultureInfo.InvariantCulture)
+                : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

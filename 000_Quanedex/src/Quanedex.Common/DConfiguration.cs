@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Security;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Win32;
+using NHibernate;
+using Settings = Quanedex.Common.Entities.Settings;
 
 namespace Quanedex.Common
 {
@@ -25,6 +30,12 @@ namespace Quanedex.Common
         public static string SysInstallDir => GetRegistryDir("InstallPath", null);
 
         public static string SysConfigDir => GetRegistryDir("configpath", Path.Combine(DataDir, "Config"));
+
+        /// <summary>
+        /// Das Konfigurationsverzeichnis des angemeldeten Benutzers (sein Einstellungsspeicher, Sicherungen seiner Anträge).
+        /// </summary>
+        public static string SysConfigDirUser =>
+            DFile.AddDirSeparator(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Quanedex", "Config"));
 
         public static string SysDbDirUnexpanded
         {
@@ -233,6 +244,158 @@ namespace Quanedex.Common
             }
         }
 
+        // ---------------- Informationsdienst ----------------
+
+        /// <summary>
+        /// Adresse des Informationsdienstes (Registry-Wert InformationServiceUrl).
+        /// </summary>
+        public static string SysInformationServiceUrl => (string)Registry.GetValue(InstallKey, "InformationServiceUrl", null) ?? "https://information.example/api/information/";
+
+        /// <summary>
+        /// Die Kennung, unter der diese Installation dem Informationsdienst berichtet; leer, bis zum ersten Bericht.
+        /// </summary>
+        public static string SysInformationId { get => Get("SysInformationId", string.Empty); set => Set("SysInformationId", value); }
+
+        // ---------------- Einstellungsspeicher ----------------
+
+        /// <summary>
+        /// Der Pfad der Modul-Einträge.
+        /// </summary>
+        public const string DefaultPathModules = "modules";
+
+        /// <summary>
+        /// Der Pfad der Datenbank-Einträge; sein Eintrag "data" ist das Datenbankverzeichnis.
+        /// </summary>
+        public const string DefaultPathDb = "db";
+
+        /// <summary>
+        /// Ein Eintrag des Einstellungsspeichers wurde geschrieben.
+        /// </summary>
+        public static event EventHandler<DConfigurationChangedEventArgs> ConfigurationChanged;
+
+        public static ISessionFactory SessionFactoryGlobal => DConfigurationDb.SessionFactory;
+
+        public static ISessionFactory SessionFactoryUser => DConfigurationDb.GetSessionFactory(Path.Combine(SysConfigDirUser, "config.fdb"));
+
+        /// <summary>
+        /// Die Einstellungsdateien (*.settings), die bei der Einrichtung eingelesen werden: die des Installations-, dann
+        /// die des Konfigurationsverzeichnisses.
+        /// </summary>
+        public static IEnumerable<string> SettingsInitFileNames => new[] { SysInstallDir, SysConfigDir }
+            .Where(Directory.Exists)
+            .SelectMany(x => Directory.GetFiles(x, "*.settings").OrderBy(y => y, StringComparer.Ordinal));
+
+        /// <summary>
+        /// Die Schreibweise eines Pfades im Speicher: "/" als Trenner, ohne Trenner am Anfang und Ende, klein geschrieben.
+        /// </summary>
+        public static string NormalizePath(string path)
+        {
+            return (path ?? string.Empty).Replace('\\', '/').Trim('/').ToLowerInvariant();
+        }
+
+        public static IEnumerable<Settings> GetCurrentSettings(ISessionFactory sessionFactory)
+        {
+            return DConfigurationDb.GetEntries(sessionFactory);
+        }
+
+        public static object GetValue(ISessionFactory sessionFactory, string path, string key)
+        {
+            return DConfigurationDb.GetEntries(sessionFactory, NormalizePath(path)).FirstOrDefault(x => x.Key == key)?.Value;
+        }
+
+        /// <summary>
+        /// Der Wert eines Moduls; <paramref name="translate"/> setzt die Umgebungsvariablen eines Textes ein.
+        /// </summary>
+        public static object GetModuleValue(string key, bool translate = true)
+        {
+            var value = GetValue(SessionFactoryGlobal, DefaultPathModules, key);
+            return translate && value is string text ? Environment.ExpandEnvironmentVariables(text) : value;
+        }
+
+        /// <summary>
+        /// Schreibt einen als Text gegebenen Wert: ohne Pfad in die gleichnamige Eigenschaft (ihr Typ gilt), sonst als Eintrag
+        /// vom Typ <paramref name="type"/>; <paramref name="encrypted"/> speichert den Text verschlüsselt (<see cref="DEncryption"/>).
+        /// </summary>
+        public static void SetValueDynamic(ISessionFactory sessionFactory, string path, string key, string value, bool encrypted, Type type)
+        {
+            if (encrypted)
+            {
+                value = DEncryption.Encrypt(value);
+            }
+
+            if (string.IsNullOrEmpty(path))
+            {
+                var property = typeof(DConfiguration).GetProperty(key, BindingFlags.IgnoreCase | BindingFlags.Static | BindingFlags.Public)
+                               ?? throw new ArgumentException($"Die Einstellung {key} gibt es nicht.", nameof(key));
+                property.SetValue(null, ConvertToTargetType(value, property.PropertyType));
+                return;
+            }
+
+            DConfigurationDb.SetValue(sessionFactory, NormalizePath(path), key, ConvertToTargetType(value, type ?? typeof(string)));
+        }
+
+        /// <summary>
+        /// Löscht den Eintrag <paramref name="key"/> des Pfades, ohne Schlüssel alle Einträge des Pfades.
+        /// </summary>
+        public static void DeleteSetting(ISessionFactory sessionFactory, string path, string key)
+        {
+            DConfigurationDb.DeleteValues(sessionFactory, NormalizePath(path), key);
+        }
+
+        /// <summary>
+        /// Setzt die Einstellungen des Rechners zurück: alle Einträge seines Speichers werden gelöscht.
+        /// </summary>
+        public static void ResetConfiguration()
+        {
+            DConfigurationDb.DeleteValues(SessionFactoryGlobal, null, null);
+        }
+
+        /// <summary>
+        /// Liest eine Einstellungsdatei: je Zeile ein Wert, wie ihn die Liste der Einstellungen zeigt
+        /// (<c>[!]Pfad/Schlüssel[:Typ]=Wert</c> oder <c>Eigenschaft[:Typ]=Wert</c>; "!" für den Speicher des Benutzers);
+        /// leere Zeilen und Zeilen mit '#' oder ';' am Anfang werden übergangen.
+        /// </summary>
+        public static void SetValues(string fileName)
+        {
+            foreach (var line in File.ReadAllLines(fileName).Select(x => x.Trim()))
+            {
+                var pos = line.IndexOf('=');
+                if (pos <= 0 || line[0] == '#' || line[0] == ';')
+                {
+                    continue;
+                }
+
+                var name = line.Substring(0, pos);
+                var isUser = name[0] == '!';
+                var typePos = name.LastIndexOf(':');
+                var typeName = typePos < 0 ? "string" : name.Substring(typePos + 1);
+                var fullPath = (typePos < 0 ? name : name.Substring(0, typePos)).TrimStart('!', '$');
+                var keyPos = fullPath.LastIndexOf('/');
+                SetValueDynamic(isUser ? SessionFactoryUser : SessionFactoryGlobal, keyPos < 0 ? null : fullPath.Substring(0, keyPos),
+                    fullPath.Substring(keyPos + 1), line.Substring(pos + 1), false, GetSettingsType(typeName));
+            }
+        }
+
+        internal static void OnConfigurationChanged(Settings settings, object newValue)
+        {
+            ConfigurationChanged?.Invoke(null, new DConfigurationChangedEventArgs(settings, newValue));
+        }
+
+        private static Type GetSettingsType(string typeName)
+        {
+            switch (typeName)
+            {
+                case "string":
+                    return typeof(string);
+                case "int":
+                    return typeof(int);
+                case "bool":
+                    return typeof(bool);
+                default:
+                    return Type.GetType(typeName, false);
+            }
+        }
+
         // ---------------- Hilfsfunktionen ----------------
 
         /// <summary>
@@ -263,6 +426,11 @@ namespace Quanedex.Common
             if (type.IsEnum)
             {
                 return Enum.Parse(type, value.ToString(), true);
+            }
+
+            if (type == typeof(SecureString))
+            {
+                return new NetworkCredential(string.Empty, value.ToString()).SecurePassword;
             }
 
             if (type == typeof(DateTime))

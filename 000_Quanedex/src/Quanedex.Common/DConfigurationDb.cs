@@ -11,15 +11,15 @@ namespace Quanedex.Common
 {
     /// <summary>
     /// Der Einstellungsspeicher: die Einträge (<see cref="Settings"/>) der Firebird-Datenbank config.fdb im
-    /// Konfigurationsverzeichnis; die Werte der <see cref="DConfiguration"/>-Eigenschaften stehen im Pfad "config".
+    /// Konfigurationsverzeichnis (des Rechners oder des Benutzers); die Werte der <see cref="DConfiguration"/>-Eigenschaften
+    /// stehen im Pfad "config" des Rechners.
     /// </summary>
     public static class DConfigurationDb
     {
         private const string PropertyPath = "config";
         private static readonly object Lock = new object();
+        private static readonly Dictionary<string, ISessionFactory> SessionFactories = new Dictionary<string, ISessionFactory>();
         private static Dictionary<string, string> _cache;
-        private static ISessionFactory _sessionFactory;
-        private static string _sessionFactoryFileName;
 
         /// <summary>
         /// Liest die Einstellungen nur einmal und hält sie danach im Speicher.
@@ -29,34 +29,35 @@ namespace Quanedex.Common
         public static string DatabaseFileName => Path.Combine(DConfiguration.SysConfigDir, "config.fdb");
 
         /// <summary>
-        /// Die Sitzungen des Einstellungsspeichers; die Datenbank wird beim ersten Zugriff angelegt bzw. ihr Schema ergänzt.
+        /// Die Sitzungen des Einstellungsspeichers des Rechners.
         /// </summary>
-        public static ISessionFactory SessionFactory
-        {
-            get
-            {
-                var fileName = DatabaseFileName;
-                lock (Lock)
-                {
-                    if (_sessionFactory == null || _sessionFactoryFileName != fileName)
-                    {
-                        if (!File.Exists(fileName))
-                        {
-                            FbUtil.CreateDatabase(fileName);
-                        }
+        public static ISessionFactory SessionFactory => GetSessionFactory(DatabaseFileName);
 
-                        var configuration = DatabaseHelper.CreateConfiguration(FbUtil.GetEmbeddedConnectionString(fileName), typeof(Settings));
-                        _sessionFactory?.Dispose();
-                        _sessionFactory = configuration.BuildSessionFactory();
-                        _sessionFactoryFileName = fileName;
-                        using (var updater = new DbUpdater(configuration, _sessionFactory))
-                        {
-                            updater.Execute();
-                        }
+        /// <summary>
+        /// Die Sitzungen des Einstellungsspeichers <paramref name="fileName"/>; die Datenbank wird beim ersten Zugriff
+        /// angelegt bzw. ihr Schema ergänzt.
+        /// </summary>
+        public static ISessionFactory GetSessionFactory(string fileName)
+        {
+            lock (Lock)
+            {
+                if (!SessionFactories.TryGetValue(fileName, out var sessionFactory))
+                {
+                    if (!File.Exists(fileName))
+                    {
+                        FbUtil.CreateDatabase(fileName);
                     }
 
-                    return _sessionFactory;
+                    var configuration = DatabaseHelper.CreateConfiguration(FbUtil.GetEmbeddedConnectionString(fileName), typeof(Settings));
+                    sessionFactory = configuration.BuildSessionFactory();
+                    SessionFactories[fileName] = sessionFactory;
+                    using (var updater = new DbUpdater(configuration, sessionFactory))
+                    {
+                        updater.Execute();
+                    }
                 }
+
+                return sessionFactory;
             }
         }
 
@@ -67,13 +68,8 @@ namespace Quanedex.Common
                 return _cache;
             }
 
-            using (var session = SessionFactory.OpenStatelessSession())
-            {
-                return _cache = session.Query<Settings>()
-                    .Where(x => x.Path == PropertyPath)
-                    .ToList()
-                    .ToDictionary(x => x.Key, x => x.TextValue, StringComparer.OrdinalIgnoreCase);
-            }
+            return _cache = GetEntries(SessionFactory, PropertyPath)
+                .ToDictionary(x => x.Key, x => x.TextValue, StringComparer.OrdinalIgnoreCase);
         }
 
         public static string GetValue(string name)
@@ -84,20 +80,71 @@ namespace Quanedex.Common
 
         public static void SetValue(string name, string value)
         {
-            using (var session = SessionFactory.OpenSession())
+            SetValue(SessionFactory, PropertyPath, name, value);
+        }
+
+        /// <summary>
+        /// Die Einträge des Speichers, mit <paramref name="path"/> nur die dieses Pfades.
+        /// </summary>
+        public static List<Settings> GetEntries(ISessionFactory sessionFactory, string path = null)
+        {
+            using (var session = sessionFactory.OpenStatelessSession())
+            {
+                return Filter(session.Query<Settings>(), path, null).ToList();
+            }
+        }
+
+        /// <summary>
+        /// Schreibt einen Wert mit seinem Typ und meldet die Änderung (<see cref="DConfiguration.ConfigurationChanged"/>).
+        /// </summary>
+        public static void SetValue(ISessionFactory sessionFactory, string path, string key, object value)
+        {
+            Settings entry;
+            using (var session = sessionFactory.OpenSession())
             using (var transaction = session.BeginTransaction())
             {
-                var entry = session.Query<Settings>().SingleOrDefault(x => x.Path == PropertyPath && x.Key == name)
-                            ?? new Settings { Path = PropertyPath, Key = name };
-                entry.TextValue = value;
+                entry = session.Query<Settings>().SingleOrDefault(x => x.Path == path && x.Key == key)
+                        ?? new Settings { Path = path, Key = key };
+                entry.SetValue(value);
                 session.SaveOrUpdate(entry);
                 transaction.Commit();
             }
 
-            if (_cache != null)
+            if (_cache != null && sessionFactory == SessionFactory && path == PropertyPath)
             {
-                _cache[name] = value;
+                _cache[key] = entry.TextValue;
             }
+
+            DConfiguration.OnConfigurationChanged(entry, value);
+        }
+
+        /// <summary>
+        /// Löscht einen Eintrag; ohne <paramref name="key"/> alle des Pfades, ohne <paramref name="path"/> alle.
+        /// </summary>
+        public static void DeleteValues(ISessionFactory sessionFactory, string path, string key)
+        {
+            using (var session = sessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                foreach (var entry in Filter(session.Query<Settings>(), path, key).ToList())
+                {
+                    session.Delete(entry);
+                }
+
+                transaction.Commit();
+            }
+
+            _cache = null;
+        }
+
+        private static IQueryable<Settings> Filter(IQueryable<Settings> entries, string path, string key)
+        {
+            if (path != null)
+            {
+                entries = entries.Where(x => x.Path == path);
+            }
+
+            return key == null ? entries : entries.Where(x => x.Key == key);
         }
     }
 }

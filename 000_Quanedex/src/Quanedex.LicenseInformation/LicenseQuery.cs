@@ -54,11 +54,35 @@ namespace Quanedex.LicenseInformation
                 .FirstOrDefault();
         }
 
+        /// <summary>
+        /// Der Name der Produktvariante, die die Lizenzen freischalten, oder null.
+        /// </summary>
+        public string OfficeVariant => LicenseCompatibility.GetOfficeVariantText(GetModuleValue(LicenseCompatibility.OfficeVariantModuleId));
+
+        /// <summary>
+        /// Die Kennungen aller freigeschalteten Module.
+        /// </summary>
+        public IReadOnlyList<string> GetModuleIds()
+        {
+            return _licenses.SelectMany(x => x.ProductFeatures.GetAll().Keys).Distinct().OrderBy(x => x).ToList();
+        }
+
+        public string GetModuleValue(string moduleId) => GetModuleLicense(moduleId)?.Value;
+
+        /// <summary>
+        /// Das Ablaufdatum eines Moduls oder null, wenn es nicht abläuft (oder nicht freigeschaltet ist).
+        /// </summary>
+        public DateTime? GetModuleExpiration(string moduleId)
+        {
+            var module = GetModuleLicense(moduleId);
+            return module == null || module.Expiration == DateTime.MaxValue ? (DateTime?)null : module.Expiration;
+        }
+
         public string GenerateModuleInfoString()
         {
             var text = new StringBuilder();
             text.AppendLine($"Freigeschaltete Module ({Seats} Arbeitsplätze):");
-            foreach (var moduleId in _licenses.SelectMany(x => x.ProductFeatures.GetAll().Keys).Distinct().OrderBy(x => x))
+            foreach (var moduleId in GetModuleIds())
             {
                 var module = GetModuleLicense(moduleId);
                 text.Append($"- {moduleId}: {module.Value}");

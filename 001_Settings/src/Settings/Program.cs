@@ -325,7 +325,7 @@ namespace Settings
 				if (settings.CertInstallMode != null)
 				{
 					var certMode = (CertInstallMode)settings.CertInstallMode;
-					if (certMode != default(CertInstallMode) && !DSystem.IsRunAsAdmin())
+					if (certMode != default(CertInstallMode) && !DSystem.IsAdmin())
 					{
 						var ret = RestartSettingsAsAdmin($"-a \"--install-certs:{certMode:D}={settings.CertInstallId}\"");
 						if (ret != 0)
@@ -338,7 +338,7 @@ namespace Settings
 				if (settings.CertInstallFile != null)
 				{
 					var certInfos = CertInstaller.Load(settings.CertInstallFile);
-					if (CertInstaller.IsRootRequired(certInfos) && !DSystem.IsRunAsAdmin())
+					if (CertInstaller.IsRootRequired(certInfos) && !DSystem.IsAdmin())
 					{
 						var ret = RestartSettingsAsAdmin($"-a \"--install-certs-file:{settings.CertInstallFile}\"");
 						if (ret != 0)
@@ -552,7 +552,7 @@ namespace Settings
 		private static void ApplyItsgCertificateResponse(ISession session, IEnumerable<EveCertStore> certStoreEntries, string p7cFileName)
 		{
 			var responseCerts = new X509Certificate2Collection();
-			responseCerts.Import(p7cFileName);
+			responseCerts.AddRange(new PfxData().GetCertsFromP7C(File.ReadAllBytes(p7cFileName)));
 			var allCertsWithChain = responseCerts.Cast<X509Certificate2>()
 				.ToList()
 				.Where(x => x.Subject.Contains("BN"))
@@ -856,8 +856,8 @@ namespace Settings
 				throw new OptionException("Missing key for option -x.", "-x");
 			}
 
-			var key = Path.GetDirectoryName(setValue.Key);
-			var name = Path.GetFileName(setValue.Key);
+			var key = setValue.Key.Substring(0, Math.Max(0, setValue.Key.LastIndexOf('\\')));
+			var name = setValue.Key.Substring(setValue.Key.LastIndexOf('\\') + 1);
 			var value = DConfiguration.ConvertToTargetType(setValue.StringValue, (setValue.ValueType ?? typeof(string)));
 			Registry.SetValue(key, name, value);
 		}
