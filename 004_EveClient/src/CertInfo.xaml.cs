@@ -205,7 +205,7 @@ namespace QUANEDEX.Olump
             bool isAdminCheckAvailable;
             try
             {
-                isElevated = Quanedex.Common.DSystem.IsRunAsAdmin();
+                isElevated = Quanedex.Common.DSystem.IsAdmin();
                 isAdminCheckAvailable = true;
             }
             catch
