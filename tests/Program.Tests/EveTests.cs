@@ -26,9 +26,18 @@ namespace Program.Tests
             Directory.CreateDirectory(dir);
             try
             {
-                OpenSsl(dir, $"req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 2 -subj /CN={name}");
-                OpenSsl(dir, "pkcs12 -export -in cert.pem -inkey key.pem -out cert.p12 -passout pass:geheim -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
-                return new X509Certificate2(Path.Combine(dir, "cert.p12"), "geheim", X509KeyStorageFlags.Exportable);
+                X509Certificate2 certificate;
+                do
+                {
+                    OpenSsl(dir, $"req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 2 -subj /CN={name}");
+                    OpenSsl(dir, "pkcs12 -export -in cert.pem -inkey key.pem -out cert.p12 -passout pass:geheim -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
+                    certificate = new X509Certificate2(Path.Combine(dir, "cert.p12"), "geheim", X509KeyStorageFlags.Exportable);
+                }
+                // Mono's own PKCS#12 export pads RSA numbers shorter than their kind and then finds no private key in it
+                // (about one new key in 40); the product exports stored certificates, so such a key is made anew.
+                while (!new X509Certificate2(certificate.Export(X509ContentType.Pfx, "geheim"), "geheim").HasPrivateKey);
+
+                return certificate;
             }
             finally
             {

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Eve.Crypt;
+using Org.BouncyCastle.Security;
 using Quanedex.Elster.Eric;
 using Quanedex.Entities;
 
@@ -30,7 +32,9 @@ namespace Eve
             var name = $"{absender.Name1} {absender.Name2}".Trim();
             var certificate = EveMain.CreateTemporaryCertificate((string.IsNullOrEmpty(name) ? absender.Betriebsnummer : name).Replace(",", " "),
                 absender.Email, EveMain.ElsterHerstellerId, typeof(EveMain).Assembly.GetName().Version.ToString(), absender.Ort, "DE");
-            _zertifikat = Open(certificate.Export(X509ContentType.Pfx, _pin));
+            // PKCS#12 über BouncyCastle: Monos eigener Export verliert bei manchen Schlüsseln den privaten Schlüssel.
+            _zertifikat = Open(EveMain.LinkPrivateKeyToCert(DotNetUtilities.FromX509Certificate(certificate),
+                DotNetUtilities.GetRsaKeyPair((RSA)certificate.PrivateKey), CertStoreDatabase.FromString(_pin)));
 
             IsTemporary = true;
         }

@@ -1237,7 +1237,7 @@ namespace Eve
 
         #region Zertifikate und private Schlüssel verbinden
 
-        private static byte[] LinkPrivateKeyToCert(Org.BouncyCastle.X509.X509Certificate bcCert, AsymmetricCipherKeyPair rsaKeyPair, SecureString keyPwd)
+        internal static byte[] LinkPrivateKeyToCert(Org.BouncyCastle.X509.X509Certificate bcCert, AsymmetricCipherKeyPair rsaKeyPair, SecureString keyPwd)
         {
             var store = new Pkcs12StoreBuilder().Build();
             store.SetKeyEntry(string.Empty, new AsymmetricKeyEntry(rsaKeyPair.Private),
