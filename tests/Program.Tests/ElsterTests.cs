@@ -7,8 +7,6 @@ using Eve;
 using Eve.Crypt;
 using Eve.DB;
 using Eve.Exception;
-using Quanedex.Common.DbUtil;
-using Quanedex.Common.FbUtils;
 using Quanedex.Entities;
 using Quanedex.Entities.Settings;
 using Xunit;
@@ -55,25 +53,15 @@ namespace Program.Tests
         /// </summary>
         private static Mandant Datenbank()
         {
-            FbUtil.CreateDatabase();
-            using (var updater = DatabaseHelper.CreateUpdater())
-            {
-                updater.Execute();
-            }
-
-            Assert.NotNull(EveMain.Instance);
-            var absender = new AbsenderOnlineversand { Betriebsnummer = "98765432", Name1 = "Lohnbüro Muster" };
-            var mandant = new Mandant { Name = "Bäckerei Muster", Absender = absender };
+            var mandant = EveLibraryTests.Datenbank();
             using (var dbAction = new DbAction())
             {
-                dbAction.Session.Save(absender);
-                dbAction.Session.Save(mandant);
                 dbAction.Session.Save(new EveSettings { Elster = new ElsterSettings { Mode = ElsterAuthenticationMode.Basic } });
                 dbAction.Transaction.Commit();
             }
 
             var certificate = EveTests.Certificate("Lohnbuero");
-            var entry = CertStoreDatabase.CreateCert(absender, CertStoreEntryType.Elster, EveCertStoreStatus.Valid);
+            var entry = CertStoreDatabase.CreateCert(mandant.Absender, CertStoreEntryType.Elster, EveCertStoreStatus.Valid);
             CertStoreDatabase.SaveP12(entry, certificate.Export(X509ContentType.Pkcs12, "PIN"), null, CertStoreDatabase.FromString("PIN"));
             return mandant;
         }

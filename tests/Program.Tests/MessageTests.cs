@@ -20,12 +20,12 @@ namespace Program.Tests
     {
         private const string Erstellt = "20261210120000000000";
 
-        private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
+        internal static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
 
         /// <summary>
         /// A line of the given length, blank but for the texts at their 1-based positions.
         /// </summary>
-        private static string Zeile(int laenge, params (int Stelle, string Text)[] felder)
+        internal static string Zeile(int laenge, params (int Stelle, string Text)[] felder)
         {
             var zeile = new string(' ', laenge).ToCharArray();
             foreach (var (stelle, text) in felder)
@@ -36,18 +36,18 @@ namespace Program.Tests
         /// <summary>
         /// A record with the common header (positions 1 to 63) from sender 98765432 to receiver 66667777.
         /// </summary>
-        private static string Satz(string kennung, string verfahren, string version, int laenge, params (int, string)[] felder)
+        internal static string Satz(string kennung, string verfahren, string version, int laenge, params (int, string)[] felder)
         {
             var kopf = new[] { (1, kennung), (5, verfahren), (10, "98765432"), (25, "66667777"), (40, version), (42, Erstellt), (62, "0"), (63, "0") };
             return Zeile(laenge, kopf.Concat(felder).ToArray());
         }
 
-        private static string Dbfe(string fehler) => "DBFE" + fehler.PadRight(72);
+        internal static string Dbfe(string fehler) => "DBFE" + fehler.PadRight(72);
 
         /// <summary>
         /// A message file: header record VOSZ, communication record DSKO for the procedure, the records, trailer NCSZ.
         /// </summary>
-        private static string Datei(string voszVersion, string dskoVerfahren, params string[] saetze)
+        internal static string Datei(string voszVersion, string dskoVerfahren, params string[] saetze)
         {
             var vosz = Zeile(150, (1, "VOSZ"), (5, "AGDEU"), (10, "98765432"), (25, "66667777"), (40, voszVersion), (42, Erstellt), (64, "000042"), (70, "Lohnbüro"));
             var dsko = Satz("DSKO", dskoVerfahren, "04", 415, (64, "98765432"), (79, "0001234"), (86, "00000001"), (94, "Lohnbüro Muster"), (184, "12345"));
@@ -60,7 +60,7 @@ namespace Program.Tests
         /// A DEUEV file with a DSME (version 05) that carries the blocks DBME, DBNA, DBKS (miners), DBRG with two employments,
         /// and two errors.
         /// </summary>
-        private static string Deuev()
+        internal static string Deuev()
         {
             var dsme = Satz("DSME", "DEUEV", "05", 250, (62, "1"), (63, "2"), (64, "12345678A123"), (163, "101"), (166, "10"), (168, "000"),
                            (171, "JJNNNNJNNJN"), (185, "N"), (201, "4711"));

@@ -330,7 +330,9 @@ namespace Program.Tests
         /// Runs Settings.exe with the user's own folders inside the installation, <paramref name="input"/> as its standard input;
         /// returns its exit code and what it wrote (standard output, then standard error).
         /// </summary>
-        private (int ExitCode, string Output) Settings(string input, params string[] args)
+        private (int ExitCode, string Output) Settings(string input, params string[] args) => SettingsConsole(_installation, input, args);
+
+        internal static (int ExitCode, string Output) SettingsConsole(Installation installation, string input, params string[] args)
         {
             var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Installation.BinDir, "Settings.exe")}\" " + string.Join(" ", args.Select(x => $"\"{x}\"")))
             {
@@ -339,7 +341,7 @@ namespace Program.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             };
-            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(_installation.Root, "home");
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(installation.Root, "home");
             using (var process = Process.Start(start))
             {
                 process.StandardInput.Write(input ?? string.Empty);

@@ -23,7 +23,7 @@ namespace Quanedex.Common.DbUtil
         private static readonly string[] Namespaces = { "Quanedex.Entities", "Quanedex.Entities.Settings", "Quanedex.Common.Entities" };
 
         // Texte, die ganze Meldungen, Dateien, Protokolle oder Serverantworten (Response) aufnehmen.
-        private static readonly string[] LongTextParts = { "Xml", "Text", "Daten", "Data", "Nachricht", "Message", "Inhalt", "Content", "Protokoll", "Log", "Fehler", "Beschreibung" };
+        private static readonly string[] LongTextParts = { "Xml", "Text", "Daten", "Data", "Nachricht", "Message", "Inhalt", "Content", "Protokoll", "Log", "Fehler", "Beschreibung", "Exception" };
 
         internal static IReadOnlyList<Type> EntityTypes { get; } = typeof(EntityMapping).Assembly.GetTypes()
             .Where(x => x.IsClass && !x.IsNested && Namespaces.Contains(x.Namespace) && x.GetProperty("Id") != null)

@@ -71,6 +71,17 @@ namespace Eve.Uebertragung
                 case EveMeldeDatenVerfahrensKuerzel.KVL:
                 case EveMeldeDatenVerfahrensKuerzel.PKV:
                 case EveMeldeDatenVerfahrensKuerzel.PMD:
+                case EveMeldeDatenVerfahrensKuerzel.DUA:
+                case EveMeldeDatenVerfahrensKuerzel.BNA:
+                case EveMeldeDatenVerfahrensKuerzel.AAG:
+                case EveMeldeDatenVerfahrensKuerzel.BEA:
+                case EveMeldeDatenVerfahrensKuerzel.UV:
+                case EveMeldeDatenVerfahrensKuerzel.Storno:
+                case EveMeldeDatenVerfahrensKuerzel.Korr:
+                case EveMeldeDatenVerfahrensKuerzel.Uub:
+                case EveMeldeDatenVerfahrensKuerzel.Aaeg:
+                case EveMeldeDatenVerfahrensKuerzel.Insolv:
+                case EveMeldeDatenVerfahrensKuerzel.DEUEV:
                 case EveMeldeDatenVerfahrensKuerzel.VSA: return FilePayloadType.DskoBased;
                 case EveMeldeDatenVerfahrensKuerzel.A101:
                 case EveMeldeDatenVerfahrensKuerzel.A104:

@@ -42,6 +42,7 @@ public class HibernateLogger : AppenderSkeleton
                     else
                     {
                         WriteLogEntry(session, loggingEvent);
+                        session.Flush();
                     }
                     return;
                 }
