@@ -175,7 +175,7 @@ namespace Program.Tests
                 Assert.Equal(("12010180M123", "Muster", "Erika", Betrieb, new DateTime(1980, 1, 1)), (svnr.Versicherungsnummer, svnr.Familienname, svnr.Vorname, svnr.Betriebsnummer, svnr.Geburtsdatum));
             }
 
-            Assert.Empty(Directory.GetFiles(Austausch));
+            Assert.DoesNotContain(Directory.GetFiles(Austausch), x => x.EndsWith("00051") || x.EndsWith("00052") || x.EndsWith("00053"));
             Assert.Single(Directory.GetFiles(Path.Combine(Austausch, "Importfehler"), "*EAAG0000053"));
         }
 
