@@ -1,5 +1,6 @@
 // Stand-in server for the product's remote parties: one HttpListener on 127.0.0.1 dispatching by path prefix to a service.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -18,27 +19,41 @@ namespace StandInServer
             new BackupStoreService(false),
             new BackupStoreService(true),
             new InformationService(),
+            new Annahmestellen(),
+            new ExtraServer("verarbeitung.gkv-kommunikationsserver.de", "19878051"),
+            new ExtraServer("itsg.eservice-drv.de", "66667777"),
+            new ExtraServer("itsg.eservicet-drv.de", "66667777"),
         };
 
         public static int Main(string[] args)
         {
             var port = 8734;
+            var proxyPort = 0;
+            var annahmestellen = new List<string>(Annahmestellen.Server);
             for (var i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out port) && port > 0 && port < 65536)
                     i++;
+                else if (args[i] == "--proxy-port" && i + 1 < args.Length && int.TryParse(args[i + 1], out proxyPort) && proxyPort > 0 && proxyPort < 65536)
+                    i++;
+                else if (args[i] == "--annahmestelle" && i + 1 < args.Length)
+                    annahmestellen.Add(args[++i]);
                 else
                 {
-                    Console.Error.WriteLine("usage: StandInServer [--port N]   (N in 1..65535, default 8734)");
+                    Console.Error.WriteLine("usage: StandInServer [--port N] [--proxy-port P] [--annahmestelle BN]...   (N, P in 1..65535, default 8734 and N+1)");
                     return 2;
                 }
             }
+
+            annahmestellen.ForEach(Annahmestellen.Hinzufuegen);
 
             var prefix = $"http://127.0.0.1:{port}/";
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
             listener.Start();
             Log($"listening on {prefix}");
+            Proxy.Start(proxyPort == 0 ? port + 1 : proxyPort, port);
+            Log($"proxy on 127.0.0.1:{(proxyPort == 0 ? port + 1 : proxyPort)}, TLS certificate {Proxy.Zertifikat.Thumbprint}");
 
             Console.CancelKeyPress += (s, e) => listener.Close();
             new Thread(() => Serve(listener)) { IsBackground = true, Name = "listener" }.Start();

@@ -6,6 +6,7 @@ using NHibernate;
 using NHibernate.Linq;
 using Quanedex.Common.OSTC;
 using Quanedex.Entities;
+using Quanedex.Oluemp.KomServer;
 
 namespace Eve.Crypt
 {
@@ -13,7 +14,7 @@ namespace Eve.Crypt
     /// Die Zertifikate für den Datenaustausch mit den Annahmestellen (OSTC): das ITSG-Zertifikat des Absenders
     /// und die Zertifikate der Annahmestellen, wie sie in <see cref="EveCertStore"/> abgelegt sind.
     /// </summary>
-    public class OstcCertStore
+    public class OstcCertStore : IOstcCertificates
     {
         private const string BetriebsnummerPrefix = "BN";
 
@@ -72,6 +73,10 @@ namespace Eve.Crypt
                 .FirstOrDefault(x => x.CertStoreCert != null);
             return entry == null ? null : new X509Certificate2(entry.CertStoreCert);
         }
+
+        X509Certificate2 IOstcCertificates.GetCertificate(string betriebsnummer) => GetCertificate(ReceiverId.FromBnr(betriebsnummer));
+
+        IReadOnlyList<X509Certificate2> IOstcCertificates.GetPrivateCertificates(string betriebsnummer) => GetCertificates(SenderId.FromBnr(betriebsnummer)).ToList();
 
         /// <summary>
         /// Die beim Zertifikat des Absenders gespeicherte Zertifikatskette (ITSG-Wurzel- und Zwischenzertifikate).

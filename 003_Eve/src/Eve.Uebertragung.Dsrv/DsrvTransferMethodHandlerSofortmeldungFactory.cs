@@ -30,6 +30,10 @@ namespace Eve.Uebertragung.Dsrv
                 case EveMeldeDatenVerfahrensKuerzel.DSMeldung:
                 case EveMeldeDatenVerfahrensKuerzel.SVMeldung:
                 case EveMeldeDatenVerfahrensKuerzel.KSV_DEUEV_Sofortmeldung:
+                case EveMeldeDatenVerfahrensKuerzel.Storno:
+                case EveMeldeDatenVerfahrensKuerzel.Korr:
+                case EveMeldeDatenVerfahrensKuerzel.Uub:
+                case EveMeldeDatenVerfahrensKuerzel.VSA:
                     return true;
                 default:
                     return false;

@@ -12,7 +12,7 @@ namespace Eve.Uebertragung.Gkv
         /// <inheritdoc/>
         public bool CanHandle(EveUebertragungsVerfahren method)
         {
-            return method == EveUebertragungsVerfahren.ExtraGkv;
+            return method == EveUebertragungsVerfahren.ExtraGkv || method == EveUebertragungsVerfahren.ExtraSvMeldung;
         }
 
         /// <inheritdoc/>
@@ -35,6 +35,20 @@ namespace Eve.Uebertragung.Gkv
                 case EveMeldeDatenVerfahrensKuerzel.SAG:
                 case EveMeldeDatenVerfahrensKuerzel.SvSofortmeldungRueckmeldung:
                 case EveMeldeDatenVerfahrensKuerzel.DBBM:
+                case EveMeldeDatenVerfahrensKuerzel.DUA:
+                case EveMeldeDatenVerfahrensKuerzel.Storno:
+                case EveMeldeDatenVerfahrensKuerzel.Korr:
+                case EveMeldeDatenVerfahrensKuerzel.Uub:
+                case EveMeldeDatenVerfahrensKuerzel.Aaeg:
+                case EveMeldeDatenVerfahrensKuerzel.AAG:
+                case EveMeldeDatenVerfahrensKuerzel.SvNachSt:
+                case EveMeldeDatenVerfahrensKuerzel.SvNachDsrv:
+                case EveMeldeDatenVerfahrensKuerzel.SvNachKbs:
+                case EveMeldeDatenVerfahrensKuerzel.SvNachDueev:
+                case EveMeldeDatenVerfahrensKuerzel.DSrvRvAntwort:
+                case EveMeldeDatenVerfahrensKuerzel.KsvKvBeaAntwort:
+                case EveMeldeDatenVerfahrensKuerzel.BeaAntwort:
+                case EveMeldeDatenVerfahrensKuerzel.UvBenachrichtigung:
                     return true;
                 default:
                     return false;

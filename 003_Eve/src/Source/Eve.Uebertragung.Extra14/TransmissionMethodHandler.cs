@@ -30,6 +30,7 @@ namespace Eve.Uebertragung.Extra14
         {
             MessageTypeProcessors = new Dictionary<EveMeldeDatenVerfahrensKuerzel, ProcessMessageTypeDelegate>
             {
+                { EveMeldeDatenVerfahrensKuerzel.DUA, ProcessDefault },
                 { EveMeldeDatenVerfahrensKuerzel.DSMeldung, ProcessDefault },
                 { EveMeldeDatenVerfahrensKuerzel.SVMeldung, ProcessDefault },
                 { EveMeldeDatenVerfahrensKuerzel.DBMeldung, ProcessDefault },

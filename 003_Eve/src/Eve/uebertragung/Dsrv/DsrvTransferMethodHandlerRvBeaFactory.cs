@@ -12,7 +12,7 @@ namespace Eve.Uebertragung.Dsrv
         /// <inheritdoc/>
         public bool CanHandle(EveUebertragungsVerfahren method)
         {
-            return method == EveUebertragungsVerfahren.ExtraRvBea;
+            return method == EveUebertragungsVerfahren.ExtraRvBea || method == EveUebertragungsVerfahren.HttpRvBea;
         }
 
         /// <inheritdoc/>
@@ -30,6 +30,9 @@ namespace Eve.Uebertragung.Dsrv
                 case EveMeldeDatenVerfahrensKuerzel.meVA1S:
                 case EveMeldeDatenVerfahrensKuerzel.meVARV:
                 case EveMeldeDatenVerfahrensKuerzel.meVRVA:
+                case EveMeldeDatenVerfahrensKuerzel.DRvNachKbs:
+                case EveMeldeDatenVerfahrensKuerzel.DRvNachDsrv:
+                case EveMeldeDatenVerfahrensKuerzel.KsvKvNachKbs:
                     return true;
                 default:
                     return false;
