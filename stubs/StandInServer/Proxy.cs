@@ -56,7 +56,7 @@ namespace StandInServer
 
                     Forward(stream, parts[0], new Uri(parts[1]), headers, servicePort);
                 }
-                catch (Exception e) when (e is IOException || e is AuthenticationException || e is SocketException)
+                catch (Exception e)
                 {
                     Program.Log($"  proxy: {e.Message}");
                 }

@@ -24,7 +24,8 @@ namespace Program.Tests
 {
     /// <summary>
     /// The stand-in server on free loopback ports, reached as the product reaches the internet: through its proxy setting, its
-    /// TLS certificate accepted by fingerprint. It knows the receiving office 44445555 besides the DSRV and the GKV servers.
+    /// TLS certificate accepted by fingerprint, the GKV server over HTTP with encrypted queries. It knows the receiving
+    /// office 44445555 besides the DSRV and the GKV servers. The transfers are logged in the database.
     /// </summary>
     public sealed class StandIn : IDisposable
     {
@@ -42,14 +43,19 @@ namespace Program.Tests
                 RedirectStandardOutput = true,
             });
             _server.StandardOutput.ReadLine();
-            Fingerprint = _server.StandardOutput.ReadLine().Split(' ').Last();
-            new System.Threading.Thread(() => File.WriteAllText("/tmp/standin-9.log", _server.StandardOutput.ReadToEnd())) { IsBackground = true }.Start();
-            ProxyPort = ports[1];
+            var fingerprint = _server.StandardOutput.ReadLine().Split(' ').Last();
+            new System.Threading.Thread(() => _server.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+
+            DConfiguration.SysProxyEnabled = true;
+            DConfiguration.SysProxyType = DSystemProxyType.Http;
+            DConfiguration.SysProxyServer = "127.0.0.1";
+            DConfiguration.SysProxyPort = ports[1];
+            DConfiguration.SysCertExceptionFingerprints = fingerprint;
+            Quanedex.Common.Initialization.Initialization.InitCertValidation();
+            DConfiguration.OluempUseHttpInsteadOfHttps = true;
+            DConfiguration.OluempLogExtraTransmissions = true;
+            DConfigurationDb.SetValue("OluempInstallCertificates", "False");
         }
-
-        public int ProxyPort { get; }
-
-        public string Fingerprint { get; }
 
         private static int FreePort()
         {
@@ -63,6 +69,10 @@ namespace Program.Tests
         public void Dispose()
         {
             DConfiguration.SysProxyEnabled = false;
+            DConfiguration.SysCertExceptionFingerprints = null;
+            DConfiguration.OluempUseHttpInsteadOfHttps = false;
+            DConfiguration.OluempLogExtraTransmissions = false;
+            DConfigurationDb.SetValue("OluempInstallCertificates", null);
             FbConnection.ClearAllPools();
             File.Delete(FbUtil.GetFbDbFileName(DConfiguration.SysDbDir));
             _server.Kill();
@@ -77,16 +87,8 @@ namespace Program.Tests
         private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
         private readonly Mandant _mandant;
 
-        public TransmissionTests(StandIn standIn)
+        public TransmissionTests()
         {
-            DConfiguration.SysProxyEnabled = true;
-            DConfiguration.SysProxyType = DSystemProxyType.Http;
-            DConfiguration.SysProxyServer = "127.0.0.1";
-            DConfiguration.SysProxyPort = standIn.ProxyPort;
-            DConfiguration.SysCertExceptionFingerprints = standIn.Fingerprint;
-            DConfigurationDb.SetValue("OluempInstallCertificates", "False");
-            Quanedex.Common.Initialization.Initialization.InitCertValidation();
-
             FbUtil.CreateDatabase();
             using (var updater = DatabaseHelper.CreateUpdater())
             {
@@ -140,7 +142,7 @@ namespace Program.Tests
                 session.Flush();
             }
 
-            Assert.True(1 == EveMain.Instance.LoadMeldeDaten(), Laden(s => s.Query<EveImport>().First(x => x.FileName == name).DetailedErrorMessage));
+            Assert.Equal(1, EveMain.Instance.LoadMeldeDaten());
             using (var session = EveMain.SessionFactory.OpenSession())
                 return session.Query<EveDatenSendung>().Single(x => x.MeldeDaten.DateiName == name).EveDatenSendungId;
         }
@@ -184,6 +186,9 @@ namespace Program.Tests
             var gesendet = Laden(s => s.Get<EveDatenSendung>(id));
             Assert.Equal(EveVersandStatus.Gesendet, gesendet.VersandStatus);
             Assert.Equal("Kom-Server", Laden(s => s.Get<EveDatenSendung>(id).ProtocolEntry.DestinationEmail));
+            var anfrage = Laden(s => s.CreateSQLQuery("SELECT CONTENT FROM BLOB_STORE WHERE BLOB_NAME = :name")
+                .SetString("name", s.Get<EveDatenSendung>(id).Uebertragungen.Single().Daten1).UniqueResult<byte[]>());
+            Assert.Contains("EDUA0000042", Encoding.UTF8.GetString(anfrage));
 
             new FetchAllResponses().Execute();
 
