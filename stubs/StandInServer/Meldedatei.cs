@@ -18,6 +18,8 @@ namespace StandInServer
             _saetze = Latin1.GetString(daten).Split('\n').Select(x => x.TrimEnd('\r')).Where(x => x.Length != 0).ToList();
             if (_saetze.Count < 2 || !_saetze[0].StartsWith("VOSZ", StringComparison.Ordinal) || !_saetze.Last().StartsWith("NCSZ", StringComparison.Ordinal))
                 throw new FormatException("Die Datei beginnt nicht mit einem Vorlaufsatz VOSZ oder endet nicht mit einem Nachlaufsatz NCSZ.");
+            if (_saetze.Any(x => x.Length < 63))
+                throw new FormatException("Ein Datensatz ist kürzer als sein Kopf (63 Stellen).");
         }
 
         /// <summary>Betriebsnummer of the sender in the header record.</summary>
@@ -36,7 +38,7 @@ namespace StandInServer
                 var meldungen = Pruefen(satz).ToList();
                 fehler += meldungen.Count;
                 var zurueck = satz.Substring(0, 9) + satz.Substring(24, 15) + satz.Substring(9, 15) + satz.Substring(39);
-                if (meldungen.Count != 0 && zurueck.Length >= 63)
+                if (meldungen.Count != 0)
                     zurueck = zurueck.Substring(0, 61) + "1" + Math.Min(meldungen.Count, 9) + zurueck.Substring(63);
                 ergebnis.Append(zurueck).Append(string.Concat(meldungen.Select(x => "DBFE" + x.PadRight(72)))).Append("\r\n");
             }

@@ -52,8 +52,9 @@ namespace StandInServer
             listener.Prefixes.Add(prefix);
             listener.Start();
             Log($"listening on {prefix}");
-            Proxy.Start(proxyPort == 0 ? port + 1 : proxyPort, port);
-            Log($"proxy on 127.0.0.1:{(proxyPort == 0 ? port + 1 : proxyPort)}, TLS certificate {Proxy.Zertifikat.Thumbprint}");
+            proxyPort = proxyPort == 0 ? port + 1 : proxyPort;
+            Proxy.Start(proxyPort, port);
+            Log($"proxy on 127.0.0.1:{proxyPort}, TLS certificate {Proxy.Zertifikat.Thumbprint}");
 
             Console.CancelKeyPress += (s, e) => listener.Close();
             new Thread(() => Serve(listener)) { IsBackground = true, Name = "listener" }.Start();

@@ -111,14 +111,6 @@ namespace Program.Tests
             CertStoreDatabase.SaveP12(entry, certificate.Export(X509ContentType.Pkcs12, "geheim"), null, CertStoreDatabase.FromString("geheim"));
         }
 
-        private static string Zeile(int laenge, params (int Stelle, string Text)[] felder)
-        {
-            var zeile = new string(' ', laenge).ToCharArray();
-            foreach (var (stelle, text) in felder)
-                text.CopyTo(0, zeile, stelle - 1, text.Length);
-            return new string(zeile);
-        }
-
         /// <summary>
         /// A DEUEV file EDUA00000nn from the sender to the receiver with a DSME (version 05) per insurance number and record id.
         /// </summary>
@@ -128,12 +120,12 @@ namespace Program.Tests
             (int, string)[] Kopf(string kennung, string version) => new[] { (1, kennung), (5, "DEUEV"), (10, Absender), (25, empfaenger), (40, version), (42, erstellt), (62, "0"), (63, "0") };
             var saetze = new[]
                 {
-                    Zeile(150, (1, "VOSZ"), (5, "AGDEU"), (10, Absender), (25, empfaenger), (40, "01"), (42, erstellt), (64, nummer.ToString("D6")), (70, "Lohnbüro")),
-                    Zeile(415, Kopf("DSKO", "04").Concat(new[] { (64, Absender), (79, "0001234"), (86, "00000001"), (94, "Lohnbüro Muster"), (184, "12345") }).ToArray()),
+                    MessageTests.Zeile(150, (1, "VOSZ"), (5, "AGDEU"), (10, Absender), (25, empfaenger), (40, "01"), (42, erstellt), (64, nummer.ToString("D6")), (70, "Lohnbüro")),
+                    MessageTests.Zeile(415, Kopf("DSKO", "04").Concat(new[] { (64, Absender), (79, "0001234"), (86, "00000001"), (94, "Lohnbüro Muster"), (184, "12345") }).ToArray()),
                 }
-                .Concat(meldungen.Select(m => Zeile(250, Kopf("DSME", "05").Concat(new[] { (64, m.Vsnr), (163, "101"), (166, grund), (171, "NNNNNNNNNNN"), (201, m.Id.ToString()) }).ToArray())))
+                .Concat(meldungen.Select(m => MessageTests.Zeile(250, Kopf("DSME", "05").Concat(new[] { (64, m.Vsnr), (163, "101"), (166, grund), (171, "NNNNNNNNNNN"), (201, m.Id.ToString()) }).ToArray())))
                 .ToList();
-            saetze.Add(Zeile(110, (1, "NCSZ"), (10, Absender), (25, empfaenger), (40, "01"), (42, erstellt), (64, nummer.ToString("D6")), (70, (saetze.Count + 1).ToString("D7"))));
+            saetze.Add(MessageTests.Zeile(110, (1, "NCSZ"), (10, Absender), (25, empfaenger), (40, "01"), (42, erstellt), (64, nummer.ToString("D6")), (70, (saetze.Count + 1).ToString("D7"))));
             var name = $"EDUA{nummer:D7}";
             using (var session = EveMain.SessionFactory.OpenSession())
             {
@@ -143,8 +135,7 @@ namespace Program.Tests
             }
 
             Assert.Equal(1, EveMain.Instance.LoadMeldeDaten());
-            using (var session = EveMain.SessionFactory.OpenSession())
-                return session.Query<EveDatenSendung>().Single(x => x.MeldeDaten.DateiName == name).EveDatenSendungId;
+            return Laden(s => s.Query<EveDatenSendung>().Single(x => x.MeldeDaten.DateiName == name).EveDatenSendungId);
         }
 
         private static T Laden<T>(Func<NHibernate.ISession, T> query)
@@ -241,7 +232,11 @@ namespace Program.Tests
                 }
             }
 
-            bool Offen(int id) => Laden(s => s.Query<EveServerFeedback>().Any(x => x.IsAckRequired && x.TrackingId == s.Get<EveDatenSendung>(id).ErgaenzungSv.Single().PackageId));
+            bool Offen(int id) => Laden(s =>
+            {
+                var paket = s.Get<EveDatenSendung>(id).ErgaenzungSv.Single().PackageId;
+                return s.Query<EveServerFeedback>().Any(x => x.IsAckRequired && x.TrackingId == paket);
+            });
             EveMain.Instance.EveSvSendQuittungen(_mandant.Id);
             Assert.False(Offen(gkv));
             Assert.True(Offen(dsrv));
