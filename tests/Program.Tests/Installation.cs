@@ -54,15 +54,24 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Starts the stand-in server on a free port of 127.0.0.1 and returns its process once it listens.
+        /// A port of 127.0.0.1 that is free now.
         /// </summary>
-        public static Process StartStandInServer(out int port)
+        public static int FreePort()
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            port = ((IPEndPoint)free.LocalEndpoint).Port;
+            var port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            var server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(BinDir, "StandInServer.exe")}\" --port {port}")
+            return port;
+        }
+
+        /// <summary>
+        /// Starts the stand-in server on a free port of 127.0.0.1 (with further arguments) and returns its process once it listens.
+        /// </summary>
+        public static Process StartStandInServer(out int port, string arguments = "")
+        {
+            port = FreePort();
+            var server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(BinDir, "StandInServer.exe")}\" --port {port} {arguments}")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,

@@ -34,36 +34,20 @@ namespace Program.Tests
 
         public StandIn()
         {
-            var ports = new[] { FreePort(), FreePort() };
-            _server = Process.Start(new ProcessStartInfo("mono",
-                $"\"{Path.Combine(Installation.BinDir, "StandInServer.exe")}\" --port {ports[0]} --proxy-port {ports[1]} --annahmestelle {Krankenkasse}")
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            });
-            _server.StandardOutput.ReadLine();
+            var proxyPort = Installation.FreePort();
+            _server = Installation.StartStandInServer(out _, $"--proxy-port {proxyPort} --annahmestelle {Krankenkasse}");
             var fingerprint = _server.StandardOutput.ReadLine().Split(' ').Last();
             new System.Threading.Thread(() => _server.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
 
             DConfiguration.SysProxyEnabled = true;
             DConfiguration.SysProxyType = DSystemProxyType.Http;
             DConfiguration.SysProxyServer = "127.0.0.1";
-            DConfiguration.SysProxyPort = ports[1];
+            DConfiguration.SysProxyPort = proxyPort;
             DConfiguration.SysCertExceptionFingerprints = fingerprint;
             Quanedex.Common.Initialization.Initialization.InitCertValidation();
             DConfiguration.OluempUseHttpInsteadOfHttps = true;
             DConfiguration.OluempLogExtraTransmissions = true;
             DConfigurationDb.SetValue("OluempInstallCertificates", "False");
-        }
-
-        private static int FreePort()
-        {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            var port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            return port;
         }
 
         public void Dispose()

@@ -1,5 +1,5 @@
-using System;
-using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Autofac;
 using Quanedex.Oluemp.KomServer.Extra14.Gkv;
 
@@ -9,13 +9,13 @@ namespace Quanedex.Oluemp.KomServer
     {
         /// <summary>
         /// Meldet die Kommunikation mit dem GKV-Kommunikationsserver im Container an (je Lebensdauerbereich), mit den
-        /// Zertifikaten (<see cref="IOstcCertificates"/>) der geladenen Bibliothek, die sie bereitstellt.
+        /// Zertifikaten (<see cref="IOstcCertificates"/>) der Bibliothek, die sie anmeldet (Eve: ihr Zertifikatsspeicher).
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void RegisterOluemp(this ContainerBuilder builder)
         {
             builder.RegisterType<GkvKomServer>().AsSelf().InstancePerLifetimeScope();
-            builder.RegisterAssemblyTypes(AppDomain.CurrentDomain.GetAssemblies().Where(x => !x.IsDynamic).ToArray())
-                .AssignableTo<IOstcCertificates>().As<IOstcCertificates>().InstancePerLifetimeScope();
+            builder.RegisterAssemblyTypes(Assembly.GetCallingAssembly()).AssignableTo<IOstcCertificates>().As<IOstcCertificates>().InstancePerLifetimeScope();
         }
     }
 }
