@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Eve;
@@ -90,9 +88,8 @@ namespace Program.Tests
                 session.Flush();
             }
 
-            var certificate = EveTests.Certificate("Lohnbüro");
             var entry = CertStoreDatabase.CreateCert(absender, CertStoreEntryType.P12, EveCertStoreStatus.Valid);
-            CertStoreDatabase.SaveP12(entry, certificate.Export(X509ContentType.Pkcs12, "geheim"), null, CertStoreDatabase.FromString("geheim"));
+            CertStoreDatabase.SaveP12(entry, EveTests.Certificate("Lohnbüro").Export(X509ContentType.Pkcs12, "geheim"), null, CertStoreDatabase.FromString("geheim"));
         }
 
         /// <summary>
