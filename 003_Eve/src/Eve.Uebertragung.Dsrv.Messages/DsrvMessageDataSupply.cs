@@ -7,6 +7,7 @@ using Quanedex.Entities;
 
 using Eve.Crypt;
 using Eve.MeldeDaten;
+using Eve.Uebertragung.Gkv;
 
 using ExtraStandard;
 using ExtraStandard.Extra14;

@@ -13,6 +13,7 @@ using Eve.MeldeDaten;
 using Eve.Uebertragung.Dsrv.Messages;
 using Eve.Uebertragung.Extra14;
 using Eve.Uebertragung.ExtraSvMeldung;
+using Eve.Uebertragung.Gkv;
 
 using ExtraStandard;
 using ExtraStandard.Extra14;

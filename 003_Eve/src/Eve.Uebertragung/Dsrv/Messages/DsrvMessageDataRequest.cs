@@ -7,6 +7,7 @@ using ExtraStandard;
 using ExtraStandard.Extra14;
 using ExtraStandard.DrvKomServer.Validation.Extra14;
 using ExtraStandard.Validation;
+using Eve.Uebertragung.Gkv;
 
 namespace Eve.Uebertragung.Dsrv.Messages
 {

@@ -10,6 +10,7 @@ using Quanedex.SocialInsurance.Germany.Messages.Pocos;
 using Eve.DB;
 using Eve.Uebertragung.Dsrv.Messages;
 using Eve.Uebertragung.Extra14;
+using Eve.Uebertragung.Gkv;
 
 using ExtraStandard;
 using ExtraStandard.DrvKomServer;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Quanedex.Entities;
 
 using Eve.Uebertragung.Dsrv.Messages;
+using Eve.Uebertragung.Gkv;
 
 using ExtraStandard;
 using ExtraStandard.DrvKomServer;
