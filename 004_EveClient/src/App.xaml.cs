@@ -10,11 +10,9 @@ using Eve;
 using Quanedex.Entities;
 using Elster = Quanedex.Elster.Eric;
 using log4net.Config;
-using QUANEDEX.Olump.Dialogs;
 using System.Security;
 using log4net.Repository.Hierarchy;
 using Quanedex.Common.OSTC;
-using Quanedex.ExtraStandard;
 using QUANEDEX.Olump.ConfigPage.HealthInsuranceFundCert;
 using System.Windows.Threading;
 using Eve.Exception;
@@ -24,11 +22,9 @@ using Exception = System.Exception;
 using Quanedex.LicenseInformation;
 using System.Globalization;
 using Eve.Crypt;
-using Eve.Converter;
 using Quanedex.Common.Database;
 using System.Security.Cryptography.X509Certificates;
 using Eve.Connect.Mapi;
-using FastReport.Data;
 using FastReport;
 using Quanedex.Common;
 using System.Diagnostics;
@@ -40,7 +36,7 @@ namespace QUANEDEX.Olump
         public static readonly string LogRepositoryName = "log4net-default-repository";
         private static ILog _Logger;
 
-        public static ISessionFactory SessionFactory => EveMain.SessionFactory;
+        public static ISessionFactory SessionFactory => EveMain.SessionFactory ?? Quanedex.Common.DbUtil.DatabaseHelper.SessionFactory;
         public static EveMain Eve => EveMain.Instance;
         public static string EveClientServiceHostAddress { get; private set; }
         public static ServiceHost EveClientServiceHost { get; private set; }
@@ -107,7 +103,7 @@ namespace QUANEDEX.Olump
             Exception ex = e.Exception;
             _Logger.Error(ex.Message, ex);
 
-            ErrorDialog d = new ErrorDialog(ex, Properties.Resources.AppTitle);
+            ErrorDialog d = new ErrorDialog(ex, Olump.Properties.Resources.AppTitle);
             d.ShowDialog();
 
             Process.GetCurrentProcess().Close();
@@ -190,10 +186,10 @@ namespace QUANEDEX.Olump
         public static bool CreateItsgCert(Window owner, AbsenderOnlineversand absender)
         {
             var followup = CreateCert.IsFollowUp(absender);
-            string warning = followup ? Properties.Resources.CreateNextItsgCertWarning : Properties.Resources.CreateNewItsgCertWarning;
+            string warning = followup ? Olump.Properties.Resources.CreateNextItsgCertWarning : Olump.Properties.Resources.CreateNewItsgCertWarning;
 
             TaskDialogInterop.TaskDialogOptions options = new TaskDialogInterop.TaskDialogOptions();
-            options.Title = Properties.Resources.AppTitle;
+            options.Title = Olump.Properties.Resources.AppTitle;
             options.MainIcon = TaskDialogInterop.VistaTaskDialogIcon.Information;
             options.Content = warning;
             options.CommonButtons = TaskDialogInterop.TaskDialogCommonButtons.YesNo;
@@ -224,8 +220,8 @@ namespace QUANEDEX.Olump
         }
 
         public static void SendMail(string mailAddressFrom, string mailAddressTo, 
-                                    string subject, string fileName1, byte[] fileData1, string fileName2, byte[] fileData2,
-                                    bool withPopup)
+                                    string subject, string fileName1, byte[] fileData1, string fileName2 = null, byte[] fileData2 = null,
+                                    bool withPopup = true)
         {
             SendMailMAPI(mailAddressFrom, mailAddressTo, subject, fileName1, fileData1, fileName2, fileData2, withPopup);
         }

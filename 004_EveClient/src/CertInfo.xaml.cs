@@ -229,7 +229,7 @@ namespace QUANEDEX.Olump
                                       CommandLinkNote = "Alle Zertifikate (auch die Stammzertfikate) werden nur für den aktuellen Benutzer installiert. Ein anderer Benutzer dieses Computers muss diese Stammzertifikate dann erneut installieren.",
                                       Default = !isAdminCheckAvailable
                                   };
-            var mode = CertInstallMode.None;
+            var mode = CertInstallMode.Default;
             using (var dlg = new TaskDialog
              {
                  WindowTitle = Quanedex.Common.DOffice.Product,
@@ -246,8 +246,8 @@ namespace QUANEDEX.Olump
             {
                 var result = dlg.ShowDialog(parent);
                 if (result == null) return null;
-                mode |= result == certForAllUsersAndAllRoots ? CertInstallMode.AllUsers : CertInstallMode.None;
-                mode |= result == certForAllUsersAndAllRoots || result == allRootsForAllUsers ? CertInstallMode.AllRoots : CertInstallMode.None;
+                mode |= result == certForAllUsersAndAllRoots ? CertInstallMode.InstallUserCertInMachine : CertInstallMode.Default;
+                mode |= result == certForAllUsersAndAllRoots || result == allRootsForAllUsers ? CertInstallMode.InstallItsgCertInMachine : CertInstallMode.Default;
             }
 
             return Tuple.Create(mode, isElevated);

@@ -1,7 +1,6 @@
 using QUANEDEX.Olump.ConfigPage;
 using QUANEDEX.Olump.ConfigPage.HealthInsuranceFundCert;
 using Eve.Exception;
-using Eve.Security;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for Ookii.Dialogs.Wpf (compile-time only here): the enums of TaskDialog and TaskDialogButton that the backup tool uses.
+// Stand-in for Ookii.Dialogs.Wpf (compile-time only here): the enums of TaskDialog and TaskDialogButton that the backup tool and the Eve client use.
 namespace Ookii.Dialogs.Wpf
 {
     public enum TaskDialogIcon
@@ -10,7 +10,8 @@ namespace Ookii.Dialogs.Wpf
 
     public enum TaskDialogButtonStyle
     {
-        Standard
+        Standard,
+        CommandLinks
     }
 
     public enum ButtonType
@@ -18,7 +19,8 @@ namespace Ookii.Dialogs.Wpf
         Ok,
         Yes,
         No,
-        Cancel
+        Cancel,
+        Custom
     }
 
     public enum ProgressBarStyle

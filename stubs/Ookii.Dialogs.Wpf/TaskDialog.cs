@@ -104,11 +104,13 @@ namespace Ookii.Dialogs.Wpf
                 panel.Children.Add(new Expander { Header = "Details", Content = new TextBox { Text = ExpandedInformation, IsReadOnly = true, MaxHeight = 160 } });
             }
 
-            var row = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 12, 0, 0) };
+            var commandLinks = ButtonStyle == TaskDialogButtonStyle.CommandLinks;
+            var row = new StackPanel { Orientation = commandLinks ? Orientation.Vertical : Orientation.Horizontal, HorizontalAlignment = commandLinks ? HorizontalAlignment.Stretch : HorizontalAlignment.Right, Margin = new Thickness(0, 12, 0, 0) };
             foreach (var item in Buttons)
             {
                 item.Owner = this;
-                var button = new Button { Content = item.Text, MinWidth = 80, Margin = new Thickness(8, 0, 0, 0), IsCancel = item.ButtonType == ButtonType.Cancel };
+                var text = ButtonStyle == TaskDialogButtonStyle.CommandLinks && item.CommandLinkNote != null ? item.Text + "\n" + item.CommandLinkNote : item.Text;
+                var button = new Button { Content = new TextBlock { Text = text, TextWrapping = TextWrapping.Wrap }, MinWidth = 80, Margin = new Thickness(8, 0, 0, 0), IsCancel = item.ButtonType == ButtonType.Cancel, IsDefault = item.Default };
                 button.Click += (s, e) => item.Click();
                 row.Children.Add(button);
             }

@@ -1,16 +1,31 @@
-// Stand-in for Ookii.Dialogs.Wpf (compile-time only here): TaskDialogButton, one standard button of a TaskDialog.
+// Stand-in for Ookii.Dialogs.Wpf (compile-time only here): TaskDialogButton, one standard or custom button of a TaskDialog
+// (with the note shown below its text as a command link).
 using System;
 
 namespace Ookii.Dialogs.Wpf
 {
     public class TaskDialogButton
     {
+        private readonly string _text;
+
         public TaskDialogButton(ButtonType type)
         {
             ButtonType = type;
         }
 
+        public TaskDialogButton(string text)
+        {
+            ButtonType = ButtonType.Custom;
+            _text = text;
+        }
+
         public ButtonType ButtonType { get; }
+
+        public string CommandLinkNote { get; set; }
+
+        public bool ElevationRequired { get; set; }
+
+        public bool Default { get; set; }
 
         public string Text
         {
@@ -18,6 +33,7 @@ namespace Ookii.Dialogs.Wpf
             {
                 switch (ButtonType)
                 {
+                    case ButtonType.Custom: return _text;
                     case ButtonType.Ok: return "OK";
                     case ButtonType.Yes: return "Ja";
                     case ButtonType.No: return "Nein";

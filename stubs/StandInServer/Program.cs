@@ -23,6 +23,7 @@ namespace StandInServer
             new ExtraServer("verarbeitung.gkv-kommunikationsserver.de", "19878051"),
             new ExtraServer("itsg.eservice-drv.de", "66667777"),
             new ExtraServer("itsg.eservicet-drv.de", "66667777"),
+            new TrustCenterService(),
         };
 
         public static int Main(string[] args)

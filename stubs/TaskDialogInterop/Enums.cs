@@ -1,4 +1,4 @@
-// Stand-in for TaskDialogInterop: the enums of TaskDialogOptions and TaskDialogResult.
+// Stand-in for TaskDialogInterop: the enums of TaskDialogOptions, TaskDialogResult and the callback.
 namespace TaskDialogInterop
 {
     public enum VistaTaskDialogIcon
@@ -29,5 +29,14 @@ namespace TaskDialogInterop
         Cancel,
         Retry,
         Close
+    }
+
+    public enum VistaTaskDialogNotification
+    {
+        DialogConstructed,
+        ButtonClicked,
+        HyperlinkClicked,
+        Timer,
+        Destroyed
     }
 }

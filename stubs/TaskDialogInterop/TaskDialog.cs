@@ -1,4 +1,5 @@
-// Stand-in for TaskDialogInterop: TaskDialog.Show, shown as a modal WinForms form (works under Mono).
+// Stand-in for TaskDialogInterop: TaskDialog.Show, shown as a modal WinForms form (works under Mono); custom buttons, a
+// progress bar and the callback (constructed, button clicked, timer, destroyed) as the Eve client uses them.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -15,7 +16,9 @@ namespace TaskDialogInterop
                 throw new ArgumentNullException(nameof(options));
             }
 
-            var buttons = ButtonsFor(options.CommonButtons);
+            var buttons = options.CustomButtons?.Length > 0
+                ? new List<KeyValuePair<string, TaskDialogSimpleResult>>(Array.ConvertAll(options.CustomButtons, x => new KeyValuePair<string, TaskDialogSimpleResult>(x, TaskDialogSimpleResult.None)))
+                : ButtonsFor(options.CommonButtons);
             var result = TaskDialogSimpleResult.None;
             using (var form = new Form())
             {
@@ -44,10 +47,18 @@ namespace TaskDialogInterop
                     Multiline = true,
                     ReadOnly = true,
                     ScrollBars = ScrollBars.Vertical,
-                    Visible = false,
+                    Visible = options.ExpandedByDefault,
                     Bounds = new Rectangle(left, y, width, 140)
                 };
-                var toggle = new Button { Text = "Details einblenden", AutoSize = true, Visible = !string.IsNullOrEmpty(options.ExpandedInfo) };
+                var active = new ActiveDialog(options);
+                if (options.ShowProgressBar)
+                {
+                    active.ProgressBar = new ProgressBar { Bounds = new Rectangle(left, y, width, 18) };
+                    form.Controls.Add(active.ProgressBar);
+                    details.Top = y += 28;
+                }
+
+                var toggle = new Button { Text = details.Visible ? "Details ausblenden" : "Details einblenden", AutoSize = true, Visible = !string.IsNullOrEmpty(options.ExpandedInfo) };
                 form.Controls.Add(details);
                 form.Controls.Add(toggle);
 
@@ -55,11 +66,16 @@ namespace TaskDialogInterop
                 foreach (var pair in buttons)
                 {
                     var value = pair.Value;
+                    var index = row.Count;
                     var button = new Button { Text = pair.Key, Size = new Size(90, 26) };
                     button.Click += (s, e) =>
                     {
-                        result = value;
-                        form.Close();
+                        if (!active.Notify(VistaTaskDialogNotification.ButtonClicked, index))
+                        {
+                            result = value;
+                            active.Closing = true;
+                            form.Close();
+                        }
                     };
                     row.Add(button);
                     form.Controls.Add(button);
@@ -100,7 +116,7 @@ namespace TaskDialogInterop
                 };
                 form.FormClosing += (s, e) =>
                 {
-                    if (result == TaskDialogSimpleResult.None && e.CloseReason == CloseReason.UserClosing)
+                    if (!active.Closing && e.CloseReason == CloseReason.UserClosing)
                     {
                         if (canCancel)
                         {
@@ -112,10 +128,54 @@ namespace TaskDialogInterop
                         }
                     }
                 };
-                form.ShowDialog();
+                active.Buttons = row;
+                form.Shown += (s, e) => active.Notify(VistaTaskDialogNotification.DialogConstructed, -1);
+                form.FormClosed += (s, e) => active.Notify(VistaTaskDialogNotification.Destroyed, -1);
+                using (var timer = new Timer { Interval = 200, Enabled = options.EnableCallbackTimer && options.Callback != null })
+                {
+                    timer.Tick += (s, e) => active.Notify(VistaTaskDialogNotification.Timer, -1);
+                    form.ShowDialog();
+                }
             }
 
             return new TaskDialogResult(result);
+        }
+
+        private class ActiveDialog : IActiveTaskDialog
+        {
+            private readonly TaskDialogOptions _options;
+
+            public ActiveDialog(TaskDialogOptions options)
+            {
+                _options = options;
+            }
+
+            public List<Button> Buttons { get; set; }
+
+            public ProgressBar ProgressBar { get; set; }
+
+            public bool Closing { get; set; }
+
+            public void ClickCustomButton(int index)
+            {
+                Buttons[index].PerformClick();
+            }
+
+            public void SetProgressBarMarquee(bool startMarquee, int speed)
+            {
+                if (ProgressBar != null)
+                {
+                    ProgressBar.Style = startMarquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Blocks;
+                    ProgressBar.MarqueeAnimationSpeed = speed;
+                }
+            }
+
+            /// <summary>Tells the callback; true when it keeps the dialog open.</summary>
+            public bool Notify(VistaTaskDialogNotification notification, int buttonIndex)
+            {
+                var args = new VistaTaskDialogNotificationArgs { Notification = notification, ButtonIndex = buttonIndex };
+                return _options.Callback != null && _options.Callback(this, args, _options.CallbackData);
+            }
         }
 
         private static List<KeyValuePair<string, TaskDialogSimpleResult>> ButtonsFor(TaskDialogCommonButtons buttons)

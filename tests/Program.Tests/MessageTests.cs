@@ -186,8 +186,8 @@ namespace Program.Tests
                 Assert.Equal(new[] { procedure }, file.GetResponsePackageProcedures());
             }
 
-            var created = new EveDatenSendung { VersandStatus = EveVersandStatus.Created };
-            Assert.Equal("Im Status Created ist keine erneute Bereitstellung möglich.", VersandSteuerung.UeberpruefeErneuteBereitstellung(created).Grund);
+            var undefined = new EveDatenSendung { VersandStatus = EveVersandStatus.Undefiniert };
+            Assert.Equal("Im Status Undefiniert ist keine erneute Bereitstellung möglich.", VersandSteuerung.UeberpruefeErneuteBereitstellung(undefined).Grund);
         }
 
         [Fact]

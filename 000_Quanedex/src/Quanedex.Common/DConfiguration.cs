@@ -155,6 +155,12 @@ namespace Quanedex.Common
         public static string OluempGkvKomServerUrl => (string)Registry.GetValue(InstallKey, "GkvKomServerUrl", null) ?? "https://verarbeitung.gkv-kommunikationsserver.de/";
 
         /// <summary>
+        /// Adresse des Zertifizierungsdienstes des ITSG-Trustcenters (Registry-Wert OstcServerUrl): Zertifizierungsanträge
+        /// unter <c>antrag</c>, ihr Stand unter <c>antrag/{Antragsnummer}</c>.
+        /// </summary>
+        public static string OluempOstcServerUrl => (string)Registry.GetValue(InstallKey, "OstcServerUrl", null) ?? "https://trustcenter.example/ostc/";
+
+        /// <summary>
         /// Alle Meldungen über den GKV-Kommunikationsserver versenden, auch die, die sonst per E-Mail gingen.
         /// </summary>
         public static bool OluempActivateGkvKomServer { get => Get("OluempActivateGkvKomServer", false); set => Set("OluempActivateGkvKomServer", value); }

@@ -27,6 +27,27 @@ namespace Quanedex.Common
             }
         }
 
+        public static void CopyStream(Stream input, Stream output)
+        {
+            input.CopyTo(output);
+        }
+
+        /// <summary>
+        /// Löscht die Datei, wenn es sie gibt; false, wenn sie nicht gelöscht werden konnte.
+        /// </summary>
+        public static bool DelFile(string fileName)
+        {
+            try
+            {
+                File.Delete(fileName);
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
         public static bool CreateDir(string dir)
         {
             try

@@ -23,6 +23,11 @@ namespace Quanedex.Common
             return string.Format(CultureInfo.GetCultureInfo("de-DE"), unit == 0 ? "{0:0} {1}" : "{0:0.##} {1}", size, SizeUnits[unit]);
         }
 
+        public static bool CompareByteArray(byte[] first, byte[] second)
+        {
+            return first != null && second != null && System.Linq.Enumerable.SequenceEqual(first, second);
+        }
+
         /// <summary>
         /// Liest eine Zahl aus einem Text; 0, wenn der Text keine Zahl ist.
         /// </summary>

@@ -18,6 +18,11 @@ namespace Quanedex.Common
 
         public const string MainTitle = Product;
 
+        /// <summary>
+        /// Ob in dieser Sitzung schon nach dem Passwort (der PIN) des Zertifikats gefragt wurde.
+        /// </summary>
+        public static bool CertPasswordRequested { get; set; }
+
         public const string OnlineBackupWebsite = "https://www.example/quanedex/online-datensicherung";
 
         internal const string ClientMdbName = "client.mdb";

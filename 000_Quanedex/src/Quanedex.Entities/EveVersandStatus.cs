@@ -7,35 +7,20 @@ namespace Quanedex.Entities
     /// Die Werte 0 bis 9 sind fest: die A1-Ansicht vergleicht sie als Zahl (1 und 7 sind dort die ausgehenden,
     /// noch zu versendenden Zustände, 0 der noch nicht versandbereite Zustand). Zustände mit eigener Bedeutung haben
     /// einen eigenen Wert ab 10. Jeder Wert hat genau einen Namen: Texte (Meldungen, Anzeige) entstehen aus ihm.
+    /// Der Postausgang aller Ansichten zeigt <see cref="Bereitgestellt"/> und <see cref="Fehlerhaft"/>, die gesendeten
+    /// Daten alles außer diesen beiden und <see cref="Undefiniert"/>.
     /// </remarks>
     public enum EveVersandStatus
     {
         /// <summary>Noch nicht versandbereit, Status unbestimmt.</summary>
         Undefiniert = 0,
 
-        /// <summary>In Bearbeitung: wird noch bearbeitet, erscheint weder im Postausgang noch bei den gesendeten Daten.</summary>
-        InBearbeitung = 10,
-
-        /// <summary>Als Entwurf geschrieben, noch nicht versandbereit.</summary>
-        WrittenDraft = 11,
-
-        /// <summary>Wartet auf die Bestätigung durch den Anwender, noch nicht versandbereit.</summary>
-        Confirm = 12,
-
-        /// <summary>Bereitgestellt, bereit zum Versand.</summary>
+        /// <summary>Bereitgestellt: im Postausgang, bereit zum Versand.</summary>
         Bereitgestellt = 1,
 
         /// <summary>Beim Import (ELSTER) angenommen, die Prüfung der Daten war fehlerfrei: bereit zum Versand.</summary>
         Angenommen = 13,
 
-        /// <summary>Angelegt (rvBEA-Registrierung, SV-Meldung) und im Postausgang.</summary>
-        Created = 15,
-
-        /// <summary>Von der Anwendung vorbereitet und im Postausgang.</summary>
-        VorbereitetAnwendung = 16,
-
-        /// <summary>Im Postausgang (AAG).</summary>
-        Post = 18,
 
         /// <summary>Versandt, Rückmeldung steht noch aus.</summary>
         Gesendet = 2,
@@ -45,9 +30,6 @@ namespace Quanedex.Entities
 
         /// <summary>Der Empfang wurde bestätigt, das Verarbeitungsergebnis steht noch aus.</summary>
         Empfangsbestätigung = 3,
-
-        /// <summary>Die Übermittlung ist abgeschlossen.</summary>
-        Completed = 21,
 
         /// <summary>Daten erfolgreich verarbeitet.</summary>
         Erfolgreich = 4,
@@ -63,15 +45,6 @@ namespace Quanedex.Entities
 
         /// <summary>Angehalten: der Versand wurde gestoppt.</summary>
         Stopped = 22,
-
-        /// <summary>Zur Bearbeitung zurückgestellt.</summary>
-        Edit = 23,
-
-        /// <summary>Mobil vorbereitet, noch zu prüfen.</summary>
-        VorbereitetMobil = 24,
-
-        /// <summary>Die Annahmestelle hat bei der Annahme einen Fehler gemeldet.</summary>
-        AnnahmeError = 25,
 
         /// <summary>Qualitätsprüfung nicht bestanden, nicht versendbar.</summary>
         Quality = 26,

@@ -27,6 +27,11 @@ namespace Quanedex.LicenseInformation
         public bool IsActive => _licenses.Count != 0;
 
         /// <summary>
+        /// Ob nur Demoversionen freigeschaltet sind; null ohne gültige Lizenz.
+        /// </summary>
+        public bool? IsTrial => IsActive ? _licenses.All(x => x.Type == LicenseType.Trial) : (bool?)null;
+
+        /// <summary>
         /// Die Zahl der Arbeitsplätze (mindestens einer).
         /// </summary>
         public int Seats => Math.Max(1, _licenses.Select(x => x.Quantity).DefaultIfEmpty(1).Max());

@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography.X509Certificates;
 
 namespace Eve.Crypt
 {
@@ -18,5 +19,8 @@ namespace Eve.Crypt
 
         /// <summary>Ende der Gültigkeit.</summary>
         public DateTime EndDatum { get; set; }
+
+        /// <summary>Das Zertifikat (mit privatem Schlüssel, wenn einer hinterlegt ist).</summary>
+        public X509Certificate2 Certificate { get; set; }
     }
 }

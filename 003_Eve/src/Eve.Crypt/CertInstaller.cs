@@ -16,25 +16,6 @@ namespace Eve.Crypt
         private static readonly ILog _log = LogManager.GetLogger(typeof(CertInstaller));
 
         /// <summary>
-        /// Ein zu installierendes Zertifikat mit dem Ziel-Speicher.
-        /// </summary>
-        public class CertInstallInfo
-        {
-            public CertInstallInfo(X509Certificate2 certificate, StoreName storeName, StoreLocation storeLocation)
-            {
-                Certificate = certificate;
-                StoreName = storeName;
-                StoreLocation = storeLocation;
-            }
-
-            public X509Certificate2 Certificate { get; }
-
-            public StoreName StoreName { get; }
-
-            public StoreLocation StoreLocation { get; }
-        }
-
-        /// <summary>
         /// Liest die Zertifikate einer Datei (DER, PEM oder PKCS#7) für die Installation
         /// im Zertifikatsspeicher des Rechners: selbst signierte als Stammzertifikate, die übrigen als Zwischenzertifikate.
         /// </summary>
@@ -44,6 +25,16 @@ namespace Eve.Crypt
             return certificates
                 .Select(x => new CertInstallInfo(x, IsSelfSigned(x) ? StoreName.Root : StoreName.CertificateAuthority, StoreLocation.LocalMachine))
                 .ToList();
+        }
+
+        /// <summary>
+        /// Schreibt die Zertifikate (PEM) in eine Datei, aus der <see cref="Load"/> sie wieder liest, z. B. für die
+        /// Installation durch die Einstellungskonsole mit Administratorrechten.
+        /// </summary>
+        public static void Save(IEnumerable<CertInstallInfo> certInfos, string fileName)
+        {
+            File.WriteAllLines(fileName, certInfos.Select(x =>
+                "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(x.Certificate.RawData, Base64FormattingOptions.InsertLineBreaks) + "\n-----END CERTIFICATE-----"));
         }
 
         /// <summary>

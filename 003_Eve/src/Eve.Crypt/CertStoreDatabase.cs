@@ -139,6 +139,18 @@ namespace Eve.Crypt
         }
 
         /// <summary>
+        /// Legt im Eintrag einen Zertifikatsantrag ab: den Request (PKCS#10), den privaten Schlüssel (PEM, mit dem
+        /// Kennwort verschlüsselt) und das verschlüsselte Kennwort; die Antwort des Trustcenters wird später dazu gelesen.
+        /// </summary>
+        public static EveCertStore SaveRequest(EveCertStore entry, byte[] p10, byte[] key, SecureString password)
+        {
+            entry.CertStoreP10 = p10;
+            entry.CertStoreKey = key;
+            entry.CertStorePwd = EncryptPassword(password);
+            return entry;
+        }
+
+        /// <summary>
         /// Lädt den neuesten Eintrag des Absenders mit dem Typ und Status.
         /// </summary>
         public static EveCertStore LoadCert(AbsenderOnlineversand absender, CertStoreEntryType type, EveCertStoreStatus status)
@@ -224,6 +236,7 @@ namespace Eve.Crypt
                 SigAlgo = certificate.SignatureAlgorithm.FriendlyName ?? certificate.SignatureAlgorithm.Value,
                 StartDatum = certificate.NotBefore,
                 EndDatum = certificate.NotAfter,
+                Certificate = certificate,
             };
         }
 

@@ -14,7 +14,7 @@ namespace Eve.Crypt
     /// Die Zertifikate für den Datenaustausch mit den Annahmestellen (OSTC): das ITSG-Zertifikat des Absenders
     /// und die Zertifikate der Annahmestellen, wie sie in <see cref="EveCertStore"/> abgelegt sind.
     /// </summary>
-    public class OstcCertStore : IOstcCertificates
+    public class OstcCertStore : OSTCCertificateCollectionStore, IOstcCertificates
     {
         private const string BetriebsnummerPrefix = "BN";
 
@@ -40,7 +40,7 @@ namespace Eve.Crypt
         /// <summary>
         /// Das gültige ITSG-Zertifikat (mit privatem Schlüssel) des Absenders oder <c>null</c>.
         /// </summary>
-        public X509Certificate2 GetCertificate(SenderId senderId)
+        public override X509Certificate2 GetCertificate(SenderId senderId)
         {
             return GetSenderEntries(senderId)
                 .Select(TryGetCertificate)
@@ -79,11 +79,13 @@ namespace Eve.Crypt
         IReadOnlyList<X509Certificate2> IOstcCertificates.GetPrivateCertificates(string betriebsnummer) => GetCertificates(SenderId.FromBnr(betriebsnummer)).ToList();
 
         /// <summary>
-        /// Die beim Zertifikat des Absenders gespeicherte Zertifikatskette (ITSG-Wurzel- und Zwischenzertifikate).
+        /// Das Zertifikat des Absenders und die bei ihm gespeicherte Zertifikatskette (ITSG-Wurzel- und Zwischenzertifikate).
         /// </summary>
-        internal X509Certificate2Collection GetChain(X509Certificate2 certificate)
+        public override X509Certificate2Collection GetChain(X509Certificate2 certificate)
         {
             var result = new X509Certificate2Collection();
+            if (certificate != null)
+                result.Add(certificate);
             var entries = GetSenderEntries(SenderId)
                 .Where(x => x.CertStoreChain != null && x.CertStoreChain.Length != 0);
             foreach (var entry in entries)

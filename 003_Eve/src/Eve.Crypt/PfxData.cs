@@ -29,17 +29,33 @@ namespace Eve.Crypt
             if (data == null)
                 throw new ArgumentNullException(nameof(data));
 
-            // Mono liest kein PKCS#7 ein, daher über BouncyCastle.
-            return new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificates(data)
-                .Cast<Org.BouncyCastle.X509.X509Certificate>()
-                .Select(x => new X509Certificate2(x.GetEncoded()))
-                .ToArray();
+            // Mono liest kein PKCS#7 ein, daher über BouncyCastle; einen serialisierten Zertifikatsspeicher (wie ihn der
+            // Client aus den abgeholten Zertifikaten erstellt) liest nur .NET selbst.
+            X509Certificate2[] result;
+            try
+            {
+                result = new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificates(data)
+                    .Cast<Org.BouncyCastle.X509.X509Certificate>()
+                    .Select(x => new X509Certificate2(x.GetEncoded()))
+                    .ToArray();
+            }
+            catch (System.Exception)
+            {
+                result = new X509Certificate2[0];
+            }
+
+            if (result.Length != 0)
+                return result;
+
+            var certificates = new X509Certificate2Collection();
+            certificates.Import(data);
+            return certificates.Cast<X509Certificate2>().ToArray();
         }
 
         /// <summary>
         /// Liest die privaten RSA-Schlüssel aus dem PEM-codierten, mit dem Kennwort verschlüsselten Schlüssel.
         /// </summary>
-        public static IEnumerable<RSAParameters> CreateRsaParams(byte[] key, SecureString pwd)
+        public static RSAParameters[] CreateRsaParams(byte[] key, SecureString pwd)
         {
             if (key == null)
                 throw new ArgumentNullException(nameof(key));
@@ -59,7 +75,7 @@ namespace Eve.Crypt
 
             if (result.Count == 0)
                 throw new CertStoreException("Der private Schlüssel konnte nicht gelesen werden.");
-            return result;
+            return result.ToArray();
         }
 
         /// <summary>

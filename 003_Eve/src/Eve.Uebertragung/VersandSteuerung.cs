@@ -47,7 +47,6 @@ namespace Eve.Uebertragung
                 case EveVersandStatus.VersendetRueckmeldungTeilweiseAbgewiesen:
                     return new InfoErneuteBereitstellung(true, "Die Datei wurde von der Annahmestelle teilweise abgewiesen.");
                 case EveVersandStatus.Fehlerhaft:
-                case EveVersandStatus.AnnahmeError:
                     return new InfoErneuteBereitstellung(true, "Die Datei ist fehlerhaft.");
                 case EveVersandStatus.Stopped:
                     return new InfoErneuteBereitstellung(true, "Der Versand der Datei wurde angehalten.");

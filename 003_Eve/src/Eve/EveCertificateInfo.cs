@@ -15,6 +15,11 @@ namespace Eve
     /// </summary>
     public sealed class EveCertificateInfo : IDisposable
     {
+        /// <summary>
+        /// Der Bereich, unter dem das Passwort des ELSTER-Zertifikats (die PIN der Signaturkarte) erfragt und gemerkt wird.
+        /// </summary>
+        public const string SmartCardCredentialRealm = "ELSTER";
+
         private readonly EricZertifikat _zertifikat;
         private readonly string _pin;
         private string _tempFile;
@@ -78,6 +83,14 @@ namespace Eve
         public EricVerschluesselungsParameter GetCryptoParameter()
         {
             return new EricVerschluesselungsParameter(_zertifikat, _pin);
+        }
+
+        /// <summary>
+        /// Die Eigenschaften des Zertifikats (Schlüssellänge, Signaturalgorithmus, Gültigkeit).
+        /// </summary>
+        public EricHoleZertifikatEigenschaften GetCertificateProperties()
+        {
+            return _zertifikat.GetCertificateProperties(_pin);
         }
 
         /// <summary>

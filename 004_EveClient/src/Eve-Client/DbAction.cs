@@ -15,7 +15,7 @@ namespace QUANEDEX.Olump
 
 		public DbAction()
 		{
-			_hasBind = CurrentSessionContext.HasBind(Eve.EveMain.SessionFactory);
+			_hasBind = CurrentSessionContext.HasBind(App.SessionFactory);
 			if (!_hasBind)
 			{
 				// Nach dem Aufruf von App.SessionFactory wird versucht, eine Datenberbindung aufzubauen.
@@ -62,7 +62,7 @@ namespace QUANEDEX.Olump
 				return;
 			}
 
-			Session = Eve.EveMain.SessionFactory.GetCurrentSession();
+			Session = App.SessionFactory.GetCurrentSession();
 			Transaction = Session.Transaction;
 		}
 

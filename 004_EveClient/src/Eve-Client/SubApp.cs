@@ -18,7 +18,7 @@ namespace QUANEDEX.Olump
 {
 	public class SubApp
 	{
-		static ILog _Logger;
+		static ILog _Logger = LogManager.GetLogger(App.LogRepositoryName, typeof(SubApp));
 
 		public SplashScreen SplashScreen { get; private set; }
 		private Application ParentApp { get; set; }
@@ -138,6 +138,7 @@ namespace QUANEDEX.Olump
 
 		public SubApp(Application parentApp, string[] args, bool isStandAloneApp)
 		{
+			Instance = this;
 			ParentApp = parentApp;
 			if (Application.Current.MainWindow == null)
 			{

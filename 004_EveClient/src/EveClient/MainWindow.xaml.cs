@@ -41,7 +41,6 @@ using QUANEDEX.Olump.DataCommand;
 using QUANEDEX.Olump.DataViews;
 using QUANEDEX.Olump.Properties;
 using QUANEDEX.Olump.Services;
-using QUANEDEX.Olump.Utility;
 using QUANEDEX.Olump.AppTasks;
 
 namespace QUANEDEX.Olump
@@ -1259,7 +1258,7 @@ namespace QUANEDEX.Olump
 			{
 				yield break;
 			}
-			List<EveMeldeDaten> list = eveDataView.GetSelectedItems(includeChildren: false).OfType<EveMeldeDaten>().ToList();
+			List<EveMeldeDaten> list = eveDataView.GetSelectedItems(allowNoneSelectedAsAllSelected: false).OfType<EveMeldeDaten>().ToList();
 			foreach (EveMeldeDaten item in list)
 			{
 				bool? flag = CanMoveToOutgoing(item, useEveCheck);

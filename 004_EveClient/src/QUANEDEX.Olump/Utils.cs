@@ -12,7 +12,7 @@ namespace QUANEDEX.Olump
     /// <summary>
     /// Hilfsfunktionen des Eve-Clients.
     /// </summary>
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>
         /// Die Kultur, in der Zahlen und Datumswerte gedruckt werden.

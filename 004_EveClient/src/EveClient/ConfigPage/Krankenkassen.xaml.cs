@@ -8,7 +8,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using QUANEDEX.Olump.Utils;
+using static QUANEDEX.Olump.Utils;
 using Quanedex.Common;
 using Quanedex.Common.Database;
 using Quanedex.Common.DbUtil;

@@ -1,13 +1,9 @@
-using QUANEDEX.Olump.DbUtil;
-using QUANEDEX.Olump.XLmxFactories;
 using Quanedex.Entities;
 using Eve;
-using Eve.Connect.Entities;
 using Eve.Uebertragung.ExtraSvMeldung;
 using FastReport;
 using NHibernate.Linq;
 using Ookii.Dialogs.Wpf;
-using OutlookEmailEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -216,15 +212,15 @@ namespace QUANEDEX.Olump.DataViews
 		{
 			return query
 				.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.AAG)
-				.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Post || x.DatenSendung.VersandStatus == EveVersandStatus.AnnahmeError);
+				.Where(x => x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft);
 		}
 
 		private IQueryable<EveMeldeDaten> LoadDataSentAag(IQueryable<EveMeldeDaten> query, bool rowCount)
 		{
 			return query
 				.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.AAG)
-				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.Post)
-				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.AnnahmeError)
+				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt)
+				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft)
 				.Where(x => x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
 		}
 

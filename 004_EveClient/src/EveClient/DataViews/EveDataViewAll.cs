@@ -1,5 +1,4 @@
 using Quanedex.Common;
-using Quanedex.DataDomain.Database.Eve;
 using Quanedex.Entities;
 using Quanedex.Entities.Settings;
 using QUANEDEX.Olump.Communication.AllMessagesControls;
@@ -7,7 +6,6 @@ using QUANEDEX.Olump.DataCommand;
 using QUANEDEX.Olump.Properties;
 using Eve.Crypt;
 using Eve.Exception;
-using Eve.Misc;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 using Infragistics.Windows.Ribbon;
@@ -228,14 +226,14 @@ namespace QUANEDEX.Olump.DataViews
         private IQueryable<EveMeldeDaten> LoadDataOutgoing(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return (from x in query
-                    where (x.DatenSendung.VersandStatus == EveVersandStatus.VorbereitetAnwendung || x.DatenSendung.VersandStatus == EveVersandStatus.VorbereitetMobil) && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENA && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENR
+                    where (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft) && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENA && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENR
                     select x);
         }
 
         private IQueryable<EveMeldeDaten> LoadDataSent(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return (from x in query
-                    where x.DatenSendung.VersandStatus != EveVersandStatus.VorbereitetAnwendung && x.DatenSendung.VersandStatus != EveVersandStatus.VorbereitetMobil && x.DatenSendung.VersandStatus != EveVersandStatus.InBearbeitung && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENA && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENR
+                    where x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENA && x.VerfahrensKuerzel != EveMeldeDatenVerfahrensKuerzel.ENR
                     select x);
         }
 
@@ -620,7 +618,7 @@ namespace QUANEDEX.Olump.DataViews
             return false;
         }
 
-        public IEnumerable<object> GetSelectedItems(bool allowNoneSelectedAsAllSelected)
+        public IEnumerable<object> GetSelectedItems(bool allowNoneSelectedAsAllSelected = true)
         {
             List<EveMeldeDaten> list = new List<EveMeldeDaten>();
             if (ActiveGrid == null || ActiveGrid.DataSource == null)
@@ -633,9 +631,9 @@ namespace QUANEDEX.Olump.DataViews
             }
             else if (ActiveGrid.SelectedItems.Records.Count == 0 && allowNoneSelectedAsAllSelected)
             {
-                list.AddRange(from x in ActiveGrid.SelectedItems.Cells.OfType<Cell>().Select((Cell x) => x.Record).OfType<DataRecord>()
+                list.AddRange((from x in ActiveGrid.SelectedItems.Cells.OfType<Cell>().Select((Cell x) => x.Record).OfType<DataRecord>()
                               select x.DataItem into x
-                              select x).OfType<EveMeldeDaten>().Distinct();
+                              select x).OfType<EveMeldeDaten>().Distinct());
             }
             else
             {

@@ -189,12 +189,12 @@ namespace QUANEDEX.Olump.DataViews
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingRvBea(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentRvBea(IQueryable<EveMeldeDaten> query, bool rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.WrittenDraft);
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.RvBEA && x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsHealthInsuranceAag(IQueryable<EveMessageProtocol> query, bool rowCount)
@@ -309,6 +309,23 @@ namespace QUANEDEX.Olump.DataViews
             }
         }
 
+        void PrintArv(Report report, EveMeldeDaten meldeDaten, EveDataCommandPrint cmd)
+        {
+            var messageInfo = App.Eve.GetMessageInfo(meldeDaten.DatenSendung.EveDatenSendungId);
+            report.RegisterData(new List<EveMeldeDaten> { meldeDaten }, "Record");
+            report.RegisterData(new List<Eve.MeldeDaten.MessageInfo> { messageInfo }, "Data");
+
+            var repFile = App.GetReportForMonth(meldeDaten.ErstellDatum, "RV", "RvBeaRegistrierung.frx");
+            if (repFile != null)
+            {
+                report.Load(repFile);
+                if (cmd.ShowDesigner == false)
+                {
+                    App.SetWatermarks(report, cmd.Outgoing);
+                    report.Prepare(true);
+                }
+            }
+        }
 
         void Delete(EveDataCommandDelete cmd)
         {

@@ -14,15 +14,12 @@ using QUANEDEX.Olump.DataViews;
 using QUANEDEX.Olump.Properties;
 using Eve;
 using Eve.MeldeDaten.Archivdruck;
-using Eve.MeldeDaten.DsBerV03;
-using Eve.MeldeDaten.Spezifikationen;
 using Eve.Uebertragung.ExtraSvMeldung;
 using FastReport;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.Ribbon;
 using NHibernate;
 using NHibernate.Linq;
-using Field = FastReport.Field;
 using SelectedItemCollection = Infragistics.Windows.DataPresenter.SelectedItemCollection;
 using DeuvMessagesControls = QUANEDEX.Olump.Communication.DeuvMessagesControls;
 using V201601 = QUANEDEX.Olump.Data.Classes.SV.V201601;
@@ -370,56 +367,56 @@ namespace QUANEDEX.Olump.DataViews
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.DUA) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingBna(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BNA) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingBea(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BEA) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         IQueryable<EveMeldeDaten> LoadDataOutgoingUvl(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.UV) &&
-                (x.DatenSendung.VersandStatus == EveVersandStatus.Created || x.DatenSendung.VersandStatus == EveVersandStatus.Edit));
+                (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentDeuv(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.DUA) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentBna(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BNA) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentBea(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.BEA) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert));
         }
 
         IQueryable<EveMeldeDaten> LoadDataSentUvl(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMeldeDaten> query, bool rowCount)
         {
             return query.Where(x =>
                 (x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.UV) &&
-                (x.DatenSendung.VersandStatus != EveVersandStatus.Created && x.DatenSendung.VersandStatus != EveVersandStatus.Edit && x.DatenSendung.VersandStatus != EveVersandStatus.Confirm));
+                (x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert));
         }
 
         IQueryable<EveMessageProtocol> LoadDataProtocolsHealthInsuranceDuev(EveDataViewGroupFilter dataViewFilter, IQueryable<EveMessageProtocol> query, bool rowCount)
@@ -572,7 +569,7 @@ namespace QUANEDEX.Olump.DataViews
                 {
                     if (session.Query<EveDatenSendung>()
                             .Where(x => x.MeldeDaten.EveMeldeDatenId == o.EveMeldeDatenId)
-                            .Where(x => x.VersandStatus == EveVersandStatus.Completed)
+                            .Where(x => x.VersandStatus == EveVersandStatus.Erfolgreich)
                             .Count()
                         > 0)
                     {
@@ -580,7 +577,7 @@ namespace QUANEDEX.Olump.DataViews
                         {
                             o.VersandDatum = session.Query<EveDatenSendung>()
                                 .Where(x => x.MeldeDaten.EveMeldeDatenId == o.EveMeldeDatenId)
-                                .Where(x => x.VersandStatus == EveVersandStatus.Completed)
+                                .Where(x => x.VersandStatus == EveVersandStatus.Erfolgreich)
                                 .SelectMany(x => x.Uebertragungen)
                                 .Where(x => x.Erfolg)
                                 .Max(x => x.Timestamp);

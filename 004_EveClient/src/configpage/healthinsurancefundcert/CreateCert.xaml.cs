@@ -628,13 +628,13 @@ namespace QUANEDEX.Olump.ConfigPage.HealthInsuranceFundCert
             string certRequestDataPathRoot = Path.Combine(Quanedex.Common.DConfiguration.SysConfigDirUser, "Requests", "ITSG");
             string certRequestDataPath = this.CreateDataPath(certRequestDataPathRoot);
 
-            Eve.OstcCertStore certStore;
+            OstcCertStore certStore;
             bool reportPrintable;
             Mandant mandant;
             using (var session = Quanedex.Common.DbUtil.DatabaseHelper.SessionFactory.OpenSession())
             {
                 mandant = session.Load<Mandant>(Quanedex.Common.DOffice.MandantId);
-                certStore = new Eve.OstcCertStore(session, mandant.Absender);
+                certStore = new OstcCertStore(session, mandant.Absender);
             }
 
             StringBuilder statusMessage = new StringBuilder();
@@ -745,7 +745,7 @@ namespace QUANEDEX.Olump.ConfigPage.HealthInsuranceFundCert
                     securePass.AppendChar(c);
                 }
 
-                RSAParameters[] rsaParams = PfxData.CreateRsaParams(pfxDer, securePass, false);
+                RSAParameters[] rsaParams = PfxData.CreateRsaParams(pfxDer, securePass);
                 byte[] publicKeyHash = OSTCUtils.CalculatePublicKeyHash(rsaParams.Single());
                 this._CreationInfo.HashCode = this.ReformatHash(string.Join(string.Empty, publicKeyHash.Select(x => x.ToString("x2"))));
 

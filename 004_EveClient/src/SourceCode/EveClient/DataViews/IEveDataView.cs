@@ -18,7 +18,7 @@ namespace QUANEDEX.Olump.DataViews
         EveDataViewGroupFilter ActiveFilter { get; set; }
 
         // Rückgabe der ausgewählten Datensätze
-        System.Collections.Generic.IEnumerable<object> GetSelectedItems(bool allowNoneSelectedAsAllSelected);
+        System.Collections.Generic.IEnumerable<object> GetSelectedItems(bool allowNoneSelectedAsAllSelected = true);
 
         EveDataViewCapabilities Capabilities { get; }
 

@@ -15,7 +15,6 @@ namespace QUANEDEX.Olump.DataViews
     using NHibernate;
     using Properties;
     using System.Windows.Documents;
-    using Infragistics.Windows.Controls.Events;
     using Infragistics.Windows.DataPresenter.Events;
     using System.Windows.Controls;
     using Infragistics.Windows.DataPresenter;

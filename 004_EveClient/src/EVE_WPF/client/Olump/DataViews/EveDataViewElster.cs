@@ -7,7 +7,6 @@ using Quanedex.Entities;
 using Eve.DB;
 using Eve.Exception;
 using FastReport;
-using Infragistics.Windows.Controls.Events;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 using Infragistics.Windows.Ribbon;
@@ -505,7 +504,7 @@ namespace QUANEDEX.Olump.DataViews
 
         static void PrintLsta(Report report, EveMeldeDaten meldedaten, EveDataCommandPrint cmd)
         {
-            using (var dbAction = new DbAction(false))
+            using (var dbAction = new DbAction())
             {
                 var transferData = GetTransferData(dbAction.Session, meldedaten);
 
@@ -669,7 +668,7 @@ namespace QUANEDEX.Olump.DataViews
 
         static void PrintLstb(Report report, EveMeldeDaten meldedaten, EveDataCommandPrint cmd)
         {
-            using (var dbAction = new DbAction(false))
+            using (var dbAction = new DbAction())
             {
                 var transferData = GetTransferData(dbAction.Session, meldedaten);
 

@@ -502,7 +502,7 @@ namespace QUANEDEX.Olump.DataViews
             }
             else
             {
-                reportFileName = App.GetReportForYear(year, "ELSTER", "TransferProtocolFromDb.frx");
+                reportFileName = App.GetReportForYear(year, "Elster", "TransferProtocolFromDb.frx");
             }
 
             if (reportFileName != null)

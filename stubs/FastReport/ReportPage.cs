@@ -1,0 +1,45 @@
+// Stand-in for the FastReport renderer (plain stand-in): one page of a report, the data sources of its bands, its
+// watermark.
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace FastReport
+{
+    public class ReportPage
+    {
+        internal ReportPage(string name, IList<string> dataSources)
+        {
+            Name = name;
+            DataSources = dataSources;
+        }
+
+        public string Name { get; }
+
+        internal IList<string> DataSources { get; }
+
+        public Watermark Watermark { get; } = new Watermark();
+    }
+
+    public class Watermark
+    {
+        public bool Enabled { get; set; }
+
+        public string Text { get; set; }
+
+        public bool ShowTextOnTop { get; set; }
+
+        public Font Font { get; set; } = SystemFonts.DefaultFont;
+
+        public SolidFill TextFill { get; set; }
+    }
+
+    public class SolidFill
+    {
+        public SolidFill(Color color)
+        {
+            Color = color;
+        }
+
+        public Color Color { get; }
+    }
+}

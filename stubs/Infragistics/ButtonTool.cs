@@ -1,0 +1,18 @@
+// Stand-in for the Infragistics WPF controls (compile-time only here): ButtonTool, a ribbon button showing its caption.
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Infragistics.Windows.Ribbon
+{
+    public class ButtonTool : Button
+    {
+        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
+            nameof(Caption), typeof(string), typeof(ButtonTool), new PropertyMetadata((d, e) => ((ButtonTool)d).Content = e.NewValue));
+
+        public string Caption
+        {
+            get => (string)GetValue(CaptionProperty);
+            set => SetValue(CaptionProperty, value);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Infragistics WPF controls (compile-time only here): RadioButtonTool, a ribbon radio button showing its
+// caption.
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Infragistics.Windows.Ribbon
+{
+    public class RadioButtonTool : RadioButton
+    {
+        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
+            nameof(Caption), typeof(string), typeof(RadioButtonTool), new PropertyMetadata((d, e) => ((RadioButtonTool)d).Content = e.NewValue));
+
+        public string Caption
+        {
+            get => (string)GetValue(CaptionProperty);
+            set => SetValue(CaptionProperty, value);
+        }
+    }
+}
