@@ -106,7 +106,7 @@ namespace Program.Tests
                 (EveMeldeDatenVerfahrensKuerzel.LSB, "LB0000043.xml", Bescheinigungen),
                 (EveMeldeDatenVerfahrensKuerzel.LSA, "LA0000044.xml", Lsta(string.Empty)));
 
-            Assert.Equal(new[] { EveVersandStatus.Angenommen, EveVersandStatus.Angenommen, EveVersandStatus.Fehlerhaft }, sendungen.Select(x => x.VersandStatus).ToArray());
+            Assert.Equal(new[] { EveVersandStatus.Bereitgestellt, EveVersandStatus.Bereitgestellt, EveVersandStatus.Fehlerhaft }, sendungen.Select(x => x.VersandStatus).ToArray());
             Assert.All(sendungen, x => Assert.Equal(EveUebertragungsVerfahren.Elster, x.Verfahren));
             Assert.Equal(new[] { EveMeldeDatenVerfahrensKuerzel.LSA, EveMeldeDatenVerfahrensKuerzel.LSB }, sendungen.Take(2).Select(x => x.MeldeDaten.VerfahrensKuerzel).ToArray());
             Assert.Equal(new[] { "0000042", "Lohnbüro Muster" }, new[] { sendungen[0].MeldeDaten.DateiNummer, sendungen[0].MeldeDaten.AbsenderName });
@@ -144,13 +144,13 @@ namespace Program.Tests
             using (var dbAction = new DbAction())
             {
                 dbAction.Session.Get<EveDatenSendung>(lsta.EveDatenSendungId).MeldeDaten.Daten = Encoding.UTF8.GetBytes(Lsta(string.Empty));
-                dbAction.Session.Get<EveDatenSendung>(lsta.EveDatenSendungId).VersandStatus = EveVersandStatus.Angenommen;
+                dbAction.Session.Get<EveDatenSendung>(lsta.EveDatenSendungId).VersandStatus = EveVersandStatus.Bereitgestellt;
                 dbAction.Transaction.Commit();
             }
 
             var fehler = Assert.ThrowsAny<ElsterException>(() => EveMain.Instance.EveSvSend(lsta.EveDatenSendungId));
             Assert.Equal("S0305 (SteuerfallVorhanden): Die Anmeldungssteuern enthalten keinen Steuerfall.", fehler.Message);
-            Assert.Equal(EveVersandStatus.Angenommen, Sendung("LA0000042.xml").VersandStatus);
+            Assert.Equal(EveVersandStatus.Bereitgestellt, Sendung("LA0000042.xml").VersandStatus);
             Assert.Single(Sendung("LA0000042.xml").UebertragungenElster);
         }
 

@@ -15,11 +15,8 @@ namespace Quanedex.Entities
         /// <summary>Noch nicht versandbereit, Status unbestimmt.</summary>
         Undefiniert = 0,
 
-        /// <summary>Bereitgestellt: im Postausgang, bereit zum Versand.</summary>
+        /// <summary>Bereitgestellt: im Postausgang, bereit zum Versand (auch eine beim Import geprüfte ELSTER-Meldung).</summary>
         Bereitgestellt = 1,
-
-        /// <summary>Beim Import (ELSTER) angenommen, die Prüfung der Daten war fehlerfrei: bereit zum Versand.</summary>
-        Angenommen = 13,
 
 
         /// <summary>Versandt, Rückmeldung steht noch aus.</summary>
@@ -42,9 +39,6 @@ namespace Quanedex.Entities
 
         /// <summary>Die Daten sind fehlerhaft (Prüfung mit Fehlern), sie stehen im Postausgang.</summary>
         Fehlerhaft = 7,
-
-        /// <summary>Angehalten: der Versand wurde gestoppt.</summary>
-        Stopped = 22,
 
         /// <summary>Qualitätsprüfung nicht bestanden, nicht versendbar.</summary>
         Quality = 26,

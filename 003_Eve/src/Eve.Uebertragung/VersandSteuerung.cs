@@ -48,8 +48,6 @@ namespace Eve.Uebertragung
                     return new InfoErneuteBereitstellung(true, "Die Datei wurde von der Annahmestelle teilweise abgewiesen.");
                 case EveVersandStatus.Fehlerhaft:
                     return new InfoErneuteBereitstellung(true, "Die Datei ist fehlerhaft.");
-                case EveVersandStatus.Stopped:
-                    return new InfoErneuteBereitstellung(true, "Der Versand der Datei wurde angehalten.");
                 default:
                     return new InfoErneuteBereitstellung(false, $"Im Status {datenSendung.VersandStatus} ist keine erneute Bereitstellung möglich.");
             }

@@ -162,7 +162,7 @@ namespace Eve.DB
 		    var datenSendung = new EveDatenSendung
 		    {
 			    Verfahren = EveUebertragungsVerfahren.Elster,
-			    VersandStatus = EveVersandStatus.Angenommen,
+			    VersandStatus = EveVersandStatus.Bereitgestellt,
 			    MeldeDaten = meldeDaten,
 			    OperationId = operationId,
 			    Abschluss = 0, //wird in diesem Verfahren nicht benötigt
@@ -310,14 +310,14 @@ namespace Eve.DB
 		public static List<EveDatenSendung> GetVersandBereiteDatenSendungen()
 		{
 			return EveMain.SessionFactory.GetCurrentSession().Query<EveDatenSendung>()
-				.Where(datenSendungEntry => datenSendungEntry.VersandStatus == EveVersandStatus.Angenommen)
+				.Where(datenSendungEntry => datenSendungEntry.VersandStatus == EveVersandStatus.Bereitgestellt)
 				.OrderBy(datenSendungEntry => datenSendungEntry.MeldeDaten.DateiName).ToList();
 		}
 
 	    public static List<EveDatenSendung> GetVersandBereiteDatenSendungen(EveMeldeDatenVerfahrensKuerzel kuerzel)
 	    {
 	        return EveMain.SessionFactory.GetCurrentSession().Query<EveDatenSendung>()
-	            .Where(datenSendungEntry => datenSendungEntry.VersandStatus == EveVersandStatus.Angenommen)
+	            .Where(datenSendungEntry => datenSendungEntry.VersandStatus == EveVersandStatus.Bereitgestellt)
 	            .Where(datenSendungEntry => datenSendungEntry.MeldeDaten.VerfahrensKuerzel == kuerzel)
 	            .OrderBy(datenSendungEntry => datenSendungEntry.MeldeDaten.DateiName).ToList();
 	    }

@@ -52,7 +52,7 @@ namespace Eve.Uebertragung
         {
             Sendung = sendung;
             EveApp = eveMain;
-            if (sendung.VersandStatus == EveVersandStatus.Angenommen)
+            if (sendung.VersandStatus == EveVersandStatus.Bereitgestellt)
             {
                 _versenden = true;
                 _haveToWaitForQuittung = true;

@@ -308,22 +308,22 @@ namespace QUANEDEX.Olump.DataViews
 
         static IQueryable<EveMeldeDaten> LoadDataOutgoingLsta(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && (x.DatenSendung.VersandStatus == EveVersandStatus.Angenommen || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         static IQueryable<EveMeldeDaten> LoadDataOutgoingLstb(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && (x.DatenSendung.VersandStatus == EveVersandStatus.Angenommen || x.DatenSendung.VersandStatus == EveVersandStatus.Stopped));
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && (x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt || x.DatenSendung.VersandStatus == EveVersandStatus.Fehlerhaft));
         }
 
         static IQueryable<EveMeldeDaten> LoadDataSentLsta(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && x.DatenSendung.VersandStatus != EveVersandStatus.Angenommen && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
+            return query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSA && x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
         }
 
         static IQueryable<EveMeldeDaten> LoadDataSentLstb(IQueryable<EveMeldeDaten> query, Boolean rowCount)
         {
-            query = query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && x.DatenSendung.VersandStatus != EveVersandStatus.Angenommen && x.DatenSendung.VersandStatus != EveVersandStatus.Stopped && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
+            query = query.Where(x => x.VerfahrensKuerzel == EveMeldeDatenVerfahrensKuerzel.LSB && x.DatenSendung.VersandStatus != EveVersandStatus.Bereitgestellt && x.DatenSendung.VersandStatus != EveVersandStatus.Fehlerhaft && x.DatenSendung.VersandStatus != EveVersandStatus.Undefiniert);
 
             if (!rowCount)
                 query = query.Fetch(x => x.DatenSendung)
@@ -426,7 +426,7 @@ namespace QUANEDEX.Olump.DataViews
                 var sb = new StringBuilder();
                 sb.Append(elster.DateiName);
                 sb.Append(": ");
-                if (elster.DatenSendung.VersandStatus == EveVersandStatus.Angenommen)
+                if (elster.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt)
                     sb.Append("Die Meldung ist gültig und bereit zum Versand.");
                 else
                     sb.Append("Die Meldung wurde erfolgreich versendet.");
