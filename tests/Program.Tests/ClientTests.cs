@@ -125,7 +125,15 @@ namespace Program.Tests
                             transaction.Commit();
                         }
 
-                        var followUp = await client.SendApplication(antrag, new Pkcs10Creator(antrag, "Folge!2").CreateRequest(), false);
+                        // The follow-up is signed with that certificate, read while the session is open, as the application window does.
+                        OstcCertStore store;
+                        using (var windowSession = EveMain.SessionFactory.OpenSession())
+                        {
+                            store = new OstcCertStore(windowSession, absender);
+                        }
+
+                        var followUp = await new OSTCClient(store, Network.Base.Production, Eve.Credentials.OstcV1)
+                            .SendApplication(antrag, new Pkcs10Creator(antrag, "Folge!2").CreateRequest(), false);
                         Assert.Equal(11, followUp.ReturnCode);
 
                         var otherSender = new Pkcs10Creator(new OSTCAntrag { Antragsteller = new OSTCAntragAntragsteller { IK_BN = "BN99998888", Firma = "Andere GmbH", Nachname = "Andere" } }, "x").CreateRequest();

@@ -17,6 +17,20 @@ namespace Quanedex.Entities.Settings
             get { return string.IsNullOrEmpty(Driver); }
         }
 
+        /// <summary>
+        /// Gleich ist eine Auswahl derselben Art mit demselben Namen und Treiber (so findet die Einstellungsseite die
+        /// gespeicherte Auswahl in ihrer Liste wieder).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is CertificateSelector other && other.GetType() == GetType() && other.Name == Name && other.Driver == Driver;
+        }
+
+        public override int GetHashCode()
+        {
+            return (Driver ?? string.Empty).GetHashCode();
+        }
+
         public override string ToString()
         {
             return Name ?? Driver ?? string.Empty;

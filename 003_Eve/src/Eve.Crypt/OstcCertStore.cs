@@ -20,11 +20,21 @@ namespace Eve.Crypt
 
         private readonly ISession _session;
         private readonly AbsenderOnlineversand _absender;
+        private readonly List<EveCertStore> _senderEntries;
 
+        /// <summary>
+        /// Liest die gültigen ITSG-Zertifikate des Absenders gleich hier, damit sie auch nach dem Schließen der
+        /// Datenbanksitzung verfügbar sind (der Zertifizierungsantrag signiert einen Folgeantrag später damit).
+        /// </summary>
         public OstcCertStore(ISession session, AbsenderOnlineversand absender)
         {
             _session = session ?? throw new ArgumentNullException(nameof(session));
             _absender = absender ?? throw new ArgumentNullException(nameof(absender));
+            var type = CertStoreDatabase.ToString(CertStoreEntryType.P12);
+            _senderEntries = _session.Query<EveCertStore>()
+                .Where(x => x.Absender == _absender && x.CertStoreType == type && x.Status == EveCertStoreStatus.Valid)
+                .OrderByDescending(x => x.CertStoreId)
+                .ToList();
         }
 
         public OstcCertStore(ISession session, Mandant mandant)
@@ -118,12 +128,7 @@ namespace Eve.Crypt
         private List<EveCertStore> GetSenderEntries(SenderId senderId)
         {
             var betriebsnummer = ToBetriebsnummer(senderId.ToString());
-            var type = CertStoreDatabase.ToString(CertStoreEntryType.P12);
-            return _session.Query<EveCertStore>()
-                .Where(x => x.Absender == _absender && x.CertStoreType == type)
-                .Where(x => x.CertStoreBn == betriebsnummer && x.Status == EveCertStoreStatus.Valid)
-                .OrderByDescending(x => x.CertStoreId)
-                .ToList();
+            return _senderEntries.Where(x => x.CertStoreBn == betriebsnummer).ToList();
         }
 
         private static X509Certificate2 TryGetCertificate(EveCertStore entry)
