@@ -6,8 +6,7 @@ namespace Infragistics.Windows.Ribbon
 {
     public class ButtonTool : Button
     {
-        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
-            nameof(Caption), typeof(string), typeof(ButtonTool), new PropertyMetadata((d, e) => ((ButtonTool)d).Content = e.NewValue));
+        public static readonly DependencyProperty CaptionProperty = ToolCaption.Register(typeof(ButtonTool));
 
         public string Caption
         {

@@ -6,8 +6,7 @@ namespace Infragistics.Windows.Ribbon
 {
     public class LabelTool : Label
     {
-        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
-            nameof(Caption), typeof(string), typeof(LabelTool), new PropertyMetadata((d, e) => ((LabelTool)d).Content = e.NewValue));
+        public static readonly DependencyProperty CaptionProperty = ToolCaption.Register(typeof(LabelTool));
 
         public string Caption
         {

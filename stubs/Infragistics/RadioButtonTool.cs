@@ -1,5 +1,4 @@
-// Stand-in for the Infragistics WPF controls (compile-time only here): RadioButtonTool, a ribbon radio button showing its
-// caption.
+// Stand-in for the Infragistics WPF controls (compile-time only here): RadioButtonTool, a ribbon radio button showing its caption.
 using System.Windows;
 using System.Windows.Controls;
 
@@ -7,8 +6,7 @@ namespace Infragistics.Windows.Ribbon
 {
     public class RadioButtonTool : RadioButton
     {
-        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
-            nameof(Caption), typeof(string), typeof(RadioButtonTool), new PropertyMetadata((d, e) => ((RadioButtonTool)d).Content = e.NewValue));
+        public static readonly DependencyProperty CaptionProperty = ToolCaption.Register(typeof(RadioButtonTool));
 
         public string Caption
         {
