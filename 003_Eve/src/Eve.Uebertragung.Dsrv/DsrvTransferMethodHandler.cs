@@ -25,7 +25,7 @@ namespace Eve.Uebertragung.Dsrv
     /// <summary>
     /// Basis für die Übertragung an die DSRV (eXTra 1.4): Versand, Abruf und Quittierung der Verarbeitungsergebnisse.
     /// </summary>
-    public abstract class DsrvTransferMethodHandler : TransferMethodHandler
+    public abstract class DsrvTransferMethodHandler : ExtraSvTransferMethodHandler
     {
         /// <summary>
         /// Betriebsnummer der DSRV.
@@ -133,46 +133,15 @@ namespace Eve.Uebertragung.Dsrv
         }
 
         /// <inheritdoc/>
-        public override IReadOnlyCollection<EveServerFeedback> QueryProcessingResult(IReadOnlyCollection<EveDatenSendung> transmissions)
-        {
-            var ackRequests = new List<EveServerFeedback>();
-
-            foreach (var group in transmissions.GroupBy(x => x.MeldeDaten.Mandant))
-            {
-                var transmissionInfos = group.Select(x => new TransmissionInfo(x, x.GetFile())).ToList();
-                var requestInfo = CreateDataRequest().Create(transmissionInfos, ShouldQueryFilterByResponseId);
-
-                var queryResult = Execute(requestInfo, ExtraSvStep.QueryResponse, true);
-                queryResult.QueriedTransmissions = group.ToList();
-                SaveRequestInfo(queryResult);
-
-                if (queryResult.Packages == null)
-                    continue;
-
-                foreach (var processingResult in ProcessQueryResult(group.Key, queryResult))
-                {
-                    if (processingResult.AckRequests != null)
-                        ackRequests.AddRange(processingResult.AckRequests);
-                }
-            }
-
-            return ackRequests;
-        }
+        protected override Uri GetUri(ExtraSvStep step) => GetDsrvUri(step, IsTest);
 
         /// <inheritdoc/>
-        public override void AcknowledgeProcessingResult(IReadOnlyCollection<EveServerFeedback> ackRequests)
-        {
-            foreach (var package in ackRequests.CreateAcknowledgePackages(null, null))
-            {
-                var requestInfo = CreateDataAcknowledge().Create(package);
-                var requestResult = Execute(requestInfo, ExtraSvStep.Acknowledge, false);
-                var errors = requestResult.Response.TransportHeader.GetFlags()
-                    .Where(ExtraStandard.Extra14.ExtraUtilities.IsError)
-                    .Select(x => x.AsExtraFlag())
-                    .ToList();
-                SaveAcknowledgeInfo(package, requestResult, errors);
-            }
-        }
+        protected override IEnumerable<DataRequestInfo> CreateDataRequests(IReadOnlyCollection<TransmissionInfo> transmissionInfos)
+            => new[] { CreateDataRequest().Create(transmissionInfos, ShouldQueryFilterByResponseId) };
+
+        /// <inheritdoc/>
+        protected override DataRequestInfo CreateAcknowledge(IReadOnlyCollection<EveServerFeedback> package)
+            => CreateDataAcknowledge().Create(package);
 
         /// <inheritdoc/>
         public override DataRequestResult Query(Mandant mandant, DataRequestType request)
@@ -185,27 +154,6 @@ namespace Eve.Uebertragung.Dsrv
         public override DataRequestResult Query(Mandant mandant, ListOfDataRequestType requests)
         {
             throw new NotSupportedException("Die DSRV unterstützt keine mehrere Abfragen in einem Request.");
-        }
-
-        /// <summary>
-        /// Sendet die Anfrage an die DSRV und liest die Antwort.
-        /// </summary>
-        private DataRequestResult Execute(DataRequestInfo requestInfo, ExtraSvStep step, bool withDecryption)
-        {
-            var absender = requestInfo.Mandant.Absender;
-            var responseData = Transfer(absender, GetDsrvUri(step, IsTest), requestInfo.RequestData, null);
-            var response = ExtraStandard.ExtraUtilities.Deserialize<TransportResponseType>(responseData);
-            return new DataRequestResult(requestInfo, responseData, response,
-                withDecryption ? GetDecryptionCertificates(absender) : null);
-        }
-
-        /// <summary>
-        /// Liefert das Zertifikat des Absenders zur Entschlüsselung der Rückmeldungen.
-        /// </summary>
-        protected IReadOnlyCollection<X509Certificate2> GetDecryptionCertificates(AbsenderOnlineversand absender)
-        {
-            var certificate = new OstcCertStore(Session, absender).GetCertificate(SenderId.FromBnr(absender.Betriebsnummer));
-            return certificate == null ? new X509Certificate2[0] : new[] { certificate };
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Eve.Uebertragung.Gkv
     /// <summary>
     /// Basis für die Übertragung an den GKV-Kommunikationsserver (eXTra 1.4): Versand, Abruf und Quittierung der Verarbeitungsergebnisse.
     /// </summary>
-    public abstract class GkvTransferMethodHandler : TransferMethodHandler
+    public abstract class GkvTransferMethodHandler : ExtraSvTransferMethodHandler
     {
         /// <summary>
         /// Betriebsnummer des GKV-Kommunikationsservers.
@@ -145,48 +145,15 @@ namespace Eve.Uebertragung.Gkv
         }
 
         /// <inheritdoc/>
-        public override IReadOnlyCollection<EveServerFeedback> QueryProcessingResult(IReadOnlyCollection<EveDatenSendung> transmissions)
-        {
-            var ackRequests = new List<EveServerFeedback>();
-
-            foreach (var group in transmissions.GroupBy(x => x.MeldeDaten.Mandant))
-            {
-                var transmissionInfos = group.Select(x => new TransmissionInfo(x, x.GetFile())).ToList();
-
-                foreach (var requestInfo in new GkvMessageDataRequest(this).Create(transmissionInfos))
-                {
-                    var queryResult = Execute(requestInfo, ExtraSvStep.QueryResponse, true);
-                    queryResult.QueriedTransmissions = group.ToList();
-                    SaveRequestInfo(queryResult);
-
-                    if (queryResult.Packages == null)
-                        continue;
-
-                    foreach (var processingResult in ProcessQueryResult(group.Key, queryResult))
-                    {
-                        if (processingResult.AckRequests != null)
-                            ackRequests.AddRange(processingResult.AckRequests);
-                    }
-                }
-            }
-
-            return ackRequests;
-        }
+        protected override Uri GetUri(ExtraSvStep step) => ExtraSvKonfig.GetUriGkv(step);
 
         /// <inheritdoc/>
-        public override void AcknowledgeProcessingResult(IReadOnlyCollection<EveServerFeedback> ackRequests)
-        {
-            foreach (var package in ackRequests.CreateAcknowledgePackages(null, null))
-            {
-                var requestInfo = new GkvMessageDataAcknowledge(this).Create(package);
-                var requestResult = Execute(requestInfo, ExtraSvStep.Acknowledge, false);
-                var errors = requestResult.Response.TransportHeader.GetFlags()
-                    .Where(ExtraStandard.Extra14.ExtraUtilities.IsError)
-                    .Select(x => x.AsExtraFlag())
-                    .ToList();
-                SaveAcknowledgeInfo(package, requestResult, errors);
-            }
-        }
+        protected override IEnumerable<DataRequestInfo> CreateDataRequests(IReadOnlyCollection<TransmissionInfo> transmissionInfos)
+            => new GkvMessageDataRequest(this).Create(transmissionInfos);
+
+        /// <inheritdoc/>
+        protected override DataRequestInfo CreateAcknowledge(IReadOnlyCollection<EveServerFeedback> package)
+            => new GkvMessageDataAcknowledge(this).Create(package);
 
         /// <inheritdoc/>
         public override DataRequestResult Query(Mandant mandant, DataRequestType request)
@@ -200,27 +167,6 @@ namespace Eve.Uebertragung.Gkv
         {
             var requestInfo = new GkvMessageDataRequest(this).Create(mandant, requests);
             return Execute(requestInfo, ExtraSvStep.QueryResponse, true);
-        }
-
-        /// <summary>
-        /// Sendet die Anfrage an den Kommunikationsserver und liest die Antwort.
-        /// </summary>
-        private DataRequestResult Execute(DataRequestInfo requestInfo, ExtraSvStep step, bool withDecryption)
-        {
-            var absender = requestInfo.Mandant.Absender;
-            var responseData = Transfer(absender, ExtraSvKonfig.GetUriGkv(step), requestInfo.RequestData, null);
-            var response = ExtraStandard.ExtraUtilities.Deserialize<TransportResponseType>(responseData);
-            return new DataRequestResult(requestInfo, responseData, response,
-                withDecryption ? GetDecryptionCertificates(absender) : null);
-        }
-
-        /// <summary>
-        /// Liefert das Zertifikat des Absenders zur Entschlüsselung der Rückmeldungen.
-        /// </summary>
-        protected IReadOnlyCollection<X509Certificate2> GetDecryptionCertificates(AbsenderOnlineversand absender)
-        {
-            var certificate = new OstcCertStore(Session, absender).GetCertificate(SenderId.FromBnr(absender.Betriebsnummer));
-            return certificate == null ? new X509Certificate2[0] : new[] { certificate };
         }
     }
 }
