@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -28,19 +29,29 @@ namespace Eve.Uebertragung
         /// </summary>
         public UebertragungReturnInfo Send()
         {
-            if (_transmissions.Count == 0)
+            return Ausfuehren(_transmissions.Count, () => Handler.Send(_transmissions),
+                "Der Kommunikationsserver hat die Daten nicht angenommen.",
+                $"{_transmissions.Count} Datei(en) wurden erfolgreich versendet.",
+                "Die Verarbeitungsergebnisse werden vom Kommunikationsserver bereitgestellt.");
+        }
+
+        /// <summary>
+        /// Führt einen Schritt eines Handlers für <paramref name="anzahl"/> Einträge aus und meldet sein Ergebnis.
+        /// </summary>
+        internal static UebertragungReturnInfo Ausfuehren(int anzahl, Action schritt, string nichtAngenommen, string erfolg, string erfolgHinweis = null)
+        {
+            if (anzahl == 0)
             {
                 return new UebertragungReturnInfo(UebertragungReturnCode.None);
             }
 
             try
             {
-                Handler.Send(_transmissions);
+                schritt();
             }
             catch (ExtraProtocolException ex)
             {
-                return new UebertragungReturnInfo(UebertragungReturnCode.UebertragungsFehler, ex.Message,
-                    "Der Kommunikationsserver hat die Daten nicht angenommen.");
+                return new UebertragungReturnInfo(UebertragungReturnCode.UebertragungsFehler, ex.Message, nichtAngenommen);
             }
             catch (TransferException ex)
             {
@@ -57,9 +68,7 @@ namespace Eve.Uebertragung
                 return new UebertragungReturnInfo(UebertragungReturnCode.Aborted);
             }
 
-            return new UebertragungReturnInfo(UebertragungReturnCode.Ok,
-                $"{_transmissions.Count} Datei(en) wurden erfolgreich versendet.",
-                "Die Verarbeitungsergebnisse werden vom Kommunikationsserver bereitgestellt.");
+            return new UebertragungReturnInfo(UebertragungReturnCode.Ok, erfolg, erfolgHinweis);
         }
     }
 }

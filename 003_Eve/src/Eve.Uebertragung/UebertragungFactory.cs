@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using Quanedex.Entities;
 using NHibernate;
 using NHibernate.Linq;
@@ -79,36 +78,8 @@ namespace Eve.Uebertragung
 
             public UebertragungReturnInfo Send()
             {
-                if (_ackRequests.Count == 0)
-                {
-                    return new UebertragungReturnInfo(UebertragungReturnCode.None);
-                }
-
-                try
-                {
-                    _handler.AcknowledgeProcessingResult(_ackRequests);
-                }
-                catch (ExtraProtocolException ex)
-                {
-                    return new UebertragungReturnInfo(UebertragungReturnCode.UebertragungsFehler, ex.Message,
-                        "Der Kommunikationsserver hat die Quittungen nicht angenommen.");
-                }
-                catch (TransferException ex)
-                {
-                    return new UebertragungReturnInfo(UebertragungReturnCode.UebertragungsFehler, ex.Message);
-                }
-                catch (WebException ex)
-                {
-                    return new UebertragungReturnInfo(UebertragungReturnCode.ZssNichtErreichbar, ex.Message,
-                        "Der Kommunikationsserver ist nicht erreichbar. Bitte prüfen Sie die Internetverbindung.");
-                }
-
-                if (EveMain.Instance.IsAborted)
-                {
-                    return new UebertragungReturnInfo(UebertragungReturnCode.Aborted);
-                }
-
-                return new UebertragungReturnInfo(UebertragungReturnCode.Ok,
+                return UebertragungCompatibility.Ausfuehren(_ackRequests.Count, () => _handler.AcknowledgeProcessingResult(_ackRequests),
+                    "Der Kommunikationsserver hat die Quittungen nicht angenommen.",
                     $"{_ackRequests.Count} Rückmeldung(en) wurden erfolgreich quittiert.");
             }
         }
