@@ -14,7 +14,7 @@ namespace Eve.Connect.Mapi
         private readonly List<KeyValuePair<string, string>> _attachments = new List<KeyValuePair<string, string>>();
         private string _lastError = string.Empty;
 
-        public static string OutboxFolder =>
+        private static string OutboxFolder =>
             Environment.GetEnvironmentVariable("QUANEDEX_MAIL_OUTBOX") ?? Path.Combine(Path.GetTempPath(), "Quanedex.Mail");
 
         public void AddRecipientTo(string address)

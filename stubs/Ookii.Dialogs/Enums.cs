@@ -6,15 +6,13 @@ namespace Ookii.Dialogs
         Custom,
         Warning,
         Error,
-        Information,
-        Shield
+        Information
     }
 
     public enum TaskDialogButtonStyle
     {
         Standard,
-        CommandLinks,
-        CommandLinksNoIcon
+        CommandLinks
     }
 
     public enum ButtonType
@@ -24,7 +22,6 @@ namespace Ookii.Dialogs
         Yes,
         No,
         Cancel,
-        Retry,
         Close
     }
 

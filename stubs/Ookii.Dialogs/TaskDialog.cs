@@ -77,7 +77,7 @@ namespace Ookii.Dialogs
                     if (useLinks && item.ButtonType == ButtonType.Custom)
                     {
                         // Command link: a wide, left-aligned button with the note below the text.
-                        button.Text = (ButtonStyle == TaskDialogButtonStyle.CommandLinks ? "\u2192 " : string.Empty) + item.Text
+                        button.Text = "\u2192 " + item.Text
                             + (string.IsNullOrEmpty(item.CommandLinkNote) ? string.Empty : Environment.NewLine + item.CommandLinkNote);
                         button.TextAlign = ContentAlignment.MiddleLeft;
                         var size = TextRenderer.MeasureText(button.Text, form.Font, new Size(TextWidth - 20, 0), TextFormatFlags.WordBreak);
@@ -173,7 +173,6 @@ namespace Ookii.Dialogs
                 case TaskDialogIcon.Error: return SystemIcons.Error;
                 case TaskDialogIcon.Warning: return SystemIcons.Warning;
                 case TaskDialogIcon.Information: return SystemIcons.Information;
-                case TaskDialogIcon.Shield: return SystemIcons.Shield;
                 default: return null; // Custom: the stand-in has no custom icon to show.
             }
         }

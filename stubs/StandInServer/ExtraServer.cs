@@ -19,7 +19,6 @@ namespace StandInServer
         private static readonly XNamespace Xres = "http://www.extra-standard.de/namespace/response/1";
         private static readonly XNamespace Xplg = "http://www.extra-standard.de/namespace/plugins/1";
         private static readonly XNamespace Xmsg = "http://www.extra-standard.de/namespace/message/1";
-        private static readonly XNamespace Xerr = "http://www.extra-standard.de/namespace/error/1";
         private const string Fehler = "http://www.extra-standard.de/weight/ERROR";
         private const string Info = "http://www.extra-standard.de/weight/INFO";
 

@@ -4,20 +4,15 @@ namespace TaskDialogInterop
     public enum VistaTaskDialogIcon
     {
         None,
-        Warning,
         Error,
-        Information,
-        Shield
+        Information
     }
 
     public enum TaskDialogCommonButtons
     {
         None,
         Close,
-        YesNo,
-        YesNoCancel,
-        OKCancel,
-        RetryCancel
+        YesNo
     }
 
     public enum TaskDialogSimpleResult
@@ -27,7 +22,6 @@ namespace TaskDialogInterop
         Yes,
         No,
         Cancel,
-        Retry,
         Close
     }
 

@@ -105,7 +105,7 @@ namespace TaskDialogInterop
                 layout();
 
                 // Closing by the window's X or Escape without a button counts as Cancel, allowed only if cancellation is.
-                var canCancel = options.AllowDialogCancellation || buttons.Exists(b => b.Value == TaskDialogSimpleResult.Cancel);
+                var canCancel = options.AllowDialogCancellation;
                 form.KeyPreview = true;
                 form.KeyDown += (s, e) =>
                 {
@@ -187,24 +187,12 @@ namespace TaskDialogInterop
                     result.Add(new KeyValuePair<string, TaskDialogSimpleResult>("Schließen", TaskDialogSimpleResult.Close));
                     break;
                 case TaskDialogCommonButtons.YesNo:
-                case TaskDialogCommonButtons.YesNoCancel:
                     result.Add(new KeyValuePair<string, TaskDialogSimpleResult>("Ja", TaskDialogSimpleResult.Yes));
                     result.Add(new KeyValuePair<string, TaskDialogSimpleResult>("Nein", TaskDialogSimpleResult.No));
-                    break;
-                case TaskDialogCommonButtons.OKCancel:
-                    result.Add(new KeyValuePair<string, TaskDialogSimpleResult>("OK", TaskDialogSimpleResult.Ok));
-                    break;
-                case TaskDialogCommonButtons.RetryCancel:
-                    result.Add(new KeyValuePair<string, TaskDialogSimpleResult>("Wiederholen", TaskDialogSimpleResult.Retry));
                     break;
                 default:
                     result.Add(new KeyValuePair<string, TaskDialogSimpleResult>("OK", TaskDialogSimpleResult.Ok)); // like the Windows task dialog: no buttons given means OK
                     break;
-            }
-
-            if (buttons == TaskDialogCommonButtons.YesNoCancel || buttons == TaskDialogCommonButtons.OKCancel || buttons == TaskDialogCommonButtons.RetryCancel)
-            {
-                result.Add(new KeyValuePair<string, TaskDialogSimpleResult>("Abbrechen", TaskDialogSimpleResult.Cancel));
             }
 
             return result;
@@ -227,9 +215,7 @@ namespace TaskDialogInterop
             switch (icon)
             {
                 case VistaTaskDialogIcon.Error: return SystemIcons.Error;
-                case VistaTaskDialogIcon.Warning: return SystemIcons.Warning;
                 case VistaTaskDialogIcon.Information: return SystemIcons.Information;
-                case VistaTaskDialogIcon.Shield: return SystemIcons.Shield;
                 default: return null;
             }
         }

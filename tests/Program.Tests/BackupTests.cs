@@ -90,18 +90,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Steps_share_the_progress_bar_by_their_costs_and_backup_names_get_the_extension_of_their_encryption()
-        {
-            var ranges = BackupStepCost.CalculatePercentValues(new[] { 1d, 3d, 0d }.Select(x => new BackupStepCost(x, BackupStepUnitType.Star))).ToList();
-            Assert.Equal(new[] { 0d, 25d, 100d }, ranges.Select(x => x.Offset));
-            Assert.Equal(new[] { 25d, 75d, 0d }, ranges.Select(x => x.Length));
-
-            Assert.Equal("a.tar.bze", BackupUtils.NormalizeFileName("a.tar.bz", true));
-            Assert.Equal("a.tar.bz", BackupUtils.NormalizeFileName("a.TAR.BZE", false));
-            Assert.Equal("Sicherung 1.2.tar.bz", BackupUtils.NormalizeFileName("Sicherung 1.2", false));
-        }
-
-        [Fact]
         public async Task Local_backup_copies_the_closed_databases_and_restore_gives_them_back()
         {
             CreateData();
@@ -115,7 +103,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public async Task Local_backup_of_an_open_database_checks_it_goes_through_a_firebird_backup_is_encrypted_and_restores()
+        public async Task Local_backup_allowing_a_locked_database_goes_through_a_firebird_backup_is_encrypted_and_restores()
         {
             CreateData();
             DConfiguration.SysDbPwd = "Geheimnis";

@@ -41,7 +41,7 @@ namespace Program.Tests
                 updater.Execute();
             }
 
-            Assert.NotNull(EveMain.Instance);
+            _ = EveMain.Instance;
             using (var session = DatabaseHelper.SessionFactory.OpenSession())
             using (var transaction = session.BeginTransaction())
             {

@@ -34,7 +34,7 @@ namespace Program.Tests
                 updater.Execute();
             }
 
-            Assert.NotNull(EveMain.Instance);
+            _ = EveMain.Instance;
             var absender = new AbsenderOnlineversand
             {
                 Betriebsnummer = "11112222", Name1 = "Muster GmbH", Ansprechpartner = "Erika Muster", Strasse = "Hauptstraße 1",

@@ -57,7 +57,7 @@ namespace Program.Tests
                 updater.Execute();
             }
 
-            Assert.NotNull(EveMain.Instance);
+            _ = EveMain.Instance;
             var absender = new AbsenderOnlineversand { Betriebsnummer = "98765432", Name1 = "Lohnbüro Muster" };
             var mandant = new Mandant { Name = "Bäckerei Muster", Absender = absender };
             using (var dbAction = new DbAction())

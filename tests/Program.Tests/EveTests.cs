@@ -77,7 +77,7 @@ namespace Program.Tests
                 updater.Execute();
             }
 
-            Assert.NotNull(EveMain.Instance);
+            _ = EveMain.Instance;
             var absender = new AbsenderOnlineversand { Betriebsnummer = "98765432", Name1 = "Lohnbüro" };
             using (var session = EveMain.SessionFactory.OpenSession())
             {

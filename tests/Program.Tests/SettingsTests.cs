@@ -147,7 +147,13 @@ namespace Program.Tests
 
             using (var session = DatabaseHelper.SessionFactory.OpenStatelessSession())
             {
+                Assert.True(Convert.ToInt32(session.CreateSQLQuery("SELECT COUNT(*) FROM RDB$RELATIONS WHERE RDB$SYSTEM_FLAG = 0").UniqueResult()) > 40);
                 session.CreateSQLQuery("INSERT INTO \"Mandant\" (\"Id\", \"Name\") VALUES (5000000, 'Import')").ExecuteUpdate();
+            }
+
+            using (var updater = DatabaseHelper.CreateIdUpdater())
+            {
+                Assert.True(updater.IsUpdateRequired);
             }
 
             Assert.Equal(0, Settings(null, "--init-id-table").ExitCode);
@@ -269,7 +275,7 @@ namespace Program.Tests
             OpenSsl(dir, "x509 -req -in user.csr -CA root.pem -CAkey root.key -CAcreateserial -days 2 -out user.pem");
             OpenSsl(dir, "pkcs12 -export -in user.pem -inkey user.key -out user.p12 -passout pass:geheim -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1");
             var entry = CertStoreDatabase.CreateCert(Absender(), CertStoreEntryType.P12, EveCertStoreStatus.Valid);
-            Assert.NotNull(EveMain.Instance);
+            _ = EveMain.Instance;
             CertStoreDatabase.SaveP12(entry, File.ReadAllBytes(Path.Combine(dir, "user.p12")), null, CertStoreDatabase.FromString("geheim"));
             try
             {

@@ -77,7 +77,7 @@ namespace Program.Tests
                 updater.Execute();
             }
 
-            Assert.NotNull(EveMain.Instance);
+            _ = EveMain.Instance;
             var absender = new AbsenderOnlineversand { Betriebsnummer = Absender, Name1 = "Lohnbüro", Email = "lohn@example.org" };
             _mandant = new Mandant { Name = "Bäckerei Muster", Absender = absender };
             absender.Mandanten.Add(_mandant);

@@ -17,8 +17,5 @@ namespace ExtraStandard.Extra14
 
         /// <summary>Gewicht einer Warnung (Flag/@weight).</summary>
         public const string WeightWarning = "http://www.extra-standard.de/weight/WARNING";
-
-        /// <summary>Gewicht eines Hinweises (Flag/@weight).</summary>
-        public const string WeightInfo = "http://www.extra-standard.de/weight/INFO";
     }
 }

@@ -11,8 +11,5 @@ namespace ExtraStandard.Extra14
         public FlagCodeType Code { get; set; }
 
         public TextType Text { get; set; }
-
-        [XmlAttribute(DataType = "anyURI")]
-        public string weight { get; set; }
     }
 }

@@ -13,9 +13,6 @@ namespace ExtraStandard.Extra14
 
         public DateTime TimeStamp { get; set; }
 
-        [XmlIgnore]
-        public bool TimeStampSpecified { get; set; }
-
         public ReportType Report { get; set; }
     }
 }

@@ -9,9 +9,6 @@ namespace ExtraStandard.Extra14
     /// </summary>
     public abstract class ResponseHeaderType
     {
-        [XmlElement(Namespace = ExtraNamespaces.Components, DataType = "anyURI")]
-        public string TestIndicator { get; set; }
-
         [XmlElement(Namespace = ExtraNamespaces.Components)]
         public SenderType Sender { get; set; }
 

@@ -11,9 +11,6 @@ namespace Quanedex.Common.OSTC.V1
         /// <summary>Der Antrag wartet auf den unterschriebenen Ausdruck.</summary>
         Waiting,
 
-        /// <summary>Der Antrag wird bearbeitet.</summary>
-        Processing,
-
         /// <summary>Das Zertifikat ist ausgestellt und kann abgeholt werden.</summary>
         Finished,
 
