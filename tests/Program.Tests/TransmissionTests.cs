@@ -192,6 +192,22 @@ namespace Program.Tests
         }
 
         /// <summary>
+        /// The client's receive command on a sent message: a second EveSvSend collects and acknowledges its results.
+        /// </summary>
+        [Fact]
+        public void A_second_EveSvSend_of_a_sent_message_collects_its_results_instead_of_sending_it_again()
+        {
+            EveMain.Instance.LoadAnnahmeAgvs();
+            var id = Einreihen(47, StandIn.Krankenkasse, "10", ("12010180M003", Meldung()));
+            EveMain.Instance.EveSvSend(id);
+
+            Assert.Equal(EveMain.EveSvSendReturnCode.Ok, EveMain.Instance.EveSvSend(id));
+            Assert.Equal(EveVersandStatus.Abgewiesen, Laden(s => s.Get<EveDatenSendung>(id).VersandStatus));
+            Assert.Single(Laden(s => s.Get<EveDatenSendung>(id).Uebertragungen.Where(x => x.Art == EveUebertragungsArt.Versenden).ToList()));
+            Assert.Empty(Laden(s => s.Query<EveServerFeedback>().Where(x => x.IsAckRequired).ToList()));
+        }
+
+        /// <summary>
         /// Results fetched by a handler's query alone are due for acknowledgement; each server gets its own acknowledgements.
         /// </summary>
         [Fact]

@@ -106,7 +106,7 @@ namespace Eve.Uebertragung.Dsrv
                 catch (System.Exception)
                 {
                     transmission.VersandStatus = EveVersandStatus.Fehlgeschlagen;
-                    AddTransfer(ExtraSvStep.SendMessage, requestId, transmission, requestData, null, false, EveUebertragungsArt.Versenden, true);
+                    AddTransfer(ExtraSvStep.SendMessage, requestId, transmission, requestData, new byte[0], false, EveUebertragungsArt.Versenden, true);
                     Session.Update(transmission);
                     throw;
                 }

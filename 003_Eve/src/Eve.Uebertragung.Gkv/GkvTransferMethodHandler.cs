@@ -99,7 +99,7 @@ namespace Eve.Uebertragung.Gkv
                     foreach (var transmissionInfo in transmissionInfos)
                     {
                         transmissionInfo.Transmission.VersandStatus = EveVersandStatus.Fehlgeschlagen;
-                        AddTransfer(ExtraSvStep.SendMessage, requestId, transmissionInfo.Transmission, requestData, null, false, EveUebertragungsArt.Versenden, true);
+                        AddTransfer(ExtraSvStep.SendMessage, requestId, transmissionInfo.Transmission, requestData, new byte[0], false, EveUebertragungsArt.Versenden, true);
                         Session.Update(transmissionInfo.Transmission);
                     }
                     throw;

@@ -25,10 +25,18 @@ namespace Eve.Uebertragung
         public ITransferMethodHandler Handler { get; }
 
         /// <summary>
-        /// Versendet die Datensendungen über den <see cref="Handler"/>.
+        /// Versendet die Datensendungen über den <see cref="Handler"/>; für bereits gesendete ruft er die
+        /// Verarbeitungsergebnisse ab, speichert und quittiert sie.
         /// </summary>
         public UebertragungReturnInfo Send()
         {
+            if (_transmissions.All(x => x.VersandStatus == EveVersandStatus.Gesendet))
+            {
+                return Ausfuehren(_transmissions.Count, () => Handler.AcknowledgeProcessingResult(Handler.QueryProcessingResult(_transmissions)),
+                    "Der Kommunikationsserver hat die Abfrage nicht angenommen.",
+                    "Die Verarbeitungsergebnisse wurden abgerufen und quittiert.");
+            }
+
             return Ausfuehren(_transmissions.Count, () => Handler.Send(_transmissions),
                 "Der Kommunikationsserver hat die Daten nicht angenommen.",
                 $"{_transmissions.Count} Datei(en) wurden erfolgreich versendet.",
@@ -53,7 +61,7 @@ namespace Eve.Uebertragung
             {
                 return new UebertragungReturnInfo(UebertragungReturnCode.UebertragungsFehler, ex.Message, nichtAngenommen);
             }
-            catch (TransferException ex)
+            catch (System.Exception ex) when (ex is TransferException || ex is System.ComponentModel.Win32Exception)
             {
                 return new UebertragungReturnInfo(UebertragungReturnCode.UebertragungsFehler, ex.Message);
             }
