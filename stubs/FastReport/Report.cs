@@ -1,6 +1,8 @@
 // Stand-in for the FastReport renderer (plain stand-in, no layout engine): a report is the .frx file's pages, each with
 // the data bands it names; preparing lists every row of the registered data those bands name, with its values, as text
-// lines; these lines are previewed, printed or exported.
+// lines, and under each row the rows of the bands nested in its band (a list property of the row, or an object as one
+// row, named by the last part of their data source, e.g. Meldungen.Messages); these lines are previewed, printed or
+// exported.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,7 +41,7 @@ namespace FastReport
             Pages.Clear();
             Pages.AddRange(_definition.Descendants("ReportPage").Select(x => new ReportPage(
                 (string)x.Attribute("Name"),
-                x.Descendants("DataBand").Select(y => (string)y.Attribute("DataSource")).ToList())));
+                x.Elements("DataBand").ToList())));
         }
 
         public bool Prepare()
@@ -57,18 +59,28 @@ namespace FastReport
             foreach (var page in Pages)
             {
                 _prepared.Add(page.Watermark.Enabled ? $"{page.Name} ({page.Watermark.Text})" : page.Name);
-                foreach (var rows in page.DataSources.Select(Dictionary.Find).Where(x => x != null))
+                foreach (var band in page.Bands)
                 {
-                    foreach (var row in rows)
-                    {
-                        _prepared.AddRange(row.GetType().GetProperties().Where(x => x.GetIndexParameters().Length == 0)
-                            .Select(x => $"{x.Name}: {Value(x, row)}"));
-                        _prepared.Add(string.Empty);
-                    }
+                    Prepare(band, Dictionary.Find((string)band.Attribute("DataSource")));
                 }
             }
 
             return _prepared.Count != 0;
+        }
+
+        private void Prepare(XElement band, IEnumerable rows)
+        {
+            foreach (var row in rows ?? new object[0])
+            {
+                _prepared.AddRange(row.GetType().GetProperties().Where(x => x.GetIndexParameters().Length == 0)
+                    .Select(x => $"{x.Name}: {Value(x, row)}"));
+                _prepared.Add(string.Empty);
+                foreach (var nested in band.Elements("DataBand"))
+                {
+                    var value = row.GetType().GetProperty(((string)nested.Attribute("DataSource")).Split('.').Last())?.GetValue(row);
+                    Prepare(nested, value as IEnumerable ?? (value == null ? null : new[] { value }));
+                }
+            }
         }
 
         private static object Value(System.Reflection.PropertyInfo property, object row)

@@ -1,21 +1,21 @@
-// Stand-in for the FastReport renderer (plain stand-in): one page of a report, the data sources of its bands, its
-// watermark.
+// Stand-in for the FastReport renderer (plain stand-in): one page of a report, its data bands, its watermark.
 using System.Collections.Generic;
 using System.Drawing;
+using System.Xml.Linq;
 
 namespace FastReport
 {
     public class ReportPage
     {
-        internal ReportPage(string name, IList<string> dataSources)
+        internal ReportPage(string name, IList<XElement> bands)
         {
             Name = name;
-            DataSources = dataSources;
+            Bands = bands;
         }
 
         public string Name { get; }
 
-        internal IList<string> DataSources { get; }
+        internal IList<XElement> Bands { get; }
 
         public Watermark Watermark { get; } = new Watermark();
     }

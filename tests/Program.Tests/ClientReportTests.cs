@@ -4,6 +4,9 @@ using System.Linq;
 using System.Text;
 using Eve;
 using Eve.MeldeDaten;
+using FastReport;
+using FastReport.Export.Pdf;
+using NHibernate.Linq;
 using NodaTime;
 using Quanedex.Common.DbUtil;
 using Quanedex.Common.FbUtils;
@@ -60,7 +63,7 @@ namespace Program.Tests
         /// <summary>
         /// The message file as the writer lays it out: header, communication record, the records, trailer.
         /// </summary>
-        private static byte[] Datei(string verfahren, params IDatensatz[] saetze)
+        internal static byte[] Datei(string verfahren, params IDatensatz[] saetze)
         {
             var sw = new StringWriter();
             using (var writer = EveMain.StreamFactory.CreateWriter("super-message", sw))
@@ -103,8 +106,7 @@ namespace Program.Tests
                 var meldeDaten = new EveMeldeDaten
                 {
                     VerfahrensKuerzel = verfahren,
-                    // UV has no code of three or four letters that a file name could carry.
-                    DateiName = verfahren == EveMeldeDatenVerfahrensKuerzel.UV ? "EUVL0000042" : new MessageFileName(false, verfahren, 42).NameWithoutExtension,
+                    DateiName = new MessageFileName(false, verfahren, 42).NameWithoutExtension,
                     DateiNummer = "000042",
                     Daten = daten,
                     ErstellDatum = Erstellt.ToDateTimeUnspecified(),
@@ -125,11 +127,22 @@ namespace Program.Tests
 
         private static DBNA Name => new DBNA { KE = "DBNA", FMNA = "Muster", VONA = "Erika" };
 
+        private static BW0212 Bw02 => new BW0212 { KE = "BW02", VF = "BWNAC", DSID = "815", BBNRAG = "11112222", ZRBEG = new LocalDate(2019, 11, 1), ZREND = new LocalDate(2019, 11, 30),
+                                                   VZKV1 = "+", KVBEITR1 = 12345, VZSUM = "-", SUM = 54321, NAME1 = "Bäckerei Muster" };
+
+        private static DSBE04 Dsbe => new DSBE04 { KE = "DSBE", VF = "BVBEI", DSID = "816", NA1 = "Bäckerei Muster", ABMO = new DateTime(2019, 11, 1), VEMO = new DateTime(2019, 12, 1),
+                                                   VZLGA = "+", LGA = 250000, MMMI = true, DBMI = new DBMI { KE = "DBMI", FMNA = "Muster", VONA = "Erika", GE = "W", GBDT = new LocalDate(1980, 1, 2) } };
+
+        private static DSLN0101 Dsln => new DSLN0101 { KE = "DSLN", VF = "UVELN", DSID = "817", BBNRLB = "11112222", JAHR = 2019, MDGRUND = "UV01", ANUV = 1,
+                                                       UV = { new DSLN0101.UVInfo { BBNRGT = "12345678", GTST = "0815", ANZVERSGTST = 3, ARBSTDSUMM = 5120, UVEGSUMM = 4567800 } } };
+
+        private static DSER05 Dser => new DSER05 { KE = "DSER", VF = "AAGER", DSID = "818", VSNR = Versicherungsnummer, GEBDA = new LocalDate(1980, 1, 2), MMDBNA = true, DBNA = Name };
+
         /// <summary>
         /// A DSME of the given version for an employment from January to November with contribution group 1111 and the
         /// activity key 432142111, with one error.
         /// </summary>
-        private static IDatensatz Dsme(Type dsmeType, Type dbmeType)
+        internal static IDatensatz Dsme(Type dsmeType, Type dbmeType)
         {
             dynamic dbme = Activator.CreateInstance(dbmeType);
             dbme.KE = "DBME";
@@ -190,28 +203,81 @@ namespace Program.Tests
         public void A_contribution_statement_a_bea_message_a_uv_wage_statement_and_an_aag_reimbursement_give_their_reports()
         {
             Datenbank();
-            var bw02 = new BW0212 { KE = "BW02", VF = "BWNAC", DSID = "815", BBNRAG = "11112222", ZRBEG = new LocalDate(2019, 11, 1), ZREND = new LocalDate(2019, 11, 30),
-                                    VZKV1 = "+", KVBEITR1 = 12345, VZSUM = "-", SUM = 54321, NAME1 = "Bäckerei Muster" };
-            var bna = Assert.IsType<SV.V201801.BnaReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.BNA, 201911, Datei("BWNAC", bw02))).Messages.Single();
+            var bna = Assert.IsType<SV.V201801.BnaReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.BNA, 201911, Datei("BWNAC", Bw02))).Messages.Single();
             Assert.Equal(("123,45", "-543,21", new DateTime(2019, 11, 30)), (bna.BeitragKv1000, bna.Summe, bna.EndeNachweisZeitraum));
             Assert.StartsWith("Bäckerei Muster", bna.ArbeitgeberAdresse);
             Assert.False(bna.IsClientNumber);
 
-            var dsbe = new DSBE04 { KE = "DSBE", VF = "BVBEI", DSID = "816", NA1 = "Bäckerei Muster", ABMO = new DateTime(2019, 11, 1), VEMO = new DateTime(2019, 12, 1),
-                                    VZLGA = "+", LGA = 250000, MMMI = true, DBMI = new DBMI { KE = "DBMI", FMNA = "Muster", VONA = "Erika", GE = "W", GBDT = new LocalDate(1980, 1, 2) } };
-            var bea = Assert.IsType<SV.V201907.BeaReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.BEA, 201912, Datei("BVBEI", dsbe))).Messages.Single();
+            var bea = Assert.IsType<SV.V201907.BeaReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.BEA, 201912, Datei("BVBEI", Dsbe))).Messages.Single();
             Assert.Equal(("11.2019", "Muster", "02.01.1980", "weiblich", "2.500,00"), (bea.Abrechnungsmonat, bea.Familienname, bea.Geburtsdatum, bea.Geschlecht, bea.LaufendesEntgeltImArbeitsMonat));
 
-            var dsln = new DSLN0101 { KE = "DSLN", VF = "UVELN", DSID = "817", BBNRLB = "11112222", JAHR = 2019, MDGRUND = "UV01", ANUV = 1,
-                                      UV = { new DSLN0101.UVInfo { BBNRGT = "12345678", GTST = "0815", ANZVERSGTST = 3, ARBSTDSUMM = 5120, UVEGSUMM = 4567800 } } };
-            var uv = Assert.IsType<SV.V201701.UvlReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.UV, 201912, Datei("UVELN", dsln))).Messages.Single();
+            var uv = Assert.IsType<SV.V201701.UvlReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.UV, 201912, Datei("UVELN", Dsln))).Messages.Single();
             Assert.Equal(("2019", "UV01 - Umlagelohnnachweis", "17"), (uv.Meldejahr, uv.Meldegrund, uv.ClientNumber));
             Assert.Equal(("0815", "3", "4.567.800,00"), (uv.Gefahrentarife.Single().Gtst, uv.Gefahrentarife.Single().AnzahlVersicherte, uv.Gefahrentarife.Single().SummeEntgelt));
 
-            var dser = new DSER05 { KE = "DSER", VF = "AAGER", DSID = "818", VSNR = Versicherungsnummer, GEBDA = new LocalDate(1980, 1, 2), MMDBNA = true, DBNA = Name };
-            var aag = Assert.IsType<AAG.V201801.ReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.AAG, 201912, Datei("AAGER", dser)));
+            var aag = Assert.IsType<AAG.V201801.ReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.AAG, 201912, Datei("AAGER", Dser)));
             var erstattung = Assert.IsType<AAG.V201801.DserReport>(aag.Messages.Single());
             Assert.Equal((Versicherungsnummer, "Muster", "17"), (erstattung.Erstattung.Versicherungsnummer, erstattung.Erstattung.DbnaBlock.FamilienName, erstattung.ClientNumber));
+        }
+
+        [Fact]
+        public void A_uv_wage_statement_queued_under_its_own_name_or_the_name_the_code_builds_is_a_uv_message_and_its_print_data_build()
+        {
+            Datenbank();
+            using (var session = DatabaseHelper.SessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                foreach (var name in new[] { "EUVL0000042", new MessageFileName(false, EveMeldeDatenVerfahrensKuerzel.UV, 43).NameWithoutExtension })
+                {
+                    session.Save(new EveImport { FileName = name, Data = Datei("UVELN", Dsln), Method = EveMeldeDatenVerfahrensKuerzel.UV, Status = EveImportStatus.Neu, Created = DateTime.Now });
+                }
+
+                transaction.Commit();
+            }
+
+            Assert.Equal(2, EveMain.Instance.LoadMeldeDaten());
+            using (var session = DatabaseHelper.SessionFactory.OpenSession())
+            {
+                foreach (var meldeDaten in session.Query<EveMeldeDaten>().ToList())
+                {
+                    Assert.Equal(EveMeldeDatenVerfahrensKuerzel.UV, meldeDaten.VerfahrensKuerzel);
+                    Assert.Equal("0815", Assert.IsType<SV.V201701.UvlReportObject>(SV.ReportObjectBase.Create(session, meldeDaten, 201912)).Messages.Single().Gefahrentarife.Single().Gtst);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The print data registered as the views register them, the report definition prepared and exported as the PDF
+        /// button does: the PDF holds the values of each record.
+        /// </summary>
+        [Fact]
+        public void The_pdf_of_each_printout_holds_the_values_of_its_records()
+        {
+            Datenbank();
+            string Pdf(object reportObject, string name, string definition, params string[] zeilen)
+            {
+                var report = new Report();
+                report.RegisterData(new[] { reportObject }, name);
+                report.Load(Path.Combine(Installation.BinDir, "Data", "Reports", definition));
+                report.Prepare(true);
+                var file = Path.GetTempFileName();
+                report.Export(new PDFExport { AllowCopy = true, AllowOpenAfter = true, AllowPrint = true, ShowProgress = true }, file);
+                var pdf = Encoding.GetEncoding(1252).GetString(File.ReadAllBytes(file));
+                Assert.All(zeilen, x => Assert.Contains($"({x})", pdf));
+                return pdf;
+            }
+
+            dynamic zweite = Dsme(typeof(DSME05), typeof(DBME05));
+            zweite.VSNR = "98765432B123";
+            zweite.DBNA.FMNA = "Beispiel";
+            zweite.DBME.EG = 4200;
+            Pdf(Create(EveMeldeDatenVerfahrensKuerzel.DUA, 201912, Datei("DEUEV", Dsme(typeof(DSME05), typeof(DBME05)), zweite)), "Meldungen", "SV/DEUEV.frx",
+                "VersicherungsNummer: 12345678A123", "FamilienName: Muster", "Entgelt: 34567", "VersicherungsNummer: 98765432B123", "FamilienName: Beispiel", "Entgelt: 4200",
+                "PersonenGruppeBeschreibung: Sozialversicherungspflichtig Beschäftigte", "BeitragsGruppeKVBeschreibung: allgemeiner Beitrag");
+            Pdf(Create(EveMeldeDatenVerfahrensKuerzel.BNA, 201911, Datei("BWNAC", Bw02)), "Beitragsnachweis", "SV/Beitragsnachweis.frx", "BeitragKv1000: 123,45", "Summe: -543,21");
+            Pdf(Create(EveMeldeDatenVerfahrensKuerzel.BEA, 201912, Datei("BVBEI", Dsbe)), "Beitragserhebung", "SV/Beitragserhebung.frx", "Familienname: Muster", "LaufendesEntgeltImArbeitsMonat: 2.500,00");
+            Pdf(Create(EveMeldeDatenVerfahrensKuerzel.UV, 201912, Datei("UVELN", Dsln)), "Lohnnachweis", "SV/Lohnnachweis.frx", "Meldegrund: UV01 - Umlagelohnnachweis", "Gtst: 0815", "SummeEntgelt: 4.567.800,00");
+            Pdf(Create(EveMeldeDatenVerfahrensKuerzel.AAG, 201912, Datei("AAGER", Dser)), "Erstattung", "AAG/U1U2.frx", "Versicherungsnummer: 12345678A123", "FamilienName: Muster");
         }
 
         [Fact]

@@ -16,6 +16,7 @@ using Quanedex.Common.OSTC;
 using Quanedex.Common.OSTC.V1;
 using Quanedex.Entities;
 using Quanedex.Lohn.Common.Legacy;
+using SocialInsurance.Germany.Messages.Pocos;
 using Xunit;
 
 namespace Program.Tests
@@ -145,6 +146,39 @@ namespace Program.Tests
                 {
                     server.Kill();
                 }
+            }
+        }
+
+        [Fact]
+        public void A_queued_message_deleted_as_the_outbox_view_deletes_it_is_gone_with_its_sending()
+        {
+            var mandant = Datenbank().Mandanten.Single();
+            using (var session = EveMain.SessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                session.Save(new EveImport { Mandant = mandant, FileName = "EDUA0000042", Method = EveMeldeDatenVerfahrensKuerzel.DUA, Status = EveImportStatus.Neu, Created = DateTime.Now,
+                                             Data = ClientReportTests.Datei("DEUEV", ClientReportTests.Dsme(typeof(DSME05), typeof(DBME05))) });
+                transaction.Commit();
+            }
+
+            Assert.Equal(1, EveMain.Instance.LoadMeldeDaten());
+            EveMeldeDaten meldeDaten;
+            using (var session = EveMain.SessionFactory.OpenSession())
+            {
+                meldeDaten = session.Query<EveMeldeDaten>().Single(x => x.DatenSendung.VersandStatus == EveVersandStatus.Bereitgestellt);
+            }
+
+            // EveDataViewSv.Delete: the record of the outbox grid, deleted in a new session.
+            using (var session = EveMain.SessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                session.Delete(meldeDaten);
+                transaction.Commit();
+            }
+
+            using (var session = EveMain.SessionFactory.OpenSession())
+            {
+                Assert.Equal((0, 0), (session.Query<EveMeldeDaten>().Count(), session.Query<EveDatenSendung>().Count()));
             }
         }
 

@@ -37,6 +37,7 @@ namespace Quanedex.Common.DbUtil
             mapper.IsTablePerClassHierarchy((type, declared) => EntityTypes.Any(x => x.BaseType == type) || EntityTypes.Contains(type.BaseType));
             mapper.IsPersistentId((member, declared) => member.Name == "Id");
             mapper.IsManyToMany((member, declared) => GetManyToManyBackReference(member) != null);
+            mapper.IsOneToOne((member, declared) => GetOneToOneReference(member) != null);
             mapper.IsOneToMany((member, declared) => GetElementEntity(member) != null && GetManyToManyBackReference(member) == null);
             mapper.IsPersistentProperty((member, declared) => member is PropertyInfo property && property.GetGetMethod() != null && property.GetSetMethod() != null);
 
@@ -97,6 +98,12 @@ namespace Quanedex.Common.DbUtil
             mapper.BeforeMapManyToOne += (inspector, member, map) =>
             {
                 map.Column(Quote(member.ToColumnName("_") + "Id"));
+                map.Lazy(LazyRelation.NoLazy);
+            };
+            mapper.BeforeMapOneToOne += (inspector, member, map) =>
+            {
+                map.PropertyReference(GetOneToOneReference(member.LocalMember));
+                map.Cascade(Cascade.Remove);
                 map.Lazy(LazyRelation.NoLazy);
             };
             mapper.BeforeMapManyToMany += (inspector, member, map) =>
@@ -170,6 +177,18 @@ namespace Quanedex.Common.DbUtil
 
             var element = type.DetermineCollectionElementType();
             return element != null && EntityTypes.Contains(element) ? element : null;
+        }
+
+        /// <summary>
+        /// Der Bezug zurück, wenn zwei Entitäten einander beziehen (EveMeldeDaten.DatenSendung, EveDatenSendung.MeldeDaten): nur die
+        /// Seite mit dem kleineren Namen hat den Fremdschlüssel; <paramref name="member"/> auf der anderen liest ihn und löscht sein Gegenstück mit.
+        /// </summary>
+        private static PropertyInfo GetOneToOneReference(MemberInfo member)
+        {
+            var type = member.GetPropertyOrFieldType();
+            return EntityTypes.Contains(type) && string.CompareOrdinal(member.DeclaringType.Name, type.Name) > 0
+                ? type.GetProperties().FirstOrDefault(x => x.PropertyType == member.DeclaringType)
+                : null;
         }
 
         /// <summary>

@@ -68,7 +68,8 @@ namespace Eve.MeldeDaten
 			switch (result.MethodEnum.GetPayloadType())
 			{
 				case FilePayloadType.DskoBased:
-					return MessageInfo.Create(Message.Read(payload), fileName, result.MethodEnum);
+					// Ein Kürzel, das kein Verfahrensname ist (z. B. UVL eines UV-Lohnnachweises, gelesen als DEUEV): das Verfahren steht im Kommunikationssatz.
+					return MessageInfo.Create(Message.Read(payload), fileName, result.MethodEnum == EveMeldeDatenVerfahrensKuerzel.DEUEV ? default(EveMeldeDatenVerfahrensKuerzel?) : result.MethodEnum);
 				case FilePayloadType.XmlBased:
 					return new XmlPayloadInfo(fileName, payload, result.MethodEnum);
 				default:

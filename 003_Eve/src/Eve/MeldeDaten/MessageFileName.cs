@@ -7,7 +7,7 @@ namespace Eve.MeldeDaten
     public class MessageFileName
     {
 
-        static readonly Regex _meldedateiname = new Regex(@"^(?<test>[ET])(?<method>[A-Z0-9]{3,4}?)(?<number>[0-9]{7})(?<extension>\.[0-9a-zA-Z]*)?$", RegexOptions.IgnoreCase);
+        static readonly Regex _meldedateiname = new Regex(@"^(?<test>[ET])(?<method>[A-Z0-9]{2,4}?)(?<number>[0-9]{7})(?<extension>\.[0-9a-zA-Z]*)?$", RegexOptions.IgnoreCase);
 
 
         public MessageFileName(bool istTest, EveMeldeDatenVerfahrensKuerzel method, int dateinummer)
