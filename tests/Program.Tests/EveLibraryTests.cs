@@ -157,7 +157,8 @@ namespace Program.Tests
         {
             Datenbank();
             var name = Zeile(125, (1, "DBNA"), (5, "Muster"), (35, "Erika"));
-            var dskk = Satz("DSKK", "DEUEV", "01", 190, (64, "12010180M123"), (113, Betrieb), (128, "P-0815"), (175, "J")) + name;
+            var dskk = Satz("DSKK", "DEUEV", "01", 190, (64, "12010180M123"), (76, "10"), (93, "KK-4711"), (113, Betrieb), (128, "P-0815"), (148, "98765432"), (166, "01"), (171, "NNNJJNN"))
+                + Zeile(95, (1, "DBBGN00025000002500000250000000000000000000000020260101202611301")) + name;
             var dsme = Satz("DSME", "DEUEV", "04", 250, (64, "12010180M123"), (163, "101"), (166, "10"), (168, "000"), (171, "NJNNNNNNNNN")) + name;
             var dsra = Satz("DSRA", "AAGER", "02", 223, (64, "12010180M123"), (84, "99998888"), (99, "P-0815"), (189, "01NNNN"));
             Ablegen("EDUA0000051", Rueckmeldung("DEUEV", dskk));
@@ -170,7 +171,7 @@ namespace Program.Tests
             {
                 var rueckmeldung = dbAction.Session.Query<FirmaRueckmeldung>().Single();
                 Assert.Equal((FirmaRueckmeldungTyp.EingabepruefungUV, Betrieb, "EDUA0000051"), (rueckmeldung.Type, rueckmeldung.Firma.Betriebsnummer, rueckmeldung.FileName));
-                Assert.Contains(dskk.Substring(63), rueckmeldung.Data);
+                Assert.Contains(dskk.Replace("66667777", Betrieb) + "\r\n", rueckmeldung.Data);
                 var svnr = dbAction.Session.Query<EveSvnr>().Single();
                 Assert.Equal(("12010180M123", "Muster", "Erika", Betrieb, new DateTime(1980, 1, 1)), (svnr.Versicherungsnummer, svnr.Familienname, svnr.Vorname, svnr.Betriebsnummer, svnr.Geburtsdatum));
             }

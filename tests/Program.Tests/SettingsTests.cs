@@ -96,6 +96,8 @@ namespace Program.Tests
 
             Settings(null, "-d", "lohn/abrechnung");
             Assert.Equal(new[] { string.Empty, DEncryption.Encrypt("geheim") }, Lines(Settings(null, "--stdout", "-g:lohn/abrechnung", "-g:lohn/kennwort").Output));
+            Assert.Equal(0, Settings(null, "-d", "lohn/*").ExitCode);
+            Assert.Equal(string.Empty, Settings(null, "-g:lohn/kennwort").Output.Trim());
             Settings(null, "-r");
             Assert.Equal(30, DConfiguration.SysConnectionTimeout);
             Assert.Equal(new[] { string.Empty, "blau" }, Lines(Settings(null, "-g:lohn/kennwort", "-u", "-g:ansicht/farbe").Output));

@@ -341,11 +341,11 @@ namespace Quanedex.Common
         }
 
         /// <summary>
-        /// Löscht den Eintrag <paramref name="key"/> des Pfades, ohne Schlüssel alle Einträge des Pfades.
+        /// Löscht den Eintrag <paramref name="key"/> des Pfades, ohne Schlüssel alle Einträge des Pfades (auch als "Pfad/*").
         /// </summary>
         public static void DeleteSetting(ISessionFactory sessionFactory, string path, string key)
         {
-            DConfigurationDb.DeleteValues(sessionFactory, NormalizePath(path), key);
+            DConfigurationDb.DeleteValues(sessionFactory, NormalizePath(key == null ? path.TrimEnd('*') : path), key);
         }
 
         /// <summary>

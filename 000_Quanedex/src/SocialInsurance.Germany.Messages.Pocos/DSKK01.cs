@@ -1,43 +1,54 @@
 namespace SocialInsurance.Germany.Messages.Pocos
 {
     /// <summary>
-    /// Datensatz Krankenkassenmeldung DSKK (Version 01).
+    /// Datensatz Krankenkassenmeldung DSKK (Version 01): die Felder der Version 02, dazu Meldegrund und die Datenbausteine
+    /// DBMS, DBGZ, DBGB und DBAN.
     /// </summary>
-    public class DSKK01 : Datensatz
+    public class DSKK01 : DSKK02
     {
         /// <summary>
-        /// Vom Absender vergebene Datensatz-ID.
+        /// Meldegrund.
         /// </summary>
-        public string DSID { get; set; }
+        public string MG { get; set; }
 
         /// <summary>
-        /// Fehlerkennzeichen.
+        /// Gibt an, dass der Datenbaustein DBMS vorhanden ist.
         /// </summary>
-        public FehlerKennzeichen FEKZ { get; set; }
+        public bool MMMS { get; set; }
 
         /// <summary>
-        /// Betriebsnummer des Arbeitgebers.
+        /// Gibt an, dass der Datenbaustein DBGZ vorhanden ist.
         /// </summary>
-        public string BBNRAG { get; set; }
+        public bool MMMZ { get; set; }
 
         /// <summary>
-        /// Versicherungsnummer.
+        /// Gibt an, dass der Datenbaustein DBGB vorhanden ist.
         /// </summary>
-        public string VSNR { get; set; }
+        public bool MMGB { get; set; }
 
         /// <summary>
-        /// Aktenzeichen des Arbeitgebers (Personalnummer).
+        /// Gibt an, dass der Datenbaustein DBAN vorhanden ist.
         /// </summary>
-        public string AZAG { get; set; }
+        public bool MMAN { get; set; }
 
         /// <summary>
-        /// Gibt an, dass der Datenbaustein DBNA vorhanden ist.
+        /// Datenbaustein DBMS.
         /// </summary>
-        public bool MMNA { get; set; }
+        public DBMS DBMS { get; set; }
 
         /// <summary>
-        /// Datenbaustein DBNA.
+        /// Datenbaustein DBGZ.
         /// </summary>
-        public DBNA DBNA { get; set; }
+        public DBGZ DBGZ { get; set; }
+
+        /// <summary>
+        /// Datenbaustein DBGB.
+        /// </summary>
+        public DBGB DBGB { get; set; }
+
+        /// <summary>
+        /// Datenbaustein DBAN.
+        /// </summary>
+        public DBAN DBAN { get; set; }
     }
 }
