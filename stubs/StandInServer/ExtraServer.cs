@@ -1,5 +1,5 @@
 // Stand-in for the eXTra 1.4 servers of the social insurance: the GKV communication server and the DSRV (one instance per
-// host). It checks and keeps each message file it is sent, answers a query with the processing results of the messages that
+// host). It checks and keeps each message file (fixed-width, or A1/rvBEA XML) it is sent, answers a query with the processing results of the messages that
 // sender sent and has not acknowledged, and drops the results that are acknowledged.
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ namespace StandInServer
         private static readonly Dictionary<string, string[]> Sammelverfahren = new Dictionary<string, string[]>
         {
             { "SvNachDueev", new[] { "DUA", "DEUEV" } },
+            { "DRvNachDsrv", new[] { "A1", "RvBEA" } },
         };
 
         private static long _nummer = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
@@ -88,10 +89,10 @@ namespace StandInServer
             var verfahren = Text(header, "RequestDetails", "Procedure");
             if (verfahren == null || verfahren.Contains("/"))
                 verfahren = name?.Substring(1, 3);
-            Meldedatei datei;
+            IMeldedatei datei;
             try
             {
-                datei = new Meldedatei(inhalt.Daten);
+                datei = inhalt.Element == null ? new Meldedatei(inhalt.Daten) : (IMeldedatei)new RvBeaDatei(inhalt.Element, absender, _betriebsnummer == "66667777");
             }
             catch (FormatException e)
             {
@@ -105,15 +106,15 @@ namespace StandInServer
             {
                 Absender = absender,
                 Annahmestelle = datei.Empfaenger,
-                Verfahren = verfahren,
-                Name = name,
+                Verfahren = (datei as RvBeaDatei)?.Verfahren ?? verfahren,
+                Name = (datei as RvBeaDatei)?.Antwortname(name) ?? name,
                 Zertifikat = inhalt.Absender,
                 AnnahmeAntwort = responseId,
                 TrackingId = Neu(),
                 Daten = datei.Verarbeitungsergebnis(out var fehler),
             };
             lock (_ergebnisse) _ergebnisse.Add(ergebnis);
-            Program.Log($"  {_host}: {name} von {absender} an {datei.Empfaenger} angenommen, {fehler} Fehler");
+            Program.Log($"  {_host}: {name} von {absender} an {datei.Empfaenger} angenommen, {fehler} Fehler {(datei as RvBeaDatei)}");
             return new[] { Flag(Info, "I000", $"Die Datei {name} wurde angenommen.") };
         }
 

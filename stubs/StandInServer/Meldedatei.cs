@@ -8,7 +8,7 @@ using System.Text;
 
 namespace StandInServer
 {
-    public sealed class Meldedatei
+    public sealed class Meldedatei : IMeldedatei
     {
         private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
         private readonly List<string> _saetze;
@@ -59,7 +59,7 @@ namespace StandInServer
         /// Checks an insurance number: area (2 digits), birth date (6), initial letter, serial number (2) and the check digit
         /// over the digits with the letter as its two-digit position in the alphabet, weighted 2 1 2 5 7 1 2 1 2 1 2 1.
         /// </summary>
-        private static bool IstVersicherungsnummer(string vsnr)
+        internal static bool IstVersicherungsnummer(string vsnr)
         {
             if (vsnr.Length != 12 || !char.IsLetter(vsnr[8]) || !vsnr.Remove(8, 1).All(char.IsDigit))
                 return false;
@@ -74,5 +74,13 @@ namespace StandInServer
         {
             return satz.Length < stelle - 1 + laenge ? string.Empty : satz.Substring(stelle - 1, laenge).Trim();
         }
+    }
+
+    /// <summary>A file a receiving office processes: its receiver and the processing result for the sender.</summary>
+    public interface IMeldedatei
+    {
+        string Empfaenger { get; }
+
+        byte[] Verarbeitungsergebnis(out int fehler);
     }
 }

@@ -164,7 +164,7 @@ namespace Program.Tests
             var xml = "<A101><Vorlaufsatz><Verfahrensmerkmal>A101</Verfahrensmerkmal><Absendernummer>98765432</Absendernummer>"
                 + "<Empfaengernummer>66667777</Empfaengernummer><Datum_Erstellung>2026-12-10</Datum_Erstellung></Vorlaufsatz></A101>";
             var xmlInfo = Assert.IsType<XmlPayloadInfo>(EveFileInfo.FromBytes(Encoding.UTF8.GetBytes(xml), xmlName));
-            Assert.Equal((EveMeldeDatenVerfahrensKuerzel.A101, "98765432"), (xmlInfo.Verfahren, xmlInfo.AbsenderBetriebsnummer));
+            Assert.Equal((EveMeldeDatenVerfahrensKuerzel.A1, "98765432"), (xmlInfo.Verfahren, xmlInfo.AbsenderBetriebsnummer));
         }
 
         [Fact]

@@ -107,11 +107,14 @@ namespace Program.Tests
                 .Concat(meldungen.Select(m => MessageTests.Zeile(250, Kopf("DSME", "05").Concat(new[] { (64, m.Vsnr), (163, "101"), (166, grund), (171, "NNNNNNNNNNN"), (201, m.Id.ToString()) }).ToArray())))
                 .ToList();
             saetze.Add(MessageTests.Zeile(110, (1, "NCSZ"), (10, Absender), (25, empfaenger), (40, "01"), (42, erstellt), (64, nummer.ToString("D6")), (70, (saetze.Count + 1).ToString("D7"))));
-            var name = $"EDUA{nummer:D7}";
+            return Einreihen($"EDUA{nummer:D7}", EveMeldeDatenVerfahrensKuerzel.DUA, Latin1.GetBytes(string.Join("\r\n", saetze) + "\r\n"));
+        }
+
+        private int Einreihen(string name, EveMeldeDatenVerfahrensKuerzel verfahren, byte[] daten)
+        {
             using (var session = EveMain.SessionFactory.OpenSession())
             {
-                session.Save(new EveImport { Mandant = session.Load<Mandant>(_mandant.Id), Method = EveMeldeDatenVerfahrensKuerzel.DUA, Status = EveImportStatus.Neu, FileName = name,
-                                             Data = Latin1.GetBytes(string.Join("\r\n", saetze) + "\r\n"), Created = DateTime.Now });
+                session.Save(new EveImport { Mandant = session.Load<Mandant>(_mandant.Id), Method = verfahren, Status = EveImportStatus.Neu, FileName = name, Data = daten, Created = DateTime.Now });
                 session.Flush();
             }
 
@@ -242,6 +245,37 @@ namespace Program.Tests
             var mandant = Laden(s => s.Get<Mandant>(_mandant.Id));
             Assert.Empty(EveMain.Instance.EveSvReceiveKomServerResponses(mandant, EveUebertragungsVerfahren.ExtraSofortMeldung, EveMeldeDatenVerfahrensKuerzel.DUA));
             Assert.Empty(EveMain.Instance.EveSvReceiveKomServerResponses(mandant, EveUebertragungsVerfahren.ExtraSvMeldung, EveMeldeDatenVerfahrensKuerzel.DUA));
+        }
+
+        /// <summary>
+        /// Own XML files as the payroll program leaves them: an A1 application (EA101…) to the DSRV or a health insurer, an rvBEA
+        /// registration (EA131…) to the DSRV. The DSRV's answers come with FetchAllResponses, the health insurer's with the
+        /// handler's query; an application without a valid insurance number is refused.
+        /// </summary>
+        [Theory]
+        [InlineData(51, "A101", DsrvTransferMethodHandler.ReceiverID, "12010180M002", "Der A1-Antrag A1-51 wurde bewilligt.")]
+        [InlineData(52, "A101", StandIn.Krankenkasse, "12010180M002", "Der A1-Antrag A1-52 wurde bewilligt.")]
+        [InlineData(53, "A101", StandIn.Krankenkasse, "12010180M003", "Der A1-Antrag A1-53 wurde abgelehnt.")]
+        [InlineData(54, "A131", DsrvTransferMethodHandler.ReceiverID, "12010180M002", "Die Meldung wurde an die zugehörige Stelle weitergeleitet.")]
+        public void An_A1_application_or_an_rvBEA_registration_is_sent_and_its_answer_fetched(int nummer, string kuerzel, string empfaenger, string vsnr, string antwort)
+        {
+            EveMain.Instance.LoadAnnahmeAgvs();
+            var (wurzel, fachdaten) = kuerzel == "A101" ? ("A101", "A1AntragEntsendung") : ("Registrierung", "Anforderung");
+            var xml = $"<{wurzel}><Vorlaufsatz><Verfahrensmerkmal>{kuerzel}</Verfahrensmerkmal><Absendernummer>{Absender}</Absendernummer>"
+                + $"<Empfaengernummer>{empfaenger}</Empfaengernummer><Datum_Erstellung>{DateTime.Today:yyyy-MM-dd}</Datum_Erstellung><Dateifolgenummer>{nummer:D6}</Dateifolgenummer></Vorlaufsatz>"
+                + $"<{fachdaten}><Steuerungsdaten><Datensatz_ID>A1-{nummer}</Datensatz_ID></Steuerungsdaten><Vsnr>{vsnr}</Vsnr></{fachdaten}></{wurzel}>";
+            var id = Einreihen($"E{kuerzel}{nummer:D7}", EveMeldeDatenVerfahrensKuerzel.Unknown, Encoding.UTF8.GetBytes(xml));
+            var (verfahren, uebertragung) = Laden(s => (s.Get<EveDatenSendung>(id).MeldeDaten.VerfahrensKuerzel, s.Get<EveDatenSendung>(id).Verfahren));
+
+            Assert.Equal(EveMain.EveSvSendReturnCode.Ok, EveMain.Instance.EveSvSend(id));
+            Assert.Equal(EveVersandStatus.Gesendet, Laden(s => s.Get<EveDatenSendung>(id).VersandStatus));
+            new FetchAllResponses().Execute();
+            var mandant = Laden(s => s.Get<Mandant>(_mandant.Id));
+            if (uebertragung == EveUebertragungsVerfahren.ExtraGkv)
+                Assert.Single(EveMain.Instance.EveSvReceiveKomServerResponses(mandant, uebertragung, verfahren));
+
+            Assert.Equal((EveVersandStatus.Erfolgreich, antwort), Laden(s => (s.Get<EveDatenSendung>(id).VersandStatus, s.Get<EveDatenSendung>(id).ProtocolEntry.Response)));
+            Assert.Empty(EveMain.Instance.EveSvReceiveKomServerResponses(mandant, uebertragung, verfahren));
         }
 
         [Fact]

@@ -54,16 +54,16 @@ namespace Quanedex.Entities
         /// <summary>rvBEA (Bescheinigungen elektronisch annehmen, Rentenversicherung).</summary>
         RvBEA = 13,
 
-        /// <summary>rvBEA-Verfahren A101.</summary>
+        /// <summary>Dateikürzel des A1-Antrags (Verfahren <see cref="A1"/>).</summary>
         A101 = 14,
 
-        /// <summary>rvBEA-Verfahren A104 (Antwort auf A101).</summary>
+        /// <summary>Dateikürzel der Antwort auf einen A1-Antrag (Verfahren <see cref="ErweiterungA1"/>).</summary>
         A104 = 15,
 
-        /// <summary>rvBEA-Verfahren A131.</summary>
+        /// <summary>Dateikürzel der rvBEA-Registrierung (Verfahren <see cref="RvBEA"/>).</summary>
         A131 = 16,
 
-        /// <summary>rvBEA-Verfahren A133 (Antwort auf A131).</summary>
+        /// <summary>Dateikürzel der Antwort auf eine rvBEA-Registrierung (Verfahren <see cref="RvbeaRueckmeldung"/>).</summary>
         A133 = 17,
 
         /// <summary>A1-Anträge (Entsendung).</summary>
@@ -74,18 +74,6 @@ namespace Quanedex.Entities
 
         /// <summary>Rückmeldungen zu A1-Anträgen (Erweiterung A1).</summary>
         ErweiterungA1 = 20,
-
-        /// <summary>DSRV-Nachrichtentyp A1 (Selbständige).</summary>
-        meVA1S = 21,
-
-        /// <summary>DSRV-Nachrichtentyp A1 (Arbeitnehmer).</summary>
-        meVA1A = 22,
-
-        /// <summary>DSRV-Nachrichtentyp RVA (rvBEA).</summary>
-        meVRVA = 23,
-
-        /// <summary>DSRV-Nachrichtentyp ARV (rvBEA).</summary>
-        meVARV = 24,
 
         /// <summary>rvBEA-Rückmeldungen.</summary>
         RvbeaRueckmeldung = 25,

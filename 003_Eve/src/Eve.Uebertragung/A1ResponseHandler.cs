@@ -12,7 +12,7 @@ namespace Eve.Uebertragung
     public class A1ResponseHandler : RvBeaRueckmeldungHandler
     {
         public A1ResponseHandler(ISession session)
-            : base(session, "A1", EveMeldeDatenVerfahrensKuerzel.A1, EveMeldeDatenVerfahrensKuerzel.meVA1S, EveMeldeDatenVerfahrensKuerzel.meVA1A)
+            : base(session, "A1", EveMeldeDatenVerfahrensKuerzel.A1)
         {
         }
 

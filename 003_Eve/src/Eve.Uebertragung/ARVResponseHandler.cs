@@ -11,7 +11,7 @@ namespace Eve.Uebertragung
     public class ARVResponseHandler : RvBeaRueckmeldungHandler
     {
         public ARVResponseHandler(ISession session)
-            : base(session, "rvBEA", EveMeldeDatenVerfahrensKuerzel.meVRVA, EveMeldeDatenVerfahrensKuerzel.meVARV)
+            : base(session, "rvBEA", EveMeldeDatenVerfahrensKuerzel.RvBEA)
         {
         }
 

@@ -1208,6 +1208,7 @@ namespace Eve
                 case EveMeldeDatenVerfahrensKuerzel.LSA:
                 case EveMeldeDatenVerfahrensKuerzel.LSB:
                     return UebertragungsVerfahren.ElsterMeldung;
+                case EveMeldeDatenVerfahrensKuerzel.A1:
                 case EveMeldeDatenVerfahrensKuerzel.Rvi2019:
                     if (mdd.EmpfaengerBetriebsnummer == "66667777")
                         return UebertragungsVerfahren.ExtraRvBea;

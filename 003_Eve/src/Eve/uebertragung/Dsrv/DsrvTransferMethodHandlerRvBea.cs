@@ -37,10 +37,10 @@ namespace Eve.Uebertragung.Dsrv
         public DsrvTransferMethodHandlerRvBea(EveMain app, ISession session)
             : base(app, session)
         {
-            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.meVA1S, ProcessA1S);
-            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.meVA1A, ProcessA1A);
-            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.meVRVA, ProcessRVA);
-            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.meVARV, ProcessARV);
+            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.A1, ProcessA1S);
+            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.ErweiterungA1, ProcessA1A);
+            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.RvBEA, ProcessRVA);
+            MessageTypeProcessors.Add(EveMeldeDatenVerfahrensKuerzel.RvbeaRueckmeldung, ProcessARV);
         }
 
         /// <inheritdoc/>
@@ -58,12 +58,12 @@ namespace Eve.Uebertragung.Dsrv
 
             string extraDataType;
             switch (eveVerfahren[0]) {
-                case EveMeldeDatenVerfahrensKuerzel.meVRVA:
-                case EveMeldeDatenVerfahrensKuerzel.meVARV:
+                case EveMeldeDatenVerfahrensKuerzel.RvBEA:
+                case EveMeldeDatenVerfahrensKuerzel.RvbeaRueckmeldung:
                     extraDataType = GetExtraDataTypeForRvBea(transmissionInfos.Select(x => x.File.Data));
                     break;
-                case EveMeldeDatenVerfahrensKuerzel.meVA1S:
-                case EveMeldeDatenVerfahrensKuerzel.meVA1A:
+                case EveMeldeDatenVerfahrensKuerzel.A1:
+                case EveMeldeDatenVerfahrensKuerzel.ErweiterungA1:
                     extraDataType = ExtraDataType.A1;
                     break;
                 default:
@@ -183,7 +183,7 @@ namespace Eve.Uebertragung.Dsrv
                            QueryBlobId = shortQueryBlobId,
                            Acknowledgements = new HashSet<EveServerAcknowledgement>(EveServerCommunicationComparer<EveServerAcknowledgement>.Default),
                            Timestamp = timeStamp,
-                           MessageType = EveMeldeDatenVerfahrensKuerzel.meVRVA,
+                           MessageType = EveMeldeDatenVerfahrensKuerzel.RvBEA,
                            TrackingId = ackRequestId,
                            IsAckRequired = true,
                            Success = success,

@@ -26,10 +26,10 @@ namespace Eve.Uebertragung.Dsrv
         {
             switch (messageType)
             {
-                case EveMeldeDatenVerfahrensKuerzel.meVA1A:
-                case EveMeldeDatenVerfahrensKuerzel.meVA1S:
-                case EveMeldeDatenVerfahrensKuerzel.meVARV:
-                case EveMeldeDatenVerfahrensKuerzel.meVRVA:
+                case EveMeldeDatenVerfahrensKuerzel.ErweiterungA1:
+                case EveMeldeDatenVerfahrensKuerzel.A1:
+                case EveMeldeDatenVerfahrensKuerzel.RvbeaRueckmeldung:
+                case EveMeldeDatenVerfahrensKuerzel.RvBEA:
                 case EveMeldeDatenVerfahrensKuerzel.DRvNachKbs:
                 case EveMeldeDatenVerfahrensKuerzel.DRvNachDsrv:
                 case EveMeldeDatenVerfahrensKuerzel.KsvKvNachKbs:

@@ -217,7 +217,8 @@ namespace Eve.Uebertragung.Extra14
                 return _file.Value.Verfahren;
             }
 
-            return MessageFileName.Parse(TransferUtilities.GetDataContainerName(Package)).MethodEnum;
+            var verfahren = MessageFileName.Parse(TransferUtilities.GetDataContainerName(Package)).MethodEnum;
+            return verfahren.IsRvBea() ? File.Verfahren : verfahren;
         }
 
         /// <summary>

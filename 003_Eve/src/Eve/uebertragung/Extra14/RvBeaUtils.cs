@@ -18,11 +18,11 @@ namespace Eve.Uebertragung.Extra14
         {
             switch (kuerzel)
             {
-                case EveMeldeDatenVerfahrensKuerzel.meVRVA:
-                case EveMeldeDatenVerfahrensKuerzel.meVARV:
+                case EveMeldeDatenVerfahrensKuerzel.RvBEA:
+                case EveMeldeDatenVerfahrensKuerzel.RvbeaRueckmeldung:
                     return new[] { "GML57", "Bescheinigungen", "Registrierung" };
-                case EveMeldeDatenVerfahrensKuerzel.meVA1S:
-                case EveMeldeDatenVerfahrensKuerzel.meVA1A:
+                case EveMeldeDatenVerfahrensKuerzel.A1:
+                case EveMeldeDatenVerfahrensKuerzel.ErweiterungA1:
                     return new[] { "A1" };
                 default:
                     return new string[] { };

@@ -18,6 +18,15 @@ namespace Eve.MeldeDaten
                 Verfahren = verfahrensKuerzel;
             }
 
+            // Die Dateikuerzel nennen das Verfahren: A101 den A1-Antrag, A104 dessen Antwort, A131 die rvBEA-Registrierung, A133 deren Antwort.
+            switch (Verfahren)
+            {
+                case EveMeldeDatenVerfahrensKuerzel.A101: Verfahren = EveMeldeDatenVerfahrensKuerzel.A1; break;
+                case EveMeldeDatenVerfahrensKuerzel.A104: Verfahren = EveMeldeDatenVerfahrensKuerzel.ErweiterungA1; break;
+                case EveMeldeDatenVerfahrensKuerzel.A131: Verfahren = EveMeldeDatenVerfahrensKuerzel.RvBEA; break;
+                case EveMeldeDatenVerfahrensKuerzel.A133: Verfahren = EveMeldeDatenVerfahrensKuerzel.RvbeaRueckmeldung; break;
+            }
+
             Erstellungsdatum = contentInfo.Erstellungsdatum;
             EmpfaengerBetriebsnummer = contentInfo.Empfaengernummer;
             AbsenderBetriebsnummer = contentInfo.Absendernummer;
@@ -31,6 +40,8 @@ namespace Eve.MeldeDaten
         public override string AbsenderBetriebsnummer { get; }
 
         public override string AbsenderName { get; }
+
+        public override string GetMessageId() => Dateiname.NameWithoutExtension;
 
         public override bool MatchesResponse(EveFileInfo response)
         {
