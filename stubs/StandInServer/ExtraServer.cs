@@ -102,19 +102,20 @@ namespace StandInServer
             if (inhalt.Absender == null || datei.Empfaenger != inhalt.Annahmestelle)
                 return new[] { Flag(Fehler, "E051", $"Die Datei für {datei.Empfaenger} ist nicht signiert und für diese Annahmestelle verschlüsselt.") };
 
+            var xml = datei as RvBeaDatei;
             var ergebnis = new Ergebnis
             {
                 Absender = absender,
                 Annahmestelle = datei.Empfaenger,
-                Verfahren = (datei as RvBeaDatei)?.Verfahren ?? verfahren,
-                Name = (datei as RvBeaDatei)?.Antwortname(name) ?? name,
+                Verfahren = xml?.Verfahren ?? verfahren,
+                Name = xml?.Antwortname(name) ?? name,
                 Zertifikat = inhalt.Absender,
                 AnnahmeAntwort = responseId,
                 TrackingId = Neu(),
                 Daten = datei.Verarbeitungsergebnis(out var fehler),
             };
             lock (_ergebnisse) _ergebnisse.Add(ergebnis);
-            Program.Log($"  {_host}: {name} von {absender} an {datei.Empfaenger} angenommen, {fehler} Fehler {(datei as RvBeaDatei)}");
+            Program.Log($"  {_host}: {name} von {absender} an {datei.Empfaenger} angenommen, {fehler} Fehler {xml}");
             return new[] { Flag(Info, "I000", $"Die Datei {name} wurde angenommen.") };
         }
 

@@ -34,15 +34,14 @@ namespace StandInServer
         public string Empfaenger => Wert(_vorlauf, "Empfaengernummer");
 
         /// <summary>The answer's file name: the answer's code (A104, A133) and the request's number.</summary>
-        public string Antwortname(string name) => name.Substring(0, 1) + (Verfahren == "A1" ? "A104" : "A133") + name.Substring(name.Length - 7);
+        public string Antwortname(string name) => name.Substring(0, 1) + Antwortkuerzel + name.Substring(name.Length - 7);
 
         public override string ToString() => $"{Verfahren}, Datensatz_ID {string.Join(" ", _ids)}";
 
         public byte[] Verarbeitungsergebnis(out int fehler)
         {
             var absender = Wert(_vorlauf, "Absendernummer");
-            var code = Verfahren == "A1" ? "A104" : "A133";
-            var antwort = new XElement(code, new XElement("Vorlaufsatz", new XElement("Verfahrensmerkmal", code),
+            var antwort = new XElement(Antwortkuerzel, new XElement("Vorlaufsatz", new XElement("Verfahrensmerkmal", Antwortkuerzel),
                 new XElement("Absendernummer", Empfaenger), new XElement("Empfaengernummer", absender),
                 new XElement("Datum_Erstellung", DateTime.Today.ToString("yyyy-MM-dd")), new XElement("Dateifolgenummer", Wert(_vorlauf, "Dateifolgenummer"))));
             fehler = 0;
@@ -61,6 +60,8 @@ namespace StandInServer
                     new XElement("Dateifolgenummer_Original", Wert(_vorlauf, "Dateifolgenummer")), _ids.Select(x => new XElement("Datensatz_ID", x)))));
             return new UTF8Encoding(false).GetBytes(antwort.ToString());
         }
+
+        private string Antwortkuerzel => Verfahren == "A1" ? "A104" : "A133";
 
         private static bool Ist(XElement element, string name) => string.Equals(element.Name.LocalName.Replace("_", ""), name.Replace("_", ""), StringComparison.OrdinalIgnoreCase);
 

@@ -254,7 +254,7 @@ namespace Program.Tests
         public void The_pdf_of_each_printout_holds_the_values_of_its_records()
         {
             Datenbank();
-            string Pdf(object reportObject, string name, string definition, params string[] zeilen)
+            void Pdf(object reportObject, string name, string definition, params string[] zeilen)
             {
                 var report = new Report();
                 report.RegisterData(new[] { reportObject }, name);
@@ -264,7 +264,6 @@ namespace Program.Tests
                 report.Export(new PDFExport { AllowCopy = true, AllowOpenAfter = true, AllowPrint = true, ShowProgress = true }, file);
                 var pdf = Encoding.GetEncoding(1252).GetString(File.ReadAllBytes(file));
                 Assert.All(zeilen, x => Assert.Contains($"({x})", pdf));
-                return pdf;
             }
 
             dynamic zweite = Dsme(typeof(DSME05), typeof(DBME05));
