@@ -250,14 +250,15 @@ namespace Program.Tests
         /// <summary>
         /// Own XML files as the payroll program leaves them: an A1 application (EA101…) to the DSRV or a health insurer, an rvBEA
         /// registration (EA131…) to the DSRV. The DSRV's answers come with FetchAllResponses, the health insurer's with the
-        /// handler's query; an application without a valid insurance number is refused.
+        /// handler's query or the client's receive command (EveSvSend on the sent record), which keeps the answer's text;
+        /// an application without a valid insurance number is refused.
         /// </summary>
         [Theory]
-        [InlineData(51, "A101", DsrvTransferMethodHandler.ReceiverID, "12010180M002", "Der A1-Antrag A1-51 wurde bewilligt.")]
-        [InlineData(52, "A101", StandIn.Krankenkasse, "12010180M002", "Der A1-Antrag A1-52 wurde bewilligt.")]
-        [InlineData(53, "A101", StandIn.Krankenkasse, "12010180M003", "Der A1-Antrag A1-53 wurde abgelehnt.")]
-        [InlineData(54, "A131", DsrvTransferMethodHandler.ReceiverID, "12010180M002", "Die Meldung wurde an die zugehörige Stelle weitergeleitet.")]
-        public void An_A1_application_or_an_rvBEA_registration_is_sent_and_its_answer_fetched(int nummer, string kuerzel, string empfaenger, string vsnr, string antwort)
+        [InlineData(51, "A101", DsrvTransferMethodHandler.ReceiverID, "12010180M002", "Der A1-Antrag A1-51 wurde bewilligt.", false)]
+        [InlineData(52, "A101", StandIn.Krankenkasse, "12010180M002", "Der A1-Antrag A1-52 wurde bewilligt.", true)]
+        [InlineData(53, "A101", StandIn.Krankenkasse, "12010180M003", "Der A1-Antrag A1-53 wurde abgelehnt.", false)]
+        [InlineData(54, "A131", DsrvTransferMethodHandler.ReceiverID, "12010180M002", "Die Meldung wurde an die zugehörige Stelle weitergeleitet.", false)]
+        public void An_A1_application_or_an_rvBEA_registration_is_sent_and_its_answer_fetched(int nummer, string kuerzel, string empfaenger, string vsnr, string antwort, bool empfangsbefehl)
         {
             EveMain.Instance.LoadAnnahmeAgvs();
             var (wurzel, fachdaten) = kuerzel == "A101" ? ("A101", "A1AntragEntsendung") : ("Registrierung", "Anforderung");
@@ -269,10 +270,15 @@ namespace Program.Tests
 
             Assert.Equal(EveMain.EveSvSendReturnCode.Ok, EveMain.Instance.EveSvSend(id));
             Assert.Equal(EveVersandStatus.Gesendet, Laden(s => s.Get<EveDatenSendung>(id).VersandStatus));
-            new FetchAllResponses().Execute();
             var mandant = Laden(s => s.Get<Mandant>(_mandant.Id));
-            if (uebertragung == EveUebertragungsVerfahren.ExtraGkv)
-                Assert.Single(EveMain.Instance.EveSvReceiveKomServerResponses(mandant, uebertragung, verfahren));
+            if (empfangsbefehl)
+                Assert.Equal(EveMain.EveSvSendReturnCode.Ok, EveMain.Instance.EveSvSend(id));
+            else
+            {
+                new FetchAllResponses().Execute();
+                if (uebertragung == EveUebertragungsVerfahren.ExtraGkv)
+                    Assert.Single(EveMain.Instance.EveSvReceiveKomServerResponses(mandant, uebertragung, verfahren));
+            }
 
             Assert.Equal((EveVersandStatus.Erfolgreich, antwort), Laden(s => (s.Get<EveDatenSendung>(id).VersandStatus, s.Get<EveDatenSendung>(id).ProtocolEntry.Response)));
             Assert.Empty(EveMain.Instance.EveSvReceiveKomServerResponses(mandant, uebertragung, verfahren));

@@ -32,7 +32,17 @@ namespace Eve.Uebertragung
         {
             if (_transmissions.All(x => x.VersandStatus == EveVersandStatus.Gesendet))
             {
-                return Ausfuehren(_transmissions.Count, () => Handler.AcknowledgeProcessingResult(Handler.QueryProcessingResult(_transmissions)),
+                var eintraege = _transmissions.Select(x => x.ProtocolEntry).ToList();
+                return Ausfuehren(_transmissions.Count, () =>
+                    {
+                        Handler.AcknowledgeProcessingResult(Handler.QueryProcessingResult(_transmissions));
+                        // Rückmeldungen ohne Ergänzung (A1, rvBEA) geben der Sendung einen neuen Protokolleintrag, den die Quittung nicht findet.
+                        foreach (var eintrag in _transmissions.Select(x => x.ProtocolEntry).Except(eintraege))
+                        {
+                            eintrag.IsAcknowledged = true;
+                            eintrag.AcknowledgeTimestamp = DateTime.Now;
+                        }
+                    },
                     "Der Kommunikationsserver hat die Abfrage nicht angenommen.",
                     "Die Verarbeitungsergebnisse wurden abgerufen und quittiert.");
             }
