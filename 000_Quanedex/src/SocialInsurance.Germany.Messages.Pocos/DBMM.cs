@@ -13,6 +13,11 @@ namespace SocialInsurance.Germany.Messages.Pocos
         public bool KENNZST { get; set; }
 
         /// <summary>
+        /// Kennzeichen Abgabe Monatsmeldung (nur Version 01; in Version 02 Reserve).
+        /// </summary>
+        public int KENNZMOME { get; set; }
+
+        /// <summary>
         /// Beginn des Zeitraums.
         /// </summary>
         public LocalDate ZRBG { get; set; }
