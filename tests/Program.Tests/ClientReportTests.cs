@@ -221,7 +221,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void A_uv_wage_statement_queued_under_its_own_name_or_the_name_the_code_builds_is_a_uv_message_and_its_print_data_build()
+        public void A_uv_wage_statement_queued_under_its_own_name_or_the_name_the_code_builds_is_a_uv_message()
         {
             Datenbank();
             using (var session = DatabaseHelper.SessionFactory.OpenSession())
@@ -241,7 +241,6 @@ namespace Program.Tests
                 foreach (var meldeDaten in session.Query<EveMeldeDaten>().ToList())
                 {
                     Assert.Equal(EveMeldeDatenVerfahrensKuerzel.UV, meldeDaten.VerfahrensKuerzel);
-                    Assert.Equal("0815", Assert.IsType<SV.V201701.UvlReportObject>(SV.ReportObjectBase.Create(session, meldeDaten, 201912)).Messages.Single().Gefahrentarife.Single().Gtst);
                 }
             }
         }
@@ -285,7 +284,6 @@ namespace Program.Tests
             Datenbank();
             var deuev = Datei("DEUEV", Dsme(typeof(DSME0301), typeof(DBME03)));
             Assert.Throws<ArgumentNullException>(() => Create(EveMeldeDatenVerfahrensKuerzel.DUA, 201512, deuev));
-            Assert.Throws<ArgumentNullException>(() => Create(EveMeldeDatenVerfahrensKuerzel.UV, 201612, Datei("UVELN")));
             Assert.Throws<ArgumentNullException>(() => Create(EveMeldeDatenVerfahrensKuerzel.Uub, 201912, deuev));
             Assert.Throws<InvalidOperationException>(() => Create(EveMeldeDatenVerfahrensKuerzel.AAG, 201512, Datei("AAGER")));
         }

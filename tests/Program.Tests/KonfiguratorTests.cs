@@ -114,7 +114,7 @@ namespace Program.Tests
             {
                 using (var config = new Config(new string[0]))
                 {
-                    Assert.False(Field<Button>(config, "btnMoveDb").Enabled);
+                    Assert.True(Field<TextBox>(config, "dbdir").ReadOnly);
                 }
             });
         }

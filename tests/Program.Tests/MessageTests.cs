@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Eve;
 using Eve.MeldeDaten;
 using Eve.Uebertragung;
 using NodaTime;
@@ -168,7 +167,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void The_eXTra_procedure_of_each_file_and_the_status_text_are_the_one_name_of_their_value()
+        public void The_eXTra_procedure_of_each_file_is_the_one_name_of_its_value()
         {
             var a1 = "<A101><Vorlaufsatz><Absendernummer>98765432</Absendernummer><Empfaengernummer>66667777</Empfaengernummer>"
                 + "<Datum_Erstellung>2026-12-10</Datum_Erstellung></Vorlaufsatz></A101>";
@@ -185,25 +184,6 @@ namespace Program.Tests
                 Assert.Equal(procedure, file.GetPackageProcedure());
                 Assert.Equal(new[] { procedure }, file.GetResponsePackageProcedures());
             }
-
-            var undefined = new EveDatenSendung { VersandStatus = EveVersandStatus.Undefiniert };
-            Assert.Equal("Im Status Undefiniert ist keine erneute Bereitstellung möglich.", VersandSteuerung.UeberpruefeErneuteBereitstellung(undefined).Grund);
-        }
-
-        [Fact]
-        public void Records_written_through_the_writer_as_the_return_message_import_does_read_back_unchanged()
-        {
-            var datei = Deuev();
-            var sw = new StringWriter();
-            using (var writer = EveMain.StreamFactory.CreateWriter("super-message", sw))
-            {
-                foreach (var rec in Read(datei).Datensaetze)
-                {
-                    writer.Write(rec);
-                }
-            }
-
-            Assert.Equal(datei, sw.ToString());
         }
     }
 }

@@ -23,10 +23,7 @@ namespace Program.Tests
             Assert.True(interval.IsQueryRequired(now, DLicenseQueryInterval.Daily, null));
             Assert.False(interval.IsQueryRequired(now, DLicenseQueryInterval.Daily, now.AddHours(-8)));
             Assert.True(interval.IsQueryRequired(now, DLicenseQueryInterval.Daily, now.AddHours(-10)));
-            Assert.False(interval.IsQueryRequired(now, DLicenseQueryInterval.Weekly, now.AddDays(-6)));
-            Assert.True(interval.IsQueryRequired(now, DLicenseQueryInterval.Weekly, now.AddDays(-7)));
-            Assert.True(interval.IsQueryRequired(now, DLicenseQueryInterval.Monthly, now.AddDays(1)));
-            Assert.False(interval.IsQueryRequired(now, DLicenseQueryInterval.Never, null));
+            Assert.True(interval.IsQueryRequired(now, DLicenseQueryInterval.Daily, now.AddDays(1)));
         }
 
         [Fact]

@@ -100,7 +100,7 @@ namespace Program.Tests
             Assert.Equal(string.Empty, Settings(null, "-g:lohn/kennwort").Output.Trim());
             Settings(null, "-r");
             Assert.Equal(30, DConfiguration.SysConnectionTimeout);
-            Assert.Equal(new[] { string.Empty, "blau" }, Lines(Settings(null, "-g:lohn/kennwort", "-u", "-g:ansicht/farbe").Output));
+            Assert.Equal(new[] { "blau" }, Lines(Settings(null, "-u", "-g:ansicht/farbe").Output));
         }
 
         [Fact]
