@@ -4,7 +4,6 @@ namespace Ookii.Dialogs
     public enum TaskDialogIcon
     {
         Custom,
-        Warning,
         Error,
         Information
     }
@@ -21,14 +20,12 @@ namespace Ookii.Dialogs
         Ok,
         Yes,
         No,
-        Cancel,
-        Close
+        Cancel
     }
 
     public enum ProgressBarStyle
     {
         ProgressBar,
-        MarqueeProgressBar,
-        None
+        MarqueeProgressBar
     }
 }

@@ -53,7 +53,6 @@ namespace Ookii.Dialogs
                 var bar = new System.Windows.Forms.ProgressBar
                 {
                     Bounds = new Rectangle(12, 78, 396, 18),
-                    Visible = ProgressBarStyle != ProgressBarStyle.None,
                     Style = ProgressBarStyle == ProgressBarStyle.MarqueeProgressBar
                         ? System.Windows.Forms.ProgressBarStyle.Marquee
                         : System.Windows.Forms.ProgressBarStyle.Continuous

@@ -171,7 +171,6 @@ namespace Ookii.Dialogs
             switch (icon)
             {
                 case TaskDialogIcon.Error: return SystemIcons.Error;
-                case TaskDialogIcon.Warning: return SystemIcons.Warning;
                 case TaskDialogIcon.Information: return SystemIcons.Information;
                 default: return null; // Custom: the stand-in has no custom icon to show.
             }

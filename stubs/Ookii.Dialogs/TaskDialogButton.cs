@@ -32,7 +32,6 @@ namespace Ookii.Dialogs
                 case ButtonType.Yes: return "Ja";
                 case ButtonType.No: return "Nein";
                 case ButtonType.Cancel: return "Abbrechen";
-                case ButtonType.Close: return "Schließen";
                 default: throw new ArgumentOutOfRangeException(nameof(type));
             }
         }

@@ -20,15 +20,11 @@ namespace ExtraStandard.Validation
         protected ExtraValidator(ExtraMessageType messageType, ExtraTransportDirection direction, bool strict)
         {
             MessageType = messageType;
-            Direction = direction;
             Strict = strict;
         }
 
         /// <summary>Ruft die Art der Nachricht ab.</summary>
         public ExtraMessageType MessageType { get; }
-
-        /// <summary>Ruft die Richtung der Nachricht ab.</summary>
-        public ExtraTransportDirection Direction { get; }
 
         /// <summary>Ruft ab, ob auch die empfohlenen Angaben (Testkennzeichen, Absendername, Anwendung) verlangt werden.</summary>
         public bool Strict { get; }

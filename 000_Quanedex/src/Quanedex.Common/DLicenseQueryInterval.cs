@@ -5,9 +5,6 @@ namespace Quanedex.Common
     /// </summary>
     public enum DLicenseQueryInterval
     {
-        Never,
         Daily,
-        Weekly,
-        Monthly,
     }
 }

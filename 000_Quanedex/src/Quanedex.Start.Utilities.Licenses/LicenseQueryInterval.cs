@@ -10,26 +10,12 @@ namespace Quanedex.Start.Utilities.Licenses
     {
         public bool IsQueryRequired(DateTime now, DLicenseQueryInterval interval, DateTime? lastQuery)
         {
-            if (interval == DLicenseQueryInterval.Never)
-            {
-                return false;
-            }
-
             if (lastQuery == null || lastQuery > now)
             {
                 return true;
             }
 
-            var last = lastQuery.Value;
-            switch (interval)
-            {
-                case DLicenseQueryInterval.Daily:
-                    return now.Date > last.Date;
-                case DLicenseQueryInterval.Weekly:
-                    return now - last >= TimeSpan.FromDays(7);
-                default:
-                    return now >= last.AddMonths(1);
-            }
+            return now.Date > lastQuery.Value.Date;
         }
     }
 }
