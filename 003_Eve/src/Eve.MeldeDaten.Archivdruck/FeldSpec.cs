@@ -59,6 +59,21 @@ namespace Eve.MeldeDaten.Archivdruck
         }
 
         /// <summary>
+        /// Erzeugt die Spezifikation eines Feldes, für Aufrufe mit diesen Argumentnamen (<see cref="DatensatzMvds"/>).
+        /// Die Art steht vor dem Datentyp nur, damit sich die Signatur von der des Konstruktors oben unterscheidet.
+        /// </summary>
+        /// <param name="startPosition">Anfangsposition des Feldes (1-basiert).</param>
+        /// <param name="endPosition">Endposition des Feldes (1-basiert, einschließlich).</param>
+        /// <param name="art">Art der Angabe.</param>
+        /// <param name="fieldType">Datentyp des Feldes.</param>
+        /// <param name="kuerzel">Kurzbezeichnung des Feldes (z. B. "KE").</param>
+        /// <param name="langbezeichnung">Langbezeichnung des Feldes (z. B. "KENNUNG").</param>
+        public FeldSpec(int startPosition, int endPosition, Art art, Typ fieldType, string kuerzel, string langbezeichnung)
+            : this(startPosition, endPosition, fieldType, art, kuerzel, langbezeichnung)
+        {
+        }
+
+        /// <summary>
         /// Anfangsposition des Feldes (1-basiert).
         /// </summary>
         public int StartPos { get; }

@@ -97,402 +97,402 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     "KE",
                     new FeldSpec(
-                        startPos: 1,
-                        endPos: 4,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 1,
+                        endPosition: 4,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "KE",
-                        langBezeichnung: "KENNUNG"
+                        kuerzel: "KE",
+                        langbezeichnung: "KENNUNG"
                         )
                 }, {
                     "VF",
                     new FeldSpec(
-                        startPos: 5,
-                        endPos: 9,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 5,
+                        endPosition: 9,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "VF",
-                        langBezeichnung: "VERFAHREN"
+                        kuerzel: "VF",
+                        langbezeichnung: "VERFAHREN"
                         )
                 }, {
                     "BBNRAB",
                     new FeldSpec(
-                        startPos: 10,
-                        endPos: 24,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 10,
+                        endPosition: 24,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "BBNRAB",
-                        langBezeichnung: "BBNRABSENDER"
+                        kuerzel: "BBNRAB",
+                        langbezeichnung: "BBNRABSENDER"
                         )
                 }, {
                     "BBNREP",
                     new FeldSpec(
-                        startPos: 25,
-                        endPos: 39,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 25,
+                        endPosition: 39,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "BBNREP",
-                        langBezeichnung: "BBNREMPFAENGER"
+                        kuerzel: "BBNREP",
+                        langbezeichnung: "BBNREMPFAENGER"
                         )
                 }, {
                     "VERNR",
                     new FeldSpec(
-                        startPos: 40,
-                        endPos: 41,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 40,
+                        endPosition: 41,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "VERNR",
-                        langBezeichnung: "VERSIONS-NR"
+                        kuerzel: "VERNR",
+                        langbezeichnung: "VERSIONS-NR"
                         )
                 }, {
                     "ED",
                     new FeldSpec(
-                        startPos: 42,
-                        endPos: 61,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 42,
+                        endPosition: 61,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "ED",
-                        langBezeichnung: "DATUMERSTELLUNG"
+                        kuerzel: "ED",
+                        langbezeichnung: "DATUMERSTELLUNG"
                         )
                 }, {
                     "FEKZ",
                     new FeldSpec(
-                        startPos: 62,
-                        endPos: 62,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 62,
+                        endPosition: 62,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "FEKZ",
-                        langBezeichnung: "FEHLER-KENNZ"
+                        kuerzel: "FEKZ",
+                        langbezeichnung: "FEHLER-KENNZ"
                         )
                 }, {
                     "FEAN",
                     new FeldSpec(
-                        startPos: 63,
-                        endPos: 63,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 63,
+                        endPosition: 63,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "FEAN",
-                        langBezeichnung: "FEHLERANZAHL"
+                        kuerzel: "FEAN",
+                        langbezeichnung: "FEHLERANZAHL"
                         )
                 }, {
                     "VSNRVFNR",
                     new FeldSpec(
-                        startPos: 64,
-                        endPos: 75,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 64,
+                        endPosition: 75,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "VSNRVFNR",
-                        langBezeichnung: "VSNR-VFNR"
+                        kuerzel: "VSNRVFNR",
+                        langbezeichnung: "VSNR-VFNR"
                         )
                 }, {
                     "RES",
                     new FeldSpec(
-                        startPos: 76,
-                        endPos: 77,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 76,
+                        endPosition: 77,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "RES",
-                        langBezeichnung: "RESERVE"
+                        kuerzel: "RES",
+                        langbezeichnung: "RESERVE"
                         )
                 }, {
                     "BBNRVU",
                     new FeldSpec(
-                        startPos: 78,
-                        endPos: 92,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 78,
+                        endPosition: 92,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "BBNRVU",
-                        langBezeichnung: "BBNR-VU"
+                        kuerzel: "BBNRVU",
+                        langbezeichnung: "BBNR-VU"
                         )
                 }, {
                     "AZVU",
                     new FeldSpec(
-                        startPos: 93,
-                        endPos: 112,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 93,
+                        endPosition: 112,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Kannangabe,
-                        kurzBezeichnung: "AZVU",
-                        langBezeichnung: "AKTENZEICHENVERURSACHER"
+                        kuerzel: "AZVU",
+                        langbezeichnung: "AKTENZEICHENVERURSACHER"
                         )
                 }, {
                     "BBNRKK",
                     new FeldSpec(
-                        startPos: 113,
-                        endPos: 127,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 113,
+                        endPosition: 127,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.MussangabeUnterBedingungen,
-                        kurzBezeichnung: "BBNRKK",
-                        langBezeichnung: "BBNR-KK"
+                        kuerzel: "BBNRKK",
+                        langbezeichnung: "BBNR-KK"
                         )
                 }, {
                     "AZKK",
                     new FeldSpec(
-                        startPos: 128,
-                        endPos: 147,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 128,
+                        endPosition: 147,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "AZKK",
-                        langBezeichnung: "AKTENZEICHEN-KK"
+                        kuerzel: "AZKK",
+                        langbezeichnung: "AKTENZEICHEN-KK"
                         )
                 },
                 {
                     "BBNRAS",
                     new FeldSpec(
-                        startPos: 148,
-                        endPos: 162,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 148,
+                        endPosition: 162,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.PflichtangabeSoweitBekannt,
-                        kurzBezeichnung: "BBNRAS",
-                        langBezeichnung: "BBNR-ABRECHNUNGSSTELLE"
+                        kuerzel: "BBNRAS",
+                        langbezeichnung: "BBNR-ABRECHNUNGSSTELLE"
                         )
                 },
                 {
                     "PERSGR",
                     new FeldSpec(
-                        startPos: 163,
-                        endPos: 165,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 163,
+                        endPosition: 165,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "PERSGR",
-                        langBezeichnung: "PERSONENGRUPPE"
+                        kuerzel: "PERSGR",
+                        langbezeichnung: "PERSONENGRUPPE"
                         )
                 },
                 {
                     "GD",
                     new FeldSpec(
-                        startPos: 166,
-                        endPos: 167,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 166,
+                        endPosition: 167,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "GD",
-                        langBezeichnung: "ABGABEGRUND"
+                        kuerzel: "GD",
+                        langbezeichnung: "ABGABEGRUND"
                         )
                 },
                 {
                     "SASC",
                     new FeldSpec(
-                        startPos: 168,
-                        endPos: 170,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 168,
+                        endPosition: 170,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "SASC",
-                        langBezeichnung: "STAATSANGEHOERIGKEITS-SC"
+                        kuerzel: "SASC",
+                        langbezeichnung: "STAATSANGEHOERIGKEITS-SC"
                         )
                 },
                 {
                     "BEAM",
                     new FeldSpec(
-                        startPos: 171,
-                        endPos: 171,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 171,
+                        endPosition: 171,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "BEAM",
-                        langBezeichnung: "BEAMTENTAETIGKEIT"
+                        kuerzel: "BEAM",
+                        langbezeichnung: "BEAMTENTAETIGKEIT"
                         )
                 },
                 {
                     "MONATBEG",
                     new FeldSpec(
-                        startPos: 172,
-                        endPos: 179,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 172,
+                        endPosition: 179,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MONATBEG",
-                        langBezeichnung: "MELDEMONATBEGINN"
+                        kuerzel: "MONATBEG",
+                        langbezeichnung: "MELDEMONATBEGINN"
                         )
                 },
                 {
                     "MONATEND",
                     new FeldSpec(
-                        startPos: 180,
-                        endPos: 181,
-                        typ: FeldSpec.Typ.Numerisch,
+                        startPosition: 180,
+                        endPosition: 181,
+                        fieldType: FeldSpec.Typ.Numerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MONATEND",
-                        langBezeichnung: "MELDEMONATENDE"
+                        kuerzel: "MONATEND",
+                        langbezeichnung: "MELDEMONATENDE"
                         )
                 },
                 {
                     "BBNRALT",
                     new FeldSpec(
-                        startPos: 182,
-                        endPos: 196,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 182,
+                        endPosition: 196,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.PflichtangabeSoweitBekannt,
-                        kurzBezeichnung: "BBNRALT",
-                        langBezeichnung: "BBNR-ALT"
+                        kuerzel: "BBNRALT",
+                        langbezeichnung: "BBNR-ALT"
                         )
                 },
                 {
                     "DSID",
                     new FeldSpec(
-                        startPos: 197,
-                        endPos: 216,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 197,
+                        endPosition: 216,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Kannangabe,
-                        kurzBezeichnung: "DSID",
-                        langBezeichnung: "DATENSATZ-ID"
+                        kuerzel: "DSID",
+                        langbezeichnung: "DATENSATZ-ID"
                         )
                 },
                 {
                     "KENNZST",
                     new FeldSpec(
-                        startPos: 217,
-                        endPos: 217,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 217,
+                        endPosition: 217,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "KENNZST",
-                        langBezeichnung: "KENNZSTORNO"
+                        kuerzel: "KENNZST",
+                        langbezeichnung: "KENNZSTORNO"
                         )
                 }, {
                     "MMEN",
                     new FeldSpec(
-                        startPos: 218,
-                        endPos: 218,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 218,
+                        endPosition: 218,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMEN",
-                        langBezeichnung: "MMGRUNDDATEN"
+                        kuerzel: "MMEN",
+                        langbezeichnung: "MMGRUNDDATEN"
                         )
                 }, {
                     "MMNA",
                     new FeldSpec(
-                        startPos: 219,
-                        endPos: 219,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 219,
+                        endPosition: 219,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMNA",
-                        langBezeichnung: "MM-NAME"
+                        kuerzel: "MMNA",
+                        langbezeichnung: "MM-NAME"
                         )
                 }, {
                     "MMGB",
                     new FeldSpec(
-                        startPos: 220,
-                        endPos: 220,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 220,
+                        endPosition: 220,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMGB",
-                        langBezeichnung: "MM-GEBNAME"
+                        kuerzel: "MMGB",
+                        langbezeichnung: "MM-GEBNAME"
                         )
                 }, {
                     "MMAN",
                     new FeldSpec(
-                        startPos: 221,
-                        endPos: 221,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 221,
+                        endPosition: 221,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMAN",
-                        langBezeichnung: "MM-ANSCHRIFT"
+                        kuerzel: "MMAN",
+                        langbezeichnung: "MM-ANSCHRIFT"
                         )
                 }, {
                     "MMAG",
                     new FeldSpec(
-                        startPos: 222,
-                        endPos: 222,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 222,
+                        endPosition: 222,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMAG",
-                        langBezeichnung: "MMARBEITGEBERANGABEN"
+                        kuerzel: "MMAG",
+                        langbezeichnung: "MMARBEITGEBERANGABEN"
                         )
                 }, {
                     "MMAB",
                     new FeldSpec(
-                        startPos: 223,
-                        endPos: 223,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 223,
+                        endPosition: 223,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMAB",
-                        langBezeichnung: "MM-ABWEICHENDERBESCHAEFTIGUNGSORT"
+                        kuerzel: "MMAB",
+                        langbezeichnung: "MM-ABWEICHENDERBESCHAEFTIGUNGSORT"
                         )
                 }, {
                     "MMFZ",
                     new FeldSpec(
-                        startPos: 224,
-                        endPos: 224,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 224,
+                        endPosition: 224,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMFZ",
-                        langBezeichnung: "MMFEHLZEITEN"
+                        kuerzel: "MMFZ",
+                        langbezeichnung: "MMFEHLZEITEN"
                         )
                 }, {
                     "MMSE",
                     new FeldSpec(
-                        startPos: 225,
-                        endPos: 225,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 225,
+                        endPosition: 225,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMSE",
-                        langBezeichnung: "MMSTEUERPFLICHTIGERSONSTIGERBEZUG"
+                        kuerzel: "MMSE",
+                        langbezeichnung: "MMSTEUERPFLICHTIGERSONSTIGERBEZUG"
                         )
                 }, {
                     "MMSB",
                     new FeldSpec(
-                        startPos: 226,
-                        endPos: 226,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 226,
+                        endPosition: 226,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMSB",
-                        langBezeichnung: "MMSTEUERFREIEBEZUEGE"
+                        kuerzel: "MMSB",
+                        langbezeichnung: "MMSTEUERFREIEBEZUEGE"
                         )
                 }, {
                     "MMAS",
                     new FeldSpec(
-                        startPos: 227,
-                        endPos: 227,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 227,
+                        endPosition: 227,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMAS",
-                        langBezeichnung: "MMAUSBILDUNG"
+                        kuerzel: "MMAS",
+                        langbezeichnung: "MMAUSBILDUNG"
                         )
                 }, {
                     "MMZD",
                     new FeldSpec(
-                        startPos: 228,
-                        endPos: 228,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 228,
+                        endPosition: 228,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMZD",
-                        langBezeichnung: "MMZUSATZDATEN"
+                        kuerzel: "MMZD",
+                        langbezeichnung: "MMZUSATZDATEN"
                         )
                 }, {
                     "MMNB",
                     new FeldSpec(
-                        startPos: 229,
-                        endPos: 229,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 229,
+                        endPosition: 229,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMNB",
-                        langBezeichnung: "MMNEBENBESCHAEFTIGUNGARBEITSLOSE"
+                        kuerzel: "MMNB",
+                        langbezeichnung: "MMNEBENBESCHAEFTIGUNGARBEITSLOSE"
                         )
                 }, {
                     "MMHA",
                     new FeldSpec(
-                        startPos: 230,
-                        endPos: 230,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 230,
+                        endPosition: 230,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMHA",
-                        langBezeichnung: "MMHEIMARBEITER"
+                        kuerzel: "MMHA",
+                        langbezeichnung: "MMHEIMARBEITER"
                         )
                 }, {
                     "MMKE",
                     new FeldSpec(
-                        startPos: 231,
-                        endPos: 231,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 231,
+                        endPosition: 231,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "MMKE",
-                        langBezeichnung: "MMKUENDIGUNGENTLASSUNG"
+                        kuerzel: "MMKE",
+                        langbezeichnung: "MMKUENDIGUNGENTLASSUNG"
                         )
                 }, {
                     "RES2",
                     new FeldSpec(
-                        startPos: 232,
-                        endPos: 245,
-                        typ: FeldSpec.Typ.AlphaNumerisch,
+                        startPosition: 232,
+                        endPosition: 245,
+                        fieldType: FeldSpec.Typ.AlphaNumerisch,
                         art: FeldSpec.Art.Mussangabe,
-                        kurzBezeichnung: "RES2",
-                        langBezeichnung: "RESERVE"
+                        kuerzel: "RES2",
+                        langbezeichnung: "RESERVE"
                         )
                 }
             };

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quanedex.Entities;
+using Quanedex.Global.Information;
 using QUANEDEX.Olump.Data.Classes.Record;
 using Eve;
 using Eve.MeldeDaten;
