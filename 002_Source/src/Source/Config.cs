@@ -147,7 +147,7 @@ namespace Quanedex
                                                                                           .SysDbNameForServerUnexpanded
                                                                                           .Length - pos - 1);
                             DbAliases.Text = dbname;
-                            DbServerName.Text = DConfiguration.SysDbNameForServerUnexpanded.Substring(0, pos);
+                            DbServerName.Text = DConfiguration.SysDbNameForServerUnexpanded.Substring(0, Math.Max(pos, 0));
                             DbAliases.SelectedIndex = DbAliases.Items.Count - 1;
 
                             DbUserName.Text = DConfiguration.SysDbUserName;
@@ -1095,7 +1095,7 @@ namespace Quanedex
 
             if (eveTable.PrimaryKey == null || eveTable.PrimaryKey.Length == 0)
             {
-                eveTable.PrimaryKey = new[] { eveTable.Columns["EveSvnrId"] };
+                eveTable.PrimaryKey = new[] { eveTable.Columns["ID"] };
             }
 
             if (eveTable.Rows.Count == 0)
