@@ -89,7 +89,7 @@ namespace Quanedex
                             MessageBoxIcon.Exclamation,
                             MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                     {
-                        StartAsAdmin(String.Empty);
+                        StartAsAdmin("-r");
                     }
                 }
                 else
