@@ -312,7 +312,7 @@ namespace Eve.MeldeDaten
 
                         var bnRecipient = mddFile.Vorlaufsaetze.First().BetriebsnummerEmpfaenger;
                         var bnSender = mddFile.Vorlaufsaetze.First().BetriebsnummerAbsender;
-                        var recipientId = foundCompaniesByBBNr[bnRecipient].First();
+                        var recipientId = foundCompaniesByBBNr[bnRecipient].Select(x => (int?)x).FirstOrDefault();
 
                         var correctedRecords = new List<Tuple<int?, IDatensatz>>();
 
@@ -403,6 +403,11 @@ namespace Eve.MeldeDaten
                             var data = sw.ToString();
 
                             var companyId = companyIdDataGroup.Key ?? recipientId;
+                            if (companyId == null)
+                            {
+                                allGood = false;
+                                break;
+                            }
                             var c = session2.Query<Firma>().SingleOrDefault(x => x.Id == companyId);
 
                             var dbItem = new FirmaRueckmeldung
@@ -449,6 +454,8 @@ namespace Eve.MeldeDaten
                     foreach (var groupPartInfoId in mddFile.Message.DSMEV04.Where(x => x.DBBM != null).Select(x => x.DSID).Concat(mddFile.Message.DSMEV05.Where(x => x.DBBM != null).Select(x => x.DSID)))
                     {
                         var meldung = session.Get<FirmaMeldungGKV>(groupPartInfoId);
+                        if (meldung == null)
+                            continue;
                         var correctedData = new List<IDatensatz>();
                         correctedData.AddRange(mddFile.Message.Datensaetze);
                         var sw = new StringWriter();
