@@ -49,7 +49,7 @@ namespace Eve.Uebertragung.ExtraSvMeldung
 
 			var empfaenger = sendung.MeldeDaten.EmpfaengerBN;
 			string message;
-			var komoAufruf = (sendung.Verfahren == EveUebertragungsVerfahren.Email) || ExtraSvKonfig.UebertragungMoeglich(fileInfo, empfaenger, out message);
+			var komoAufruf = (sendung.Verfahren != EveUebertragungsVerfahren.Email) && ExtraSvKonfig.UebertragungMoeglich(fileInfo, empfaenger, out message);
 
 			var datenlieferung = GetDatenlieferung(sendung);
 			if (datenlieferung == null)
