@@ -35,9 +35,17 @@ namespace Eve.MeldeDaten.Import {
           // Alle vorliegenden DXAR-Nachrichten durchgehen
           foreach ( var rueckmeldung in QueryOpenRecords( session, _mandant ).ToList() ) {
             var firmen = session.Query<Firma>().Where( x => x.Id == rueckmeldung.Firma.Id ).ToList();
-            var rvBeaMessage = RvBeaFactoryExtensions.FromXml(
-              Payload.GetFactory( Payload.GetInfo( rueckmeldung.Data ) ),
-              rueckmeldung.Data );
+            IRvBea rvBeaMessage;
+            try {
+              rvBeaMessage = RvBeaFactoryExtensions.FromXml(
+                Payload.GetFactory( Payload.GetInfo( rueckmeldung.Data ) ),
+                rueckmeldung.Data );
+            }
+            catch ( Exception e ) {
+              _log.Error( e.Message, e );
+              ErrorMessages.Add( e.Message );
+              continue;
+            }
 
             // Gesonderte Meldung importieren.
             // Wenn erfolgreich, dann Status auf abrufbar setzen,
@@ -143,7 +151,7 @@ namespace Eve.MeldeDaten.Import {
           // - Status noch nicht abgerufen
           Status = 0,
           PersGruppe = person?.Personengruppe,
-          PersNrStr = person?.Personalnummer ?? gmsg.Steuerungsdaten.Azvu.Substring( 0, 10 )
+          PersNrStr = person?.Personalnummer ?? gmsg.Steuerungsdaten.Azvu?.Substring( 0, Math.Min( 10, gmsg.Steuerungsdaten.Azvu.Length ) )
         };
         // Person, Firm, Versicherungsnr haben wir schon
 
