@@ -124,7 +124,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     var list = new List<int>();
 
-                    for (int dbfePos = Satz.IndexOf("DBFE", BaseLength); dbfePos > BaseLength; dbfePos += 10, dbfePos = Satz.IndexOf("DBFE", dbfePos))
+                    for (int dbfePos = Satz.IndexOf("DBFE", BaseLength); dbfePos >= BaseLength; dbfePos += 10, dbfePos = Satz.IndexOf("DBFE", dbfePos))
                     {
                         list.Add(dbfePos);
                     }
