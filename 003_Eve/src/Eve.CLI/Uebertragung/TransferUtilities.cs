@@ -230,7 +230,7 @@ namespace Eve.Uebertragung
             var method =
                 (EveMeldeDatenVerfahrensKuerzel)Enum.Parse(typeof(EveMeldeDatenVerfahrensKuerzel), dname.Substring(1, 3),
                     true);
-            var fileNumber = dname.Substring(4);
+            var fileNumber = dname.Substring(5);
 
             return method.GetDataContainerName(fileNumber, isTest);
         }
@@ -407,12 +407,12 @@ namespace Eve.Uebertragung
         {
             while (ackRequests.Any())
             {
-                var paket = new List<EveServerFeedback>();
                 var grouped = ackRequests.GroupBy(x => x.Mandant.Id)
                     ;
                 var remaingingRequests = new List<EveServerFeedback>();
                 foreach (var group in grouped.Partition(receiverLimit ?? int.MaxValue))
                 {
+                    var paket = new List<EveServerFeedback>();
                     foreach (var mgroup in group)
                     {
                         var isFirst = true;
@@ -429,9 +429,10 @@ namespace Eve.Uebertragung
                             }
                         }
                     }
+
+                    yield return paket;
                 }
 
-                yield return paket;
                 ackRequests = remaingingRequests;
             }
         }
