@@ -83,6 +83,10 @@ namespace Eve.MeldeDaten.Import
                     IEnumerable<FirmaMeldungGKV> nuetzlicheMeldung = zuImport.MessageElements.Where(x => x.IstDBRA);
                     foreach (var imp in nuetzlicheMeldung)
                     {
+                        if (imp.Person == null)
+                        {
+                            continue;
+                        }
                         all.AppendLine(imp.Person.Krankenkasse.Name1);
                         all.AppendLine("für " + imp.Person.Nachname + ", " + imp.Person.Vorname + " (Pers. Nr. " + imp.Person.Personalnummer + ")");
                         all.AppendLine();
