@@ -133,6 +133,7 @@ namespace Eve.Uebertragung
                     return false;
                 case IVerarbeitungsergebnisDatensatzabweisung datensatzabweisung:
                     outErrors.Add("Die Meldung wurde vom Server abgewiesen.");
+                    if (datensatzabweisung.Kernpruefung != null)
                     foreach (var kernpruefung in datensatzabweisung.Kernpruefung)
                     {
                         WriteAbweisung(kernpruefung);
