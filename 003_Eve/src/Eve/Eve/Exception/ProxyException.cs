@@ -12,6 +12,7 @@ namespace Eve.Exception
         internal ProxyException(string sMessage, Enum.ProxyAlertDescription proxyAlertDescription)
             : base(sMessage)
         {
+            _alert = (byte)proxyAlertDescription;
         }
 
         internal ProxyException(string sMessage, int alert)
