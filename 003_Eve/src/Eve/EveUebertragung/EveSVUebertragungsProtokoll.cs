@@ -267,7 +267,7 @@ namespace Eve.Uebertragung
             switch (verfahren)
             {
                 case EveUebertragungsVerfahren.ElsterRplus:
-                    throw new NotSupportedException("Das ELENA-Verfahren wird nicht mehr unterstützt.");
+                    return null;
 
                 case EveUebertragungsVerfahren.KomServer:
                 case EveUebertragungsVerfahren.Email:
