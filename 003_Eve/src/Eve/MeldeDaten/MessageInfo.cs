@@ -28,13 +28,13 @@ namespace Eve.MeldeDaten
 
         public Message Message { get; private set; }
 
-        public override DateTime Erstellungsdatum => Kommunikationssatz.Erstellungsdatum;
+        public override DateTime Erstellungsdatum => Kommunikationssatz?.Erstellungsdatum ?? Vorlaufsaetze?.LastOrDefault()?.Erstellungsdatum ?? default(DateTime);
 
         public override string EmpfaengerBetriebsnummer => Kommunikationssatz?.BetriebsnummerEmpfaenger;
 
         public override string AbsenderBetriebsnummer => Kommunikationssatz?.BetriebsnummerAbsender;
 
-        public override string AbsenderName => Kommunikationssatz.Ersteller;
+        public override string AbsenderName => Kommunikationssatz?.Ersteller;
 
         public override bool ContainsAnyErrors => TransferUtilities.GetDbfeRecordsWithErrors(this).Any();
 
