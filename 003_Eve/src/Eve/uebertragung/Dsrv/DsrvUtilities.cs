@@ -50,7 +50,7 @@ namespace Eve.Uebertragung.Dsrv
                 new DataTransformsType()
                     {
                         Compression = new[] { new CompressionType() { order = "1", Algorithm = new CompressionAlgorithmType() { id = ExtraCompression.None }, InputData = new DataType() { bytes = content.Length.ToString() } } },
-                        Encryption = new[] { new EncryptionType() { order = "2", Algorithm = new EncryptionAlgorithmType() { id = ExtraEncryption.Pkcs7 }, OutputData = new DataType() { bytes = encryptedContent.Length.ToString() } } }
+                        Encryption = encryptedContent == null ? null : new[] { new EncryptionType() { order = "2", Algorithm = new EncryptionAlgorithmType() { id = ExtraEncryption.Pkcs7 }, OutputData = new DataType() { bytes = encryptedContent.Length.ToString() } } }
                     });
 
             plugins.Add(dataSource);
