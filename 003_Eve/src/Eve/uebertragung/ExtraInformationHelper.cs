@@ -301,7 +301,7 @@ namespace Eve.Uebertragung
                 {
                     var finalErrorList = errorSetList[set.Key].SelectMany(x => x.Fehlerliste).ToArray();
 
-                    if (finalErrorList.Any())
+                    if (finalErrorList.Any() || isAlreadyFailed)
                     {
                         var msg =
                             Session.Query<DeuevMeldung>().FirstOrDefault(x => x.Id == set.Key);
