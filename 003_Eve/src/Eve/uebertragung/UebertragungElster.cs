@@ -56,7 +56,6 @@ namespace Eve.Uebertragung
             {
                 _versenden = true;
                 _haveToWaitForQuittung = true;
-                sendung.VersandStatus = EveVersandStatus.Erfolgreich;
             }
             else if (sendung.VersandStatus == EveVersandStatus.Gesendet)
             {
@@ -335,7 +334,7 @@ namespace Eve.Uebertragung
             var session = EveMain.SessionFactory.GetCurrentSession();
 
             var eveSettings = session.Query<EveSettings>().OrderBy(x => x.EveSettingsId).First();
-            var onlineVersandAbsender = session.Query<AbsenderOnlineversand>().OrderBy(x => x.Betriebsnummer).FirstOrDefault();
+            var onlineVersandAbsender = sendung.MeldeDaten.Mandant.Absender;
 
             if (eveSettings.Elster.Mode == ElsterAuthenticationMode.None)
                 throw new ElsterException("Für die Übertragung von Lohnsteueranmeldungen muss ein ELSTER-Zertifikat hinterlegt sein.");
@@ -399,15 +398,15 @@ namespace Eve.Uebertragung
                     return null;
                 var (documentId, resultDocument) = downloadResponse.Value;
 
+                var protokoll = (ProtokollCType)_protokollSerializer.Deserialize(resultDocument.CreateReader());
+                if (protokoll.DatenTeil.code == ProtokollStatusCodeSType.Item3)
+                    throw new ElsterException("Daten wurden noch nicht von der Annahmestelle verarbeitet.");
+
                 var document = CreateDataAcknowledgeRequest(Sendung.MeldeDaten.DateiNummer, documentId);
                 document = Eric.CreateTransferHeader(document, "ElsterDatenabholung",
                     "ElsterLohnDaten", "send-Auth", testMerker, ElsterHerstellerId, EveMain.ElsterDatenlieferant, null, certInfo.GetPublicKey());
 
                 SendAndValidate("ElsterLohnDaten", document, certInfo);
-
-                var protokoll = (ProtokollCType)_protokollSerializer.Deserialize(resultDocument.CreateReader());
-                if (protokoll.DatenTeil.code == ProtokollStatusCodeSType.Item3)
-                    throw new ElsterException("Daten wurden noch nicht von der Annahmestelle verarbeitet.");
 
                 if (Sendung.DatenFehler == null)
                     Sendung.DatenFehler = new List<EveDatenFehler>();
