@@ -138,6 +138,11 @@ namespace Eve.MeldeDaten
                     WriteLogInfo("Versicherungsnummer im DBVR gefunden");
                     _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
                 }
+                else
+                {
+                    WriteLogInfo("Datensatz enthält keine Versicherungsnummer");
+                    return;
+                }
             }
             else
             {
@@ -180,6 +185,11 @@ namespace Eve.MeldeDaten
                 {
                     WriteLogInfo("Versicherungsnummer im DBVR gefunden");
                     _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
+                }
+                else
+                {
+                    WriteLogInfo("Datensatz enthält keine Versicherungsnummer");
+                    return;
                 }
             }
             else
@@ -224,6 +234,11 @@ namespace Eve.MeldeDaten
                 {
                     WriteLogInfo("Versicherungsnummer im DBVR gefunden");
                     _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
+                }
+                else
+                {
+                    WriteLogInfo("Datensatz enthält keine Versicherungsnummer");
+                    return;
                 }
             }
             else
