@@ -306,7 +306,10 @@ namespace Eve.MeldeDaten.Archivdruck
                         case 1:
                             return null;
                         default:
-                            return DateTime.ParseExact(GetFieldByKurzBezeichnung("MUTEN"), "yyyyMMdd", CultureInfo.CurrentCulture);
+                            var muten = GetFieldByKurzBezeichnung("MUTEN");
+                            if (String.IsNullOrEmpty(muten))
+                                return null;
+                            return DateTime.ParseExact(muten, "yyyyMMdd", CultureInfo.CurrentCulture);
                     }
                 }
                 catch (Exception e)
