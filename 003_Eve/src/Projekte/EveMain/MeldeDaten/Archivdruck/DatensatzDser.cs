@@ -191,7 +191,7 @@ namespace Eve.MeldeDaten.Archivdruck
                 {
                     var result = new List<int>();
 
-                    for(int pos = Satz.IndexOf("DBFE", BaseLength); pos > BaseLength; pos += 10, pos = Satz.IndexOf("DBFE", pos))
+                    for(int pos = Satz.IndexOf("DBFE", BaseLength); pos >= BaseLength; pos += 10, pos = Satz.IndexOf("DBFE", pos))
                     {
                         result.Add(pos);
                     }
@@ -1033,6 +1033,9 @@ namespace Eve.MeldeDaten.Archivdruck
             {
                 if (this.IstDatenbausteinDbanVorhanden)
                     yield return DatenbausteinDban;
+
+                if (this.IstDatenbausteinDbaaVorhanden)
+                    yield return DatenbausteinDbaa;
 
                 if (this.IstDatenbausteinDbauVorhanden)
                     yield return DatenbausteinDbau;
