@@ -126,7 +126,7 @@ namespace Eve.MeldeDaten.Archivdruck
 			dict.Add("DSKO612", new FehlerSpezifikation("DSKO612", "EMAIL-AP", "Das Zeichen „@“ oder „§“ muss einmal vorhanden sein. Das Zeichen „@“ oder „§“ darf nur einmal vorhanden sein. Das Zeichen „@“ oder „§“ darf nicht am Anfang oder am Ende des Feldes vorhanden sein."));
 			dict.Add("DSKO620", new FehlerSpezifikation("DSKO620", "VERBEST", "Zulässig sind nur „J“ oder „N“."));
 			dict.Add("DSKO630", new FehlerSpezifikation("DSKO630", "FERUECK", "Zulässig sind nur „J“, „K“ oder „N“ („N“ jedoch nur, wenn das Erstellungsdatum (ED) des DSKO vor dem 01.01.2011 liegt)."));
-			dict.Add("DSKO900", new FehlerSpezifikation("DSKO900", "RESERVE", "Zulässig ist nur die Grundstellung (Leerzeichen)."));
+			dict.Add("DSKO900", new FehlerSpezifikation("DSKO900", "RES", "Zulässig ist nur die Grundstellung (Leerzeichen)."));
 
 			return dict;
 		}
