@@ -1565,7 +1565,7 @@ namespace Eve.MeldeDaten.Archivdruck
                     var ss = new List<int>();
                     for (int posi = this.Satz.IndexOf("DBFE",
                         BaseLength);
-                        posi > BaseLength;
+                        posi >= BaseLength;
                         posi += 10, posi = this.Satz.IndexOf("DBFE", posi)
                         )
                     {
