@@ -167,7 +167,7 @@ namespace QUANEDEX.Olump
                         Verb = "runas",
                         UseShellExecute = false,
                         RedirectStandardError = true,
-                        RedirectStandardOutput = true,
+                        RedirectStandardOutput = false,
                         WindowStyle = System.Diagnostics.ProcessWindowStyle.Minimized,
                     };
                     using (var proc = System.Diagnostics.Process.Start(startInfo))
