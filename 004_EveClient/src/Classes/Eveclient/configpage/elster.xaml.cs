@@ -477,11 +477,11 @@ namespace QUANEDEX.Olump.ConfigPage
             {
                 var mandant = dba.Session.Load<Mandant>(Quanedex.Common.DOffice.MandantId);
 
-                // Alte Einträge für diesen Mandanten auf "Ungültig" setzen.
+                // Alte Einträge für diesen Absender auf "Ungültig" setzen.
                 dba.Session.Query<EveCertStore>()
                     .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertTypeStore))
                     .Where(x => x.Status == EveCertStoreStatus.Valid)
-                    .Where(x => x.Absender == mandant.Absender)
+                    .Where(x => x.Absender == sender)
                     .ToList().ForEach(x =>
                     {
                         x.Status = EveCertStoreStatus.Cancelled;
@@ -567,7 +567,7 @@ namespace QUANEDEX.Olump.ConfigPage
             try
             {
                 var drv = (CertificateSelector)SmartCardDriver.SelectedValue;
-                CertificateSelector selectedDriver = drv.IsEmpty ? null : drv;
+                CertificateSelector selectedDriver = drv == null || drv.IsEmpty ? null : drv;
                 string selectedDriverFile = selectedDriver == null || string.IsNullOrEmpty(selectedDriver.Driver) ? string.Empty :
                     Path.GetFileName(selectedDriver.Driver);
 
