@@ -104,7 +104,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201601
 
     public string BetriebsName1 => IsDsme ? null : DsbdData.BetriebsName1;
     public string BetriebsName2 => IsDsme ? null : DsbdData.BetriebsName2;
-    public string BetriebsName3 => IsDsme ? null : DsbdData.BetriebsName2;
+    public string BetriebsName3 => IsDsme ? null : DsbdData.BetriebsName3;
     public string Strasse => IsDsme ? null : DsbdData.Strasse;
     public string Hausnummer => IsDsme ? null : DsbdData.Hausnummer;
     public string Postleitzahl => IsDsme ? null : DsbdData.Postleitzahl;
