@@ -137,7 +137,7 @@ namespace QUANEDEX.Olump.Data.Classes.Block
 
         internal void SetTaetigkeitsSchluesselBeschreibung(ISession session)
         {
-            if ((!IstBeitragsGruppe) || (session == null))
+            if ((!IstTaetigkeitsSchluessel) || (session == null))
                 return;
             if (TaetigkeitsSchluesselVersion == TaetigkeitsSchluesselArt.FuenfZeichenSchluessel)
             {

@@ -116,7 +116,7 @@ namespace QUANEDEX.Olump.Data.Classes.Block
 
         internal void SetTaetigkeitsSchluesselBeschreibung(ISession session)
         {
-            if (!IstBeitragsGruppe || session == null) return;
+            if (!IstTaetigkeitsSchluessel || session == null) return;
 
             if (TaetigkeitsSchluesselVersion == TaetigkeitsSchluesselArt.FuenfZeichenSchluessel)
             {
