@@ -410,7 +410,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201701
         {
             get
             {
-                return IsDsme ? null : this.DsbdData.BetriebsName2;
+                return IsDsme ? null : this.DsbdData.BetriebsName3;
             }
         }
 
