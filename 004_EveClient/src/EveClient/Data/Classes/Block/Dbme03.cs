@@ -39,7 +39,7 @@ namespace QUANEDEX.Olump.Data.Classes.Block
       private static TaetigkeitsSchluesselElemente CutTaetigkeitsSchluessel(string key, TaetigkeitsSchluesselArt version)
       {
          TaetigkeitsSchluesselElemente r = null;
-         var s = key.Trim();
+         var s = key == null ? null : key.Trim();
 
          switch (version)
          {
