@@ -18,7 +18,11 @@ namespace QUANEDEX.Olump.Data.Classes.Block
                 return;
             }
 
-            if (BaseValue.UV == null) return;
+            if (BaseValue.UV == null)
+            {
+                Wiederholungen = innerValue;
+                return;
+            }
 
             foreach (var voBlock in BaseValue.UV) innerValue.Add(new Dbuvw0301(voBlock));
 
