@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DBM = SocialInsurance.Germany.Messages.Pocos;
 
 namespace QUANEDEX.Olump.Data.Classes.Record
@@ -23,6 +24,7 @@ namespace QUANEDEX.Olump.Data.Classes.Record
 
             DbmiBlock = new Block.Dbmi(BaseValue.DBMI);
             DbhbBlock = new Block.Dbhb(BaseValue.DBHB);
+            Fehler = BaseValue.DBFE?.Select(x => new Block.Dbfe(x)).ToList() ?? new List<Block.Dbfe>();
         }
 
 
