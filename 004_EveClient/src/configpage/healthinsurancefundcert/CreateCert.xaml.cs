@@ -434,7 +434,8 @@ namespace QUANEDEX.Olump.ConfigPage.HealthInsuranceFundCert
                                 chain.Add(el.Certificate);
                             }
                         }
-                        break;
+                        if (chain.Count != 0)
+                            break;
                     }
                 }
 
