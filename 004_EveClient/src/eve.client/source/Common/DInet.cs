@@ -126,7 +126,13 @@ namespace QUANEDEX.Common
         {
             if (Proxy == null)
             {
-                new System.Net.NetworkInformation.Ping().Send("www.google.de", 5000);
+                try
+                {
+                    new System.Net.NetworkInformation.Ping().Send("www.google.de", 5000);
+                }
+                catch
+                {
+                }
             }
             else
             {
@@ -216,6 +222,10 @@ namespace QUANEDEX.Common
                         else if (transferred > 0 && transferred < total)
                         {   // Datei wurde nur teilweise geladen und wird ab fehlender Stelle fortgesetzt
                             req = WebRequest.Create(protocol + request);
+                            if (user != null)
+                            {
+                                req.Credentials = new NetworkCredential(user, pwd);
+                            }
                             req.Proxy = proxy;
                             req.Timeout = DConfiguration.SysConnectionTimeout * 500;
                             if ((protocol + request).StartsWith(HTTP))
@@ -278,6 +288,7 @@ namespace QUANEDEX.Common
                             }
                             else
                             {
+                                outs.Close();
                                 DFile.DelFile(dstfile);
                                 result = Results.HashIncorrect;
                             }
@@ -401,7 +412,7 @@ namespace QUANEDEX.Common
                         System.Windows.Application.Current.Dispatcher.Invoke(new Action(delegate { }), System.Windows.Threading.DispatcherPriority.Background);
                     }
                 }
-                result = Results.OK;
+                if (progress == null) result = Results.OK;
             }
             catch (Exception ex)
             {
