@@ -42,7 +42,7 @@ namespace QUANEDEX.Olump
                  Information.StartDatum,  Information.EndDatum, text);
 
             grpCert.Header = String.Format("Elster-Zertifikatsdatei für Absender-Betriebsnummer {0}", Betriebsnummer);
-            txtCompanyName.Text = Absender.Name1;
+            txtCompanyName.Text = Absender != null ? Absender.Name1 : null;
         }
 
         private void btnBack_Click(object sender, RoutedEventArgs e)
