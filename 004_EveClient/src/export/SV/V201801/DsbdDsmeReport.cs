@@ -139,7 +139,7 @@ namespace QUANEDEX.Olump.Data.Classes.SV.V201801
 
 		public string BetriebsName2 => !this.IsDsme ? this.DsbdData.BetriebsName2 : null;
 
-		public string BetriebsName3 => !this.IsDsme ? this.DsbdData.BetriebsName2 : null;
+		public string BetriebsName3 => !this.IsDsme ? this.DsbdData.BetriebsName3 : null;
 
 		public string Strasse => !this.IsDsme ? this.DsbdData.Strasse : null;
 
