@@ -209,8 +209,15 @@ namespace Quanedex.Tools.DbBackup
 					}
 					catch
 					{
-						HttpResponseMessage uploadResult = await uploadClient.PostAsync(uploadUrl + "/cancel", new ByteArrayContent(new byte[0]), cancellationToken);
-						uploadResult.EnsureSuccessStatusCode();
+						try
+						{
+							HttpResponseMessage uploadResult = await uploadClient.PostAsync(uploadUrl + "/cancel", new ByteArrayContent(new byte[0]), CancellationToken.None);
+							uploadResult.EnsureSuccessStatusCode();
+						}
+						catch
+						{
+							// the original exception is rethrown below
+						}
 						throw;
 					}
 				}
