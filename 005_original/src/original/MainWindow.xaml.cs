@@ -285,7 +285,8 @@ namespace Quanedex.Tools.DbBackup {
                                                await UpdateBackupListAsync(ct);
                                            });
             if (res.Item1 == TaskStatus.Faulted) {
-                var exc = res.Item2;
+                var aggexc = res.Item2 as AggregateException;
+                var exc = aggexc != null ? aggexc.Flatten().InnerException : res.Item2;
                 var envexc = exc as MessageSecurityException;
                 if (envexc != null) {
                     var wex = envexc.InnerException as WebException;
