@@ -197,6 +197,14 @@ namespace Program.Tests
                     Assert.Equal("17", meldung.ClientNumber);
                 }
             }
+
+            // The activity key is described without a contribution group, and a block without one is read.
+            dynamic ohneGruppe = Dsme(typeof(DSME04), typeof(DBME04));
+            ohneGruppe.DBME.BYGR = null;
+            Assert.Equal("Softwareentwickler", (string)Enumerable.Single(((dynamic)Create(EveMeldeDatenVerfahrensKuerzel.DUA, 201801, Datei("DEUEV", ohneGruppe))).Messages).DbmeBlock.TaetigkeitsSchluesselDescriptionA);
+            dynamic ohneSchluessel = Dsme(typeof(DSME0301), typeof(DBME03));
+            ohneSchluessel.DBME.TTSC = null;
+            Assert.Null((string)Enumerable.Single(((dynamic)Create(EveMeldeDatenVerfahrensKuerzel.DUA, 201601, Datei("DEUEV", ohneSchluessel))).Messages).DbmeBlock.TaetigkeitsSchluesselDescriptionA);
         }
 
         [Fact]

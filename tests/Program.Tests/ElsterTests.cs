@@ -118,6 +118,13 @@ namespace Program.Tests
         public void Sending_stores_the_ticket_and_the_answer_and_a_document_the_stand_in_rejects_stays_unsent_with_its_error()
         {
             var mandant = Datenbank();
+            // Another sender, first by company number and without a certificate: the client's own sender signs.
+            using (var dbAction = new DbAction())
+            {
+                dbAction.Session.Save(new AbsenderOnlineversand { Betriebsnummer = "00000001", Name1 = "Lohnbüro Fremd" });
+                dbAction.Transaction.Commit();
+            }
+
             var sendungen = Uebernehmen(mandant,
                 (EveMeldeDatenVerfahrensKuerzel.LSA, "LA0000042.xml", Anmeldung),
                 (EveMeldeDatenVerfahrensKuerzel.LSB, "LB0000043.xml", Bescheinigungen));

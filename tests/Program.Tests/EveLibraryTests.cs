@@ -261,6 +261,14 @@ namespace Program.Tests
                 var info = EveMain.Instance.UeberpruefeErneuteBereitstellung(id);
                 Assert.Equal((moeglich, grund), (info.Moeglich, info.Grund));
             }
+
+            using (var dbAction = new DbAction())
+            {
+                dbAction.Session.Get<EveDatenSendung>(id).Verfahren = EveUebertragungsVerfahren.Email;
+                dbAction.Transaction.Commit();
+            }
+
+            Assert.EndsWith("Da diese Datei per E-Mail verschickt wird, stehen auch nach dem Versand keine Fehlerdetails zur Verfügung", EveMain.Instance.EveGetSvDetails(id).Document);
         }
 
         [Fact]

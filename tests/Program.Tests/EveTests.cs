@@ -149,8 +149,9 @@ namespace Program.Tests
 
             var dsbe = Datei("EBEA0000043", Satz("DSBE", 377, "01", new string[0], 66, "Bäckerei Muster")).DatensaetzeDsbe.Single();
             Assert.Equal("Bäckerei Muster", dsbe.ArbeitgeberName);
-            var dser = Datei("EAAG0000044", Satz("DSER", 223, "05", new string[0], 64, "12345678A123", 76, "19800101")).DatensaetzeDser.Single();
+            var dser = Datei("EAAG0000044", Satz("DSER", 223, "05", new[] { "DSER010" }, 64, "12345678A123", 76, "19800101")).DatensaetzeDser.Single();
             Assert.Equal(new[] { "12345678A123", "19800101" }, new[] { dser.Versicherungsnummer, dser.Geburtsdatum });
+            Assert.Equal(new[] { "DSER010" }, dser.Fehler.Select(x => x.Fehler));
             var bw02 = Datei("EBNA0000045", Satz("BW02", 63, "12", new string[0])).DatensaetzeBw02.Single();
             Assert.Equal(12, bw02.Version);
 

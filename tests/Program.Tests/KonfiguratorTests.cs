@@ -138,6 +138,9 @@ namespace Program.Tests
                         }
                     }
                 });
+                // A server name without a colon, as the SQL Server option stores it.
+                DConfiguration.SysDbNameForServerUnexpanded = "office";
+                using (new Dialogs(DialogResult.OK))
                 using (var config = new Config(new string[0]))
                 {
                     var aliases = Field<ComboBox>(config, "DbAliases");
