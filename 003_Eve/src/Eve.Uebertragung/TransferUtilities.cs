@@ -148,8 +148,8 @@ namespace Eve.Uebertragung
                         case Verfahren.A131:
                         case Verfahren.A133:
                             var bean = Payload.GetFactory(type).FromXml(data.Data);
-                            if (bean.Vorlaufsatz.Empfaengernummer == "66667777"
-                                || bean.Vorlaufsatz.Absendernummer == "66667777")
+                            if (bean.Vorlaufsatz.Empfaengernummer == Dsrv.DsrvTransferMethodHandler.ReceiverID
+                                || bean.Vorlaufsatz.Absendernummer == Dsrv.DsrvTransferMethodHandler.ReceiverID)
                                 return EveUebertragungsVerfahren.RvBeaDrittutility;
                             return EveUebertragungsVerfahren.RvBeaSozialversicherung;
 

@@ -176,7 +176,7 @@ namespace Eve.Uebertragung.ExtraSvMeldung
             }
             else if (file is XmlPayloadInfo gkvXmlFile)
             {
-                if (gkvXmlFile.EmpfaengerBetriebsnummer == "66667777")
+                if (gkvXmlFile.EmpfaengerBetriebsnummer == Dsrv.DsrvTransferMethodHandler.ReceiverID)
                 {
                     message = "Versand an DSRV-Server möglich.";
                     return true;

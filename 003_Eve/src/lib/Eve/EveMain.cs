@@ -1210,7 +1210,7 @@ namespace Eve
                     return UebertragungsVerfahren.ElsterMeldung;
                 case EveMeldeDatenVerfahrensKuerzel.A1:
                 case EveMeldeDatenVerfahrensKuerzel.Rvi2019:
-                    if (mdd.EmpfaengerBetriebsnummer == "66667777")
+                    if (mdd.EmpfaengerBetriebsnummer == Eve.Uebertragung.Dsrv.DsrvTransferMethodHandler.ReceiverID)
                         return UebertragungsVerfahren.ExtraRvBea;
                     return UebertragungsVerfahren.ExtraGkv;
                 case EveMeldeDatenVerfahrensKuerzel.RvBEA:

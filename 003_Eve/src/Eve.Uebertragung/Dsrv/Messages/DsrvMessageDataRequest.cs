@@ -101,7 +101,7 @@ namespace Eve.Uebertragung.Dsrv.Messages
                     });
                 }
 
-                dataRequestArguments.AddRange(ExtraDataRequestArgumentFactory.Verfahrenskuerzel(procedure, "66667777"));
+                dataRequestArguments.AddRange(ExtraDataRequestArgumentFactory.Verfahrenskuerzel(procedure, DsrvTransferMethodHandler.ReceiverID));
 
                 if (dataRequestArguments.Count == 0)
                 {
