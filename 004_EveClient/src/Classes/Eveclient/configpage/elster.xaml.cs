@@ -475,8 +475,6 @@ namespace QUANEDEX.Olump.ConfigPage
             }
             using (var dba = new DbAction())
             {
-                var mandant = dba.Session.Load<Mandant>(Quanedex.Common.DOffice.MandantId);
-
                 // Alte Einträge für diesen Absender auf "Ungültig" setzen.
                 dba.Session.Query<EveCertStore>()
                     .Where(x => x.CertStoreType == CertStoreDatabase.ToString(CertTypeStore))
