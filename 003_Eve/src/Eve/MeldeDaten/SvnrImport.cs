@@ -131,18 +131,10 @@ namespace Eve.MeldeDaten
                 WriteLogInfo("Versicherungsnummer im DSME gefunden");
                 _svnr.Versicherungsnummer = dsme.VSNR;
             }
-            else if (dsme.MMVR)
+            else if (dsme.MMVR && !string.IsNullOrWhiteSpace(dsme.DBVR.VSNRZH))
             {
-                if (!string.IsNullOrWhiteSpace(dsme.DBVR.VSNRZH))
-                {
-                    WriteLogInfo("Versicherungsnummer im DBVR gefunden");
-                    _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
-                }
-                else
-                {
-                    WriteLogInfo("Datensatz enthält keine Versicherungsnummer");
-                    return;
-                }
+                WriteLogInfo("Versicherungsnummer im DBVR gefunden");
+                _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
             }
             else
             {
@@ -179,18 +171,10 @@ namespace Eve.MeldeDaten
                 WriteLogInfo("Versicherungsnummer im DSME gefunden");
                 _svnr.Versicherungsnummer = dsme.VSNR;
             }
-            else if (dsme.MMVR)
+            else if (dsme.MMVR && !string.IsNullOrWhiteSpace(dsme.DBVR.VSNRZH))
             {
-                if (!string.IsNullOrWhiteSpace(dsme.DBVR.VSNRZH))
-                {
-                    WriteLogInfo("Versicherungsnummer im DBVR gefunden");
-                    _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
-                }
-                else
-                {
-                    WriteLogInfo("Datensatz enthält keine Versicherungsnummer");
-                    return;
-                }
+                WriteLogInfo("Versicherungsnummer im DBVR gefunden");
+                _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
             }
             else
             {
@@ -228,18 +212,10 @@ namespace Eve.MeldeDaten
                 WriteLogInfo("Versicherungsnummer im DSME gefunden");
                 _svnr.Versicherungsnummer = dsme.VSNR;
             }
-            else if (dsme.MMVR)
+            else if (dsme.MMVR && !string.IsNullOrWhiteSpace(dsme.DBVR.VSNRZH))
             {
-                if (!string.IsNullOrWhiteSpace(dsme.DBVR.VSNRZH))
-                {
-                    WriteLogInfo("Versicherungsnummer im DBVR gefunden");
-                    _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
-                }
-                else
-                {
-                    WriteLogInfo("Datensatz enthält keine Versicherungsnummer");
-                    return;
-                }
+                WriteLogInfo("Versicherungsnummer im DBVR gefunden");
+                _svnr.Versicherungsnummer = dsme.DBVR.VSNRZH;
             }
             else
             {
