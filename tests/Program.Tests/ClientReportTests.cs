@@ -223,9 +223,13 @@ namespace Program.Tests
             Assert.Equal(("2019", "UV01 - Umlagelohnnachweis", "17"), (uv.Meldejahr, uv.Meldegrund, uv.ClientNumber));
             Assert.Equal(("0815", "3", "4.567.800,00"), (uv.Gefahrentarife.Single().Gtst, uv.Gefahrentarife.Single().AnzahlVersicherte, uv.Gefahrentarife.Single().SummeEntgelt));
 
-            var aag = Assert.IsType<AAG.V201801.ReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.AAG, 201912, Datei("AAGER", Dser)));
+            var dser = Dser;
+            dser.MMDBAU = true;
+            dser.DBAU = new DBAU05 { KE = "DBAU", AZWOECH = 3850, AZTGL = 770 };
+            var aag = Assert.IsType<AAG.V201801.ReportObject>(Create(EveMeldeDatenVerfahrensKuerzel.AAG, 201912, Datei("AAGER", dser)));
             var erstattung = Assert.IsType<AAG.V201801.DserReport>(aag.Messages.Single());
             Assert.Equal((Versicherungsnummer, "Muster", "17"), (erstattung.Erstattung.Versicherungsnummer, erstattung.Erstattung.DbnaBlock.FamilienName, erstattung.ClientNumber));
+            Assert.Equal((3850, 770), (erstattung.Erstattung.DbauBlock.ArbeitszeitWoechentlich, erstattung.Erstattung.DbauBlock.ArbeitszeitTaeglich));
         }
 
         [Fact]

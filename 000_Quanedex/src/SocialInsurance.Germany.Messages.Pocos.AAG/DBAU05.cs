@@ -43,6 +43,11 @@ namespace SocialInsurance.Germany.Messages.Pocos.AAG
         public int AZWOECH { get; set; }
 
         /// <summary>
+        /// Arbeitszeit taeglich.
+        /// </summary>
+        public int AZTGL { get; set; }
+
+        /// <summary>
         /// Erstattungsbetrag.
         /// </summary>
         public int EBU { get; set; }

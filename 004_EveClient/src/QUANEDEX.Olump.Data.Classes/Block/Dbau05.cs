@@ -38,7 +38,7 @@ namespace QUANEDEX.Olump.Data.Classes.Block
 
 		public int? ArbeitszeitWoechentlich => IsBlock ? (int?)BaseValue.AZWOECH : null;
 
-		public int? ArbeitszeitTaeglich => IsBlock ? (int?)BaseValue.AZWOECH : null;
+		public int? ArbeitszeitTaeglich => IsBlock ? (int?)BaseValue.AZTGL : null;
 
 		public int? BruttoEntgeltFortgezahlt => IsBlock ? (int?)BaseValue.FBRUTAU : null;
 

@@ -37,7 +37,7 @@ namespace QUANEDEX.Olump.Data.Classes.Block
 
         public int?    ArbeitszeitWoechentlich                     => IsBlock ? BaseValue.AZWOECH : (int?) null;
 
-        public int?    ArbeitszeitTaeglich                         => IsBlock ? BaseValue.AZWOECH : (int?) null;
+        public int?    ArbeitszeitTaeglich                         => IsBlock ? BaseValue.AZTGL : (int?) null;
 
         public int?    BruttoEntgeltFortgezahlt                    => IsBlock ? BaseValue.FBRUTAU : (int?) null;
 
