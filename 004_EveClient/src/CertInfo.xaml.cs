@@ -78,10 +78,11 @@ namespace QUANEDEX.Olump
                     var absender = session.Query<EveCertStore>().Where(x => x.CertStoreId == this._cert.CertStoreId).Select(x => x.Absender).Single();
                     var store = new OstcCertStore(session, absender);
                     var cert = CertStoreDatabase.GetCertificate(this._cert);
+                    var password = CertStoreDatabase.ToString(CertStoreDatabase.DecryptPassword(this._cert.CertStorePwd));
 
-                    File.WriteAllBytes(Path.Combine(picker.SelectedPath, "client.pfx"), cert.Export(X509ContentType.Pfx));
+                    File.WriteAllBytes(Path.Combine(picker.SelectedPath, "client.pfx"), cert.Export(X509ContentType.Pfx, password));
                     var chain = ((OSTCCertificateCollectionStore)store).GetChain(cert);
-                    File.WriteAllBytes(Path.Combine(picker.SelectedPath, "gesamt.pfx"), chain.Export(X509ContentType.Pfx));
+                    File.WriteAllBytes(Path.Combine(picker.SelectedPath, "gesamt.pfx"), chain.Export(X509ContentType.Pfx, password));
 
                     var i = 0;
                     foreach (var chainCert in chain.Cast<X509Certificate2>().Skip(1).Reverse())
