@@ -50,7 +50,7 @@ namespace QUANEDEX.Olump.Data.Classes.Block
         private static TaetigkeitsSchluesselElemente CutTaetigkeitsSchluessel(string key, TaetigkeitsSchluesselArt version)
         {
             if (version == TaetigkeitsSchluesselArt.Ungueltig)
-                throw new NotSupportedException();
+                return null;
             if (key == null)
                 return null;
             TaetigkeitsSchluesselElemente cutElements = null;
@@ -358,7 +358,7 @@ namespace QUANEDEX.Olump.Data.Classes.Block
         private string GetTaetigkeitsSchluesselLabel(params string[] labelsForVersions)
         {
             if (TaetigkeitsSchluesselVersion == TaetigkeitsSchluesselArt.Ungueltig)
-                throw new NotSupportedException();
+                return string.Empty;
             if (TaetigkeitsSchluesselVersion == TaetigkeitsSchluesselArt.Keine)
                 return string.Empty;
             var ix = (int)TaetigkeitsSchluesselVersion - 2;
